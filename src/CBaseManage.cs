@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class CBaseManage : MonoBehaviour
+{
+    public abstract void ResetOnLogout();
+}

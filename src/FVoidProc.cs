@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback that takes no arguments and returns nothing.
+/// </summary>
+public delegate void FVoidProc();

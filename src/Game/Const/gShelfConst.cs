@@ -1,0 +1,10 @@
+namespace Game.Const
+{
+	/// <summary>
+	/// Shelf stall sell setting.
+	/// </summary>
+	public static class gShelfConst
+	{
+		public const byte ItemStall_SellNum = 2;
+	}
+}

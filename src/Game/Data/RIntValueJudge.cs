@@ -1,0 +1,170 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Game.Data
+{
+	public struct RIntValueJudge : IFmtStringTrans
+	{
+		private Type.E_ValueCompareType m_eCompType;
+		private int m_iDefaultValue;
+		private int? m_iMin;
+		private int? m_iMax;
+
+		public RIntValueJudge(int iDefault, [Optional, DefaultParameterValue(Type.E_ValueCompareType.Bigger)] Type.E_ValueCompareType eType)
+		{
+			this.m_iDefaultValue = iDefault;
+			this.m_eCompType = eType;
+            this.m_iMin = null;
+            this.m_iMax = null;
+		}
+
+		private int FDefault
+		{
+			get
+			{
+				return this.m_iDefaultValue;
+			}
+		}
+
+		private int FTargetChk
+		{
+			get
+			{
+				return (!this.m_iMax.HasValue && this.m_iMin.HasValue) ? this.m_iMin.Value : this.FDefault;
+			}
+		}
+
+		private int FMin
+		{
+			get
+			{
+				return this.m_iMin.HasValue ? this.m_iMin.Value : this.FDefault;
+			}
+		}
+
+		private int FMax
+		{
+			get
+			{
+				return this.m_iMax.HasValue ? this.m_iMax.Value : this.FDefault;
+			}
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is RIntValueJudge && this.m_eCompType == ((RIntValueJudge)obj).m_eCompType && this.FDefault == ((RIntValueJudge)obj).FDefault && this.FTargetChk == ((RIntValueJudge)obj).FTargetChk;
+		}
+
+		public override string ToString()
+		{
+			string result = null;
+			switch (this.m_eCompType)
+			{
+			case Type.E_ValueCompareType.Bigger:
+				result = "值大於" + this.FTargetChk.ToString();
+				break;
+			case Type.E_ValueCompareType.EqualBigger:
+				result = "值大於或等於" + this.FTargetChk.ToString();
+				break;
+			case Type.E_ValueCompareType.EqualSmaller:
+				result = "值小於或等於" + this.FTargetChk.ToString();
+				break;
+			case Type.E_ValueCompareType.EqualTo:
+				result = "值等於" + this.FTargetChk.ToString();
+				break;
+			case Type.E_ValueCompareType.InRange:
+				result = "值介於" + this.FMin.ToString() + "~" + this.FMax.ToString();
+				break;
+			case Type.E_ValueCompareType.NotEqualTo:
+				result = "值不等於" + this.FTargetChk.ToString();
+				break;
+			case Type.E_ValueCompareType.Smaller:
+				result = "值小於" + this.FTargetChk.ToString();
+				break;
+			default:
+				result = "無檢查";
+				break;
+			}
+			return result;
+		}
+
+		public bool SettingFromDataStr(string strData)
+		{
+			string text = strData;
+            int num = Utility.g_Func.OutKeyInStr(ref text, Const.gDataConst.C_KeyWords_Opr);
+			if (num < 0)
+			{
+				throw new Exception(strData + " 找不到比較數值的關鍵字");
+			}
+            this.m_eCompType = Utility.Data.gDataFunc.OprNameToType(Const.gDataConst.C_KeyWords_Opr[num]);
+			if (this.m_eCompType != Type.E_ValueCompareType.InRange)
+			{
+                this.m_iMax = null;
+				int defaultValue = this.FDefault;
+				if (!int.TryParse(text, out defaultValue))
+				{
+                    throw new Exception(strData + " : " + Const.gDataConst.C_KeyWords_Opr[num] + "後的數值輸入錯誤!");
+				}
+				this.m_iMin = new int?(defaultValue);
+			}
+			else
+			{
+				text = strData;
+                string[] array = text.Split(new string[] { Const.gDataConst.C_KeyWords_Opr[num] }, StringSplitOptions.RemoveEmptyEntries);
+				if (array.Length < 2)
+				{
+					throw new Exception(strData + "取輸入的檢查範圍發生錯誤!");
+				}
+				int num2 = 0;
+				int num3 = this.FDefault;
+				if (!int.TryParse(array[0], out num2))
+				{
+					throw new Exception(strData + "取輸入的檢查範圍最小值發生錯誤!");
+				}
+				if (!int.TryParse(array[1], out num3))
+				{
+					throw new Exception(strData + "取輸入的檢查範圍最大s值發生錯誤!");
+				}
+				if (num2 > num3)
+				{
+					int num4 = num3;
+					num3 = num2;
+					num2 = num4;
+				}
+				this.m_iMin = new int?(num2);
+				this.m_iMax = new int?(num3);
+			}
+			return true;
+		}
+
+		public bool DoValueCheck(int iVal)
+		{
+			switch (this.m_eCompType)
+			{
+			case Type.E_ValueCompareType.EqualTo:
+				return iVal.Equals(this.FTargetChk);
+			case Type.E_ValueCompareType.NotEqualTo:
+				return !iVal.Equals(this.FTargetChk);
+			case Type.E_ValueCompareType.EqualBigger:
+				return iVal >= this.FTargetChk;
+			case Type.E_ValueCompareType.Bigger:
+				return iVal > this.FTargetChk;
+			case Type.E_ValueCompareType.EqualSmaller:
+				return iVal <= this.FTargetChk;
+			case Type.E_ValueCompareType.Smaller:
+				return iVal < this.FTargetChk;
+			case Type.E_ValueCompareType.InRange:
+				return this.m_iMin.HasValue && iVal >= this.m_iMin.Value && this.m_iMax.HasValue && iVal <= this.m_iMax.Value;
+			case Type.E_ValueCompareType.None:
+				return true;
+			default:
+				return false;
+			}
+		}
+	}
+}

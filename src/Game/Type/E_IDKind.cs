@@ -1,0 +1,12 @@
+namespace Game.Type
+{
+    /// <summary>
+    /// Values run from zero in order: None 0, Item 1, SKill 2.
+    /// </summary>
+    public enum E_IDKind
+    {
+        None,
+        Item,
+        SKill,
+    }
+}

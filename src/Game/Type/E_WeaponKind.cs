@@ -1,0 +1,25 @@
+namespace Game.Type
+{
+	/// <summary>
+	/// Empty is 0, so a zeroed field means bare hands.
+	/// </summary>
+	public enum E_WeaponKind
+	{
+        Empty, //空手
+        Knife, //刀剑
+        Sword, //大剑
+        Spear, //枪戟
+        Bow, //弓
+        Cane, //杖
+        Claw, //爪刃
+        Fist, //拳套
+		Axe, //斧头
+		Stick, //棒子
+		Magic, //魔法系(为了杖与头发分开)
+		Gun, //枪
+		/// <summary>
+		/// Pinned to 250, far from the other kinds.
+		/// </summary>
+		Bazooka = 250, //巴祖卡炮
+	}
+}

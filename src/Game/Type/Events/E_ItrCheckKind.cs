@@ -1,0 +1,9 @@
+namespace Game.Type.Events
+{
+    public enum E_ItrCheckKind
+    {
+        None,
+        ItrLink,
+        ItrLinkFix,
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Prime31;
+using Net;
+
+
+public class GoogleIABManager : AbstractManager 
+{
+	
+}

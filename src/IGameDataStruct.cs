@@ -1,0 +1,7 @@
+/// <summary>
+/// Implemented by data holders that can release large memory on request.
+/// </summary>
+public interface IGameDataStruct
+{
+	void LargeMemoryClear();
+}

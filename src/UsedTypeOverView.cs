@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Number of live objects of one type.
+/// </summary>
+internal struct UsedTypeOverView
+{
+	public Type type;
+
+	public long Count;
+}
