@@ -1,0 +1,7 @@
+// Stand-in of the Unity engine (UnityEngine.Behaviour): written for this project's headless build, not the engine itself.
+namespace UnityEngine
+{
+    public partial class Behaviour : Component
+    {
+    }
+}
