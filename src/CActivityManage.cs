@@ -1,19 +1,9 @@
 using System;
 using UnityEngine;
-using Game.Initialize;
 using Game.Connect;
 using Game.Logic;
-using Game.Scene;
-using Game.UI;
-using Game.Property;
-using Game.Info;
-using Game.Effect;
-using Game.Math;
-using Game.Bundle;
-using Game.Global;
 using Game.Utility;
 using Game.Type;
-using Game.Function;
 
 public class CActivityManage : MonoBehaviour
 {

@@ -7,11 +7,7 @@ using Game.Connect;
 using Game.Utility;
 using Game.Type;
 using Game.Logic;
-using Game.Sprite;
-using Game.Animation;
-using DataCenter.BinaryExtension;
 using Object = UnityEngine.Object;
-using DataCenter;
 
 /// <summary>
 /// Runs the auto-play loop while IsWorking is set: outside battle it uses items, heads back on

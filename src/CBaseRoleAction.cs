@@ -12,9 +12,8 @@ using Game.Type.Role;
 using Game.Const;
 using Game.Data;
 using Game.Type;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Utility;
-using Game.Type.Map;
 using Game.Download;
 
 #endregion

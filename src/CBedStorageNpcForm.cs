@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Game.Connect;
 using Game.Utility;
 using Game.Data;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Logic;
 using Game.Type;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.UI;
 using Game.Connect;
 
 

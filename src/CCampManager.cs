@@ -4,8 +4,8 @@ using Game.Utility;
 using Game.Connect;
 using Game.Const;
 using Game.Type.Role;
-using Game.Data.DataMgrs;
-using Game.Logic.UIHandle;
+using static Game.Data.DataMgrs;
+using static Game.Logic.UIHandle;
 
 public class CCampManager : MonoBehaviour
 {

@@ -1,14 +1,8 @@
 using UnityEngine;
-using Net;
-using Game.Data.DataMgrs;
 using Game.Connect;
 using Game.Logic;
-using IT.DebugLog;
-using Game.Data.m_ArrageCMD;
-using Game.Data.m_StatusData;
 using Game.Type;
 
-using Game.Type.AsyncCheckHandle;
 
 public class CChangeServerManager : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Game.Logic.UIHandle;
 using Game.Type;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Game.Type.Command;
-using Game.Message.ActivityMessage;
 using Game.Connect;
 using Game.Type.Role;
 using Game.Logic;

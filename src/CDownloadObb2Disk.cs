@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game.Data;
 using Game.Type;
-using Game.Config;
 using Game.Utility;
 
 /// <summary>

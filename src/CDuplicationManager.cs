@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Game.UI;
-using Game.UI.Form;
 using Game.Connect;
 using Game.Type;
 using Game.Utility;
 using Game.Type.Role;
-using Game.Type.Map;
 using Game.Logic;
 using Game.Data;
 

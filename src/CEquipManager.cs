@@ -3,7 +3,7 @@ using Game;
 using Game.Const;
 using Game.Data;
 using Game.Logic;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Connect;
 using Game.Type;
 using Game.Utility;

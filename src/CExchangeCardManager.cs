@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Logic;
 using Game.Utility;
 using Game.Connect;

@@ -1,5 +1,3 @@
-using P31;
-using P31.Utility;
 using System;
 using System.Collections.Generic;
 using Game.Data;

@@ -1,11 +1,9 @@
 using Game.Data;
-using Game.Object;
 using Game.Type;
 using Game.Type.Role;
-using Game.UI;
 using Game.Utility;
 using UnityEngine;
-using WL;
+using static WL;
 
 public class CFightMotionManagr : MonoBehaviour, iTweenVector3ToInterface
 {

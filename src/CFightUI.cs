@@ -4,9 +4,7 @@ using Game.Utility;
 using Game.Type.Role;
 using Game.Data;
 using Game.Logic;
-using UI_ItemForm = Game.Logic.UIHandle.UI_ItemForm;
-using UI_HotKeyForm = Game.Logic.UIHandle.UI_HotKeyForm;
-using AC_shortMsgForm = Game.Logic.UIHandle.AC_shortMsgForm;
+using static Game.Logic.UIHandle;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -293,7 +291,7 @@ public class CFightUI : MonoBehaviour
     /// Puts a fighter at a 1-based (column, row), each from 1 to 4. Positions out of range and
     /// cells that are already filled are ignored, so if a cell is set twice, the first unit stays.
     /// </summary>
-    public void SetNPC(int iMasterID, int iNPCID, ushort wPetModelingID, byte byCol, byte byRow, Role.E_HumKind eHumanKind)
+    public void SetNPC(int iMasterID, int iNPCID, ushort wPetModelingID, byte byCol, byte byRow, Game.Type.Role.E_HumKind eHumanKind)
     {
         if (byCol <= 0 || byRow <= 0)
         {
@@ -314,7 +312,7 @@ public class CFightUI : MonoBehaviour
         // Player or Players. Pets of the player do not count, even though their master ID matches.
         if (iNPCID == WL.InGamePlayer.ID)
         {
-            if (eHumanKind == Role.E_HumKind.Players || eHumanKind == Role.E_HumKind.Player)
+            if (eHumanKind == Game.Type.Role.E_HumKind.Players || eHumanKind == Game.Type.Role.E_HumKind.Player)
             {
                 m_PlayerFighter = unit;
                 if (FightStausUI != null)
@@ -324,11 +322,11 @@ public class CFightUI : MonoBehaviour
             }
         }
         // create game object
-        if (eHumanKind == Role.E_HumKind.Player)
+        if (eHumanKind == Game.Type.Role.E_HumKind.Player)
         {
             unit.CreateNew(byCol, byRow, m_DefaultUnit, iNPCID, 0, 0);
         }
-        else if (eHumanKind == Role.E_HumKind.Players)
+        else if (eHumanKind == Game.Type.Role.E_HumKind.Players)
         {
             unit.CreateNew(byCol, byRow, m_DefaultUnit, iNPCID, 0, 0);
             // add follower fight npc
@@ -388,7 +386,7 @@ public class CFightUI : MonoBehaviour
                 {
                     continue;
                 }
-                SetNPC(WL.InGamePlayer.ID, WL.InGamePlayer.ID, 0, (byte)colm, (byte)row, Role.E_HumKind.Player);
+                SetNPC(WL.InGamePlayer.ID, WL.InGamePlayer.ID, 0, (byte)colm, (byte)row, Game.Type.Role.E_HumKind.Player);
                 m_FightPool[colm - 1, row - 1].SetPose(E_Pose.Prepare);
             }
         }
@@ -540,7 +538,7 @@ public class CFightUI : MonoBehaviour
                 COneFighterInfo fighter = WL.GameManager.FightManage.GetFighterInfo(m_FightPool[colm, row].Col, m_FightPool[colm, row].Row);
                 // Other players' characters and units owned by other players are skipped. Only
                 // units whose MasterID is this player can be ordered here.
-                if (fighter.HumanKind == Role.E_HumKind.Players && fighter.PID != WL.InGamePlayer.ID)
+                if (fighter.HumanKind == Game.Type.Role.E_HumKind.Players && fighter.PID != WL.InGamePlayer.ID)
                 {
                     continue;
                 }

@@ -6,12 +6,10 @@ using Game.Const;
 using Game.Type;
 using Game.Type.Role;
 using Game.Type.Thing;
-using Game.Type.GM;
 using Game.Data;
 using Game.Utility;
 using Game.Logic;
-using Game.Logic.Flags;
-using Game.Logic.PacketSender;
+using static Game.Logic.Flags;
 
 public class CFollowNpc : TBaseNpc
 {

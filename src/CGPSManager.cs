@@ -1,6 +1,6 @@
 using UnityEngine;
 using Game.Data;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Connect;
 using Game.Logic;
 

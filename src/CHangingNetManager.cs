@@ -6,8 +6,6 @@ using Game.Type;
 using Game.Connect;
 using Game.Logic;
 using Game.Type.Role;
-using Game.Logic.UIHandle;
-using Game.Language;
 using Game.Utility;
 
 public class CHangingNetManager : CBaseManage

@@ -1,7 +1,7 @@
 using Game;
 using Game.Connect;
 using Game.Const;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Type;
 using Game.Utility;
 using System;

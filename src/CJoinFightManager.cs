@@ -1,8 +1,8 @@
 using UnityEngine;
 using Game.Type;
-using WL;
+using static WL;
 using Game.Type.Role;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 
 public class CJoinFightManager : MonoBehaviour
 {

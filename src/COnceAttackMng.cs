@@ -6,7 +6,6 @@ using Game;
 using Game.Type;
 using Game.Data;
 using Game.Utility;
-using WLTool;
 
 /// <summary>
 /// 一招中執行的動作與攻擊判定管理

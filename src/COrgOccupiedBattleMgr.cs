@@ -3,9 +3,8 @@ using System;
 using System.Collections.Generic;
 using Game.Logic;
 using Game.Connect;
-using Game.Type.Item;
+using Game.Data;
 using Game.Type.Role;
-using Game.Type.Map;
 using Game.Utility;
 
 public class COrgOccupiedBattleMgr : CBaseManage

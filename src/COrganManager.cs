@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Game.Type;
 using Game.Type.Role;
-using Game.Type.Enum;
 using Game.Connect;
 using Game.Utility;
 using Game.Logic;

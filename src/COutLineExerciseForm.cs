@@ -2,13 +2,9 @@ using UnityEngine;
 using Game.Utility;
 using Game.Const;
 using Game.Download;
-using Game.UI;
-using Game.File;
 using Game.Type;
 using Game.Data;
-using Game.Operation;
 using Game.Logic;
-using WL_ActionDef;
 
   /// <summary>
   /// 离线挂机通知窗口

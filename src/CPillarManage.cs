@@ -1,11 +1,8 @@
 using System;
 using Game.Logic;
-using Game.Logic.UIHandle;
 using Game.Utility;
 using Game.Const;
 using UnityEngine;
-using DataWork;
-using P31;
 
 /// <summary>
 /// A single pillar slot on the grid. FurIdx_LB and FurIdx_RB being non-zero means furniture is

@@ -1,11 +1,9 @@
 using System;
 using Game.Logic;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Utility;
 using Game.Const;
 using UnityEngine;
-using DataWork;
-using P31;
 
 public class CPillarUtensil : TGdUtensil {
     private UIEventTrigger m_Event;

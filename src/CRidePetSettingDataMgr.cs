@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Game.Download;
 using Game.Type;
 using Game.Utility.Data;
-using WLTools.Logger.Helper;
 using Game.Utility;
 
 /// <summary>

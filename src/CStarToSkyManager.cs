@@ -1,4 +1,3 @@
-using Game.UI;
 using Game.Const;
 using Game.Type;
 using UnityEngine;

@@ -1,9 +1,8 @@
 using UnityEngine;
 using Game;
 using Game.Type.Thing;
-using Game.Type.Item;
 using Game.Data;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Connect;
 using Game.Utility;
 

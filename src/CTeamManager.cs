@@ -3,7 +3,7 @@ using Game.Connect;
 using Game.Type;
 using System.Collections.Generic;
 using Game.Type.Role;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Utility;
 
 public class CTeamManager : MonoBehaviour

@@ -5,7 +5,7 @@ using UnityEngine;
 using Game.Connect;
 using Game.Utility;
 using Game.Const;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Logic;
 using Game.Data;
 using Game.Type;

@@ -2,9 +2,9 @@ using UnityEngine;
 using System;
 using Game;
 using Game.Connect;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Utility;
-using Game.Logic.Flags;
+using static Game.Logic.Flags;
 using Game.Type;
 using Game.Type.Role;
 

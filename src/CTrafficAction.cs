@@ -3,7 +3,7 @@ using System;
 using Game.Type;
 using Game.Type.Role;
 using Game.Utility;
-using WL;
+using static WL;
 using Game.Data;
 using Game.Const;
 

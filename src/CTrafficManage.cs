@@ -5,7 +5,6 @@ using System.Linq;
 using Game.Type;
 using Game.Type.Role;
 using Game.Type.Thing;
-using Game.Type.Operation;
 using Game.Utility;
 using Game.Connect;
 using Game.Logic;

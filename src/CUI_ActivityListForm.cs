@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Type;
 using Game.Utility;
-using Game.Map;
 using UnityEngine;
 
 /// <summary>

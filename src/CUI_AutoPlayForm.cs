@@ -1,16 +1,13 @@
 using UnityEngine;
-using WL;
-using WL_GlobalDefine;
-using Game.Data.Manager;
-using Game.Logic.Flags;
+using static WL;
+using static Game.Logic.Flags;
 using Game.Utility;
 using System;
 using Game.Type;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Data;
 using Game.Connect;
-using Game.Data.DataMgrs;
-using WL_Utility;
+using static Game.Data.DataMgrs;
 
 public class CUI_AutoPlayForm : CBaseForm
 {

@@ -3,7 +3,6 @@ using System;
 using Game;
 using Game.Type;
 using Game.Utility;
-using Game.UI;
 using Game.Logic;
 using Game.Data;
 

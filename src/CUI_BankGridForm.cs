@@ -1,14 +1,12 @@
 using UnityEngine;
-using Game.Lobby;
 using Game;
 using Game.Connect;
 using Game.Type;
 using Game.Type.Thing;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Data;
 using Game.Logic;
 using System;
-using Game.Data.DataMgrs;
 
 public class CUI_BankGridForm : CUI_ItemGridForm
 {

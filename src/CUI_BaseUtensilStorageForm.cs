@@ -1,12 +1,9 @@
 using UnityEngine;
 using System;
 using Game.Utility;
-using Game.UI.Tween;
 using Game.Logic;
 using Game.Download;
-using Game.MainRole;
 using Game.Type;
-using Game.RadarMap;
 
 
 

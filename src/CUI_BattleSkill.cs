@@ -4,7 +4,6 @@ using Game.Data;
 using Game.Connect;
 using Game.Type;
 using Game.Utility;
-using UnityScreenDebugLog;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
 using Game.Utility;
-using QUARANIA;
 using Game.Type;
 using Game.Connect;
-using Game.Logic.NetPacketHandle;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 public class CUI_BlackBoard : CBaseForm
 {
     private const float C_FirstInfoYPos = 123.6f;

@@ -1,13 +1,10 @@
 using System.Net.Sockets;
-using Game.Data.DataMgrs;
-using Game.DataSave.PathUtil;
-using Game.Type.Map;
 using Game.Type.Role;
 using Game.Utility;
 using UnityEngine;
 using Game.Connect;
 using Game.Type;
-using WL;
+using static WL;
 using Game.Logic;
 
 /// <summary>

@@ -2,14 +2,12 @@ using Game.Type;
 using System;
 using Game.Type.Role;
 using UnityEngine;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using System.Net.Sockets;
-using Game.Type.Map;
-using Game.DataSave.PathUtil;
 using Game.Connect;
 using Game.Utility;
 using Game.Logic;
-using WL;
+using static WL;
 
 public class CUI_BookCaseStorageForm : CUI_BaseUtensilStorageForm {
     //Constructor

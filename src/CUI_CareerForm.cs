@@ -3,10 +3,7 @@ using Game.Type;
 using Game.Type.Role;
 using Game.Connect;
 using Game.Logic;
-using Game.Logic.Render;
-using WL;
-using UScreenDebugLog;
-using Game.Activity;
+using static WL;
 
 public class CUI_CareerForm : CBaseForm
 {

@@ -1,8 +1,6 @@
 using Game.Connect;
-using Game.Data.DataMgrs;
-using Game.Logic.UIHandle;
-using Game.Operate;
-using Game.UI;
+using static Game.Data.DataMgrs;
+using static Game.Logic.UIHandle;
 using Game.Utility;
 using UnityEngine;
 

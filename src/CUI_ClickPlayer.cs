@@ -6,7 +6,6 @@ using Game.Data;
 using Game.Logic;
 using Game.Type;
 using Game.Type.Role;
-using Game.vo;
 
 public class CUI_ClickPlayer : CBaseForm
 {

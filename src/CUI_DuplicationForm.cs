@@ -8,7 +8,6 @@ using Game.Data;
 using Game.Connect;
 using Game.Logic;
 using Game.Type;
-using Protocol;
 
 public class CUI_DuplicationForm : CBaseForm
 {

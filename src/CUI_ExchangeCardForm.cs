@@ -1,12 +1,10 @@
 using System;
 using UnityEngine;
 using Game.Utility;
-using Engine;
-using Engine.Utility;
 using Game;
 using Game.Connect;
-using Game.Data.DataMgrs;
-using Game.Logic.UIHandle;
+using static Game.Data.DataMgrs;
+using static Game.Logic.UIHandle;
 
 /// <summary>
 /// Exchange-card redemption form: shows the card's rewards four per page, takes one pick and a use

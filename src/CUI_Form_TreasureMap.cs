@@ -1,5 +1,4 @@
 using UnityEngine;
-using Config;
 using Game.Utility;
 using Game;
 

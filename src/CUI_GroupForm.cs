@@ -4,13 +4,13 @@ using UnityEngine;
 using Game;
 using Game.Const;
 using Game.Data;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Type;
 using Game.Type.Role;
 using Game.Connect;
 using Game.Utility;
 using Game.Logic;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 
 public class CUI_GroupForm : CBaseForm
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Game.Utility;
 using Game.Logic;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using System.Collections.Generic;
 using System;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using Game.UI;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Logic;
 
 /// <summary>

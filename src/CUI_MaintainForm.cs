@@ -1,5 +1,4 @@
 using System;
-using Game.UI;
 using Game.Logic;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using Game;
 using Game.Connect;
 
-using WL_Helps;
 
 public class CUI_MarryCardForm : CBaseForm
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Game.Logic;
-using BelteDorBank;
 
 /// <summary>
 /// 銀行分行的UI邏輯

@@ -5,7 +5,7 @@ using Game.Type.Role;
 using System;
 using Game.Data;
 using Game.Logic;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Type;
 
 public class CUI_OrgOccupiedBattleForm : CBaseForm

@@ -1,10 +1,8 @@
 using System;
-using Game.UI;
 using Game.Type;
 using Game.Connect;
 using UnityEngine;
 using Game.Data;
-using SystemN;
 
 /// <summary>
 /// Quest-token locker with 25 slots; store and take-out send message 62/52 per ticked slot.

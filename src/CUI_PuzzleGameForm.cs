@@ -5,7 +5,6 @@ using Game.Type;
 using Game.Connect;
 using Game.Logic;
 using Game.Data;
-using Game.Data.Mgrs;
 
 
 public class CUI_PuzzleGameForm : CBaseForm

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using Game.Type;
 using Game.Utility;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 
 public class CUI_RecommendGuildForm : CBaseForm
 {

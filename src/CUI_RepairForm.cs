@@ -1,11 +1,10 @@
 using UnityEngine;
 using Game.Connect;
 using Game.Data;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Utility;
 using Game.Type;
 using Game.Const;
-using Game.Manager;
 
 public class CUI_RepairForm : CBaseForm
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Game.Type;
 using Game.Utility;
 using Game.Data;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Connect;
 
 public class CUI_RepairVehicleForm : CBaseForm

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using Game.Utility;
 using Game.Type;
-using Game.UI;
-using Game.Data.DataMgrs;
 
 public class CUI_RouteHappyForm : CBaseForm
 {

@@ -1,8 +1,8 @@
 using Game.Connect;
 using Game.Data;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Logic;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Type;
 using Game.Utility;
 using UnityEngine;
@@ -27,7 +27,7 @@ public class CUI_SaleToNpcForm : CUI_ItemGridForm
     #endregion
 
     #region Properties
-    protected override Thing.CBaseThing[] FRefThingAry
+    protected override Game.Type.Thing.CBaseThing[] FRefThingAry
     {
         get
         {

@@ -5,7 +5,6 @@ using Game.Data;
 using Game.Type;
 using Game.Connect;
 using Game.Utility;
-using CMINIGAME;
 
 /// <summary>
 /// 彩钻拉霸机

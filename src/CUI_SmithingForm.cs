@@ -3,8 +3,6 @@ using Game.Type;
 using Game.Logic;
 using Game.Data;
 using Game.Utility;
-using P31RestKit;
-using Game.UI;
 
 /// <summary>
 /// 装备锻造

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Game.Utility.CustomStruct;
 using Game.Type;
 using Game.Type.Thing;
 

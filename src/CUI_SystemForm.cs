@@ -5,7 +5,6 @@ using UnityEngine;
 using Game.Data;
 using Game.Utility;
 using Game.Logic;
-using Game.Flags;
 using Game.Type;
 using Game.Connect;
 

@@ -2,14 +2,8 @@ using UnityEngine;
 using Game.Type;
 using Game.Utility;
 using Game.Data;
-using Game.Logic.Properties;
-using Game.Data.Table;
 using Game.Logic;
-using Game.Manager;
-using XmlConfig;
-using Game.Logic.UIHandle;
-using Game.Data.DataMgrs;
-using Game.Data.DataAgent;
+using static Game.Logic.UIHandle;
 using System;
 
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Game.Type.Role;
 using Game.Connect;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Utility;
 
 public class CUI_TrafficOrgForm : CBaseForm

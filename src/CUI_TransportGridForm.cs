@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using Game;
-using Game.UI;
 using Game.Type;
 using Game.Logic;
 using Game.Type.Thing;

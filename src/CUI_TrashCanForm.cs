@@ -2,7 +2,6 @@ using UnityEngine;
 using Game.Type;
 using Game.Data;
 using Game.Logic;
-using Game.Interface;
 using Game.Utility;
 using Game.Connect;
 using System;

@@ -3,7 +3,7 @@ using Game;
 using Game.Type;
 using Game.Type.Thing;
 using Game.Data;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Logic;
 using Game.Utility;
 using Game.Connect;

@@ -4,7 +4,7 @@ using Game.Type;
 using Game.Type.Role;
 using Game.Utility;
 using UnityEngine;
-using WL;
+using static WL;
 
 /// <summary>
 /// Marriage or divorce request screen showing the local player and the other player, and sending

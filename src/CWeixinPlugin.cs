@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.Runtime.InteropServices;
-using Net;
 
 
 public class CWeixinPlugin : MonoBehaviour

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using WL;
+using static WL;
 
 public class CoroutineManager : MonoBehaviour
 {

@@ -8,9 +8,10 @@ using Game.Type.Thing;
 using Game.Utility;
 using Game.Connect;
 using Game.Logic;
-using Game.Logic.Flags;
+using static Game.Logic.Flags;
 using Game.Const;
 using Game.Data;
+namespace Game.Data;
 
 public class Cplayer : CBasePlayer
 {

@@ -2,7 +2,6 @@ using Game.Logic;
 using Game.Type;
 using Game.Utility;
 using UnityEngine;
-using WL;
 
 public class CustomDragDropItem : UIDragDropItem
 {

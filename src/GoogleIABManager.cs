@@ -1,6 +1,5 @@
 using UnityEngine;
 using Prime31;
-using Net;
 
 
 public class GoogleIABManager : AbstractManager 

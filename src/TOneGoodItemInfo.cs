@@ -1,3 +1,4 @@
+namespace Game.Logic;
 /// <summary>
 /// X and Y are ushort, so a position cannot be negative; BaseOffSetY is an int and can be.
 /// </summary>

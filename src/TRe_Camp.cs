@@ -4,7 +4,7 @@ using Game.Type;
 using Game.Type.Role;
 using Game.Connect;
 using Game.Utility;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 
 public class TRe_Camp : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Game.Type;
 using Game.Download;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 
 #pragma warning disable 0429
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using Game.Logic.UILogic;
 using Game.Logic;
 using Game.Utility;
-using Game.UI.Tip;
 using Game.Data;
-using Base;
 using Game.Type;
 
 using Game.Connect;

@@ -3,13 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Game.Data.FbInstance;
 using Game.Utility;
 using UnityEngine;
 using Game.Utility.Data;
 using Game.Type;
 using Game.Logic;
-using Game.Type.Map;
 
 #endregion
 

@@ -6,8 +6,6 @@ using System.Runtime;
 using UnityEngine;
 using Game.Type;
 using Game.Download;
-using Game.Lan;
-using WLTools.Logger.Helper;
 
 namespace Game.Data
 {

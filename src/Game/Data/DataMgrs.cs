@@ -4,7 +4,7 @@ using System;
 using Game.Type;
 using Game.Utility;
 using Game.Utility.Data;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using System.IO;
 
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Game.Random;
 using Game.Utility;
 using Game.Utility.Data;
 using Game.Data;
@@ -8,8 +7,6 @@ using Game.Connect;
 using Game.Type;
 using Game.Type.Role;
 using Game.Type.Thing;
-using Game.Type.Interface;
-using Game.Global;
 using Game.Logic;
 
 namespace Game.Data

@@ -5,7 +5,6 @@ using System.Collections;
 using Game.Type;
 using Game.Utility;
 using Game.Data;
-using Game.Config;
 using UnityEngine;
 namespace Game.Download
 {

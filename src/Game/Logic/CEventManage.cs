@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Game.Data;
-using Game.Net;
 using Game.Type;
 using Game.Type.Events;
 using Game.Utility;
@@ -11,10 +10,7 @@ using Game.Type.Role;
 using Game.Connect;
 using Game.Logic;
 using Game.Utility.Data;
-using Game.Utility.Game;
-using Game.MsgID;
 
-using Logic;
 
 namespace Game.Logic
 {

@@ -1,7 +1,6 @@
 namespace Game.Logic
 {
     using Game.Data;
-    using Game.Script;
     using UnityEngine;
 
     /// <summary>

@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WL;
-using WL.COA_PACKET;
 using Game.Connect;
 using Game.Data;
-using Definition;
-using NullPlayer;
-using P31RestKit;
 using Game.Type;
 
 namespace Game.Logic

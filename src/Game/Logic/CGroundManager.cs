@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DataCenter;
 using Game.Data;
 using Game.Logic;
 using Game.Type;
-using Game.UI;
 using Game.Utility;
 
 namespace Game.Logic

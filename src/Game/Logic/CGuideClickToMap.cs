@@ -6,13 +6,7 @@ using Game.Type;
 using Game.Const;
 using Game.Data;
 using Game.Utility;
-using Game.Logic.Procedure;
-using Game.Logic.UI;
-using Game.Asset;
 using Game.Logic;
-using PrisaVio_DLL.UpdateMgr;
-using Game.Logic.ServerStateMgr;
-using Game.Net.RequestMgr;
 
 namespace Game.Logic
 {

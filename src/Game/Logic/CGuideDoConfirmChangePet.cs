@@ -1,16 +1,8 @@
 using System;
 using UnityEngine;
 
-using Game.Asset;
 using Game.Const;
 using Game.Data;
-using DataConst;
-using Game.Logic.UI;
-using Game.Logic.Procedure;
-using Game.Net.Proxy;
-using Game.Net.RequestMgr;
-using Game.Net.ServerRes;
-using Game.Net.ServerReq;
 using Game.Type;
 using Game.Utility;
 

@@ -3,12 +3,9 @@ using System;
 using System.Collections.Generic;
 
 using Game.Data;
-using Game.Net.ServerRes;
 using Game.Type;
 using Game.Type.Role;
 using Game.Utility;
-using Game.Logic.Procedure;
-using Game.Logic.UI;
 using Game.Const;
 
 namespace Game.Logic

@@ -1,6 +1,4 @@
 using UnityEngine;
-using NullPlayer;
-using WL_ClientLog;
 
 namespace Game.Logic
 {

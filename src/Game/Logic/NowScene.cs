@@ -4,7 +4,7 @@ using System.Linq;
 using Game.Type.Role;
 using UnityEngine;
 using Game.Utility;
-using Game.Data.DataMgrs;
+using DataMgrs = Game.Data.DataMgrs;
 using Game.Connect;
 using Game.Type;
 

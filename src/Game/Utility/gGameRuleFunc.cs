@@ -5,7 +5,7 @@ using Game.Type.Role;
 using Game.Type.Thing;
 using Game.Data;
 using Game.Const;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 
 using gF = Game.Utility.gGameRuleFunc;
 

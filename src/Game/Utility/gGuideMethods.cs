@@ -6,7 +6,7 @@ namespace Game.Utility
     using Game.Data;
     using Game.Logic;
     using UnityEngine;
-    using Game.Logic.UIHandle;
+    using static Game.Logic.UIHandle;
 
     public static class gGuideMethods
     {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using Game.Const;
 using Game.Download;
-using Game.UI;
-using Game.File;
-using WL_ActionDef;
 
 using UnityEngine;
 using Game.Utility;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Game.Const;
-using Game.Logic.UIHandle;
+using static Game.Logic.UIHandle;
 using Game.Data;
 using Game.Logic;
 using Game.Type;

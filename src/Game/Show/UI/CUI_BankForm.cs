@@ -1,10 +1,9 @@
 namespace Game.Show.UI
 {
     using Game.Connect;
-    using Game.Data.DataMgrs;
+    using DataMgrs = Game.Data.DataMgrs;
     using Game.Logic;
     using Game.Type;
-    using Game.UI;
     using Game.Utility;
     using System;
     using UnityEngine;

@@ -3,12 +3,10 @@ using Game.Logic;
 using Game.Connect;
 using UnityEngine;
 using Game.Data;
-using Game.Data.DataMgrs;
+using static Game.Data.DataMgrs;
 using Game.Type;
 using Game.Type.Thing;
 using Game.Utility;
-using Game.Data.Commands;
-using Game.Data.Objs;
 
 namespace Game.Show.UI
 {

@@ -6,7 +6,6 @@ using Game.Type;
 
 using Game.Show.UI;
 using Game.Data;
-using Game.Data.DataMgrs;
 using Game.Utility;
 
 namespace Game.Show.UI

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Game;
-using Game.UI;
 using Game.Type;
 using Game.Connect;
 using Game.Type.Thing;

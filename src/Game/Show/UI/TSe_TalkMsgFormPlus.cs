@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WL;
+using static WL;
 using Game.Logic;
-using WL_Utility;
 using Game.Download;
 using Game.Type;
 using Game.Type.Role;
 using Game.Utility;
-using NGUIPatch;
 
 namespace Game.Show.UI {
 	/// <summary>

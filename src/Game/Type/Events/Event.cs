@@ -1,4 +1,3 @@
-using PEPUtility;
 using System;
 using UnityEngine;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Game.Connect;
 using Game.Data;
-using Game.Info;
 using Game.Logic;
-using Game.Zenvalor.NFun;
 using Game.Utility;
 using UnityEngine;
 namespace Game.Type.Role

@@ -1,7 +1,6 @@
 namespace Game.Type.Thing
 {
     using UnityEngine;
-    using PelleVel.GameEngine.Utils;
 
     public abstract class CBaseThing : CBaseClientObj
     {

@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Game.Type;
+using Game.Type.Role;
+using Game.Connect;
+
+/// <summary>
+/// 戰鬥管理: 戰場上 4x4 格 (Col, Row) 的參戰者資料, 戰鬥形式, 倒數時間,
+/// 以及送出攻擊, 使用道具, 逃跑等指令.
+/// </summary>
+public class CFightManager : MonoBehaviour
+{
+    /// <summary>戰場格數 (Col, Row 各 0 ~ 3)</summary>
+    public const int C_FightGridSize = 4;
+
+    #region 戰鬥指令的子類型 (主類型為 COb.CLIENT_PACKAGE.CS_FIGHTING)
+    public const byte C_FightKind_Attack = 1;
+    public const byte C_FightKind_UseItem = 2;
+    public const byte C_FightKind_Flee = 4;
+    public const byte C_FightKind_ChooseOver = 5;
+    public const byte C_FightKind_RefreshEquip = 6;
+    #endregion
+
+    /// <summary>主角的戰爭形式 (War_None 表示不在戰鬥中)</summary>
+    public static E_WarType PlayerWarType = E_WarType.War_None;
+    /// <summary>戰鬥的服務端形式 (世界PK, 協力戰 ...)</summary>
+    public static E_FWSType FFWarType;
+    /// <summary>上一場戰鬥的結果 (劇本回報伺服器用)</summary>
+    public static byte FightResult;
+
+    private readonly COneFighterInfo[,] m_aryFighter = new COneFighterInfo[C_FightGridSize, C_FightGridSize];
+    /// <summary>各寵物 (NPC ID) 記住的 1 ~ 3 號技能</summary>
+    private readonly Dictionary<ushort, ushort[]> m_tFNpcMemSkill = new Dictionary<ushort, ushort[]>();
+    /// <summary>主角記住的 1 ~ 3 號技能</summary>
+    private readonly ushort[] m_aryMemSkill = new ushort[4];
+    /// <summary>各格預設 (自動) 使用的技能</summary>
+    private readonly ushort[,] m_aryAutoSkill = new ushort[C_FightGridSize, C_FightGridSize];
+    /// <summary>各格寵物的武器</summary>
+    private readonly ushort[,] m_aryFNpcWeapon = new ushort[C_FightGridSize, C_FightGridSize];
+
+    private float m_fCountDownEnd;
+    private int m_iSkillCount;
+
+    /// <summary>本回合剩餘的選擇秒數</summary>
+    public int CountDownTime
+    {
+        get { return Mathf.Max(0, Mathf.CeilToInt(m_fCountDownEnd - Time.time)); }
+    }
+
+    /// <summary>戰場背景的場景號</summary>
+    public ushort CurrentSceneID { get; private set; }
+
+    /// <summary>已收到戰鬥結果 (等待演出結束)</summary>
+    public bool IsRevFightResult;
+
+    /// <summary>本回合已演完的技能數</summary>
+    public int SkillCount { get { return m_iSkillCount; } }
+
+    #region 戰場資料
+
+    static bool InGrid(int iCol, int iRow)
+    {
+        return iCol >= 0 && iCol < C_FightGridSize && iRow >= 0 && iRow < C_FightGridSize;
+    }
+
+    /// <summary>
+    /// 開始一場戰鬥: 記下形式, 背景場景與回合秒數
+    /// </summary>
+    public void StartFight(E_WarType eWarType, E_FWSType eFWSType, ushort wSceneID, int iChooseSecs)
+    {
+        PlayerWarType = eWarType;
+        FFWarType = eFWSType;
+        CurrentSceneID = wSceneID;
+        IsRevFightResult = false;
+        StartRound(iChooseSecs);
+    }
+
+    /// <summary>
+    /// 新回合: 重新倒數
+    /// </summary>
+    public void StartRound(int iChooseSecs)
+    {
+        m_fCountDownEnd = Time.time + iChooseSecs;
+        m_iSkillCount = 0;
+    }
+
+    /// <summary>
+    /// 放入 (或以 null 清除) 一格的參戰者
+    /// </summary>
+    public void SetFighter(byte byCol, byte byRow, COneFighterInfo cInfo)
+    {
+        if (!InGrid(byCol, byRow))
+        {
+            return;
+        }
+        ClearOneFighter(byCol, byRow);
+        if (cInfo != null)
+        {
+            cInfo.Col = byCol;
+            cInfo.Row = byRow;
+        }
+        m_aryFighter[byCol, byRow] = cInfo;
+    }
+
+    public COneFighterInfo GetFighterInfo(byte byCol, byte byRow)
+    {
+        return InGrid(byCol, byRow) ? m_aryFighter[byCol, byRow] : null;
+    }
+
+    /// <summary>
+    /// 玩家 (或其替身) 的參戰資料
+    /// </summary>
+    public COneFighterInfo GetPlayerFighterInfo(int iPID)
+    {
+        foreach (COneFighterInfo cInfo in m_aryFighter)
+        {
+            if (cInfo != null && cInfo.PID == iPID
+                && (cInfo.HumanKind == E_HumKind.Player || cInfo.HumanKind == E_HumKind.Players))
+            {
+                return cInfo;
+            }
+        }
+        return null;
+    }
+
+    public E_HumKind GetFighterHumKind(byte byCol, byte byRow)
+    {
+        COneFighterInfo cInfo = GetFighterInfo(byCol, byRow);
+        return cInfo != null ? cInfo.HumanKind : E_HumKind.None;
+    }
+
+    public void ClearOneFighter(byte byCol, byte byRow)
+    {
+        if (!InGrid(byCol, byRow))
+        {
+            return;
+        }
+        if (m_aryFighter[byCol, byRow] != null)
+        {
+            Game.Utility.g_Func.DestroyAndGC(m_aryFighter[byCol, byRow]);
+            m_aryFighter[byCol, byRow] = null;
+        }
+        m_aryAutoSkill[byCol, byRow] = 0;
+        m_aryFNpcWeapon[byCol, byRow] = 0;
+    }
+
+    public int GetFighterAttr(byte byCol, byte byRow, E_AttrKind eKind)
+    {
+        COneFighterInfo cInfo = GetFighterInfo(byCol, byRow);
+        if (cInfo == null)
+        {
+            return 0;
+        }
+        switch (eKind)
+        {
+            case E_AttrKind.Hp: return cInfo.HP;
+            case E_AttrKind.MaxHp: return cInfo.MaxHP;
+            case E_AttrKind.Sp: return cInfo.SP;
+            case E_AttrKind.MaxSp: return cInfo.MaxSP;
+            case E_AttrKind.Lv: return cInfo.LV;
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// 設定參戰者屬性. iValue 為新值, iChange 為本次變化量 (顯示用).
+    /// </summary>
+    public void SetFighterAttr(byte byCol, byte byRow, E_AttrKind eKind, int iValue, int iChange = 0)
+    {
+        COneFighterInfo cInfo = GetFighterInfo(byCol, byRow);
+        if (cInfo == null)
+        {
+            return;
+        }
+        switch (eKind)
+        {
+            case E_AttrKind.Hp: cInfo.SetHP(iValue); break;
+            case E_AttrKind.MaxHp: cInfo.SetMaxHP(iValue); break;
+            case E_AttrKind.Sp: cInfo.SetSP((ushort)Mathf.Clamp(iValue, 0, ushort.MaxValue)); break;
+            case E_AttrKind.MaxSp: cInfo.SetMaxSP(iValue); break;
+            case E_AttrKind.Lv: cInfo.LV = (byte)Mathf.Clamp(iValue, 0, byte.MaxValue); break;
+        }
+    }
+
+    public ushort GetAutoSkill(byte byCol, byte byRow)
+    {
+        return InGrid(byCol, byRow) ? m_aryAutoSkill[byCol, byRow] : (ushort)0;
+    }
+
+    public void SetAutoSkill(byte byCol, byte byRow, ushort wSkillID)
+    {
+        if (InGrid(byCol, byRow))
+        {
+            m_aryAutoSkill[byCol, byRow] = wSkillID;
+        }
+    }
+
+    public ushort GetFNPCFighterWeapon(byte byCol, byte byRow)
+    {
+        return InGrid(byCol, byRow) ? m_aryFNpcWeapon[byCol, byRow] : (ushort)0;
+    }
+
+    public void SetFNPCFighterWeapon(byte byCol, byte byRow, ushort wItemID)
+    {
+        if (InGrid(byCol, byRow))
+        {
+            m_aryFNpcWeapon[byCol, byRow] = wItemID;
+        }
+    }
+
+    /// <summary>主角記住的第 iIdx (1 ~ 3) 個技能</summary>
+    public ushort GetMemSkill(int iIdx)
+    {
+        return (iIdx > 0 && iIdx < m_aryMemSkill.Length) ? m_aryMemSkill[iIdx] : (ushort)0;
+    }
+
+    public void SetMemSkill(int iIdx, ushort wSkillID)
+    {
+        if (iIdx > 0 && iIdx < m_aryMemSkill.Length)
+        {
+            m_aryMemSkill[iIdx] = wSkillID;
+        }
+    }
+
+    /// <summary>寵物記住的第 iIdx (1 ~ 3) 個技能</summary>
+    public ushort GetFNPCMemSkill(ushort wNpcID, int iIdx)
+    {
+        ushort[] arySkill;
+        if (iIdx > 0 && iIdx < 4 && m_tFNpcMemSkill.TryGetValue(wNpcID, out arySkill))
+        {
+            return arySkill[iIdx];
+        }
+        return 0;
+    }
+
+    public void SetFNPCMemSkill(ushort wNpcID, int iIdx, ushort wSkillID)
+    {
+        if (iIdx <= 0 || iIdx >= 4)
+        {
+            return;
+        }
+        ushort[] arySkill;
+        if (!m_tFNpcMemSkill.TryGetValue(wNpcID, out arySkill))
+        {
+            arySkill = new ushort[4];
+            m_tFNpcMemSkill.Add(wNpcID, arySkill);
+        }
+        arySkill[iIdx] = wSkillID;
+    }
+
+    /// <summary>
+    /// 戰鬥介面開啟時: 把戰場上的替身 NPC 登記到人物管理, 讓名稱與頭像查得到
+    /// </summary>
+    public void SetFightNPC()
+    {
+        if (WL.GameManager == null || WL.GameManager.HumManage == null)
+        {
+            return;
+        }
+        WL.GameManager.HumManage.ClearFightNPC();
+        foreach (COneFighterInfo cInfo in m_aryFighter)
+        {
+            if (cInfo == null || cInfo.HumanKind != E_HumKind.Players)
+            {
+                continue;
+            }
+            if (WL.GameManager.HumManage.FindPlayer(cInfo.PID) != null)
+            {
+                continue;
+            }
+            COtherPlayer cNpc = ScriptableObject.CreateInstance<COtherPlayer>();
+            cNpc.ID = cInfo.PID;
+            cNpc.Lv = cInfo.LV;
+            cNpc.MaxHp = cInfo.MaxHP;
+            cNpc.Hp = cInfo.HP;
+            cNpc.Job = cInfo.Job;
+            cNpc.Degree = cInfo.Degree;
+            WL.GameManager.HumManage.SetFightNPC(cInfo.PID, cNpc);
+        }
+    }
+
+    #endregion
+
+    #region 回合流程
+
+    public void AddSkillCount()
+    {
+        m_iSkillCount++;
+    }
+
+    public void RevSkillEnd()
+    {
+        if (m_iSkillCount > 0)
+        {
+            m_iSkillCount--;
+        }
+    }
+
+    /// <summary>
+    /// 所有參戰者都選完了: 通知伺服器並停止倒數
+    /// </summary>
+    public void ChooseOver()
+    {
+        m_fCountDownEnd = 0;
+        Send(C_FightKind_ChooseOver, string.Empty);
+    }
+
+    #endregion
+
+    #region 送出
+
+    void Send(byte byKind, string strData)
+    {
+        if (WL.GameManager != null && WL.GameManager.FConnect != null)
+        {
+            WL.GameManager.FConnect.SedMessage((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, byKind, strData);
+        }
+    }
+
+    public void SendAttack(byte byCol, byte byRow, int iTargetCol, int iTargetRow, int iSkillID)
+    {
+        Send(C_FightKind_Attack,
+            CBaseConnect.ByteToChar(byCol) + CBaseConnect.ByteToChar(byRow) +
+            CBaseConnect.ByteToChar((byte)iTargetCol) + CBaseConnect.ByteToChar((byte)iTargetRow) +
+            CBaseConnect.WordToChar((ushort)iSkillID));
+    }
+
+    public void SendUseItem(byte byCol, byte byRow, byte byTargetCol, byte byTargetRow, int iItemIdx, int iItemID, byte bySource)
+    {
+        Send(C_FightKind_UseItem,
+            CBaseConnect.ByteToChar(byCol) + CBaseConnect.ByteToChar(byRow) +
+            CBaseConnect.ByteToChar(byTargetCol) + CBaseConnect.ByteToChar(byTargetRow) +
+            CBaseConnect.ByteToChar((byte)iItemIdx) + CBaseConnect.WordToChar((ushort)iItemID) +
+            CBaseConnect.ByteToChar(bySource));
+    }
+
+    public void SendFightFlee()
+    {
+        Send(C_FightKind_Flee, string.Empty);
+    }
+
+    /// <summary>
+    /// 戰鬥中換裝: 請伺服器更新該角色 (主角或寵物) 的戰鬥屬性
+    /// </summary>
+    public void RefreshEquip(int iID)
+    {
+        if (PlayerWarType == E_WarType.War_None)
+        {
+            return;
+        }
+        Send(C_FightKind_RefreshEquip, CBaseConnect.IntToChar(iID));
+    }
+
+    #endregion
+
+    /// <summary>
+    /// 登出: 清空戰場
+    /// </summary>
+    public void LogOutClear()
+    {
+        for (byte c = 0; c < C_FightGridSize; c++)
+        {
+            for (byte r = 0; r < C_FightGridSize; r++)
+            {
+                ClearOneFighter(c, r);
+            }
+        }
+        m_tFNpcMemSkill.Clear();
+        Array.Clear(m_aryMemSkill, 0, m_aryMemSkill.Length);
+        PlayerWarType = E_WarType.War_None;
+        FightResult = 0;
+        IsRevFightResult = false;
+        CurrentSceneID = 0;
+        m_fCountDownEnd = 0;
+        m_iSkillCount = 0;
+    }
+
+    void OnDestroy()
+    {
+        LogOutClear();
+    }
+}
