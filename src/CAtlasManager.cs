@@ -81,7 +81,7 @@ public class CAtlasManager : MonoBehaviour
     /// Resources are tried first, then the downloaded streams. The result is null when neither has
     /// a UIAtlas under that name, and no download is requested here; each caller decides that.
     /// </summary>
-    public static UIAtlas CommLoadAtlas(string FolderName, string FmtStr, object var1, object var2 = null)
+    public static UIAtlas CommLoadAtlas(string FolderName, string FmtStr, object var1 = null, object var2 = null)
     {
         UIAtlas atlas = null;
         // var2 may be null. Format strings that use only {0}, or no placeholder, ignore the extra
@@ -462,7 +462,7 @@ public class CAtlasManager : MonoBehaviour
         {
             // A miss requests the download and returns null; callers must ask again after the
             // download finishes.
-            WL.CallDownload(string.Format(C_MapAtlasLoadFmt, iNumber, xy), C_MapFolderName, E_DownloadType.MapTexture);
+            WL.CallDownload(string.Format(C_MapAtlasLoadFmt, iNumber, xy), C_MapFolderName, (int)E_PrefabUseType.MapAtlas);
         }
         return atlas;
     } // End of GetAtlas_Map
@@ -508,7 +508,7 @@ public class CAtlasManager : MonoBehaviour
         }
         else
         {
-            WL.CallDownload(string.Format(C_MapAtlasLoadFmt, iNumber, xy), C_MapFolderName, E_DownloadType.MapForMovieTexture);
+            WL.CallDownload(string.Format(C_MapAtlasLoadFmt, iNumber, xy), C_MapFolderName, (int)E_PrefabUseType.MovieMap);
         }
         return atlas;
     }
@@ -540,7 +540,7 @@ public class CAtlasManager : MonoBehaviour
         }
         else
         {
-            WL.CallDownload("Atlas_" + sLightName, "Lights/", E_DownloadType.Light);
+            WL.CallDownload("Atlas_" + sLightName, "Lights/", (int)E_PrefabUseType.SceneLight);
         }
         return atlas;
     }
@@ -564,7 +564,7 @@ public class CAtlasManager : MonoBehaviour
           }
           else
           {
-              WL.CallDownload("Atlas_" + sLightName, "Lights/", E_DownloadType.TitleLible);
+              WL.CallDownload("Atlas_" + sLightName, "Lights/", (int)E_PrefabUseType.PlayerTitle);
           }
           return atlas;
     }
@@ -594,7 +594,7 @@ public class CAtlasManager : MonoBehaviour
         // waiting list, so repeated calls never download the same atlas twice.
         if (m_NeedGetAtlasSprite.ContainsKey(sItemName) == false)
         {
-            WL.CallDownload(sItemName, "Item/", E_DownloadType.Item);
+            WL.CallDownload(sItemName, "Item/", (int)E_PrefabUseType.ItemAtlas);
             m_NeedGetAtlasSprite.Add(sItemName, new List<UISprite>());
         }
 

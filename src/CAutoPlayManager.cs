@@ -79,7 +79,7 @@ public class CAutoPlayManager : CBaseManage
     private bool m_bIsWorking = false;
     private bool m_bIsSendEat = false;
     private bool m_bBaseAutoLogin = false;
-    private bool[] m_bBaseAutoFlag = new bool[(int)Game.Type.E_AutoFlags.Max];
+    private bool[] m_bBaseAutoFlag = new bool[(int)Game.Type.E_AutoFlags.Max + 1];
     private int m_iEatGridStart = 1;
     private int m_iEatGridEnd = 50;
     private byte[] m_byCheckPercentAry = new Byte[] { 0, 50, 50, 50, 50 };
@@ -101,7 +101,7 @@ public class CAutoPlayManager : CBaseManage
     public const string C_SaveSplit = ",";
     private string FMySaveStr = string.Empty;
 
-    private int[] m_iPercentToValueAry = new int[(int)Game.Type.E_StateCheckKind.Max];
+    private int[] m_iPercentToValueAry = new int[(int)Game.Type.E_StateCheckKind.Max + 1];
 
     private bool m_bIsHandleThrow = false;
 
@@ -185,8 +185,8 @@ public class CAutoPlayManager : CBaseManage
     }
     public bool IsAutoEat
     {
-        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.Eat]; }
-        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.Eat] = value; }
+        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.EndFightEat]; }
+        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.EndFightEat] = value; }
     }
     /// <summary>
     /// Clamped to 1..cthingMax. EatIdxEnd is not clamped here; ReadFromSave checks it.
@@ -263,14 +263,14 @@ public class CAutoPlayManager : CBaseManage
     }
     public bool IsNoFoodLeave
     {
-        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.AutoBack]; }
-        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.AutoBack] = value; }
+        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.NoneFoodLeave]; }
+        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.NoneFoodLeave] = value; }
     }
 
     public bool IsCheckDie_Player
     {
-        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.CheckPlayerDie]; }
-        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.CheckPlayerDie] = value; }
+        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.PlayerDieLimit]; }
+        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.PlayerDieLimit] = value; }
     }
     public int MaxPlayerDie
     {
@@ -279,8 +279,8 @@ public class CAutoPlayManager : CBaseManage
     }
     public bool IsCheckDie_FNpc
     {
-        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.CheckFNpcDie]; }
-        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.CheckFNpcDie] = value; }
+        get { return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.FNpcDieLimit]; }
+        set { m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.FNpcDieLimit] = value; }
     }
 
     public int MaxFNpcDie
@@ -292,11 +292,11 @@ public class CAutoPlayManager : CBaseManage
     {
         get
         {
-            return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.RemoveBrokenEquip];
+            return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.RemBrokenEquip];
         }
         set
         {
-            m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.RemoveBrokenEquip] = value;
+            m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.RemBrokenEquip] = value;
         }
     }
     public bool FisSendAutoGoBack
@@ -309,11 +309,11 @@ public class CAutoPlayManager : CBaseManage
     {
         get
         {
-            return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.Repair];
+            return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.AutoRepair];
         }
         set
         {
-            m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.Repair] = value;
+            m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.AutoRepair] = value;
         }
     }
 
@@ -321,11 +321,11 @@ public class CAutoPlayManager : CBaseManage
     {
         get
         {
-            return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.Throw];
+            return m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.AutoThrow];
         }
         set
         {
-            m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.Throw] = value;
+            m_bBaseAutoFlag[(int)Game.Type.E_AutoFlags.AutoThrow] = value;
         }
     }
     public bool mbIsRelogin
@@ -490,7 +490,7 @@ public class CAutoPlayManager : CBaseManage
         if (objPl == null)
             return;
 
-        if (objPl.TeamStatus != Game.Type.Role.E_TeamStatus.Alone)
+        if (objPl.TeamStatus != Game.Type.Role.E_TeamStatus.None)
         {// 自动离队
             string strPack = CBaseConnect.IntToChar(objPl.Team.LeaderID);
             WL.GameManager.FConnect.SedMessage((byte)13, (byte)4, strPack);
@@ -789,8 +789,8 @@ public class CAutoPlayManager : CBaseManage
         }
     }
     /// <summary>
-    /// Layout, each item followed by C_SaveSplit: version, flags Base+1..Max-1, eat start, eat end,
-    /// percents Eat..Max-1, no-food flag, player die limit, follower die limit, advanced settings
+    /// Layout, each item followed by C_SaveSplit: version, flags None+1..Max, eat start, eat end,
+    /// percents Eat..Max, no-food flag, player die limit, follower die limit, advanced settings
     /// 1..C_AdvSettingInfoNum, repair tools 1..C_AdvSettingInfoNum, throw IDs Quest1..Quest5.
     /// ReadFromSave and TransOldSaveToNew must read in this exact order.
     /// </summary>
@@ -801,7 +801,7 @@ public class CAutoPlayManager : CBaseManage
             FMySaveStr = string.Empty;
             FMySaveStr += C_SaveVer.ToString() + C_SaveSplit;
 
-            for (int i = (int)Game.Type.E_AutoFlags.Base + 1; i < (int)Game.Type.E_AutoFlags.Max; ++i)
+            for (int i = (int)Game.Type.E_AutoFlags.None + 1; i <= (int)Game.Type.E_AutoFlags.Max; ++i)
             {
                 FMySaveStr += m_bBaseAutoFlag[i].ToString() + C_SaveSplit;
             }
@@ -809,7 +809,7 @@ public class CAutoPlayManager : CBaseManage
             FMySaveStr += EatIdxStart.ToString() + C_SaveSplit;
             FMySaveStr += EatIdxEnd.ToString() + C_SaveSplit;
 
-            for (int i = (int)Game.Type.E_StateCheckKind.Eat; i < (int)Game.Type.E_StateCheckKind.Max; ++i)
+            for (int i = (int)Game.Type.E_StateCheckKind.Eat; i <= (int)Game.Type.E_StateCheckKind.Max; ++i)
             {
                 FMySaveStr += m_byCheckPercentAry[i].ToString() + C_SaveSplit;
             }
@@ -866,7 +866,7 @@ public class CAutoPlayManager : CBaseManage
 				TransOldSaveToNew(strWork);
 
 			}else{
-				for (int i=(int)Game.Type.E_AutoFlags.Base + 1; i<(int)Game.Type.E_AutoFlags.Max; ++i)
+				for (int i=(int)Game.Type.E_AutoFlags.None + 1; i<=(int)Game.Type.E_AutoFlags.Max; ++i)
 				{
 					m_bBaseAutoFlag[i] = (Boolean)GetStrToVal<Boolean>(ref strWork);
 				}
@@ -880,7 +880,7 @@ public class CAutoPlayManager : CBaseManage
 				if(EatIdxEnd <= 0 || EatIdxEnd > WLConst.cthingMax)
 					EatIdxEnd = WLConst.cthingMax;
 
-				for (int i = (int)Game.Type.E_StateCheckKind.Eat; i < (int)Game.Type.E_StateCheckKind.Max; ++i) {
+				for (int i = (int)Game.Type.E_StateCheckKind.Eat; i <= (int)Game.Type.E_StateCheckKind.Max; ++i) {
 					m_byCheckPercentAry[i] = (Byte)GetStrToVal<Byte>(ref strWork);
 				}
 
@@ -918,7 +918,7 @@ public class CAutoPlayManager : CBaseManage
 	/// keep the false that Reset gave them.
 	/// </summary>
 	private void TransOldSaveToNew(string strWork){
-		for (int i = (int)Game.Type.E_AutoFlags.Base + 1; i < (int)Game.Type.E_AutoFlags.Max - 2; ++i) {
+		for (int i = (int)Game.Type.E_AutoFlags.None + 1; i <= (int)Game.Type.E_AutoFlags.Max - 2; ++i) {
 			m_bBaseAutoFlag[i] = (Boolean)GetStrToVal<Boolean>(ref strWork);
 		}
 		
@@ -929,7 +929,7 @@ public class CAutoPlayManager : CBaseManage
 		if(EatIdxEnd <= 0 || EatIdxEnd > WLConst.cthingMax)
 			EatIdxEnd = WLConst.cthingMax;
 		
-		for (int i = (int)Game.Type.E_StateCheckKind.Eat; i < (int)Game.Type.E_StateCheckKind.Max; ++i) {
+		for (int i = (int)Game.Type.E_StateCheckKind.Eat; i <= (int)Game.Type.E_StateCheckKind.Max; ++i) {
 			m_byCheckPercentAry[i] = (Byte)GetStrToVal<Byte>(ref strWork);
 		}
 		
@@ -983,12 +983,12 @@ public class CAutoPlayManager : CBaseManage
         ReadFromSave(string.Format(C_SaveKeyFmt, plr.ID));
     }
     /// <summary>
-    /// Walk and Relogin need side effects before the flag is stored. Base is not a real setting and
+    /// Walk and Relogin need side effects before the flag is stored. None is not a real setting and
     /// is ignored.
     /// </summary>
     public void ModifyCheckFlag(E_AutoFlags eKind, bool bCheck)
     {
-        if (eKind == E_AutoFlags.Base)
+        if (eKind == E_AutoFlags.None)
             return;
 
         //将自动寻路和自动遇敌跳出指定组件，做特殊处理
@@ -1118,7 +1118,7 @@ public class CAutoPlayManager : CBaseManage
         IsWorking = false;
 		FCurrSaveVer = 0;
 
-        for (int i = (int)E_AutoFlags.Base + 1; i < (int)E_AutoFlags.Max; ++i)
+        for (int i = (int)E_AutoFlags.None + 1; i <= (int)E_AutoFlags.Max; ++i)
         {
             m_bBaseAutoFlag[i] = false;
         }
@@ -1126,7 +1126,7 @@ public class CAutoPlayManager : CBaseManage
         EatIdxStart = 1;
         EatIdxEnd = WLConst.cthingMax;
 
-        for (int i = (int)E_StateCheckKind.Eat; i < (int)E_StateCheckKind.Max; ++i)
+        for (int i = (int)E_StateCheckKind.Eat; i <= (int)E_StateCheckKind.Max; ++i)
         {
             m_byCheckPercentAry[i] = 50;
         }

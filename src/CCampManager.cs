@@ -268,10 +268,10 @@ public class CCampManager : MonoBehaviour
         //int		aMapY
         //byte		Kind
         //byte		aKind
-        int i_MasterID = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+        int i_MasterID = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
         ushort i_BelID = (ushort)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eWord, ref iPos);
-        int i_MapX = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
-        int i_MapY = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+        int i_MapX = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+        int i_MapY = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
         byte Kind = (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos);
         byte aKind = (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos);
         ushort i_Idx = AddCamp(i_MasterID,
@@ -309,10 +309,10 @@ public class CCampManager : MonoBehaviour
         byte Kind = 0, aKind = 0;
         for (int i = 1; i <= iCampCount; i++)
         {
-            i_MasterID = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+            i_MasterID = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
             i_BelID = (ushort)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eWord, ref iPos);
-            i_MapX = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
-            i_MapY = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+            i_MapX = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+            i_MapY = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
             Kind = (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos);
             aKind = (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos);
             // Records go into slots 1..n in order; more than 300 would overrun the array.
@@ -323,7 +323,7 @@ public class CCampManager : MonoBehaviour
     //收到帐篷收回
     public void RevPlayersCloseCamp(string Data, ref int iPos)
     {
-        int i_MasterID = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+        int i_MasterID = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
         if (i_MasterID != WL.InGamePlayer.ID)
         {
             // Only the first tent of that owner is removed.
@@ -358,7 +358,7 @@ public class CCampManager : MonoBehaviour
     //收到帐篷更改材质
     public void RevChangCamp(string Data, ref int iPos)
     {
-        int Masid = CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
+        int Masid = (int)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eInt, ref iPos);
         byte Kind = (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos);
         byte aKind = (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos);
         int i;
@@ -477,7 +477,7 @@ public class CCampManager : MonoBehaviour
         }
 
         //缩放倍率相关修改
-        byte i_OptionValue = Flags.Systems.GetSwitchFlagStatus(E_SwitchFlagType.MiniMapStatus);
+        byte i_OptionValue = Flags.Systems.GetSwitchFlagStatus((int)EFlags.MiniMapStatus);
         // Setting 1 shows full size; any other value shrinks to 0.3.
         if (i_OptionValue == 1)
         {

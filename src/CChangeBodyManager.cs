@@ -549,7 +549,7 @@ public class CChangeBodyManager : MonoBehaviour
 
         // Both item checks return without any message of their own. The slot must be unlocked and
         // idle before it is remembered.
-        if (WL.GameManager.ThingManage.IsClientLockCheck(byIdx, false, 0) != E_ThingResult.eNone)
+        if (WL.GameManager.ThingManage.IsClientLockCheck(byIdx, false, 0) != 0)
 
             return;
 

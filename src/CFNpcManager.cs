@@ -697,7 +697,7 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			if (!((UnityEngine.Object)cBasePlayer == (UnityEngine.Object)null))
 			{
 				cBasePlayer.MountHorse(num, b, true, iFNpcModelingID);
-				if (cBasePlayer.War_Style != Game.Type.E_FightSystem.DBySystem)
+				if (cBasePlayer.War_Style != Game.Type.E_WarType.War_None)
 				{
 					cBasePlayer.miRideIDOnSpring = num;
 					cBasePlayer.mwPetModelingID = iFNpcModelingID;

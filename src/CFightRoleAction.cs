@@ -158,10 +158,10 @@ public class CFightRoleAction : CRoleAction
         }
         if (player != null && player.GoFightNpc != null)
         {
-            SetRoleName(player.GoFightNpc.Name, Game.Type.Role.E_HumKind.NPC);
+            SetRoleName(player.GoFightNpc.Name, Game.Type.Role.E_HumKind.FollowNpc);
         }
         else
-            SetRoleName(Game.Data.DataMgrs.NpcData.GetName(PetModelingID), Game.Type.Role.E_HumKind.NPC);
+            SetRoleName(Game.Data.DataMgrs.NpcData.GetName(PetModelingID), Game.Type.Role.E_HumKind.FollowNpc);
 
         // Captured after the pose is set, so AdjShadowYPos and ResetShadow measure from the
         // shadow's resting place, not from the field default.
@@ -231,7 +231,7 @@ public class CFightRoleAction : CRoleAction
         // Summoned and skill units always face left and stand, whatever pose was asked for.
         if(oneNpcData.NpcKind == (byte)Game.Type.Combat.E_FightNpcKind.CALL_PET || oneNpcData.NpcKind == (byte)Game.Type.Combat.E_FightNpcKind.SKILL)
         {
-            Direction = (byte)Game.Type.E_Direction.Left;
+            Direction = (byte)Game.Type.E_Face.Left;
             ePose = Game.Type.E_Pose.Stand;
         }
         mSpriteAnimationGroup.Play();

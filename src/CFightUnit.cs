@@ -2251,7 +2251,7 @@ public class CFightUnit : Game.Type.CBaseClientObj {
             {
                 // Equipment is rebuilt from Head to Weapon for players. NPCs only refresh their
                 // weapon. The pose is reapplied so the new equipment shows.
-                for (int i = (int)Game.Type.Item.E_EquipType.Head; i <= (int)Game.Type.Item.E_EquipType.Weapon; i++)
+                for (int i = (int)Game.Type.Role.E_EquipType.Head; i <= (int)Game.Type.Role.E_EquipType.Weapon; i++)
                 {
                     wItemID = Game.Utility.gGameRuleFunc.GetEquipShowID(player, i);
                     FightRoleAct.SetEquip(player.Sex, wItemID);

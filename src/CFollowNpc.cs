@@ -1767,7 +1767,7 @@ public class CFollowNpc : TBaseNpc
             break;
         case 1064://绿青蛙
             v2Pos.x = gRidePetConst.Pet_FrogX[bySex, byDir];
-            v2Pos.y = gRidePetConst.Pet_FrogX[bySex, byDir];
+            v2Pos.y = gRidePetConst.Pet_FrogY[bySex, byDir];
             break;
         case 1082://布丁狗
             v2Pos.x = gRidePetConst.Pet_RabitX[bySex, byDir];

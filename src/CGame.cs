@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Hotfix;
 using Game.Type;
 using Game.Logic;
 using Game.Data;
@@ -2338,7 +2339,7 @@ public class CGame : MonoBehaviour {
 			Cplayer MySelf = WL.InGamePlayer;
 			if ( MySelf != null && CMainForm.Instance != null )
 			{
-				if ( MySelf.War_Style == ( byte ) E_War_Style.Normal ) 
+				if ( MySelf.War_Style == E_WarType.War_None ) 
 				{
 					if ( CMainForm.Instance.m_MarqueeMsgForm != null )
 					{

@@ -651,7 +651,7 @@ public class CIdleFNpcAIInHouse : MonoBehaviour
     {
         // Only NORMAL-kind NPCs can craft; pets and other kinds return here before any message is
         // sent.
-        if (NpcData.GetNpcKind(mwID) != (int)E_FuncNpcKind.NORMAL) { return; }
+        if (NpcData.GetNpcKind(mwID) != (int)NpcKind.None) { return; }
         if (m_NpcAction == null) { return; }
         if (WL.GameManager == null) { return; }
 

@@ -781,7 +781,7 @@ public partial class CMap : MonoBehaviour
 
     public static bool CheckMapBlocked(float fMapX, float fMapY)
     {
-        return CheckMapBlocked(fMapX, fMapY, E_TrafficWay.Walk);
+        return CheckMapBlocked(fMapX, fMapY, E_TrafficWay.Land);
     }
 
     private static bool CheckMapBlocked(float fMapX, float fMapY, E_TrafficWay eTrafWay)
@@ -807,7 +807,7 @@ public partial class CMap : MonoBehaviour
 
     public bool CheckLinePtsNoBlock(UnityEngine.Vector3 vMapSrc, UnityEngine.Vector3 vMapDest, out UnityEngine.Vector3 v3lastNoBlock)
     {
-        return CheckLinePtsNoBlock(vMapSrc, vMapDest, E_TrafficWay.Walk, out v3lastNoBlock);
+        return CheckLinePtsNoBlock(vMapSrc, vMapDest, E_TrafficWay.Land, out v3lastNoBlock);
     }
 
     private bool CheckLinePtsNoBlock(UnityEngine.Vector3 vMapSrc, UnityEngine.Vector3 vMapDest, E_TrafficWay eTrafWay)
@@ -816,10 +816,31 @@ public partial class CMap : MonoBehaviour
         return CheckLinePtsNoBlock(vMapSrc, vMapDest, eTrafWay, out vLastNoBlock);
     }
 
+    /// <summary>
+    /// 沿線段每半格 (10 地圖單位) 檢查阻擋. 無阻擋傳回 true, v3lastNoBlock 為終點;
+    /// 有阻擋傳回 false, v3lastNoBlock 為阻擋前最後一個可走的點.
+    /// </summary>
+    private bool CheckLinePtsNoBlock(UnityEngine.Vector3 vMapSrc, UnityEngine.Vector3 vMapDest, E_TrafficWay eTrafWay, out UnityEngine.Vector3 v3lastNoBlock)
+    {
+        v3lastNoBlock = vMapSrc;
+        int iSteps = Mathf.CeilToInt(UnityEngine.Vector3.Distance(vMapSrc, vMapDest) / 10f);
+        for (int i = 1; i <= iSteps; i++)
+        {
+            UnityEngine.Vector3 vPt = UnityEngine.Vector3.Lerp(vMapSrc, vMapDest, (float)i / iSteps);
+            if (CheckMapBlocked(vPt.x, vPt.y, eTrafWay))
+            {
+                return false;
+            }
+            v3lastNoBlock = vPt;
+        }
+        v3lastNoBlock = vMapDest;
+        return true;
+    }
+
     // 尋路
     public List<UnityEngine.Vector3> FindPath(UnityEngine.Vector3 vStartPos, UnityEngine.Vector3 vEndPos)
     {
-        return FindPath(vStartPos, vEndPos, E_TrafficWay.Walk);
+        return FindPath(vStartPos, vEndPos, E_TrafficWay.Land);
     }
 
     /// <summary>
@@ -1524,7 +1545,7 @@ public partial class CMap : MonoBehaviour
     {
         bool bRetFind = false;
 
-        if ((WL.GameManager != null) && (WL.GameManager.PillarManage != null) && (WL.GameManager.PillarManage.mEWorkMode != CPillarManager.E_Mode.Normal))
+        if ((WL.GameManager != null) && (WL.GameManager.PillarManage != null) && (WL.GameManager.PillarManage.mEWorkMode != E_PillarWorkMode.E_PillarWorkMode_None))
         {
             return bRetFind;
         }

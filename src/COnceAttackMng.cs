@@ -1,4 +1,5 @@
 using UnityEngine;
+using Hotfix;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1617,11 +1618,11 @@ public class COnceAttackMng : MonoBehaviour
         else
         {
             COneNpcData npcData = DataMgrs.NpcData.FindOne(Me.PetModelingID);
-            if (npcData.Kind == (byte)E_NPCKind.Pet)
+            if (npcData.Kind == (byte)NpcKind.FNpc)
             {
                 bIsPlayer = false;
             }
-            else if (npcData.Kind == (byte)E_NPCKind.Unknow || npcData.Kind == (byte)E_NPCKind.Monster)
+            else if (npcData.Kind == (byte)NpcKind.None || npcData.Kind == (byte)NpcKind.Npc_Minon)
             {
                 COneFighterInfo cInfo = WL.GameManager.FightManage.GetFighterInfo(Me.Col,Me.Row);
                 if (cInfo.MasterID == WL.InGamePlayer.ID)

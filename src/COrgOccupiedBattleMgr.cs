@@ -665,7 +665,7 @@ public class COrgOccupiedBattleMgr : CBaseManage
         // 0 means sign-up accepted. Failure codes are shown only to the player who signs up for
         // the team, alone or as leader, so members are not told twice.
         if (byResult != 0) {
-            if (mPlayer.TeamStatus == E_TeamStatus.Alone || mPlayer.TeamStatus == E_TeamStatus.Leader) {
+            if (mPlayer.TeamStatus == E_TeamStatus.None || mPlayer.TeamStatus == E_TeamStatus.Leader) {
                 if (1 == byResult) {
                     UIHandle.AC_shortMsgForm.showMsg("请先加入组织，才可参加活动", 1.5f);
                 }
@@ -713,7 +713,7 @@ public class COrgOccupiedBattleMgr : CBaseManage
 
             // The check result is the waiting state, stored on the player and also on the leader.
             mPlayer.mbyWaittingFight = (byte)byChkResult;
-            if (mPlayer.TeamStatus == E_TeamStatus.Alone) {
+            if (mPlayer.TeamStatus == E_TeamStatus.None) {
                 m_MySideFace[(int)E_OrgOccupiedbattle_Team.Captain] = mPlayer.ID;
             }
             else {

@@ -357,7 +357,7 @@ public class COrganManager : MonoBehaviour
         _iAskID                 = iPID;
         _fWaitResponeTime       = 0.0f;
 
-        UIHandle.Se_TalkMsgFormPlus.SetTalkingHuman(pPlayer);
+        UIHandle.Se_TalkMsgFormPlus.SetTalkingHuman(pPlayer, true);
         UIHandle.Se_TalkMsgFormPlus.showMsg(DoYesButtonDown, DoNoButtonDown, "请你加入我的组织吧", true);        
     }
 

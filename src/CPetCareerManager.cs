@@ -582,7 +582,7 @@ public class CPetCareerManager : CBaseManage
             return check;
         }
         // The item can be used only outside battle.
-        if (Player.War_Style != (byte)E_War_Style.OutSide)
+        if (Player.War_Style != E_WarType.War_None)
         {
             UIHandle.AC_shortMsgForm.showMsg("战斗中无法使用", 2);
             return check;

@@ -279,7 +279,7 @@ public class CPillarUtensil : TGdUtensil {
                 v3GridPos.y = Mathf.FloorToInt(v3GridPos.y);
                 // A blocked drop puts the temporary pillar back at the player's role, so the drag
                 // leaves nothing at the rejected tile.
-                if (mPillarManage.CheckDash((int) mPlayer.NowFloorIdx, (int) v3GridPos.x, (int) v3GridPos.y,
+                if (mPillarManage.CheckDash(mPlayer.NowFloorIdx, (int) v3GridPos.x, (int) v3GridPos.y,
                     mPillarManage.mTempPillarObj))
                 {
                     if (WL.InGamePlayer != null && WL.InGamePlayer.Role != null)
@@ -295,7 +295,7 @@ public class CPillarUtensil : TGdUtensil {
                 // pillar indices. Grid (28, 26) becomes index (0, 0).
                 if (mPillarManage.AddOne((Mathf.FloorToInt((float) (v3GridPos.x - 29 + 1))),
                     (Mathf.FloorToInt((float) (v3GridPos.y - 27 + 1))),
-                    (int) mPlayer.NowFloorIdx, true))
+                    mPlayer.NowFloorIdx, true))
                 {
                     // Both the success and failure branches return the temporary pillar to the
                     // role, so it is always reset after an add attempt.

@@ -74,6 +74,24 @@ public class CRoleAction : CBaseRoleAction
         }
     }
 
+    private UISpriteAnimation[] m_arySpriteAnim;
+    /// <summary>各部位圖上的動畫, 以 E_PlayerShowPart 為索引 (與 RoleSprite 對應)</summary>
+    protected new UISpriteAnimation[] SpriteAnim
+    {
+        get
+        {
+            if (m_arySpriteAnim == null)
+            {
+                m_arySpriteAnim = new UISpriteAnimation[RoleSprite.Length];
+                for (int i = 1; i < RoleSprite.Length; i++)
+                {
+                    m_arySpriteAnim[i] = RoleSprite[i] != null ? RoleSprite[i].GetComponent<UISpriteAnimation>() : null;
+                }
+            }
+            return m_arySpriteAnim;
+        }
+    }
+
     /// <summary>圖換了之後, 點擊範圍跟著重算</summary>
     protected void DoUpdateAsyncCollider()
     {

@@ -59,7 +59,7 @@ public class CSpecPreloadMap : MonoBehaviour
             for (int i = 0; i < DataMng.FDataList.Count; ++i)
             {
                 strAtlas = C_AtlasNameHead + DataMng.FDataList[i].strPicNameTail;
-                if (WL.CallDownload(strAtlas, "Map/PreloadMap/", E_DownloadType.AtlasAsset))
+                if (WL.CallDownload(strAtlas, "Map/PreloadMap/", E_DownloadType.SinglePrefab, true, 0, true))
                 {
                     ++m_iTotalAtlasNum;
                 }

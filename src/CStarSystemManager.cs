@@ -160,7 +160,7 @@ public class CStarSystemManager : UnityEngine.MonoBehaviour
         if (!dic_DownloadName.ContainsKey(str))
         {
             dic_DownloadName.Add(str, strStarName);
-            if (WL.CallDownload(str, "Lights/", Game.Type.E_DownloadType.SinglePrefab, true, 35) != null)
+            if (WL.CallDownload(str, "Lights/", Game.Type.E_DownloadType.SinglePrefab, true, 35, true) != null)
             {
                 string strTmp = strStarName;
                 strTmp = Game.Utility.g_Func.CutStrAfterKey(ref strTmp, "Star_");

@@ -116,7 +116,7 @@ public class CStarToSkyManager: CBaseForm
 
 	// Which constellation is shown comes from the star manager's current kind. The atlas arrives
 	// later through SetStarAtlas once the download finishes.
-	string StarKind = gStarSystemConst.CH_StarName[(int)WL.GameManager.StarSystemManager.Star_Kind];
+	string StarKind = Game.Const.gStarSystemConst.CH_StarName[(int)WL.GameManager.StarSystemManager.Star_Kind];
 
 	 // 动态载入星座档案
 	WL.GameManager.StarSystemManager.CallDownloadStar( StarKind );

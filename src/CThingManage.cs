@@ -1548,20 +1548,20 @@ public class CThingManage : MonoBehaviour
             }
 
             // The cap for each of the five stats is 602 plus the potential bonus that
-            // gRoleConst.PotentialAry gives for the pet's PotentialEnergy. The item is refused
+            // CPotentialEnergyManager.PotentialAry gives for the pet's PotentialEnergy. The item is refused
             // only when all five stats are at or above that cap, so a pet capped in four stats can
             // still use it. Example: with a bonus of 20, every stat must be at least 622 before
             // the refusal message appears.
             if (mCPlayer.Npc[FIdx].Stg >=
-                602 + gRoleConst.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
+                602 + CPotentialEnergyManager.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
                 mCPlayer.Npc[FIdx].Con >=
-                602 + gRoleConst.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
+                602 + CPotentialEnergyManager.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
                 mCPlayer.Npc[FIdx].Int >=
-                602 + gRoleConst.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
+                602 + CPotentialEnergyManager.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
                 mCPlayer.Npc[FIdx].Wis >=
-                602 + gRoleConst.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
+                602 + CPotentialEnergyManager.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy] &&
                 mCPlayer.Npc[FIdx].Agi >=
-                602 + gRoleConst.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy])
+                602 + CPotentialEnergyManager.PotentialAry[(int)mCPlayer.Npc[FIdx].PotentialEnergy])
             {
                 UIHandle.AC_shortMsgForm.showMsg("宠物能力值已达上限", 2.0f);
                 return;
@@ -2060,7 +2060,7 @@ public class CThingManage : MonoBehaviour
         }
 
         // 大型交通工具启动状态
-        if ((byte)UIHandle.UI_ItemForm.ItemImage[iSIdx].isUsed > (byte)E_ItemUsedState.Default)
+        if ((byte)UIHandle.UI_ItemForm.ItemImage[iSIdx].isUsed > (byte)E_TrafficUse.None)
         {
             UIHandle.AC_shortMsgForm.showMsg("交通工具使用中，无法执行这个动作", 2.0f);
             return;
@@ -2080,7 +2080,7 @@ public class CThingManage : MonoBehaviour
         }
 
         // Flag: 不可丟棄時
-        if ((gItemData.Restrict & (int)ItemLimitType.Unabandoned) == (int)ItemLimitType.Unabandoned)
+        if ((gItemData.Restrict & (int)E_ItemRestrictKind.Unabandoned) == (int)E_ItemRestrictKind.Unabandoned)
         {
             UIHandle.AC_shortMsgForm.showMsg("此物品不可丢弃", 1.5f);
             return;
@@ -3269,7 +3269,7 @@ public class CThingManage : MonoBehaviour
         Cplayer mCPlayer = WL.InGamePlayer;
 
         // 不可交易旗標
-        if ((ItemData.GetOneItem(mCPlayer.Thing[iThingIdx].ID).Restrict & (int)ItemLimitType.UntradableExchange) == (int)ItemLimitType.UntradableExchange)
+        if ((ItemData.GetOneItem(mCPlayer.Thing[iThingIdx].ID).Restrict & (int)E_ItemRestrictKind.Assets) == (int)E_ItemRestrictKind.Assets)
         {
             return false;
         }

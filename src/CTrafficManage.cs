@@ -512,8 +512,8 @@ public class CTrafficManage : CBaseManage
 		byte byGridIdx = WL.InGamePlayer.Traffic.ThingIdx;
 		ushort wTrafficID = WL.InGamePlayer.TrafficID;
 		WL.GameManager.FConnect.SedMessage(
-			(byte)CBaseConnect.E_MessageType.Thing,
-			(byte)CBaseConnect.E_SubThingMsg.Traffic_RecycleBeforePlayer,			// 玩家主動回收交通工具
+			(byte)E_Connect.CM_PlayerThing,
+			(byte)E_SubThingMsg.Traffic_RecycleBeforePlayer,			// 玩家主動回收交通工具
 			CBaseConnect.ByteToChar(byGridIdx) + 
 			CBaseConnect.WordToChar(wTrafficID)
 		);
@@ -549,13 +549,13 @@ public class CTrafficManage : CBaseManage
 		if ((cPPL as Cplayer) && Game.Logic.Flags.AutoPlay.IsWorking)	// 使用遙控器
         {
 			if (bShowMsg)
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("使用遥控器，不可使用交通工具中", 1.5f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("使用遥控器，不可使用交通工具中", 1.5f);
 			return false;
 		}
 
 		if (cPPL.isRiding)
 		{
-			(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("骑乘宠物无法使用交通工具", 1.5f);
+			(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("骑乘宠物无法使用交通工具", 1.5f);
 			return false;
 		}
 
@@ -563,14 +563,14 @@ public class CTrafficManage : CBaseManage
 		if (cPPL.SceneNum == 10085)	// 特殊場景
 		{
 			if (bShowMsg)
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
 			return false;
 		}
 
 		if (gGameRuleFunc.IsFurSysSceneNum(cPPL.SceneNum))	// 住宅場景
 		{
 			if (bShowMsg)
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("住宅场景内不得使用交通工具", 2f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("住宅场景内不得使用交通工具", 2f);
 			return false;
 		}
 
@@ -578,7 +578,7 @@ public class CTrafficManage : CBaseManage
 		if (cPPL.isDoBathinHome)
 		{
 			if (bShowMsg)
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("洗澡中，无法使用交通工具", 2f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("洗澡中，无法使用交通工具", 2f);
 			return false;
 		}
 
@@ -587,13 +587,13 @@ public class CTrafficManage : CBaseManage
 			if ((cPPL as Cplayer).isDoFishing)
 			{
 				if (bShowMsg)
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("正在钓鱼中，取消动作", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("正在钓鱼中，取消动作", 2f);
 				return false;
 			}
 			if ((cPPL as Cplayer).isAutoGather)
 			{
 				if (bShowMsg)
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("自动采集中，取消动作", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("自动采集中，取消动作", 2f);
 				return false;
 			}
 		}
@@ -616,7 +616,7 @@ public class CTrafficManage : CBaseManage
 			if (bCarrying < cPPL.Team.PartnerNum + 1)
 			{
 				if (bShowMsg)
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("乘载人数已达上限", 1.5f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("乘载人数已达上限", 1.5f);
 				return false;
 			}
 			// A team leader can deploy only if no present partner is riding a pet. Partners not
@@ -632,7 +632,7 @@ public class CTrafficManage : CBaseManage
 					if (cbPPL.isRiding)
 					{
 						if (bShowMsg)
-							(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("骑乘宠物无法使用交通工具", 1.5f);
+							(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("骑乘宠物无法使用交通工具", 1.5f);
 						return false;
 					}
 				}
@@ -662,7 +662,7 @@ public class CTrafficManage : CBaseManage
 		#region OrgBoat limit
 
 		if (cPPL.OrgSerial == 0){
-			(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("有组织才能使用大型交通工具", 1.5f);
+			(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("有组织才能使用大型交通工具", 1.5f);
 			return false;
 		}
 
@@ -673,13 +673,13 @@ public class CTrafficManage : CBaseManage
 		if ((cPPL as Cplayer) && Game.Logic.Flags.AutoPlay.IsWorking)	// 使用遙控器
 		{
 			if (bShowMsg)
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("使用遥控器，不可使用交通工具中", 1.5f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("使用遥控器，不可使用交通工具中", 1.5f);
 			return false;
 		}
 
 		if (cPPL.isRiding)
 		{
-			(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("骑乘宠物无法使用交通工具", 1.5f);
+			(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("骑乘宠物无法使用交通工具", 1.5f);
 			return false;
 		}
 
@@ -687,14 +687,14 @@ public class CTrafficManage : CBaseManage
 		if (cPPL.SceneNum == 10085)	// 特殊場景
 		{
 			if (bShowMsg)
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
 			return false;
 		}
 
 		if (gGameRuleFunc.IsFurSysSceneNum(cPPL.SceneNum))	// 住宅場景
 		{
 			if (bShowMsg)
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("住宅场景内不得使用交通工具", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("住宅场景内不得使用交通工具", 2f);
 			return false;
 		}
 
@@ -702,7 +702,7 @@ public class CTrafficManage : CBaseManage
 		if (cPPL.isDoBathinHome)
 		{
 			if (bShowMsg)
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("洗澡中，无法使用交通工具", 2f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("洗澡中，无法使用交通工具", 2f);
 			return false;
 		}
 
@@ -711,13 +711,13 @@ public class CTrafficManage : CBaseManage
 			if ((cPPL as Cplayer).isDoFishing)
 			{
 				if (bShowMsg)
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("正在钓鱼中，取消动作", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("正在钓鱼中，取消动作", 2f);
 				return false;
 			}
 			if ((cPPL as Cplayer).isAutoGather)
 			{
 				if (bShowMsg)
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("自动采集中，取消动作", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("自动采集中，取消动作", 2f);
 				return false;
 			}
 		}
@@ -727,7 +727,7 @@ public class CTrafficManage : CBaseManage
 		if (cPPL.TeamStatus != E_TeamStatus.None)	// 大交通工具不可組隊使用
 		{
 			if (bShowMsg)
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("组队中，不可使用大型交通工具", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("组队中，不可使用大型交通工具", 2f);
 			return false;
 		}
 
@@ -777,7 +777,7 @@ public class CTrafficManage : CBaseManage
 	            { 
 	                if (!DataMgrs.ItemData.IsGundamBeta(cThing.ID) && !DataMgrs.ItemData.IsMagicBlanket(cThing.ID))
 	                {
-                        (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
+                        (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
 	                    return false;
 	                }
 				
@@ -792,7 +792,7 @@ public class CTrafficManage : CBaseManage
         case E_LandType.Piece_SuspensionWater:	// 漂浮湖泊
 		case E_LandType.InWater:
 			{
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
 				return false;
 			}
 			break;
@@ -818,7 +818,7 @@ public class CTrafficManage : CBaseManage
 
 			if (!bCheckNearToSea)
 			{
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("离水面过远，无法丢出", 2f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("离水面过远，无法丢出", 2f);
 				return false;
 			}
 		}
@@ -826,7 +826,7 @@ public class CTrafficManage : CBaseManage
 				// Thing
 				if (cThing.Durable >= gGameRuleFunc.GetTrafficDurable(cThing.ID))
 				{
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已损坏", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已损坏", 2f);
 					return false;
 				}
 
@@ -844,7 +844,7 @@ public class CTrafficManage : CBaseManage
 					// Recycle is only allowed when the block at the +20 offset is empty or water.
 					if (m_eBlock != E_Block.None && m_eBlock != E_Block.Water)
 					{
-						(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此地无法取消交通工具", 2f);
+						(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此地无法取消交通工具", 2f);
 						return false;
 					}
 			        instance.TempThrowPos = new Vector3(x, y);
@@ -858,7 +858,7 @@ public class CTrafficManage : CBaseManage
 				
 				if (cbPPL.TrafficID == cThing.ID || cThing.isUsed != E_TrafficUse.None)
 				{
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已使用", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已使用", 2f);
 					return false;
 				}
 
@@ -868,7 +868,7 @@ public class CTrafficManage : CBaseManage
 				{
 					if (cThing.isUsed != E_TrafficUse.None || cbPPL.TrafficID == PresentID)
 					{
-						(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已使用", 2f);
+						(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已使用", 2f);
 						return false;
 					}
 				}
@@ -877,7 +877,7 @@ public class CTrafficManage : CBaseManage
 				// 已存在
 				if (instance.FindIndex(cbPPL.ID, cThing.ID) > 0)
 				{
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("已使用了相同的交通工具", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("已使用了相同的交通工具", 2f);
 					return false;
 				}
 
@@ -890,7 +890,7 @@ public class CTrafficManage : CBaseManage
 					E_Block m_eBlock = CMap.GetMapBlock((int)x, (int)y);
 					if (m_eBlock != E_Block.None && m_eBlock != E_Block.Water)
 					{
-						(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此地无法取消交通工具", 2f);
+						(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此地无法取消交通工具", 2f);
 						return false;
 					}
 			        instance.TempThrowPos = new Vector3(x, y);
@@ -938,7 +938,7 @@ public class CTrafficManage : CBaseManage
 
         // A large vehicle is also refused while the player is in an instance, in the PK queue, or
         // waiting for a cooperative battle.
-        if (cbPPL.DupStatus.Status != Game.Utility.E_DupStatusType.None)
+        if (cbPPL.DupStatus.Status != E_PlayerDupStatus.PlayerDupStatus_INIT)
         {
             UIHandle.AC_shortMsgForm.showMsg("请先离开已加入的副本", 2f);
             return false;
@@ -977,7 +977,7 @@ public class CTrafficManage : CBaseManage
         case E_LandType.Piece_SuspensionWater:	// 漂浮湖泊
 		case E_LandType.InWater:
 			{
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此场景不可使用交通工具", 2f);
 				return false;
 			}
 			break;
@@ -1000,7 +1000,7 @@ public class CTrafficManage : CBaseManage
 
 			if (!bCheckNearToSea)
 			{
-				(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("离水面过远，无法丢出", 2f);
+				(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("离水面过远，无法丢出", 2f);
 				return false;
 			}
 		}
@@ -1008,7 +1008,7 @@ public class CTrafficManage : CBaseManage
 				// Thing
 				if (cThing.Durable >= gGameRuleFunc.GetTrafficDurable(cThing.ID))
 				{
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已损坏", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已损坏", 2f);
 					return false;
 				}
 
@@ -1023,7 +1023,7 @@ public class CTrafficManage : CBaseManage
 			        E_Block m_eBlock = CMap.GetMapBlock((int)x, (int)y);
 					if (m_eBlock != E_Block.None && m_eBlock != E_Block.Water)
 					{
-						(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此地无法取消交通工具", 2f);
+						(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此地无法取消交通工具", 2f);
 						return false;
 					}
 			        instance.TempThrowPos = new Vector3(x, y);
@@ -1037,7 +1037,7 @@ public class CTrafficManage : CBaseManage
 				
 				if (cbPPL.TrafficID == cThing.ID || cThing.isUsed != E_TrafficUse.None)
 				{
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已使用", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已使用", 2f);
 					return false;
 				}
 
@@ -1047,7 +1047,7 @@ public class CTrafficManage : CBaseManage
 				{
 					if (cThing.isUsed != E_TrafficUse.None || cbPPL.TrafficID == PresentID)
 					{
-						(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已使用", 2f);
+						(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已使用", 2f);
 						return false;
 					}
 				}
@@ -1056,7 +1056,7 @@ public class CTrafficManage : CBaseManage
 				// 已存在
 				if (instance.FindIndex(cbPPL.ID, cThing.ID) > 0)
 				{
-					(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("已使用了相同的交通工具", 2f);
+					(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("已使用了相同的交通工具", 2f);
 					return false;
 				}
 
@@ -1069,7 +1069,7 @@ public class CTrafficManage : CBaseManage
 					E_Block m_eBlock = CMap.GetMapBlock((int)x, (int)y);
 					if (m_eBlock != E_Block.None && m_eBlock != E_Block.Water)
 					{
-						(Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此地无法取消交通工具", 2f);
+						(Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此地无法取消交通工具", 2f);
 						return false;
 					}
 			        instance.TempThrowPos = new Vector3(x, y);
@@ -1112,8 +1112,8 @@ public class CTrafficManage : CBaseManage
 
 		// Sed
 		WL.GameManager.FConnect.SedMessage(
-			(byte)CBaseConnect.E_MessageType.Thing,
-			(byte)CBaseConnect.E_SubThingMsg.Traffic_ThrowAndUse,
+			(byte)E_Connect.CM_PlayerThing,
+			(byte)E_SubThingMsg.Traffic_ThrowAndUse,
 			CBaseConnect.ByteToChar(byItemGridIdx) + 
 			CBaseConnect.WordToChar(wItemID)
 		);
@@ -1140,8 +1140,8 @@ public class CTrafficManage : CBaseManage
 
 		// Sed
 		WL.GameManager.FConnect.SedMessage(
-			(byte)CBaseConnect.E_MessageType.Thing,
-			(byte)CBaseConnect.E_SubThingMsg.Traffic_ThrowAndUseOrg,
+			(byte)E_Connect.CM_PlayerThing,
+			(byte)E_SubThingMsg.Traffic_ThrowAndUseOrg,
 			CBaseConnect.ByteToChar(byItemGridIdx) + 
 			CBaseConnect.WordToChar(wItemID)
 		);
@@ -1241,7 +1241,7 @@ public class CTrafficManage : CBaseManage
 					{
 						WL.GameManager.MapManage.RoleStopMove();
 					}
-                    (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("交通工具回收完毕", 2f);
+                    (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("交通工具回收完毕", 2f);
 					if (cbPPL.Role != null)
 						cbPPL.Role.AdjRoleNamePos(false);
 				}
@@ -1328,8 +1328,8 @@ public class CTrafficManage : CBaseManage
 				if (bSendUse)
 				{
 					WL.GameManager.FConnect.SedMessage(
-						(byte)CBaseConnect.E_MessageType.Thing,
-						(byte)CBaseConnect.E_SubThingMsg.Traffic_Use,
+						(byte)E_Connect.CM_PlayerThing,
+						(byte)E_SubThingMsg.Traffic_Use,
 						CBaseConnect.ByteToChar(byTraIdx) + 
 						CBaseConnect.WordToChar(wTrafficID)
 					);
@@ -1403,8 +1403,8 @@ public class CTrafficManage : CBaseManage
 				if (bSendUse)
 				{
 					WL.GameManager.FConnect.SedMessage(
-						(byte)CBaseConnect.E_MessageType.Thing,
-						(byte)CBaseConnect.E_SubThingMsg.Traffic_UseOrg,
+						(byte)E_Connect.CM_PlayerThing,
+						(byte)E_SubThingMsg.Traffic_UseOrg,
 						CBaseConnect.ByteToChar(byTraIdx) + 
 						CBaseConnect.WordToChar(wTrafficID)
 					);
@@ -1435,7 +1435,7 @@ public class CTrafficManage : CBaseManage
 				WL.InGamePlayer.ID, WL.InGamePlayer.TrafficID, byTraIdx
 				))
 			{
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("交通工具回收完毕", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("交通工具回收完毕", 2f);
 			}
 		}
 		catch(Exception e)
@@ -1505,7 +1505,7 @@ public class CTrafficManage : CBaseManage
 				// Set Search Path Next
 				WL.GameManager.MapManage.DoSearchPath_AfterInterrupt();
 
-                (Game.Logic.UIHandle.AC_shortMsgForm as UIShortMsgForm).showMsg("此交通工具已损坏", 2f);
+                (Game.Logic.UIHandle.AC_shortMsgForm as Game.Show.UI.CShortMsgForm).showMsg("此交通工具已损坏", 2f);
 			}
 
 			// Back is sent for every broken report, including ones about other players, and always
@@ -1567,8 +1567,8 @@ public class CTrafficManage : CBaseManage
 			if (WL.GameManager.FConnect != null)
 			{
 				WL.GameManager.FConnect.SedMessage(
-					(byte)CBaseConnect.E_MessageType.Thing,
-					(byte)CBaseConnect.E_SubThingMsg.Back,
+					(byte)E_Connect.CM_PlayerThing,
+					(byte)E_SubThingMsg.Back,
 					CBaseConnect.IntToChar(iPlayerID)
 				);
 			}

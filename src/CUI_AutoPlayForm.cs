@@ -1277,7 +1277,7 @@ public class CUI_AutoPlayForm : CBaseForm
     {
         // Flag index 0 is unused. The FTogs slots 1..10 line up with E_AutoFlags up to Discard, so
         // the CBox order in Link_BaseForm has to follow that enum.
-        for (int i = 1; i <= (int)E_AutoFlags.Discard; i++)
+        for (int i = 1; i <= (int)E_AutoFlags.AutoThrow; i++)
         {
             if (this.FTogs[i] && AutoPlay.BaseFlags != null)
             {
@@ -1544,7 +1544,7 @@ public class CUI_AutoPlayForm : CBaseForm
     {
         int iTmp = 0;
 
-        for (int i = 1; i <= (int)E_AutoFlags.Discard; i++)
+        for (int i = 1; i <= (int)E_AutoFlags.AutoThrow; i++)
         {
             if (this.FTogs[i])
             {
@@ -2650,8 +2650,8 @@ public class CUI_AutoPlayForm : CBaseForm
                             bRet = true;    
                         }
 
-                        if (cOneItem.Attribute[iIdx] == (int)E_AttributeType.AddHP
-                            || cOneItem.Attribute[iIdx] == (int)E_AttributeType.AddSP)
+                        if (cOneItem.Attribute[iIdx] == (int)E_AttrKind.Hp
+                            || cOneItem.Attribute[iIdx] == (int)E_AttrKind.Sp)
                         {
                             if (cOneItem.Value[iIdx] > 100)
                             {
@@ -2689,8 +2689,8 @@ public class CUI_AutoPlayForm : CBaseForm
                             bRet = true;    
                         }
 
-                        if (cOneItem.Attribute[iIdx] == (int)E_AttributeType.AddHP
-                            || cOneItem.Attribute[iIdx] == (int)E_AttributeType.AddSP)
+                        if (cOneItem.Attribute[iIdx] == (int)E_AttrKind.Hp
+                            || cOneItem.Attribute[iIdx] == (int)E_AttrKind.Sp)
                         {
                             if (cOneItem.Value[iIdx] > 100)
                             {

@@ -436,10 +436,10 @@ public class CUI_BattleSkill : CBaseForm
         ushort ewID = 0;
         if (wNPCID == 0)
         {
-            ewID = WL.InGamePlayer.Equip[(byte)E_EquipKind.EK_Item].ID;            
+            ewID = WL.InGamePlayer.Equip[(byte)E_Place.weapon].ID;            
         }
         else {
-            ewID = WL.InGamePlayer.GoFightNpc.Equips[(byte)E_EquipKind.EK_Item].ID;            
+            ewID = WL.InGamePlayer.GoFightNpc.Equips[(byte)E_Place.weapon].ID;            
         }
         COneItemData pEquip = DataMgrs.ItemData.GetOneItem(ewID);
         if (bIsColor)
@@ -580,7 +580,7 @@ public class CUI_BattleSkill : CBaseForm
 
         g_Func.SetGOActive(m_Panel_MemSkills, true);
 
-        ushort ewID = WL.InGamePlayer.Equip[(byte)E_EquipKind.EK_Item].ID;
+        ushort ewID = WL.InGamePlayer.Equip[(byte)E_Place.weapon].ID;
         COneItemData pEquip = DataMgrs.ItemData.GetOneItem(ewID);
         
         // Declared outside the loop, so once a slot sets it, later slots keep it true.

@@ -334,7 +334,7 @@ public class CUI_BlackBoard : CBaseForm
             BoardObjs[iNum].Input_Content.RemoveFocus();
             return;
         }
-        if (Info[_iOrder].SaveName != string.Empty && Info[_iOrder].SaveName != InGamePlayer.Name)
+        if (Info[_iOrder].SaveName != string.Empty && Info[_iOrder].SaveName != WL.InGamePlayer.Name)
         {
             AC_shortMsgForm.showMsg("你并不是原留言者", 1);
             BoardObjs[iNum].Input_Content.RemoveFocus();
@@ -350,9 +350,9 @@ public class CUI_BlackBoard : CBaseForm
             g_Func.SetGOActive(Btn_Cancel, true);
             g_Func.SetGOActive(Btn_Confirm, true);
         }
-        if (Info[_iOrder].SaveName != string.Empty && Info[_iOrder].SaveName != InGamePlayer.Name)
+        if (Info[_iOrder].SaveName != string.Empty && Info[_iOrder].SaveName != WL.InGamePlayer.Name)
         {
-            if(CUtensilManage.Instance.OwnerId == InGamePlayer.ID)
+            if(CUtensilManage.Instance.OwnerId == WL.InGamePlayer.ID)
             {
                 BoardObjs[iNum].Input_Content.RemoveFocus();
                 return;
@@ -378,7 +378,7 @@ public class CUI_BlackBoard : CBaseForm
     {
         if(!string.IsNullOrEmpty(Info[iNum].SaveName))
         {
-            if(Info[iNum].SaveName != InGamePlayer.Name && CUtensilManage.Instance.OwnerId != InGamePlayer.ID)
+            if(Info[iNum].SaveName != WL.InGamePlayer.Name && CUtensilManage.Instance.OwnerId != WL.InGamePlayer.ID)
             {
                 AC_shortMsgForm.showMsg("你并不是原留言者", 1);
                 return;
@@ -387,7 +387,7 @@ public class CUI_BlackBoard : CBaseForm
             // Message 72/3 asks the server to delete a note: the owner id, then the slot number as
             // one byte. It is sent only for a slot that holds a note. An empty slot is only reset
             // locally.
-            QUARANIA.GameManager.FConnect.SedMessage(72, 3, CBaseConnect.IntToChar(CUtensilManage.Instance.OwnerId) + CBaseConnect.ByteToChar((byte)iNum));
+            WL.GameManager.FConnect.SedMessage(72, 3, CBaseConnect.IntToChar(CUtensilManage.Instance.OwnerId) + CBaseConnect.ByteToChar((byte)iNum));
         }
          
         ResetOneInfos(iNum);
@@ -466,7 +466,7 @@ public class CUI_BlackBoard : CBaseForm
                 // Converted with GTransWordsFunc.ToLocalStr before sending. Message 72/2 is the
                 // owner id, the slot byte, then the text.
                 string word = GTransWordsFunc.ToLocalStr(BoardObjs[m_iEditing].Input_Content.value, false);
-                QUARANIA.GameManager.FConnect.SedMessage(72, 2, CBaseConnect.IntToChar(CUtensilManage.Instance.OwnerId) + CBaseConnect.ByteToChar((byte)m_iEditing) + word);
+                WL.GameManager.FConnect.SedMessage(72, 2, CBaseConnect.IntToChar(CUtensilManage.Instance.OwnerId) + CBaseConnect.ByteToChar((byte)m_iEditing) + word);
             }
             OnCancelDo();
         }
@@ -589,15 +589,15 @@ public class CUI_BlackBoard : CBaseForm
             else
             {
                 SetInfoObjsActive(i, true);
-                if (!string.IsNullOrEmpty(Info[i].SaveName) &&  InGamePlayer != null)
+                if (!string.IsNullOrEmpty(Info[i].SaveName) &&  WL.InGamePlayer != null)
                 {
                     // If the server now shows another author in the slot being edited, the local
                     // edit is dropped.
-                    if (i == m_iEditing && Info[i].SaveName != InGamePlayer.Name)
+                    if (i == m_iEditing && Info[i].SaveName != WL.InGamePlayer.Name)
                     {
                         OnCancelDo();
                     }
-                    if (Info[i].SaveName == InGamePlayer.Name || CUtensilManage.Instance.OwnerId == InGamePlayer.ID)
+                    if (Info[i].SaveName == WL.InGamePlayer.Name || CUtensilManage.Instance.OwnerId == WL.InGamePlayer.ID)
                     {
                         g_Func.SetGOActive(BoardObjs[i].Btn_Delete, true);
                     }
@@ -703,7 +703,7 @@ public class CUI_BlackBoard : CBaseForm
     {
         BoardObjs[iNum].Lab_Date.text = string.Format("{0}/{1:D2}/{2:D2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
         BoardObjs[iNum].Lab_Time.text = string.Format("{0:D2} : {1:D2} : {2:D2}", DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-        BoardObjs[iNum].Lab_Name.text = InGamePlayer.Name;
+        BoardObjs[iNum].Lab_Name.text = WL.InGamePlayer.Name;
     }
 
     private struct rBlackBoardGameObjs

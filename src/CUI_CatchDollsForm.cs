@@ -81,7 +81,7 @@ public class CUI_CatchDollsForm : CBaseForm
     private string m_BeforeGameBGM = string.Empty;  // 遊戲開始前BGM名稱
     private E_MoveDirection m_EMoveDirection;       // 夾子方向
     private int m_iPicIndex;                        // 圖片順序計時
-    private System.DateTime FNextScanTime1 = Game.Utility.WL.RealTimeNow;  // 下一次秒數計時
+    private System.DateTime FNextScanTime1 = WL.RealTimeNow;  // 下一次秒數計時
 
     private bool IsCheckOne;                        // 已確認付費，可開始夾
 
@@ -120,7 +120,7 @@ public class CUI_CatchDollsForm : CBaseForm
         {
             if (m_player == null)
             {
-                m_player = Game.Utility.WL.InGamePlayer;
+                m_player = WL.InGamePlayer;
             }
             return m_player;
         }
@@ -133,9 +133,9 @@ public class CUI_CatchDollsForm : CBaseForm
         get
         {
             if (m_ThingManage == null &&
-                Game.Utility.WL.GameManager != null)
+                WL.GameManager != null)
             {
-                m_ThingManage = Game.Utility.WL.GameManager.ThingManage;
+                m_ThingManage = WL.GameManager.ThingManage;
             }
             return m_ThingManage;
         }
@@ -148,9 +148,9 @@ public class CUI_CatchDollsForm : CBaseForm
         get
         {
             if (m_SportManage == null &&
-                Game.Utility.WL.GameManager != null)
+                WL.GameManager != null)
             {
-                m_SportManage = Game.Utility.WL.GameManager.SportManage;
+                m_SportManage = WL.GameManager.SportManage;
             }
             return m_SportManage;
         }
@@ -241,7 +241,7 @@ public class CUI_CatchDollsForm : CBaseForm
                 if (DoMoveLeft())
                 {
                     //回到原位
-                    FNextScanTime1 = Game.Utility.WL.RealTimeNow;
+                    FNextScanTime1 = WL.RealTimeNow;
                     m_iPicIndex = C_NormalCatchPicNum;
                     m_EMoveDirection = E_MoveDirection.Over;
                     if (!m_bIsDrop)
@@ -272,10 +272,10 @@ public class CUI_CatchDollsForm : CBaseForm
     /// </summary>
     private void UpdateDown()
     {
-        if (Game.Utility.WL.RealTimeNow >= FNextScanTime1)
+        if (WL.RealTimeNow >= FNextScanTime1)
         {
             //以下要做內容
-            FNextScanTime1 = Game.Utility.WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
+            FNextScanTime1 = WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
             m_iPicIndex += 1;
             if (m_iPicIndex <= C_MoveCatchPicNum)
             {
@@ -295,10 +295,10 @@ public class CUI_CatchDollsForm : CBaseForm
     /// </summary>
     private void UpdateCatch()
     {
-        if (Game.Utility.WL.RealTimeNow >= FNextScanTime1)
+        if (WL.RealTimeNow >= FNextScanTime1)
         {
             //以下要做內容
-            FNextScanTime1 = Game.Utility.WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
+            FNextScanTime1 = WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
             m_iPicIndex += 1;
             if (m_iPicIndex <= C_CatchingPicNum)
             {
@@ -320,10 +320,10 @@ public class CUI_CatchDollsForm : CBaseForm
     /// </summary>
     private void UpdateUp()
     {
-        if (Game.Utility.WL.RealTimeNow >= FNextScanTime1)
+        if (WL.RealTimeNow >= FNextScanTime1)
         {
             //以下要做內容
-            FNextScanTime1 = Game.Utility.WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
+            FNextScanTime1 = WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
             m_iPicIndex -= 1;
             if (m_iPicIndex > 0)
             {
@@ -373,10 +373,10 @@ public class CUI_CatchDollsForm : CBaseForm
     /// </summary>
     private void UpdateNormal()
     {
-        if (Game.Utility.WL.RealTimeNow >= FNextScanTime1)
+        if (WL.RealTimeNow >= FNextScanTime1)
         {
             //以下要做內容
-            FNextScanTime1 = Game.Utility.WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
+            FNextScanTime1 = WL.RealTimeNow.AddMilliseconds(ChangeStepTick1);
             m_iPicIndex -= 1;
             if (m_iPicIndex > 0)
             {
@@ -412,9 +412,9 @@ public class CUI_CatchDollsForm : CBaseForm
         SetCatchPic();
 
         //儲存原本音樂
-        if (Game.Utility.WL.GameManager.AudioManage != null)
+        if (WL.GameManager.AudioManage != null)
         {
-            m_BeforeGameBGM = Game.Utility.WL.GameManager.AudioManage.CurrentBGM;
+            m_BeforeGameBGM = WL.GameManager.AudioManage.CurrentBGM;
         }
 
         //處理娃娃娃用 CDollManager
@@ -467,7 +467,7 @@ public class CUI_CatchDollsForm : CBaseForm
             mSportManage.SedCloseSport(0);
         }
       
-        mSportManage.Sport_Kind = (byte)MogaSport.KindSport.NoneForm;
+        mSportManage.Sport_Kind = (byte)E_PayMiniGameCode.NONE;
 
         // 删除掉
         m_DollManager.DoDestroy();
@@ -487,7 +487,7 @@ public class CUI_CatchDollsForm : CBaseForm
         //回復遊戲弄開始前音樂
         if (!string.IsNullOrEmpty(m_BeforeGameBGM))
         {
-            Game.Utility.WL.PlayBGM(m_BeforeGameBGM);
+            WL.PlayBGM(m_BeforeGameBGM);
         }
 
         m_BeforeGameBGM = string.Empty;
@@ -616,7 +616,7 @@ public class CUI_CatchDollsForm : CBaseForm
             return;
         m_EMoveDirection = E_MoveDirection.Down;
         m_iPicIndex = 0;
-        FNextScanTime1 = Game.Utility.WL.RealTimeNow;
+        FNextScanTime1 = WL.RealTimeNow;
     }
 
     private void DoContinueMoveLeft()
@@ -804,7 +804,7 @@ public class CUI_CatchDollsForm : CBaseForm
             return;
         }
         //檢查點數數量是否足夠
-        ushort CostGP = Game.Utility.WL.GameManager.SportManage.GetCosts(7);
+        ushort CostGP = WL.GameManager.SportManage.GetCosts(7);
         if (GetSavePoint() < CostGP)
         {
             AC_shortMsgForm.showMsg("绿钻不足，请补充！", 2f);
@@ -841,7 +841,7 @@ public class CUI_CatchDollsForm : CBaseForm
             return;
         }
         //檢查玩家代幣是否足夠
-        ushort CostValue = Game.Utility.WL.GameManager.SportManage.GetTokens(7);
+        ushort CostValue = WL.GameManager.SportManage.GetTokens(7);
         int Num = mThingManage.GetAllQuant(34007, true);
         if (Num < CostValue)
         {
@@ -878,7 +878,7 @@ public class CUI_CatchDollsForm : CBaseForm
             return;
         }
         //檢查玩家代幣是否足夠
-        ushort CostValue = Game.Utility.WL.GameManager.SportManage.GetTokens(7);
+        ushort CostValue = WL.GameManager.SportManage.GetTokens(7);
         int Num = mThingManage.GetAllQuant(34008, true);
         if (Num < CostValue)
         {
@@ -909,9 +909,9 @@ public class CUI_CatchDollsForm : CBaseForm
     /// </summary>
     private void PlayGameBGM()
     {
-        if (Game.Utility.WL.GameManager.AudioManage.CurrentBGM != CatchDollBGM)
+        if (WL.GameManager.AudioManage.CurrentBGM != CatchDollBGM)
         {
-            Game.Utility.WL.PlayBGM(CatchDollBGM);
+            WL.PlayBGM(CatchDollBGM);
         }
     }
 
@@ -931,12 +931,12 @@ public class CUI_CatchDollsForm : CBaseForm
     private uint GetSavePoint()
     {
         uint Tmp = 0;
-        if (Game.Utility.WL.GameManager == null || Game.Utility.WL.GameManager.ShoppingManager == null)
+        if (WL.GameManager == null || WL.GameManager.ShoppingManager == null)
         {
             return Tmp;
         }
         //取得目前用戶有幾個點數
-        return Game.Utility.WL.GameManager.ShoppingManager.SavePoint;
+        return WL.GameManager.ShoppingManager.SavePoint;
     }
 
     /// <summary>
@@ -966,7 +966,7 @@ public class CUI_CatchDollsForm : CBaseForm
             }
             m_byCatchIndex = m_DollManager.DoCatchCheck(CatchBorder, ref m_byItemAryIdx, ref m_bIsDrop);
             //再送資訊給UI畫面
-            WL.GameManager.FConnect.SedMessage((byte)MsgID.Update_UiMsg, (byte)MogaSport.KindSport.Catch, CBaseConnect.ByteToChar(m_byChoose) + CBaseConnect.ByteToChar(m_byItemAryIdx));
+            WL.GameManager.FConnect.SedMessage(Header.OpenSports, (byte)E_PayMiniGameCode.CatchDolls, CBaseConnect.ByteToChar(m_byChoose) + CBaseConnect.ByteToChar(m_byItemAryIdx));
             //夾到改變圖片，不用管對玩家有沒有東西差別
             if (m_byCatchIndex > 0)
             {
@@ -993,7 +993,7 @@ public class CUI_CatchDollsForm : CBaseForm
             }
             smsg += m_byGetItemQuant.ToString() + " 个 [ " + ItemData.GetName(m_iGetItemID) + " ]";
             AC_shortMsgForm.showMsg(smsg, 2f);
-            Game.Utility.WL.PlaySEB("wav0152");
+            WL.PlaySEB("wav0152");
         }
         m_iGetItemID = 0;
         m_byGetItemQuant = 0;

@@ -61,7 +61,7 @@ public class CUI_ClickPlayer : CBaseForm
 
     void Start()
     {
-        this.m_bShowOnTopOnTouch = false;
+        this.mbShowOnTopOnTouch = false;
     }
 
     void Update()
@@ -545,7 +545,7 @@ public class CUI_ClickPlayer : CBaseForm
     {
         // A switch value of 2 means the team feature is turned off. The handler then returns
         // without closing the card.
-        if (Flags.Systems != null && Flags.Systems.SwitchFlagAry[(int)E_RunningData.Team] == 2)
+        if (Flags.Systems != null && Flags.Systems.SwitchFlagAry[(int)EFlags.TeamFlag] == 2)
         {
             UIHandle.AC_shortMsgForm.showMsg("组队开关关闭，无法组队", 1.5f);
             return;
@@ -560,7 +560,7 @@ public class CUI_ClickPlayer : CBaseForm
 
     void InviteTeam()
     {
-        if (Flags.Systems != null && Flags.Systems.SwitchFlagAry[(int)E_RunningData.Team] == 2)
+        if (Flags.Systems != null && Flags.Systems.SwitchFlagAry[(int)EFlags.TeamFlag] == 2)
         {
             UIHandle.AC_shortMsgForm.showMsg("组队开关关闭，无法组队", 1.5f);
             return;
@@ -679,7 +679,7 @@ public class CUI_ClickPlayer : CBaseForm
                 return;
             }
 
-            if (Flags.Systems != null && Flags.Systems.SwitchFlagAry[(int)E_RunningData.Pk] == 2)
+            if (Flags.Systems != null && Flags.Systems.SwitchFlagAry[(int)EFlags.PKFlag] == 2)
             {
                 WL.GameManager.FlyMsgManager.AddMsg("PK 开关关闭无法 PK 玩家");
                 return;

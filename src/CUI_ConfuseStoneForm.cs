@@ -746,7 +746,7 @@ public class CUI_ConfuseStoneForm : CBaseForm
                    + Game.Connect.CBaseConnect.ByteToChar(enhanceEquipIdx)
                    + Game.Connect.CBaseConnect.ByteToChar(enhanceFullEquipKind);
 
-    WL.GameManager.FConnect.SedMessage((int)Game.Type.CommandKind.CMD_PROC, (int)Game.Type.MicroCode.MCD_Thing_USE, sstrMsg);
+    WL.GameManager.FConnect.SedMessage((byte)Game.Connect.E_Connect.CM_PlayerThing, (byte)Game.Connect.E_Connect.CM_UseThing, sstrMsg);
   }
 
   /// <summary>
@@ -883,7 +883,7 @@ public class CUI_ConfuseStoneForm : CBaseForm
       // most one rejection message is shown.
       if (iItemIdx > 0 && isShowPermit)
       {
-        if (Game.Logic.UIHandle.UI_ItemForm.ItemImage[iItemIdx].SelectedKind != Game.Type.E_Lock.None)
+        if (Game.Logic.UIHandle.UI_ItemForm.ItemImage[iItemIdx].SelectedKind != Game.Const.gLockConst.SelectedKind_None)
         { // 物品欄有鎖定到功能
           Game.Logic.UIHandle.AC_shortMsgForm.showMsg("物品锁定中,无法执行操作");
           isShowPermit = false;
@@ -916,14 +916,14 @@ public class CUI_ConfuseStoneForm : CBaseForm
         isShowPermit = false;
       }
 
-      if (isShowPermit && Game.Data.DataMgrs.ItemData.GetKind(srItemID) == (byte)Game.Type.RE_EQUIPMENT_KIND.EQUIP_GUN)
+      if (isShowPermit && Game.Data.DataMgrs.ItemData.GetKind(srItemID) == (byte)Game.Type.E_WeaponKind.Gun)
       {
         Game.Logic.UIHandle.AC_shortMsgForm.showMsg("枪类不可放入");
         isShowPermit = false;
       }
 
       // Ring gear is accepted only with specs 142, 162 or 163.
-      if (isShowPermit && Game.Data.DataMgrs.ItemData.GetFitType(srItemID) == (byte)Game.Type.RE_EQUIPMENT_FITWEAR_KIND.WEAR_FINGER &&
+      if (isShowPermit && Game.Data.DataMgrs.ItemData.GetFitType(srItemID) == (byte)Game.Const.gItemFitType.EquipWrist &&
           Game.Data.DataMgrs.ItemData.GetSpec(srItemID) != 142 &&
           Game.Data.DataMgrs.ItemData.GetSpec(srItemID) != 162 &&
           Game.Data.DataMgrs.ItemData.GetSpec(srItemID) != 163)

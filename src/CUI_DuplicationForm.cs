@@ -1891,7 +1891,7 @@ public class CUI_DuplicationForm : CBaseForm
             return;
         }
         // Leaving is refused while the player is in any battle style other than None.
-        if (player.War_Style != Game.Data.DataDefine.E_War_Style.None)
+        if (player.War_Style != E_WarType.War_None)
         {
             Game.Logic.UIHandle.AC_shortMsgForm.showMsg("战斗中无法使用", 2.0f);
             return;

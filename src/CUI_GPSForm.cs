@@ -195,7 +195,7 @@ public class CUI_GPSForm : CBaseForm
             return;
         }
 
-        if (mPlayer.isTrafficTool != ETrafficToolKind.NoTraffic)
+        if (mPlayer.isTrafficTool != Game.Type.E_TrafficUse.None)
         {
             UIHandle.AC_shortMsgForm.showMsg("交通工具使用中，无法定位", 1f);
             return;
@@ -268,7 +268,7 @@ public class CUI_GPSForm : CBaseForm
             return;
         }
 
-        if (mPlayer.isTrafficTool != ETrafficToolKind.NoTraffic)
+        if (mPlayer.isTrafficTool != Game.Type.E_TrafficUse.None)
         {
             UIHandle.AC_shortMsgForm.showMsg("交通工具使用中，无法传送", 1f);
             return;

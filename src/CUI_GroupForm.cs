@@ -556,7 +556,7 @@ public class CUI_GroupForm : CBaseForm
 			fdMsg = "确定要放逐#R你所雇用的佣兵角色/#R" + tmpTar.Name + "?";
 		}
 
-		Se_TalkMsgFormPlus.SetTalkingHuman(tmpTar);
+		Se_TalkMsgFormPlus.SetTalkingHuman(tmpTar, true);
 		Se_TalkMsgFormPlus.showMsg(OkAssignLeaveProc, g_Func.Nothing, fdMsg);
 	}
 
@@ -1207,7 +1207,7 @@ public class CUI_GroupForm : CBaseForm
 
 					if (m_PlayersJobPic[iIdx] != null)
 					{
-						if (tmpPlay.Job != E_Job.None)
+						if (tmpPlay.Job != E_CareerType.None)
 						{
 							string jobSpriteName = gGameRuleFunc.GetJobSpriteName2(tmpPlay.Job);
 							m_PlayersJobPic[iIdx].spriteName = jobSpriteName;

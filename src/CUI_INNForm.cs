@@ -720,7 +720,7 @@ public class CUI_INNForm :
       m_NpcAction.transform.localScale = Vector3.one;
 
       m_NpcAction.transform.localPosition = new Vector3(111, -96, 0);
-      m_NpcAction.SetShowDirection((int)Game.Type.E_Direction.RightDown, null);
+      m_NpcAction.SetShowDirection((int)Game.Type.E_Face.RightDown, null);
       m_NpcAction.SetPose(Game.Type.E_Pose.Prepare);
       UIPanel panel = m_NpcAction.gameObject.GetComponent<UIPanel>();
       if (panel != null)

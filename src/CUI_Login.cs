@@ -603,7 +603,7 @@ public class CUI_Login : MonoBehaviour {
         // 看有沒有下載過.
         if (!m_tLoadingList.Contains(strObjName))
         {
-            if (WL.CallDownload(strObjName, "Form/Login/", E_DownloadType.SinglePrefab)
+            if (WL.CallDownload(strObjName, "Form/Login/")
                 == null)
             {
                 return false;

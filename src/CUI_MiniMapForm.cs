@@ -452,7 +452,7 @@ public class CUI_MiniMapForm : CBaseForm
         {
             // If the atlas is not cached, it is requested here, and SetMiniMap runs later from
             // AfterAtlasDownloadDo. The path list holds each ground name only once.
-            WL.CallDownload(strAtlasMiniMapName, "MiniMap/", (UInt32)eReferenceType.MiniMapObj);
+            WL.CallDownload(strAtlasMiniMapName, "MiniMap/", (int)E_PrefabUseType.MiniMapObj);
             //如果名單中未曾下載過，則加入名單中
             if (!strDownloadMiniMapPath.Contains(strDownloadMiniMapName))
             {
@@ -1117,7 +1117,7 @@ public class CUI_MiniMapForm : CBaseForm
         {
             // If the atlas is not loaded yet, a download is started. AfterDownloadMiniMapMNpcObj
             // or the overload of ShowMNpcObjOnMiniMap places the sprite later.
-            CBaseRoleAction.DoAtlasDownload(MNpcObj.m_Obj, cNpcAction.BodyPicNum, cNpcAction.ColorTable, E_PrefabUseType.MiniMapObj, true);
+            CBaseRoleAction.DoAtlasDownload(MNpcObj.m_Obj, (ushort)cNpcAction.BodyPicNum, cNpcAction.ColorTable, E_PrefabUseType.MiniMapObj, true);
         }
         else
         {

@@ -193,8 +193,8 @@ public class CUI_MissionGuideForm : CBaseForm
     public void DoRefreshMainFormBtn(Game.Type.E_BOOL eChange = Game.Type.E_BOOL.TRUE)
     {
         bool bActive = true;
-        // DEFAULT means follow the form: the button shows only while this form is hidden.
-        if (Game.Type.E_BOOL.DEFAULT != eChange)
+        // UNCHECK means follow the form: the button shows only while this form is hidden.
+        if (Game.Type.E_BOOL.UNCHECK != eChange)
         {
             bActive =
                 (Game.Type.E_BOOL.TRUE == eChange) ? true : false;

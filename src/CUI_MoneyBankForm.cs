@@ -163,7 +163,7 @@ public class CUI_MoneyBankForm : CBaseForm
         WL.GameManager.FConnect.SedMessage(
             (byte)G_SmallType.Mo_Bank,
             //1:提领 2:存钱
-            (byte)Game.Connect.CBaseConnect.E_BankMoneyType.Deposit,
+            (byte)Game.Connect.E_BankMoneyType.Deposit,
             Game.Connect.CBaseConnect.IntToChar(iInputValue));
     }
     private void OnClickWithdraw()
@@ -197,7 +197,7 @@ public class CUI_MoneyBankForm : CBaseForm
         WL.GameManager.FConnect.SedMessage(
             (byte)G_SmallType.Mo_Bank,
             //1:提领 2:存钱
-            (byte)Game.Connect.CBaseConnect.E_BankMoneyType.Withdraw,
+            (byte)Game.Connect.E_BankMoneyType.Withdraw,
             Game.Connect.CBaseConnect.IntToChar(iInputValue));
     }
 

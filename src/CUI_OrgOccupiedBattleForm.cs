@@ -969,7 +969,7 @@ public class CUI_OrgOccupiedBattleForm : CBaseForm
 			AC_shortMsgForm.showMsg("请先离开对战", 1.5f);
 			return bIsTrue;
 		}
-		if (mPlayer.DupStatus.Status != Game.Type.Role.E_DupStatus.NoAtDup)
+		if (mPlayer.DupStatus.Status != Game.Type.E_PlayerDupStatus.PlayerDupStatus_INIT)
 		{
 			AC_shortMsgForm.showMsg("请先离开副本", 1.5f);
 			return bIsTrue;
@@ -1209,7 +1209,7 @@ public class CUI_OrgOccupiedBattleForm : CBaseForm
 		}
 		// Without a team the player leaves at once. A leader is warned that the team will be
 		// disbanded, and a member is warned that they will be removed, before the request is sent.
-		if (mPlayer.TeamStatus == Game.Type.Role.E_TeamStatus.NoTeam)
+		if (mPlayer.TeamStatus == Game.Type.Role.E_TeamStatus.None)
 		{
 			this.LeaveTeam();
 			return;
@@ -1675,7 +1675,7 @@ public class CUI_OrgOccupiedBattleForm : CBaseForm
 		{
 			// Solo players get a confirm dialog first. Team leaders and members go straight to the
 			// checks, where members are then refused.
-			if (mPlayer.TeamStatus == Game.Type.Role.E_TeamStatus.NoTeam)
+			if (mPlayer.TeamStatus == Game.Type.Role.E_TeamStatus.None)
 			{
 				this.OpenFightHintForm();
 			}

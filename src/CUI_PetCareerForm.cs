@@ -560,7 +560,7 @@ public class CUI_PetCareerForm : CBaseForm
         if (m_RoleObjInfoList[iRoleIdx].m_NpcAction != null)
         {
             m_RoleObjInfoList[iRoleIdx].m_NpcAction.SetPose(E_Pose.Prepare);
-            m_RoleObjInfoList[iRoleIdx].m_NpcAction.SetShowDirection(ChangeDirection.Right, null);
+            m_RoleObjInfoList[iRoleIdx].m_NpcAction.SetShowDirection((int)E_Face.Right, null);
             m_RoleObjInfoList[iRoleIdx].m_NpcAction.SetNameShow(false);
             m_RoleObjInfoList[iRoleIdx].m_NpcAction.bUpdateDepth = false;
             if (m_RoleObjInfoList[iRoleIdx].Role_rivet)

@@ -328,7 +328,7 @@ public class CUI_RepairForm : CBaseForm
             return;
         }
 
-        if (mPlayer.War_Style != E_RoleWarStyle.None)
+        if (mPlayer.War_Style != E_WarType.War_None)
         {
             AC_shortMsgForm.showMsg("战斗中不可修复装备", 1f);
             return;
@@ -354,7 +354,7 @@ public class CUI_RepairForm : CBaseForm
         string sData = CBaseConnect.WordToChar(mRepairManager.mwRepairID)+
                         CBaseConnect.ByteToChar(mRepairManager.mbyRepairItemIdx)+
                         CBaseConnect.ByteToChar(mRepairManager.mbyToolGridIdx);
-        WL.GameManager.FConnect.SedMessage((byte)CGMsgFunKind.FK_PLAYER, (byte)CGMsgPlayerC.PC_ItemRepair, sData);
+        WL.GameManager.FConnect.SedMessage(Game.PacketType.PacketTypes.C_Type_Players, Game.PacketType.PacketTypes.C_Type_Players_RepairItem, sData);
 
         sErrorInfo = hToolItem.Name.ToString();
 
@@ -518,7 +518,7 @@ public class CUI_RepairForm : CBaseForm
         // and the later lookups are skipped.
         if (!bError)
         {
-            if (mThingManager.IsClientLockCheck(iItemIdx, false, 0) != (sbyte)E_GridLockError.None || !mThingManager.ThingIsIdle(iItemIdx))
+            if (mThingManager.IsClientLockCheck(iItemIdx, false, 0) != 0 || !mThingManager.ThingIsIdle(iItemIdx))
             {
                 bError = true;
             }

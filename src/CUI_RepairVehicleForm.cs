@@ -246,7 +246,7 @@ public class CUI_RepairVehicleForm : CBaseForm
 			if (!mRepairVehicleManager.mIsSendFix)
 			{
 				//如果是在露背包中被选中的
-				if (mRepairVehicleManager.mbyRepairItemIdx > 0 && UI_ItemForm.ItemImage[mRepairVehicleManager.mbyRepairItemIdx].SelectedKind == (byte)EItemState.IS_Repairing)
+				if (mRepairVehicleManager.mbyRepairItemIdx > 0 && UI_ItemForm.ItemImage[mRepairVehicleManager.mbyRepairItemIdx].SelectedKind == (byte)Game.Const.gLockConst.SelectedKind_FixTraffic)
 				{
 					UI_ItemForm.ItemImage[mRepairVehicleManager.mbyRepairItemIdx].SelectedKind = 0;
 				}
@@ -462,16 +462,16 @@ public class CUI_RepairVehicleForm : CBaseForm
 		// An ID of 0 means no item data was found, so nothing is selected. The popup above is
 		// still shown.
 		if (curData.ID == 0) return;
-		byte trafficKind = (byte)E_TrafficKind.NONE;
+		byte trafficKind = (byte)E_TrafficKind.None;
 		trafficKind =  (byte)gGameRuleFunc.GetTrafficKind(wID);
 		// Only item kinds 39 or 57 that also map to a traffic kind are accepted.
-		if (!(curData.Kind == 39 || curData.Kind == 57 ) || trafficKind == (byte) E_TrafficKind.NONE)
+		if (!(curData.Kind == 39 || curData.Kind == 57 ) || trafficKind == (byte) E_TrafficKind.None)
 		{
 			AC_shortMsgForm.showMsg("交通工具才可以放置" , (float)1);
 			return;
 		}
 		// A nonzero result from the lock check, or a slot that is not idle, rejects the selection.
-		if (mThingManager.IsClientLockCheck(iItemIdx, false , (byte)EItemLockState.ILS_TrafficFix) != 0 || !mThingManager.ThingIsIdle(iItemIdx))
+		if (mThingManager.IsClientLockCheck(iItemIdx, false , (byte)Game.Const.gLockConst.SelectedKind_FixTraffic) != 0 || !mThingManager.ThingIsIdle(iItemIdx))
 		{
 			AC_shortMsgForm.showMsg("物品锁定中,无法执行操作" , (float)1);
 			return;
@@ -499,7 +499,7 @@ public class CUI_RepairVehicleForm : CBaseForm
 		
 		// The old slot's bag highlight is cleared only if it is still marked as repairing, so
 		// other selection states are left alone.
-		if (byOld > 0 && UI_ItemForm.ItemImage[byOld].SelectedKind == (byte)EItemState.IS_Repairing)
+		if (byOld > 0 && UI_ItemForm.ItemImage[byOld].SelectedKind == (byte)Game.Const.gLockConst.SelectedKind_FixTraffic)
 		{
 			UI_ItemForm.ItemImage[byOld].SelectedKind = 0;
 			
@@ -513,7 +513,7 @@ public class CUI_RepairVehicleForm : CBaseForm
 		// The new index is stored before SetDurable runs, because SetDurable reads the slot from
 		// the manager.
 		mRepairVehicleManager.mbyRepairItemIdx = (byte)iItemIdx;
-		UI_ItemForm.ItemImage[iItemIdx].SelectedKind = (byte)EItemState.IS_Repairing;
+		UI_ItemForm.ItemImage[iItemIdx].SelectedKind = (byte)Game.Const.gLockConst.SelectedKind_FixTraffic;
 		SetGridFocusActive(mRepairVehicleManager.mbyRepairItemIdx, true);
 		
 		SetDurable();

@@ -547,7 +547,7 @@ public class CUI_SystemForm : CBaseForm
             UIHandle.AC_shortMsgForm.showMsg("摆摊中，无法回重生点", 1.5f);
             return;
         }
-        if (mainPlayer.isTrafficTool != TrafficToolType.None)
+        if (mainPlayer.isTrafficTool != E_TrafficUse.None)
         {
             UIHandle.AC_shortMsgForm.showMsg("交通工具使用中，无法回重生点", 1.5f);
             return;

@@ -488,7 +488,7 @@ public class CUI_ThrowOrDropNumForm : CBaseForm
                     }
 
                     // A slot in use must be put away first; until then the form is not shown.
-                    if (pMyPlayer.Thing[m_bySIdx].isUsed != MonkeyKingIsUsedFalgs.None)
+                    if (pMyPlayer.Thing[m_bySIdx].isUsed != E_TrafficUse.None)
                     {
                         AC_shortMsgForm.showMsg("请先将东西收起来，才可以存入！", 2);
                         return;
@@ -499,12 +499,12 @@ public class CUI_ThrowOrDropNumForm : CBaseForm
                 {
                     // A selected storage slot is ignored with no message; a locked one shows a
                     // message instead.
-                    if (UI_StorageGrid50Form.ItemImage[bySIdx].SelectedKind != E_ItemSelectedKind.None)
+                    if (UI_StorageGrid50Form.ItemImage[bySIdx].SelectedKind != Game.Const.gLockConst.SelectedKind_None)
                     {
                         return;
                     }
 
-                    if (UI_StorageGrid50Form.ItemImage[bySIdx].isLockKind != E_ItemIsLockKind.None)
+                    if (UI_StorageGrid50Form.ItemImage[bySIdx].isLockKind != Game.Const.gLockConst.Lock_None)
                     {
                         AC_shortMsgForm.showMsg("物品锁定中,无法执行操作", 2);
                         return;

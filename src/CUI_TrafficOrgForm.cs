@@ -375,7 +375,7 @@ public class CUI_TrafficOrgForm : CBaseForm
     {
         // The member ID is sent as the byte form produced by CBaseConnect.IntToChar. The plain
         // leave request carries no data.
-        byte[] byTemp = CBaseConnect.IntToChar(iCrewID);
+        string byTemp = CBaseConnect.IntToChar(iCrewID);
 
         WL.GameManager.FConnect.SedMessage((byte)NetMessageType.TEAM, (byte)TeamMessageType.BELETMEMLEAVE, byTemp);
     }

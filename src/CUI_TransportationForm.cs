@@ -532,7 +532,7 @@ public class CUI_TransportationForm : CBaseForm
 
 
         //后端通知可以赋值
-        QUARANIA.GameManager.FConnect.SedMessage((byte)CD.ProtoPlayerIDDefine.rPlayerCanTransmiRequest, Game.Connect.CBaseConnect.ByteToChar(m_rTransmiInfoArray[m_bySelectIdx].byIdx));
+        WL.GameManager.FConnect.SedMessage((byte)CD.ProtoPlayerIDDefine.rPlayerCanTransmiRequest, Game.Connect.CBaseConnect.ByteToChar(m_rTransmiInfoArray[m_bySelectIdx].byIdx));
     }
     #endregion
 

@@ -109,7 +109,7 @@ public class CUI_VenderForm : CBaseForm
     {
         // When the vending function is switched off, the button that opened this form is enabled
         // again and the form closes right away, so a later click can retry.
-        if (!WL.GameManager.CheckFunctionSwitch(EnumFunctionSwitch.CheckFunctionSwitch_VENDER))
+        if (!WL.GameManager.CheckFunctionSwitch((byte)E_FunctionSwitch_Ser.Vender))
         {
             UIHandle.AC_shortMsgForm.showMsg("本功能目前不开放", 1.5f);
             if (BtnOpenThisForm != null)
@@ -181,9 +181,9 @@ public class CUI_VenderForm : CBaseForm
             // normal, so those items can be used elsewhere again.
             for (int i = 1; i <= 50; i++)
             {
-                if (UIHandle.UI_ItemForm.ItemImage[i].SelectedKind == EnumSelectedKind.VenderForm)
+                if (UIHandle.UI_ItemForm.ItemImage[i].SelectedKind == UIHandle.UI_ItemForm.ItemSelectKind.Little_Yellow)
                 {
-                    UIHandle.UI_ItemForm.ItemImage[i].SelectedKind = EnumSelectedKind.ItemForm_None;
+                    UIHandle.UI_ItemForm.ItemImage[i].SelectedKind = UIHandle.UI_ItemForm.ItemSelectKind.NULL;
                 }
             }
 
@@ -1196,7 +1196,7 @@ public class CUI_VenderForm : CBaseForm
             return;
         }
 
-        if (mPlayer.War_Style != EnumObjectAction.NONE)
+        if (mPlayer.War_Style != E_WarType.War_None)
         {
             UIHandle.AC_shortMsgForm.showMsg("战斗或观战中，不可摆摊", 1f);
             return;
@@ -1270,7 +1270,7 @@ public class CUI_VenderForm : CBaseForm
             UIHandle.AC_shortMsgForm.showMsg("自动采集中，无法摆摊", 1f);
             return;
         }
-        if (mPlayer.TeamStatus != EnumTeamStatus.TEAM_STATUS_NONE)
+        if (mPlayer.TeamStatus != Game.Type.Role.E_TeamStatus.None)
         {
             UIHandle.AC_shortMsgForm.showMsg("组队中不能摆摊", 1f);
             return;

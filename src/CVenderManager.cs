@@ -6,6 +6,7 @@ using Game;
 using Game.Connect;
 using Game.Logic;
 using Game.Utility;
+using static Game.Logic.UIHandle;
 
 /// <summary>
 /// 购买物品管理类

@@ -122,7 +122,7 @@ public class CWemShow : MonoBehaviour
             string atlasName = "Atlas_Elm_" + m_tCtrl.OneWem.ElmName;
 			// Registration happens only when a download request object is returned. Otherwise the
 			// sprite stays without an atlas.
-			if (null != WL.CallDownload(atlasName, "Wem/", GCTE.CDownLoadMngr.E_ObjType.Others_Obj))
+			if (null != WL.CallDownload(atlasName, "Wem/", (int)Game.Type.E_PrefabUseType.None))
 			{
 				g_RegisterElmDownHandle(m_tCtrl.OneWem.ElmName, this);
 				m_cMainMap.AddToCallDownloadNameList(atlasName);

@@ -1147,7 +1147,7 @@ public class Cplayer : CBasePlayer
             else if( byVal < byMissionVal )
             {
                 // 非战斗中才在下面统一取消撮合
-                if( CFightManager.PlayerWarType == E_PlayerWarType.Normal )
+                if( CFightManager.PlayerWarType == E_WarType.War_None )
                 {
                     // Outside a fight the cancel is only flagged here. It is carried out further
                     // down, and only when both the single and the team PK bits read 0.
@@ -2625,13 +2625,13 @@ public class Cplayer : CBasePlayer
             return;
         }
         //戰斗中無法釣魚
-        if (m_MainPPL.War_Style != E_WarStyle.Peace)
+        if (m_MainPPL.War_Style != E_WarType.War_None)
         {
             UIHandle.AC_shortMsgForm.showMsg("战斗中，无法钓鱼", 2);
             return;
         }
         //小隊沒解散無法釣魚
-        if (m_MainPPL.TeamStatus != E_TeamStatus.NoDismiss)
+        if (m_MainPPL.TeamStatus != E_TeamStatus.None)
         {
             UIHandle.AC_shortMsgForm.showMsg("请先离开组队，才可以钓鱼", 2);
             return;
@@ -3045,18 +3045,18 @@ public class Cplayer : CBasePlayer
                 if (!string.IsNullOrEmpty(tempString))
                 {
                     tempString = "额外空间: (" + tempString + ") 已开启, 有效时间:" + tempString2;
-                    UIHandle.ChatMsgFormAdd(0, tempString);
+                    UIHandle.ChatMsgFormAdd(0, tempString, 0);
                     isUseRoomCompact = true;
                 }
                 else
                 {
                     tempString = "提高空间契约使用时效, 有效时间:" + tempString2;
-                    UIHandle.ChatMsgFormAdd(0, tempString);
+                    UIHandle.ChatMsgFormAdd(0, tempString, 0);
                     isUseRoomCompact = true;
                 }
                 break;
             case 6://空間契約到時
-                UIHandle.ChatMsgFormAdd(0, "加值空间使用期限已到,空间收回");
+                UIHandle.ChatMsgFormAdd(0, "加值空间使用期限已到,空间收回", 0);
                 isUseRoomCompact = false;
                 break;
             case 7://詢問空間契約時間
@@ -3078,7 +3078,7 @@ public class Cplayer : CBasePlayer
                     tempString = "1小时内";
                 }
                 tempString = "加值空间剩馀使用时间: \n" + tempString;
-                UIHandle.ChatMsgFormAdd(0, tempString);
+                UIHandle.ChatMsgFormAdd(0, tempString, 0);
                 isUseRoomCompact = true;
                 break;
             case 8://買加值空間
@@ -3086,7 +3086,7 @@ public class Cplayer : CBasePlayer
             case 9://主動退回加值空間
                 break;
             case 10://已達上限
-                UIHandle.ChatMsgFormAdd(0, "已达空间契约有效时间的上限,无法使用");
+                UIHandle.ChatMsgFormAdd(0, "已达空间契约有效时间的上限,无法使用", 0);
                 break;
 
         }
@@ -4370,7 +4370,7 @@ public class Cplayer : CBasePlayer
             return;
         }
 
-        if (War_Style == E_WarStyle.Peace)
+        if (War_Style == E_WarType.War_None)
         {
             // Mode 0 is the player's own recovery, and any other mode is a recovery for the
             // fighting pet. The messages appear only outside a fight. The two values are shown as

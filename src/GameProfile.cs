@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using TelvilorGames;
 
 public class GameProfile : MonoBehaviour
 {

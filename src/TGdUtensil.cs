@@ -290,7 +290,7 @@ public class TGdUtensil : MonoBehaviour
     private void ClickDo()
     {
         // Clicks are ignored while pillar editing is active.
-        if (WL.GameManager != null && WL.GameManager.PillarManage != null && WL.GameManager.PillarManage.mEWorkMode != TPillarManage.EWorkMode.None)
+        if (WL.GameManager != null && WL.GameManager.PillarManage != null && WL.GameManager.PillarManage.mEWorkMode != E_PillarWorkMode.E_PillarWorkMode_None)
         {
             return;
         }

@@ -152,7 +152,7 @@ public class TRe_Camp : MonoBehaviour
 
         i_YAdjValue = iSpriteInfo.height;
         //迷你地图UI化
-        if (Flags.Systems.GetSwitchFlagStatus(E_SwitchFlagType.MiniMapStatus) == 2)
+        if (Flags.Systems.GetSwitchFlagStatus((int)EFlags.MiniMapStatus) == 2)
         {
             // Matches the 0.3 sprite scale used for other players' tents in this mini-map mode,
             // e.g. a 100 high sprite puts the label at 30 plus half the font size.

@@ -20,6 +20,12 @@ public static class WL
 
     static Dictionary<string, int> dj;
 
+    // 物件是否存在(已銷毀的物件視為不存在)
+    public static bool IsObject(UnityEngine.Object oObj)
+    {
+        return oObj != null;
+    }
+
     public static bool IsDebug
     {
         get
@@ -466,7 +472,7 @@ public static class WL
         return GameManager.DownloadManager.StartNewDownload(strDownloadFileName, strUrlSubDir, eDType, bPacked, iUseType, bUseCache, false);
     }
 
-    public static CBaseDownloadObj CallDownload(string strDownloadFileName, string strUrlSubDir, int iUseType)
+    public static CBaseDownloadObj CallDownload(string strDownloadFileName, string strUrlSubDir, int iUseType = 0)
     {
         return CallDownload(strDownloadFileName, strUrlSubDir, E_DownloadType.SinglePrefab, true, iUseType, true);
     }

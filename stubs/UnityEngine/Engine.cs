@@ -215,6 +215,13 @@ namespace UnityEngine
                 c.m_bDestroyed = true;
                 c.m_cGameObject.m_listComps.Remove(c);
             }
+            else if (o is ScriptableObject)
+            {
+                ScriptableObject so = (ScriptableObject)o;
+                so.m_bDestroyed = true;
+                so.SendMessageToSelf("OnDisable");
+                so.SendMessageToSelf("OnDestroy");
+            }
             else o.m_bDestroyed = true;
         }
 

@@ -53,7 +53,7 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj)
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
         {
             if (IsNull(obj)) return;
             Engine.DestroyNow(obj);

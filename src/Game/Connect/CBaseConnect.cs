@@ -529,7 +529,7 @@ namespace Game.Connect
                 // are not mapped, so they log in debug builds, return default(T) and leave
                 // iStartPos unchanged.
                 E_PacketReadType eType = E_PacketReadType.None;
-                Type tParam = typeof(T);
+                System.Type tParam = typeof(T);
                 if (tParam == typeof(Int32)) { eType = E_PacketReadType.eInt; }
                 else if (tParam == typeof(UInt16)) { eType = E_PacketReadType.eWord; }
                 else if (tParam == typeof(UInt32)) { eType = E_PacketReadType.eDWord; }

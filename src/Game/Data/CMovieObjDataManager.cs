@@ -2481,9 +2481,9 @@ namespace Game.Data
                         pactor.arrive = true;
                         pactor.Hum.Arrive = true;
 
-                        if (pactor.Pose_Kind == (byte) E_Pose.Move)
+                        if (pactor.Pose_Kind == (byte) E_Pose.Walk)
                         {
-                            pactor.Pose_Kind = (byte) E_Pose.Standby;
+                            pactor.Pose_Kind = (byte) E_Pose.Stand;
                             pactor.Hum.Pose_Kind = (E_Pose) pactor.Pose_Kind;
                             if (null != Role)
                             {
@@ -2549,9 +2549,9 @@ namespace Game.Data
                             nactor[i].arrive = true;
                             nactor[i].Hum.Arrive = true;
 
-                            if (nactor[i].Pose_Kind == (byte) E_Pose.Move)
+                            if (nactor[i].Pose_Kind == (byte) E_Pose.Walk)
                             {
-                                nactor[i].Pose_Kind = (byte) E_Pose.Standby;
+                                nactor[i].Pose_Kind = (byte) E_Pose.Stand;
                                 nactor[i].Hum.Pose_Kind = (E_Pose) nactor[i].Pose_Kind;
 
                                 if (null != FNpcShow[i])

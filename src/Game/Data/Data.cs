@@ -51,6 +51,9 @@ namespace Game.Data
         public bool MusicLoop;
         public int JkChidx;
         public byte[] Yube;                  //地形表
+
+        /// <summary>未定义的 step: 方向与交通状态为 255 (Direction2 在原地时传回的值).</summary>
+        public static readonly RRole_Tcoordinates sNoDefined = new RRole_Tcoordinates() { direction = 255, Move_state = 255 };
     }
 
     public struct RTRole_Sort

@@ -657,7 +657,7 @@ namespace Game.Download
                     // are not processed twice.
                     if ((FEnuList.Current.Value as COneDownloadRec).DownloadStatus != eOld &&
                         (FEnuList.Current.Value as COneDownloadRec).DownloadStatus != E_DownloadStatus.NotFinish &&
-                        (FEnuList.Current.Value as COneDownloadRec).DownloadStatus != E_DownloadStatus.None)
+                        (FEnuList.Current.Value as COneDownloadRec).DownloadStatus != E_DownloadStatus.NotStart)
                         m_tTempRecList.Add(FEnuList.Current.Key);
                     if (m_tTempRecList.Count <= 0)
                         CMW.DeleteLast();

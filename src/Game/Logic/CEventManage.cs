@@ -1489,7 +1489,7 @@ namespace Game.Logic
 			if(bNpcChangeDir && NowWhoTalking > 0)
 			{
 				TMapNpc cActionNpc = NowScene.MapNpc((ushort)NowWhoTalking);
-				if ( cActionNpc != null && cActionNpc.DBKind != (byte)Game.Type.E_NpcType.Pet )
+				if ( cActionNpc != null && cActionNpc.DBKind != (byte)Game.Type.NpcKind.FNpc )
 				{
 					cActionNpc.Pose_Kind = E_Pose.Stand;
 					cActionNpc.SetShowDirection2( player.MapX , player.MapY );
@@ -1604,31 +1604,31 @@ namespace Game.Logic
 				DoingEvent = true;
 				switch (SingleResultInfo.ResultType)
 				{
-				case (byte)E_ResultType.ModifyValue:
+				case (byte)E_RunResultType.ModifyValue:
 					RunResult_case_ModifyValue(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.Talk:
+				case (byte)E_RunResultType.RoleTalk:
 					RunResult_case_Talk(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.Fight:
+				case (byte)E_RunResultType.Fight:
 					RunResult_case_Fight(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.NPC_Move:
+				case (byte)E_RunResultType.RoleMove:
 					RunResult_case_NpcMove(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.MovieType:
+				case (byte)E_RunResultType.PlaySty:
 					RunResult_case_Movie(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.Surface:
+				case (byte)E_RunResultType.MenuSelect:
 					RunResult_case_Surface(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.NpcFaceTo:
+				case (byte)E_RunResultType.NpcFaceTo:
 					RunResult_case_MapNpcFaceTo(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.PlayerFaceTo:
+				case (byte)E_RunResultType.PlayerFaceTo:
 					RunResult_case_PlayerFaceTo(SingleResultInfo);
 					break;
-				case (byte)E_ResultType.ChangeBGM:
+				case (byte)E_RunResultType.ChangeBGM:
 					RunResult_case_ChangeBGM(SingleResultInfo);
 					break;
 				default:
@@ -2603,7 +2603,7 @@ namespace Game.Logic
 				return bClickDoors;
 			}
 
-			if( player.War_Style != (int)E_BattleStyle.Close )
+			if( player.War_Style != E_WarType.War_None )
 			{
 				return bClickDoors;
 			}

@@ -265,7 +265,7 @@ namespace Game.Logic
         void Update()
         {
             // In boss fights the hot key bar is not repositioned.
-            if (WL.InGamePlayer != null && WL.InGamePlayer.War_Style == War_Style.BOSS)
+            if (WL.InGamePlayer != null && WL.InGamePlayer.War_Style == Game.Type.E_WarType.BOSS)
             {
                 return;
             }

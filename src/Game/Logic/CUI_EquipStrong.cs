@@ -420,7 +420,7 @@ namespace Game.Logic
         }
         public override void UpdateItemImage()
         {
-            Game.Type.Thing.Cplayer cP = WL.InGamePlayer;
+            Cplayer cP = WL.InGamePlayer;
             if (!cP) return;
             // The grid is created once at 50 slots and reset on later calls; bag slots 1..50 that
             // are empty or have ID 0 are skipped.
@@ -454,7 +454,7 @@ namespace Game.Logic
         /// </summary>
         public void SetItemFormContents()
         {
-            Game.Type.Thing.Cplayer cP = WL.InGamePlayer;
+            Cplayer cP = WL.InGamePlayer;
             if (!cP) return;
 
             if (!m_oShow) return;

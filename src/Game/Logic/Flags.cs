@@ -8,6 +8,7 @@ namespace Game.Logic
         None = 0,
         PKFlag = 1,
         JoinFightFlag = 2,
+        MiniMapStatus = 3,  // 迷你地圖顯示方式: 1 原尺寸, 2 縮小
         TradeFlag = 6,
         BGMFlag = 7,
         UISound = 8,

@@ -10,6 +10,7 @@ namespace Game.Type
         LoginScreen,		//LOGIN画面
         GameScene,			//游戏场景
         InHouse,			//房屋场景
-        Fight
+        Fight,
+        SelectCharacter,    //选角画面
     }
 }

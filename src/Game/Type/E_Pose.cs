@@ -32,5 +32,9 @@ namespace Game.Type
         shoot=62,       //射击
         Run=64,         //跑(在地图上行动使用)
         Bath=66,         //洗澡
+        SI_RunJump=48,  //战斗: 翻滚类 NPC 跳向目标
+        C_JumpMove=50,  //战斗: 跳向目标
+        M_Attack=52,    //战斗: 翻滚类 NPC 冲向目标
+        A_RunAttack=56, //战斗: 跑向目标
     }
 }

@@ -10,6 +10,7 @@ namespace Game.Type
         PlayerSP,
         FNpcHP,//跟隨寵hp
         FNpcSP,//跟隨寵sp
+        Eat = PlayerHP,//自動吃藥檢查的第一項
         Max = FNpcSP,
     }
 }

@@ -11,5 +11,7 @@ namespace Game.Type
 		None,
 		Interchangeable,    //可交换的
 		SellToNpc,  //卖给NPC
+		BetweenPlayers, //玩家之间 (RevTradeRules 从此种类起读取)
+		Invalid = 0xFF, //无效
 	}
 }

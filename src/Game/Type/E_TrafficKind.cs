@@ -28,5 +28,7 @@ namespace Game.Type
 		/// </summary>
 		BalloonNY=22,		//气球新年活动专用(数字对应图档)
 		Max,
+		Gundam = Max,			//钢弹, 设定资料里的第一种
+		TrafficNext = Gundam,	//从这里起的种类都来自设定资料
 	}
 }

@@ -32,6 +32,7 @@ namespace Game.Type
         War_CooperatePK,  /* 合作對戰 */
         War_CooperatePKNpc,   /* 合作對戰NPC */
         War_StateBattle, /* 營地對戰 */
+        BOSS,               /* 首領戰 (底部快捷列不隨面板移動) */
 
         /// <summary>
         /// Pinned to 100, well away from the counted range.

@@ -17,6 +17,8 @@ namespace Game.Type
 		Stick, //棒子
 		Magic, //魔法系(为了杖与头发分开)
 		Gun, //枪
+		WP_Double, //双持 (CUI_BattleSkill: 此值以下的武器有技能格)
+		WP_Empty = 255, //无武器资料
 		/// <summary>
 		/// Pinned to 250, far from the other kinds.
 		/// </summary>

@@ -23,5 +23,9 @@ namespace Game.Type
         /// Pinned to 23, so the values from 11 to 22 are unused.
         /// </summary>
         Npc_Invisible = 23, //隐形NPC
+        /// <summary>
+        /// A companion (pet) model: data kind 1, as the other callers compare GetNpcKind with 1.
+        /// </summary>
+        FNpc = 1,
     }
 }

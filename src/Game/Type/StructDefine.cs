@@ -107,7 +107,8 @@ namespace Game.Type
 
         //--------------以下客户端用
 
-        Special = 250		//现在异常状态
+        Special = 250,		//现在异常状态
+        Perc = 251		//百分比
     }
 
     /// <summary>
@@ -244,6 +245,24 @@ namespace Game.Type
         RState,
         RState2,
         EmyAdd2,
+        /// <summary>
+        /// The ways below are named only by COnceAttackMng; they start at 25, after the values 23 and 24
+        /// that ConstValue_PayOffer and E_FightWay give to other ways.
+        /// </summary>
+        magic = 25,
+        recovyPow,
+        healRescu,
+        healPow,
+        spDistinc,
+        dePow,
+        upPow,
+        boThr,
+        boSim,
+        boCnt,
+        spComps,
+        boSpt,
+        J1,         //CFightUI: 出招后记住目标格
+        Cus1,
     }
 
     public enum E_AbilityKind
@@ -628,6 +647,7 @@ namespace Game.Type
         None = 0,
         Right = 1,
         Left = 2,
+        Defense = 3,    // 初始值, 尚未指定左右
     }
 
     public enum E_CompareKind : int

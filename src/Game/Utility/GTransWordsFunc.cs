@@ -64,7 +64,7 @@ public static class GTransWordsFunc
 		}
 		return System.Text.Encoding.Unicode.GetString(cs);
 	}
-	public static byte[] ToBytes(string strSrc)
+	public static byte[] ToBytes(this string strSrc)
 	{
 		if (FIsReady)
 		{

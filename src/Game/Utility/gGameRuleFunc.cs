@@ -2056,7 +2056,7 @@ namespace Game.Utility
 				return bRet;
 			}
 
-			if ((int)player.War_Style != (int)Fight_Style.Travel)
+			if ((int)player.War_Style != (int)E_WarType.War_None)
 			{
                 AC_shortMsgForm.showMsg("战斗中无法使用", 2);
 				return bRet;

@@ -25,7 +25,7 @@ namespace Game.Utility
 	/// <summary>
 	/// 一般功能的實作函式
 	/// </summary>
-	public class g_Func
+	public static class g_Func
 	{
 		#region Debug專用的取得程式碼堆疊函式
 		public const int C_MethodIdx_Current = 1; //本身函式
@@ -1310,7 +1310,7 @@ namespace Game.Utility
 		/// </summary>
 		/// <param name="tObj"></param>
 		//*************************************************************
-		public static void DestroyAndGC(object tObj,bool bAllowDestroyingAssets = false,bool bNoImmediate = false,bool bUseDestroyImmediate = false)
+		public static void DestroyAndGC(this object tObj,bool bAllowDestroyingAssets = false,bool bNoImmediate = false,bool bUseDestroyImmediate = false)
 		{
 			try	{
 				if (tObj == null) {
@@ -1402,7 +1402,7 @@ namespace Game.Utility
 		/// <returns></returns>
 		//*************************************************************
 		#region GetChildComponent
-		public static T GetChildComponent<T>(UnityEngine.Component _Comp, string strChildName) where T : UnityEngine.Component
+		public static T GetChildComponent<T>(this UnityEngine.Component _Comp, string strChildName) where T : UnityEngine.Component
 		{
 			UnityEngine.Component cRetObj = null;
 			try {
@@ -1417,7 +1417,7 @@ namespace Game.Utility
 			}
 		}
 		//=================================================
-		public static T GetChildComponent<T>(UnityEngine.GameObject gameObj, string strChildName) where T : UnityEngine.Component
+		public static T GetChildComponent<T>(this UnityEngine.GameObject gameObj, string strChildName) where T : UnityEngine.Component
 		{
 			UnityEngine.Component cRetObj = null;
 			try {
@@ -1651,7 +1651,7 @@ namespace Game.Utility
 		/// <param name="_go"></param>
 		/// <param name="_bActive"></param>
 		//*************************************************************
-		public static void SetGOActive(UnityEngine.GameObject _go,bool _bActive)
+		public static void SetGOActive(this UnityEngine.GameObject _go,bool _bActive)
 		{
 			if (_go == null) {
 				return;
@@ -1668,7 +1668,7 @@ namespace Game.Utility
 		/// <param name="_Comp"></param>
 		/// <param name="bActive"></param>
 		//*************************************************************
-		public static void SetGOActive(UnityEngine.Component _Comp,bool bActive)
+		public static void SetGOActive(this UnityEngine.Component _Comp,bool bActive)
 		{
 			if(!_Comp) {
 				return;
@@ -1705,7 +1705,7 @@ namespace Game.Utility
 		/// <param name="strMsg"></param>
 		/// <param name="fZPos"></param>
 		//*************************************************************
-		public static void SetLabelShow(UILabel uilabel,string strMsg,float fZPos)
+		public static void SetLabelShow(this UILabel uilabel,string strMsg,float fZPos)
 		{
 			if (uilabel==null) {
 				return;
@@ -1722,7 +1722,7 @@ namespace Game.Utility
 		/// <param name="uilabel"></param>
 		/// <param name="strMsg"></param>
 		//*************************************************************
-		public static void SetLabelShow(UILabel uilabel,string strMsg)
+		public static void SetLabelShow(this UILabel uilabel,string strMsg)
 		{
 			if (uilabel == null) {
 				return;

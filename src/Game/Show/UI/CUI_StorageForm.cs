@@ -976,7 +976,7 @@ namespace Game.Show.UI
 
 			// A non-zero result from the client lock check refuses the selection with no message
 			// here.
-			if (WL.GameManager.ThingManage.IsClientLockCheck(itemGridIdx, true, (int)ClientLockOpType.Storage) != 0)
+			if (WL.GameManager.ThingManage.IsClientLockCheck(itemGridIdx, true, Game.Const.gLockConst.SelectedKind_Storage) != 0)
 			{
 				return;
 			}
@@ -1325,8 +1325,8 @@ namespace Game.Show.UI
 
                 // Payload of four bytes: 3, the box slot, 1, and the locked body slot from
                 // ExpBoxIdx. That last byte is 0 if SetLockIdx never set a slot.
-                WL.GameManager.FConnect.SedMessage((byte)ConstCmdHead.DarkConnHead, 
-                    (byte)DarkConnBody.ActionWithThingAlone, 
+                WL.GameManager.FConnect.SedMessage((byte)E_Sendtype.fmTYPE_SoulLeaves, 
+                    (byte)E_SPSend.SPBOX_REQUEST, 
                     CBaseConnect.ByteToChar(3) + 
                     CBaseConnect.ByteToChar((byte)idxx) + 
                     CBaseConnect.ByteToChar(1) + 

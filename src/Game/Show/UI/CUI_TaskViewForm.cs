@@ -398,7 +398,7 @@ namespace Game.Show.UI
 
                     if (i == 1)
                     {
-                        COneMarkData sCSDMark = null;
+                        COneMarkData sCSDMark = default;
                         sCSDMark = DataMgrs.MarkData.FindOne2(_BitID);
                         // Entries with no name and an ID of 0 are skipped. Of the visible entries,
                         // only those with Visible equal to 0 are listed.
@@ -438,7 +438,7 @@ namespace Game.Show.UI
                         }
                         ushort dwAdd = WL.GameManager.HumManage.FindMission(pIDBit);
 
-                        COneMarkData sCSDMark2 = null;
+                        COneMarkData sCSDMark2 = default;
                         sCSDMark2 = DataMgrs.MarkData.FindOne(dwHideMission);
                         if (sCSDMark2.Name.ToString() == null && sCSDMark2.ID == 0)
                         {

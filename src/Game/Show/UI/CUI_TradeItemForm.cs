@@ -201,7 +201,7 @@ namespace Game.Show.UI
             if (this.FShowObj == null) return;
             this.LinkAllObjs();
             //按鈕狀態設定
-            if (!(WL).GameManager.CheckFunctionSwitch((int)Game.Type.E_FunctionSwitch_Ser.MoneyTrade))
+            if (!WL.GameManager.CheckFunctionSwitch((int)Game.Type.E_FunctionSwitch_Ser.MoneyTrade))
                 DisableMoney();
         }
         /// <summary>
@@ -537,7 +537,7 @@ namespace Game.Show.UI
 			//-----------------------------------
 			//對象道具是否為交通工具，且交通工具非收起狀態
 			if ((Game.Data.DataMgrs.ItemData.IsTrafficTool(this.ItemImage[iIdx].ID) || Game.Data.DataMgrs.ItemData.IsTrafficOrgTool(this.ItemImage[iIdx].ID)) &&
-				(WL.InGamePlayer.isTrafficTool != Game.Type.E_TrafficUse.UnUsed || Game.Logic.UIHandle.UI_ItemForm.ItemImage[iIdx].isUsed == Game.Type.E_TrafficUse.Throw))
+				(WL.InGamePlayer.isTrafficTool != Game.Type.E_TrafficUse.None || Game.Logic.UIHandle.UI_ItemForm.ItemImage[iIdx].isUsed == Game.Type.E_TrafficUse.Throw))
 			{
 				Game.Logic.UIHandle.AC_shortMsgForm.showMsg("交通工具请先收起来才可以交易！", 2);
 				return;
@@ -569,14 +569,14 @@ namespace Game.Show.UI
 			}
             // A nonzero result means the item carries a lock against player trade. The check is
             // expected to show its own message, since none is shown here.
-            if (WL.GameManager.ThingManage.IsClientLockCheck((byte)iIdx, true, (byte)Game.Type.Thing.E_LockKind.PlayerTrade) != 0)
+            if (WL.GameManager.ThingManage.IsClientLockCheck((byte)iIdx, true, (byte)Game.Const.gLockConst.SelectedKind_Trade) != 0)
                 return;
             if (!WL.GameManager.ThingManage.ThingIsIdle((byte)iIdx))
             {
                 Game.Logic.UIHandle.AC_shortMsgForm.showMsg("物品锁定中,无法执行操作", 2000);
                 return;
             }
-			Game.Data.Item pItem = Game.Data.DataMgrs.ItemData.GetOneItem(Game.Logic.UIHandle.UI_ItemForm.ItemImage[iIdx].ID);
+			Game.Data.COneItemData pItem = Game.Data.DataMgrs.ItemData.GetOneItem(Game.Logic.UIHandle.UI_ItemForm.ItemImage[iIdx].ID);
 			// Items whose restriction bits include Assets are refused even when every per-item
 			// level above is zero.
 			if ((pItem.Restrict & (Byte)Game.Type.E_ItemRestrictKind.Assets) != 0)
@@ -714,7 +714,7 @@ namespace Game.Show.UI
 				return;
 			}
 			//對象道具是否為交通工具，且交通工具收起狀態
-			if (WL.InGamePlayer.isTrafficTool != Game.Type.E_TrafficUse.UnUsed)
+			if (WL.InGamePlayer.isTrafficTool != Game.Type.E_TrafficUse.None)
 			{
 				Game.Logic.UIHandle.AC_shortMsgForm.showMsg("交通工具请先收起来才可以交易！", 2);
 				return;

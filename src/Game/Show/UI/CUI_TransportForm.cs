@@ -294,7 +294,7 @@ namespace Game.Show.UI
             ShowPopInfo((Int32)parseResult);
 
             //不可快递物件
-            if ((DataMgrs.ItemData.GetOneItem(UIHandle.UI_ItemForm.ItemImage[(int)parseResult].ID).Restrict & (UInt32)Restrict_Kind.eCanConvey) == (UInt32)Restrict_Kind.eCanConvey)
+            if ((DataMgrs.ItemData.GetOneItem(UIHandle.UI_ItemForm.ItemImage[(int)parseResult].ID).Restrict & (UInt32)E_ItemRestrictKind.Assets) == (UInt32)E_ItemRestrictKind.Assets)
             {
                 UIHandle.AC_shortMsgForm.showMsg("此物品不可快递", 2f);
                 return;
@@ -304,7 +304,7 @@ namespace Game.Show.UI
             if (DataMgrs.ItemData.IsTrafficTool(Player.Thing[(int)parseResult].ID)
                 || DataMgrs.ItemData.IsTrafficOrgTool(Player.Thing[(int)parseResult].ID))
             {
-                if (Player.Thing[(int)parseResult].isUsed != (byte)E_Ride_Status.eIdle)
+                if (Player.Thing[(int)parseResult].isUsed != (byte)E_TrafficUse.None)
                 {
                     UIHandle.AC_shortMsgForm.showMsg("交通工具使用中，无法执行这个动作", 2f);
                     return;
@@ -376,7 +376,7 @@ namespace Game.Show.UI
                 // All four writes keep the bag marks, selectVal, TempExpress and the right-hand
                 // copy in step; CancelUseItem and RevDoStop undo the same set.
                 TempExpress[ExpressBlank] = (int)parseResult;
-                UIHandle.UI_ItemForm.ItemImage[(int)parseResult].SelectedKind = (UInt32)E_Select_Kind.eLockForOfferYou;
+                UIHandle.UI_ItemForm.ItemImage[(int)parseResult].SelectedKind = (byte)Game.Const.gLockConst.SelectedKind_Express;
                 selectVal[(int)parseResult] = true;
                 m_byUseNo = (byte)parseResult;
                 ItemImage[(int)parseResult].DoSwitchSelectionShow(true);
@@ -470,7 +470,7 @@ namespace Game.Show.UI
             UInt16 tMoldID=0;
             // A female player carrying a body-off item shows that item's NPC with no model ID
             // instead of the follower.
-            if ((Player.BodyOffId>0)&&((byte)(Player.Sex) == (byte)(E_Sex.Female)))
+            if ((Player.BodyOffId>0)&&((byte)(Player.Sex) == (byte)(RoleSex.Role_Girl)))
             {//玩家为女性随从，且身上带有角(BodyOff)，则随从形象为相应的角的NPCID
                 tNPCID = Player.BodyOffId;
             }
@@ -489,7 +489,7 @@ namespace Game.Show.UI
             {   cNpcAct.transform.localScale = Vector3.one;
                 cNpcAct.transform.localPosition = Vector3.zero;
             }
-            cNpcAct.SetShowDirection((byte)(E_Direction.E), null);
+            cNpcAct.SetShowDirection((byte)(E_Face.Right), null);
             cNpcAct.SetPose(E_Pose.Stand);
             UIPanel tui_bg_panel = cNpcAct.gameObject.GetComponent<UIPanel>();
             if (tui_bg_panel != null)
@@ -573,7 +573,7 @@ namespace Game.Show.UI
                 {
                     if (TempExpress[i] != 0)
                     {
-                        UIHandle.UI_ItemForm.ItemImage[TempExpress[i]].SelectedKind = (UInt32)E_Select_Kind.eLockForOfferYou;
+                        UIHandle.UI_ItemForm.ItemImage[TempExpress[i]].SelectedKind = (byte)Game.Const.gLockConst.SelectedKind_Express;
                         UIHandle.UI_ItemForm.ItemImage[TempExpress[i]].isLockKind = 2;
                         System.Byte ThingSitu = (byte)(TempExpress[i]);
                         // Quantity is cut to one byte, so the packet can only carry counts up to
@@ -600,7 +600,7 @@ namespace Game.Show.UI
                 // Empty send slots hold 0, so they read selectVal[0], which is never set to true.
                 if (selectVal[TempExpress[i]])
                 {
-                    UIHandle.UI_ItemForm.ItemImage[TempExpress[i]].SelectedKind = (UInt32)E_Select_Kind.eLockForOfferYou;
+                    UIHandle.UI_ItemForm.ItemImage[TempExpress[i]].SelectedKind = (byte)Game.Const.gLockConst.SelectedKind_Express;
                     UIHandle.UI_ItemForm.ItemImage[TempExpress[i]].isLockKind = 2;
                 }
             }
@@ -742,12 +742,12 @@ namespace Game.Show.UI
                 case (byte)(E_DeliverInfo.eDelInfoToMe)://别人寄给自己
                     strMsg = tMsgPlayer.Name + " 送来 " + DataMgrs.ItemData.GetName(ItemID) + GiveNum.ToString() + " 个";
                     UIHandle.AC_shortMsgForm.showMsg(strMsg, 1200);
-                    UIHandle.ChatMsgFormAdd(MsgPlayerID, strMsg, KChat.KSYS);
+                    UIHandle.ChatMsgFormAdd(MsgPlayerID, strMsg, 0);
                     break;
                 case (byte)(E_DeliverInfo.eDelInfoFromMe)://送给别人
                     strMsg = "已成功快递给 " + tMsgPlayer.Name + " " + DataMgrs.ItemData.GetName(ItemID) + GiveNum.ToString() + " 个";
                     UIHandle.AC_shortMsgForm.showMsg(strMsg, 1200);
-                    UIHandle.ChatMsgFormAdd(MsgPlayerID, strMsg, KChat.KSYS);
+                    UIHandle.ChatMsgFormAdd(MsgPlayerID, strMsg, 0);
                     break;
             }
             

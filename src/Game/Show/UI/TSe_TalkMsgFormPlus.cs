@@ -887,7 +887,7 @@ namespace Game.Show.UI {
 			}
 
 			TRe_MsgAppearInfo tInfo = HandleAddMsg(strMsg);
-			tInfo.SetClickBtnFuncs(FOKDo, FCancelDo);
+			tInfo.SetClickBtnFuncs(FOKDo, FCancelDo, null);
 
 			Appear();
 		}
@@ -905,7 +905,7 @@ namespace Game.Show.UI {
 
 		public void showMsg(System.Action<int> FSelectDo, System.Action FCloseDo, string strMsg, List<string> SelectMsgList) {
 			TRe_MsgAppearInfo tInfo = HandleAddMsg(strMsg);
-			tInfo.SetSelection(SelectMsgList, FSelectDo, FCloseDo);
+			tInfo.SetSelection(SelectMsgList, FSelectDo, FCloseDo, null, null);
 
 			Appear();
 		}

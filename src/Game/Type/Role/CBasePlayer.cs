@@ -1078,7 +1078,7 @@ namespace Game.Type.Role
 				// becomes negative local y. This runs before the Role null check, so a player
 				// without a role still moves its smoke marker. It also reads Role's z, so it
 				// relies on Role being set whenever the smoke object exists.
-				tXY.y = ((tXY.y > 0) ? (0f - tXY.y) : tXY.y);
+				tXY.y = ((tXY.y > 0) ? (0 - tXY.y) : tXY.y);
 				m_NoRoleFightSmoke.transform.localPosition = new Vector3(tXY.x, tXY.y, ((Component)Role).transform.localPosition.z);
 			}
 			if (!Role || !((Component)Role).transform)
@@ -1088,7 +1088,7 @@ namespace Game.Type.Role
 			// Map coordinates use positive y downward, while local space uses negative y. For
 			// example, (120, 80) becomes local (120, -80). An already negative y is kept, so
 			// calling this twice does not flip it back.
-			tXY.y = ((tXY.y > 0) ? (0f - tXY.y) : tXY.y);
+			tXY.y = ((tXY.y > 0) ? (0 - tXY.y) : tXY.y);
 			((Component)Role).transform.localPosition = new Vector3(tXY.x, tXY.y, ((Component)Role).transform.localPosition.z);
 			// With bWalk false, the role is placed without a walk order. Furniture and bath
 			// placement use this so the character does not walk away from the seat. A bridal

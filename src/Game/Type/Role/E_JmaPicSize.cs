@@ -12,5 +12,6 @@ namespace Game.Type.Role
         /// </summary>
         _128 = 0,
         _256 = 1,
+        _99 = 2,
     }
 }

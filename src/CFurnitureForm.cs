@@ -1,0 +1,122 @@
+using UnityEngine;
+using Game.Utility;
+
+/// <summary>
+/// 家具面板: 點選家具後詢問要做什麼 (CHouseForm.Appear 設定 Label_0 並顯示).
+/// 使用: 儲藏類家具打開儲藏面板, 製作機台打開製作清單 (CHouseForm.Form_MakeList).
+/// </summary>
+public class CFurnitureForm : MonoBehaviour
+{
+    public static CFurnitureForm Instance = null;
+
+    public UILabel Label_0 = null;
+
+    void Awake()
+    {
+        Instance = this;
+
+        Label_0 = g_Func.GetChildComponent<UILabel>(gameObject, "Label_0");
+        g_Func.CreateBtnClick(gameObject, "Btn_Use", "Btn_Use", this, "UseFurniture");
+        g_Func.CreateBtnClick(gameObject, "Btn_Close_s", "Btn_Close_s", this, "DisAppear");
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+    }
+
+    void DisAppear()
+    {
+        g_Func.SetGOActive(gameObject, false);
+    }
+
+    /// <summary>
+    /// 使用所選的家具 (CHouseManager.SelectFurniture)
+    /// </summary>
+    public void UseFurniture()
+    {
+        DisAppear();
+        TGdUtensil cFur = CHouseManager.Instance.SelectFurniture;
+        if (cFur == null)
+        {
+            return;
+        }
+
+        switch (cFur.rdFur.ID)
+        {
+            case 39023://大冰箱
+            case 39132://方舟儲藏箱
+            case 39157://藥水保管箱
+            case 39188://醫療用具箱
+                WL.GameManager.StorageManager.SetOpenFormType();
+                return;
+        }
+
+        UseFurniture2();
+    }
+
+    /// <summary>
+    /// 打開所選家具的製作清單: 以這台機器製作的配方填入 CHouseForm.CompoundList,
+    /// 每個開放的配方一列, 列名為配方在 CompoundList 的序號 (1 起).
+    /// </summary>
+    public void UseFurniture2()
+    {
+        DisAppear();
+        CHouseForm cHouse = CHouseForm.Instance;
+        TGdUtensil cFur = CHouseManager.Instance.SelectFurniture;
+        if (cHouse == null || cFur == null || cHouse.Form_MakeList == null)
+        {
+            return;
+        }
+
+        cHouse.MakeFormDisAppear();
+        cHouse.CompoundList.Clear();
+        if (Game.Data.DataMgrs.Compound2Data.DataMap != null)
+        {
+            foreach (IGameDataStruct cData in Game.Data.DataMgrs.Compound2Data.DataMap.Values)
+            {
+                Game.Data.COneCompoundItemRdData cOne = (Game.Data.COneCompoundItemRdData)cData;
+                if (cOne.MachineId == cFur.rdFur.ID)
+                {
+                    cHouse.CompoundList.Add(cOne);
+                }
+            }
+        }
+        if (cHouse.CompoundList.Count == 0)
+        {
+            Game.Logic.UIHandle.AC_shortMsgForm.showMsg("此器具没有可制作的物品", 2.0f);
+            return;
+        }
+
+        // 第 0 個子物件是樣板, 不顯示
+        Transform tGrid = cHouse.Form_MakeList.transform.Find("Scroll View/Grid");
+        Transform tTemplate = tGrid.GetChild(0);
+        for (int i = 0; i < cHouse.CompoundList.Count; ++i)
+        {
+            ushort wItemID = cHouse.CompoundList[i].ItemId;
+            if (!Game.Data.DataMgrs.ItemData.IsOpenUsed(wItemID))
+            {
+                continue;
+            }
+            UIToggle cRow = CDupFunc.CloneGameObject<UIToggle>(tTemplate.gameObject, new Vector3(0.0f, 0.0f));
+            cRow.gameObject.name = (i + 1).ToString();
+            cRow.value = false;
+            g_Func.SetGOActive(cRow.gameObject, true);
+            UILabel uilab = g_Func.GetChildComponent<UILabel>(cRow.gameObject, "Label");
+            if (uilab != null)
+            {
+                uilab.text = Game.Data.DataMgrs.ItemData.GetName(wItemID);
+            }
+            EventDelegate eveD = new EventDelegate(cHouse, "OnList1TagUp");
+            eveD.parameters[0] = new EventDelegate.Parameter(cRow, string.Empty);
+            cRow.onChange.Clear();
+            cRow.onChange.Add(eveD);
+        }
+        g_Func.SetGOActive(tTemplate.gameObject, false);
+        tGrid.GetComponent<UIGrid>().repositionNow = true;
+        g_Func.SetGOActive(cHouse.Form_MakeList, true);
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using Game.Type;
+
+namespace Game.Const
+{
+    /// <summary>
+    /// 游戏系统常数
+    /// </summary>
+    public static class gGameSysConst
+    {
+        /// <summary>
+        /// 宠物转生表 [成长键 GrowKey, 栏]: 栏 2 为转生所需的星数.
+        /// 这里没有转生表资料, 全为 0.
+        /// </summary>
+        public static readonly int[,] GrowNpcRebornVal = new int[256, 3];
+
+        /// <summary>
+        /// 开放世界中属於 PK 的战斗种类.
+        /// </summary>
+        public static readonly List<E_FWSType> C_FWS_PKs = new List<E_FWSType>()
+        {
+            E_FWSType.FWS_ArenaPK, E_FWSType.FWS_5to5, E_FWSType.FWS_CityPK, E_FWSType.FWS_CityArenaPK,
+            E_FWSType.FWS_Chaos5to5, E_FWSType.FWS_Mix5to5, E_FWSType.FWS_SerWorldPK,
+        };
+
+        /// <summary>
+        /// 任务提示中显示说明的结果种类.
+        /// </summary>
+        public static readonly E_GuideResultType[] C_AllGuideDescTypes = new E_GuideResultType[]
+        {
+            E_GuideResultType.MarkDesc, E_GuideResultType.ChangeUIDesc,
+        };
+
+        /// <summary>
+        /// 任务提示中点击执行的结果种类 (须与 gGuideMethods.CreateGuideClickDo 一致).
+        /// </summary>
+        public static readonly E_GuideResultType[] C_AllGuideClickTypes = new E_GuideResultType[]
+        {
+            E_GuideResultType.GuidePoint, E_GuideResultType.AskChangePet,
+        };
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Type
+{
+    /// <summary>
+    /// 战场封包的种类.
+    /// </summary>
+    public enum E_BattlefieldType
+    {
+        Invite = 1,
+    }
+}

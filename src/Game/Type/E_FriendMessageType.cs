@@ -1,0 +1,10 @@
+namespace Game.Type
+{
+    /// <summary>
+    /// 好友封包的种类.
+    /// </summary>
+    public enum E_FriendMessageType
+    {
+        AddFriend = 1,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Type
+{
+    /// <summary>
+    /// 功能开关的值.
+    /// </summary>
+    public enum E_OpenClose : byte
+    {
+        Open = 1,
+    }
+}

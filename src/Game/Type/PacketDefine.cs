@@ -1,0 +1,10 @@
+namespace Game.Type
+{
+    /// <summary>
+    /// 宠物屋封包的主类型.
+    /// </summary>
+    public enum PacketDefine
+    {
+        C2RNpc = 88,
+    }
+}

@@ -1,0 +1,89 @@
+// The start of the game client. It does the engine's part and no more: it registers what each scene that the
+// code loads holds (the objects that the code finds by name, with their components and inspector values), loads
+// the first scene and runs the engine stand-in's frame loop until Application.Quit, printing the engine's log.
+// Usage: dotnet run --project start [-- <frames>]   (no number: run until the game quits)
+using System;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        int iMaxFrames = args.Length > 0 ? int.Parse(args[0]) : -1;
+        string strSettings = Path.Combine(AppContext.BaseDirectory, "settings");
+
+        Application.RegisterScene("0_Game", () =>
+        {
+            // 遊戲主物件: 先不啟用, 設好檢視器的值後再啟用 (Awake 時已有值)
+            GameObject oGame = new GameObject("Game");
+            oGame.SetActive(false);
+            CGame cGame = oGame.AddComponent<CGame>();
+            cGame.defaultServerIpFile = ReadText(strSettings, "ServerIP.Local.txt");
+            cGame.txtDownloadurlPathFile = ReadText(strSettings, "DownloadUrlPath.Local.txt");
+            cGame.useLocalGSIp = true;
+            oGame.SetActive(true);
+            Make("AudioSource", typeof(AudioSource));
+        });
+        Application.RegisterScene("Login", () =>
+        {
+            MakeUIRoots();
+            Make("UI Root/UI_Login", typeof(CUI_Login));
+        });
+        Application.RegisterScene("Map", () =>
+        {
+            MakeUIRoots();
+            Make("UI Root/Map");
+            Make("SceneLight");
+            Make("Map", typeof(CMap));
+        });
+        Application.RegisterScene("House", () =>
+        {
+            MakeUIRoots();
+            Make("UI Root/House/Furniture");
+        });
+        Application.RegisterScene("Fight", () =>
+        {
+            MakeUIRoots();
+            Make("FightCamera", typeof(Camera));
+            Make("Fight", typeof(CFightUI));
+        });
+
+        Engine.LoadFirstScene("0_Game");
+        Engine.Run(iMaxFrames);
+        return 0;
+    }
+
+    // 每個場景的 UI 根: "UI Root" (含攝影機) 與表單用的 "UI Root_Form"
+    static void MakeUIRoots()
+    {
+        Make("UI Root", typeof(UIRoot));
+        Make("UI Root/Camera", typeof(Camera), typeof(UICamera));
+        Make("UI Root_Form", typeof(UIRoot));
+    }
+
+    // 依路徑建立 (或找到) 物件, 再加上元件
+    static GameObject Make(string strPath, params Type[] aryComps)
+    {
+        Transform tParent = null;
+        GameObject go = null;
+        foreach (string strName in strPath.Split('/'))
+        {
+            Transform t = tParent != null ? tParent.Find(strName) : (GameObject.Find(strName) ? GameObject.Find(strName).transform : null);
+            if (t == null)
+            {
+                t = new GameObject(strName).transform;
+                if (tParent != null) t.SetParent(tParent, false);
+            }
+            tParent = t;
+            go = t.gameObject;
+        }
+        foreach (Type tp in aryComps) go.AddComponent(tp);
+        return go;
+    }
+
+    static TextAsset ReadText(string strDir, string strFile)
+    {
+        return new TextAsset(File.ReadAllText(Path.Combine(strDir, strFile)));
+    }
+}
