@@ -57,6 +57,11 @@ public class CMainForm : CBaseForm
     void Awake()
     {
         m_Instance = this;
+        // 跑馬燈由程式自建 (一般/戰鬥各一), 不依賴下載的表單物件
+        m_MarqueeMsgForm = NGUITools.AddChild(gameObject).AddComponent<CUI_MarqueeMsgForm>();
+        m_MarqueeMsgForm.CreateObjForNormal();
+        m_MarqueeMsgFormForFight = NGUITools.AddChild(gameObject).AddComponent<CUI_MarqueeMsgForm>();
+        m_MarqueeMsgFormForFight.CreateObjForFight();
     }
 
     void OnDestroy()
@@ -110,8 +115,6 @@ public class CMainForm : CBaseForm
         m_LabPowerList = g_Func.GetChildComponent<UILabel>(m_oShow, "PowerList/Label");
         TrafficStatusContainer = ChildObj("TrafficStatus");
         Btn_MissionGuide = ChildObj("Btn_MissionGuide");
-        m_MarqueeMsgForm = g_Func.GetChildComponent<CUI_MarqueeMsgForm>(m_oShow, "MarqueeMsg");
-        m_MarqueeMsgFormForFight = g_Func.GetChildComponent<CUI_MarqueeMsgForm>(m_oShow, "MarqueeMsgForFight");
         ChatMsgForm = g_Func.GetChildComponent<CUI_ChatMsgForm>(m_oShow, "ChatMsg");
         tfItem = LinkFormBtn("Buttons/Btn_Item", UIHandle.UI_ItemForm);
         tfSkill = LinkFormBtn("Buttons/Btn_Skill", UIHandle.UI_SkillForm);

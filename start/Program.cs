@@ -12,6 +12,10 @@ static class Program
     {
         int iMaxFrames = args.Length > 0 ? int.Parse(args[0]) : -1;
         string strSettings = Path.Combine(AppContext.BaseDirectory, "settings");
+        if (Environment.GetEnvironmentVariable("UNITY_STANDIN_RESOURCES") == null)
+        {
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_RESOURCES", Path.Combine(AppContext.BaseDirectory, "Resources"));
+        }
 
         Application.RegisterScene("0_Game", () =>
         {
@@ -51,6 +55,7 @@ static class Program
 
         Engine.LoadFirstScene("0_Game");
         Engine.Run(iMaxFrames);
+        Debug.Log("Stopped at frame " + Time.frameCount + " in scene '" + Application.loadedLevelName + "'");
         return 0;
     }
 

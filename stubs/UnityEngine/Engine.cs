@@ -101,6 +101,7 @@ namespace UnityEngine
                 if (!go.m_bDontDestroy) DestroyNow(go);
             Application.s_strLoadedLevel = strSceneName;
             Time.s_fLevelLoadTime = Time.s_fTime;
+            Debug.Log("Scene '" + strSceneName + "' loaded at frame " + Time.frameCount);
             Action fnBuild;
             if (!Application.s_dicScenes.TryGetValue(strSceneName, out fnBuild))
             {
