@@ -6,11 +6,21 @@ using System;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
     static int Main(string[] args)
     {
         int iMaxFrames = args.Length > 0 ? int.Parse(args[0]) : -1;
+        RegisterScenes();
+        Engine.LoadFirstScene("0_Game");
+        Engine.Run(iMaxFrames);
+        Debug.Log("Stopped at frame " + Time.frameCount + " in scene '" + Application.loadedLevelName + "'");
+        return 0;
+    }
+
+    // 登記每個場景的內容 (設定檔與 Resources 取自程式所在的資料夾)
+    public static void RegisterScenes()
+    {
         string strSettings = Path.Combine(AppContext.BaseDirectory, "settings");
         if (Environment.GetEnvironmentVariable("UNITY_STANDIN_RESOURCES") == null)
         {
@@ -52,11 +62,6 @@ static class Program
             Make("FightCamera", typeof(Camera));
             Make("Fight", typeof(CFightUI));
         });
-
-        Engine.LoadFirstScene("0_Game");
-        Engine.Run(iMaxFrames);
-        Debug.Log("Stopped at frame " + Time.frameCount + " in scene '" + Application.loadedLevelName + "'");
-        return 0;
     }
 
     // 每個場景的 UI 根: "UI Root" (含攝影機) 與表單用的 "UI Root_Form"
