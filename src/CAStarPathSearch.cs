@@ -31,8 +31,8 @@ public class CAStarPathSearch : MonoBehaviour
         m_iBlockW = Math.Max(1, iBlockW);
         m_iBlockH = Math.Max(1, iBlockH);
         m_aryBlock = aryBlock;
-        m_iArrayW = aryBlock == null ? 0 : (int)Math.Min(lArrayW, aryBlock.GetLength(0));
-        m_iArrayH = aryBlock == null ? 0 : (int)Math.Min(lArrayH, aryBlock.GetLength(1));
+        m_iArrayW = aryBlock == null ? 0 : (int)Math.Min(lArrayW, aryBlock.GetLength(0) - 1);
+        m_iArrayH = aryBlock == null ? 0 : (int)Math.Min(lArrayH, aryBlock.GetLength(1) - 1);
         m_tPassList = tPassList;
         m_evtOnFound = evtOnFound;
     }
@@ -40,7 +40,7 @@ public class CAStarPathSearch : MonoBehaviour
     bool CanPass(int iX, int iY)
     {
         // 格號自 1 起, 0 與超出範圍都視為阻擋
-        if (iX <= 0 || iY <= 0 || iX >= m_iArrayW || iY >= m_iArrayH)
+        if (iX <= 0 || iY <= 0 || iX > m_iArrayW || iY > m_iArrayH)
         {
             return false;
         }
@@ -81,7 +81,7 @@ public class CAStarPathSearch : MonoBehaviour
             return false;
         }
 
-        int iW = m_iArrayW;
+        int iW = m_iArrayW + 1;
         Dictionary<int, int> tCameFrom = new Dictionary<int, int>();
         Dictionary<int, float> tCost = new Dictionary<int, float>();
         SortedSet<(float, int)> tOpen = new SortedSet<(float, int)>();

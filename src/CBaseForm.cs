@@ -72,8 +72,8 @@ public abstract class CBaseForm : MonoBehaviour
             {
                 if (mbShowOnTopOnTouch)
                 {
-                    UIHandle.AddOneAppearForm(m_oShow);
                     UIHandle.SetFormOnTop(m_oShow.name);    // 已開啟的表單再次開啟時移到最上層
+                    UIHandle.AddOneAppearForm(m_oShow);
                 }
             }
             else

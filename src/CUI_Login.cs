@@ -603,7 +603,7 @@ public class CUI_Login : MonoBehaviour {
         // 看有沒有下載過.
         if (!m_tLoadingList.Contains(strObjName))
         {
-            if (WL.CallDownload(strObjName, "Form/Login/")
+            if (WL.CallDownload(strObjName, "Form/Login/", (int)E_PrefabUseType.LoginForms)
                 == null)
             {
                 return false;

@@ -42,6 +42,14 @@ public static class Program
         Application.RegisterScene("Login", () =>
         {
             MakeUIRoots();
+            // 登入首頁 (CUI_Login.Start 依名稱找的子物件); 帳密, 選人, 創角, 換伺服器等表單由下載 (Form/Login/) 建立
+            Make("UI Root/UI_Login/Anim_load0", typeof(UIEventTrigger));
+            Make("UI Root/UI_Login/Btn_PLAYimmediately", typeof(UIButton));
+            Make("UI Root/UI_Login/Btn_OtherID", typeof(UIButton));
+            Make("UI Root/UI_Login/Btn_ChooseServer", typeof(UIButton));
+            Make("UI Root/UI_Login/Label_Ver", typeof(UILabel));
+            Make("UI Root/UI_Login/DBText/Label_DBTitle", typeof(UILabel));
+            Make("UI Root/UI_Login/LogPic", typeof(UISprite));
             Make("UI Root/UI_Login", typeof(CUI_Login));
         });
         Application.RegisterScene("Map", () =>

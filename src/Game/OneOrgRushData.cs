@@ -38,7 +38,6 @@ namespace Game
             ~COneOrgOccupiedScore()
             {
                 this.MemberID_Score.Clear();
-                this.MemberID_Score = null;
             }
 
             /// <summary>

@@ -23,6 +23,21 @@ namespace Game.Connect
         public const int C_ConnectTimeoutMs = 5000;
         /// <summary>結婚訊息的主類型 (CWeddingManager, CUI_WeddingForm 送出的也是 45)</summary>
         public const byte C_Type_Marry = 45;
+        /// <summary>登入與選角色的主類型 (CUI_Login 送出的也是 63)</summary>
+        public const byte C_Type_Login = 63;
+        /// <summary>申請帳號的主類型與子類型 (CUI_Login 送出 35/5)</summary>
+        public const byte C_Type_RequestAccPass = 35;
+        public const byte C_Kind_RequestAccPass = 5;
+        /// <summary>黑板的主類型 (CUI_BlackBoard 送出的也是 72)</summary>
+        public const byte C_Type_BlackBoard = 72;
+        /// <summary>失物的主類型 (CUI_LostPropertyForm 送出的也是 86)</summary>
+        public const byte C_Type_LostProperty = 86;
+        /// <summary>主類型 23 (PacketTypes.C_Type_Players) 之下: 祝福氣球 (CUI_BlessBallon 送出 23/129)</summary>
+        public const byte C_Kind_Players_BlessBallon = 129;
+        /// <summary>主類型 23 之下: 兌換卡 (CUI_ExchangeCardForm 送出 23/133)</summary>
+        public const byte C_Kind_Players_ExchangeCard = 133;
+        /// <summary>主類型 57 (Header.OpenSports) 之下: 兔子轉盤 (CUI_RouteHappyForm 送出 57/12)</summary>
+        public const byte C_Kind_OpenSports_RouteHappy = 12;
         /// <summary>每次 DoUpdate 最多處理的封包數, 避免單一畫格卡住</summary>
         public const int C_MaxPacketPerUpdate = 200;
 
@@ -356,16 +371,33 @@ namespace Game.Connect
                 byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
                 if (WL.GameManager.WeddingManager) WL.GameManager.WeddingManager.RevMessage(byKind, s, ref iPos);
             });
-            // 0xD5 潛化 (子類型 1 = 結果), 0xD6 迷魂石 (子類型 1, 5)
-            RegisterHandler(Game.PacketType.PacketTypes.C_Type_Players_PotentialEnergy, delegate (string s)
+            // 23 玩家: 子類型 95 修理交通工具, 129 祝福氣球, 133 兌換卡, 0xD5 潛化 (其後子類型 1 = 結果),
+            // 0xD6 迷魂石 (其後子類型 1, 5), 0xD7 木頭人收益 (與送出的 23/95, 23/129, 23/133, 23/126 同一主類型)
+            RegisterHandler(Game.PacketType.PacketTypes.C_Type_Players, delegate (string s)
             {
                 int iPos = 0;
-                if (WL.GameManager.PotentialEnergyManager) WL.GameManager.PotentialEnergyManager.RevPacketFromGS(s, ref iPos);
-            });
-            RegisterHandler(Game.PacketType.PacketTypes.C_Type_Players_ConfuseStone, delegate (string s)
-            {
-                int iPos = 0;
-                if (WL.GameManager.ConfuseStoneManager) WL.GameManager.ConfuseStoneManager.RevPacketFromGS(s, ref iPos);
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                switch (byKind)
+                {
+                    case Game.PacketType.PacketTypes.C_Type_Players_FixTraffic:
+                        if (WL.GameManager.RepairVehicleManager) WL.GameManager.RepairVehicleManager.RevServerPacket(s, ref iPos);
+                        break;
+                    case C_Kind_Players_BlessBallon:
+                        if (Game.Logic.UIHandle.UI_BlessBallon) Game.Logic.UIHandle.UI_BlessBallon.RevCommand(s, ref iPos);
+                        break;
+                    case C_Kind_Players_ExchangeCard:
+                        if (WL.GameManager.ExchangeCardManager) WL.GameManager.ExchangeCardManager.RevServerPacket(s, ref iPos);
+                        break;
+                    case Game.PacketType.PacketTypes.C_Type_Players_PotentialEnergy:
+                        if (WL.GameManager.PotentialEnergyManager) WL.GameManager.PotentialEnergyManager.RevPacketFromGS(s, ref iPos);
+                        break;
+                    case Game.PacketType.PacketTypes.C_Type_Players_ConfuseStone:
+                        if (WL.GameManager.ConfuseStoneManager) WL.GameManager.ConfuseStoneManager.RevPacketFromGS(s, ref iPos);
+                        break;
+                    case Game.PacketType.PacketTypes.C_Type_Players_WoodManExpTime:
+                        if (WL.InGamePlayer != null) WL.InGamePlayer.RevWoodManExpTime(s, ref iPos);
+                        break;
+                }
             });
             RegisterHandler(Game.PacketType.PacketTypes.C_Type_184, delegate (string s)
             {
@@ -376,6 +408,179 @@ namespace Game.Connect
                 int iPos = 0;
                 if (WL.GameManager.AutoGatherManage) WL.GameManager.AutoGatherManage.RevPacketFromGS(s, ref iPos);
             });
+            // 186 同心協力合戰 (子類型 PacketTypes.C_Type_186_*, 由處理者讀出)
+            RegisterHandler(Game.PacketType.PacketTypes.C_Type_186, delegate (string s)
+            {
+                int iPos = 0;
+                if (WL.GameManager.CooperateFightManager) WL.GameManager.CooperateFightManager.RevServerPacket(s, ref iPos);
+            });
+            // 187 據點爭奪戰 (子類型 PacketTypes.C_Type_187_* = EOrgOccSideServerKind; 表單送出的也是 187)
+            RegisterHandler(Game.PacketType.PacketTypes.C_Type_187, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.OrgOccupiedBattleMgr) WL.GameManager.OrgOccupiedBattleMgr.RevServerPacket(s, ref iPos, byKind);
+            });
+            // 188: 子類型 1 寵物模型 (C_Type_188_ChangeModeling), 2 活動列表 (CActivityListManage.C_Kind_AskActList, 由處理者讀出)
+            RegisterHandler(Game.PacketType.PacketTypes.C_Type_188, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (byKind == Game.PacketType.PacketTypes.C_Type_188_ChangeModeling)
+                {
+                    if (WL.GameManager.FNpcManage) WL.GameManager.FNpcManage.RevChangePetPacket(s, ref iPos, byKind);
+                }
+                else if (byKind == CActivityListManage.C_Kind_AskActList)
+                {
+                    iPos = 0;
+                    if (WL.GameManager.ActivityListManage) WL.GameManager.ActivityListManage.RevServerPacket(s, ref iPos);
+                }
+            });
+            // 15 組隊 (E_RelatedOption); 搭乘團 (CTrafficOrgManager) 的回覆子類型在本專案中找不到, 不分派
+            RegisterHandler((byte)Game.Type.E_Protocol.C_TeamRelated, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.TeamManager) WL.GameManager.TeamManager.RevServerMsg(s, byKind, ref iPos);
+            });
+            // 1 寵物轉職 (與 CUI_PetCareerForm 送出的 ProtocolGS2C.NPCInfo1Runes 同一主類型, 子類型由處理者讀出)
+            RegisterHandler((byte)Game.Type.ProtocolGS2C.NPCInfo1Runes, delegate (string s)
+            {
+                int iPos = 0;
+                if (WL.GameManager.PetCareerManager) WL.GameManager.PetCareerManager.RevServerPacket(s, ref iPos);
+            });
+            // 0x20 聊天: 子類型 1 表情 (C_Type_032_Emotion)
+            RegisterHandler(Game.PacketType.PacketTypes.C_Type_032, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (byKind == Game.PacketType.PacketTypes.C_Type_032_Emotion && WL.GameManager.EmotiomActionManager) WL.GameManager.EmotiomActionManager.RevEmotion(s, ref iPos);
+            });
+            // 57 付費小遊戲: 子類型 12 為兔子轉盤 (CUI_RouteHappyForm 的 C_MsgCategory / C_MsgHeader)
+            RegisterHandler(Header.OpenSports, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (byKind == C_Kind_OpenSports_RouteHappy && Game.Logic.UIHandle.RouteHappyForm) Game.Logic.UIHandle.RouteHappyForm.RevPacket(s, ref iPos);
+            });
+            // 66 營地家具: 子類型 cu_MovePos 為家中寵物 (其後一個 byte 為 EPacketType)
+            RegisterHandler((byte)Game.Type.EGPacketType.gpt_CampUtensil, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (byKind == (byte)Game.Type.ECampUtensil.cu_MovePos && WL.GameManager.IdleNpcInHouseManager) WL.GameManager.IdleNpcInHouseManager.RevGSPacket(s, ref iPos);
+            });
+            // 72 黑板 (子類型 1 全部, 2 儲存結果; 與 CUI_BlackBoard 送出的同一主類型)
+            RegisterHandler(C_Type_BlackBoard, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (Game.Logic.UIHandle.UI_BlackBoardForm) Game.Logic.UIHandle.UI_BlackBoardForm.RevMsgs(byKind, s, ref iPos);
+            });
+            // 74 GPS: 子類型 1 定位結果 (C_Type_GPS_SendLocate)
+            RegisterHandler(Game.PacketType.PacketTypes.C_Type_GPS, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (byKind == Game.PacketType.PacketTypes.C_Type_GPS_SendLocate && WL.GameManager.GPSManager) WL.GameManager.GPSManager.RevGPSLocateResult(s, ref iPos);
+            });
+            // 86 失物 (與 CUI_LostPropertyForm 送出的同一主類型)
+            RegisterHandler(C_Type_LostProperty, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.LostPropertyManager) WL.GameManager.LostPropertyManager.RevServerPacket(s, ref iPos, byKind);
+            });
+            // 87 組織 (NetMessageState.NJ_GuildOperate, 註解中的 NewOrg 編號為子類型)
+            RegisterHandler((byte)Game.Type.NetMessageState.NJ_GuildOperate, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.OrganManager) RevOrgan(WL.GameManager.OrganManager, byKind, s, ref iPos);
+            });
+            // 92 NPC 行為: 寵物轉生 (子類型 E_PetReborn_Event)
+            RegisterHandler((byte)Game.Type.E_Behave.NPC, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.PetRebornManager) WL.GameManager.PetRebornManager.RevServerPacket(s, ref iPos, byKind);
+            });
+            // 108 猜謎活動 (子類型之後一個 byte 為 ConundrunGameCode)
+            RegisterHandler((byte)ActivityGameType.C_EXGAME, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.ConundrumGameMgr) WL.GameManager.ConundrumGameMgr.RevCommand(s, ref iPos, byKind);
+            });
+            // 152 變身道具 (子類型 1 狀態, 2 結果, 3 訊息, 由處理者讀出)
+            RegisterHandler((byte)E_MessagePacket.eNowChangeTool, delegate (string s)
+            {
+                int iPos = 0;
+                if (WL.GameManager.ChangeBodyManager) WL.GameManager.ChangeBodyManager.RevServerMsg(s, ref iPos);
+            });
+            // 63 登入 (CUI_Login 送出的也是 63): 子類型依 CUI_Login 註解的編號 2 選角色, 3 / 4 進入創角色 (有 / 無舊帳號), 5 刪除角色
+            RegisterHandler(C_Type_Login, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                CUI_Login cLogin = WL.GameManager.UILogin;
+                if (!cLogin) return;
+                switch (byKind)
+                {
+                    case 2: cLogin.RevCharacterToSelect(s); break;
+                    case 3: cLogin.RevCreateRole(s); break;
+                    case 4: cLogin.RevCreateRole2(); break;
+                    case 5: cLogin.RevDeleteRole(s, ref iPos); break;
+                }
+            });
+            // 35 申請帳號: 子類型 5 結果 (CUI_Login 送出 35/5 要求)
+            RegisterHandler(C_Type_RequestAccPass, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (byKind == C_Kind_RequestAccPass && WL.GameManager.UILogin) WL.GameManager.UILogin.RevRequestAccPassResult(s, ref iPos);
+            });
+            // 153 聯盟秘書: 副本
+            RegisterHandler((byte)NonPlayerChar.ALLIANCE_SECRETARY, delegate (string s)
+            {
+                int iPos = 0;
+                byte byKind = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.GameManager.DuplicationManager) WL.GameManager.DuplicationManager.RevServerPacket(s, ref iPos, byKind);
+            });
+        }
+
+        /// <summary>
+        /// 組織訊息依子類型 (COrganManager 註解中的 NewOrg 編號) 分派; iPos 在子類型之後
+        /// </summary>
+        private static void RevOrgan(COrganManager cOrgan, byte byKind, string s, ref int iPos)
+        {
+            switch (byKind)
+            {
+                case 44: cOrgan.RevUpdateMemberConnectStatus(s, ref iPos); break;
+                case 56: cOrgan.RevRandomOrgList(s, ref iPos); break;
+                case 58: cOrgan.RevApplyAddOrgAns(s, ref iPos); break;
+                case 70: cOrgan.RevPlayerApplyAddOrg(s, ref iPos); break;
+                case 72: cOrgan.RevClearApplyInfo(s, ref iPos); break;
+                case 74: cOrgan.RevClearAllApplyInfo(s, ref iPos); break;
+                case 100: cOrgan.RevCreateMsg(s, ref iPos); break;
+                case 101: cOrgan.Receive(s, ref iPos); break;
+                case 109: cOrgan.RevDelMember(s, ref iPos); break;
+                case 110: cOrgan.RevDelMemberMsg(s, ref iPos); break;
+                case 114: cOrgan.RevDisMissArmy(s, ref iPos); break;
+                case 115: cOrgan.RevSceneAllTitle(s, ref iPos); break;
+                case 116: cOrgan.RevNewMemo(s, ref iPos); break;
+                case 117: cOrgan.RevSetDeputy(s, ref iPos); break;
+                case 118: cOrgan.RevSetNonDeputy(s, ref iPos); break;
+                case 121: cOrgan.RevUseDefineText(); break;
+                case 123: cOrgan.RevAskSetSubChief(s, ref iPos); break;
+                case 126: cOrgan.RevDismissData(s, ref iPos); break;
+                case 129: cOrgan.RevAskSetChief(s, ref iPos); break;
+                case 131: cOrgan.RevSetDuty(s, ref iPos); break;
+                case 134: cOrgan.RevSuccessMsg(s, ref iPos); break;
+                case 135: cOrgan.RevAbdicate(s, ref iPos); break;
+                case 137: cOrgan.RevUpdateMemberInfo(s, ref iPos); break;
+                case 144: cOrgan.RevSearchOrgAns(s, ref iPos); break;
+            }
         }
 
         #endregion

@@ -213,15 +213,15 @@ namespace Game.Utility.Data
         }
 
         /// <summary>
-        /// Swaps position a with iAvailableMaxLength - a for a below half of iAvailableMaxLength.
-        /// For example, with iAvailableMaxLength 4 it swaps 0 with 4 and 1 with 3, and index 2
+        /// Swaps position a with iAvailableMaxLength - a for a below half of iAvailableMaxLength + 1,
+        /// so bytes 0..iAvailableMaxLength are reversed whole. With iAvailableMaxLength 4 it swaps 0 with 4 and 1 with 3, and index 2
         /// stays put. An index past the array end is caught and logged rather than thrown.
         /// </summary>
         public static void DoDataStrReverse(int iAvailableMaxLength, ref byte[] aryStrBytes)
         {
             try
             {
-                int iHalfLength = Mathf.FloorToInt(iAvailableMaxLength / 2f);
+                int iHalfLength = Mathf.FloorToInt((iAvailableMaxLength + 1) / 2f);
                 byte bySwap = 0;
                 int iSwapedPos = 0;
                 for (int a = 0; a < iHalfLength; ++a)

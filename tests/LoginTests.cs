@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Game.Logic;
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+    // CUI_Login connects to the chosen game server on this port (fixed in the code, no setting points it).
+    const int C_GSPort = 6414;
+
+    // The warning form the failure path opens ("Prefabs/Form_WarningMsg"): test data.
+    static GameObject WarningPrefab()
+    {
+        GameObject oRoot = Engine.CreatePrefab("Form_WarningMsg");
+        oRoot.AddComponent<UIPanel>();
+        Child(oRoot, "Background").AddComponent<UISprite>();
+        Child(oRoot, "Lab_Msg").AddComponent<UILabel>();
+        foreach (string strBtn in new[] { "Btn_Confirm", "Btn_Cancel" })
+        {
+            GameObject oBtn = Child(oRoot, strBtn);
+            oBtn.AddComponent<UISprite>();
+            oBtn.AddComponent<UIButton>();
+        }
+        return oRoot;
+    }
+
+    static GameObject Child(GameObject oParent, string strName)
+    {
+        GameObject go = new GameObject(strName);
+        go.transform.SetParent(oParent.transform);
+        return go;
+    }
+
+    static void ClearLoginPrefs()
+    {
+        PlayerPrefs.DeleteKey(CUI_Login.C_AutoLoginKey);
+        PlayerPrefs.DeleteKey(CUI_Login.C_AutoLoginKey + "1");
+        PlayerPrefs.DeleteKey(CUI_Login.C_LastLoginIPKey);
+        PlayerPrefs.Save();
+    }
+
+    // Boots into the Login scene and waits for the login page (the start UI).
+    // The downloads before the game start (package version, server list, game data ...) need the download
+    // server, which isn't here: the test marks them done, as their handler does when it reaches Done.
+    static CUI_Login BootToLoginPage()
+    {
+        CGame cGame = GameHost.Boot();
+        UH_CBeforeGameStartDownloadsHandler.IsComplete = true;
+        GameHost.Step(2);
+        return cGame.UILogin;
+    }
+
+    static GameObject Btn(CUI_Login cLogin, string strName)
+    {
+        return cLogin.transform.Find(strName).gameObject;
+    }
+
+    // The account form that the download server holds (Form/Login/Form_IdPassword): test data.
+    static GameObject IdPasswordPrefab()
+    {
+        GameObject oRoot = Engine.CreatePrefab("Form_IdPassword");
+        oRoot.AddComponent<UIPanel>();
+        Child(oRoot, "Input_Account").AddComponent<UIInput>();
+        Child(oRoot, "Input_Password").AddComponent<UIInput>();
+        Child(oRoot, "Btn_Login_L").AddComponent<UIButton>();
+        return oRoot;
+    }
+
+    // Stands for the download server: answers every GET with a few bytes (the stand-in's bundle) and keeps the paths.
+    static List<string> ServeDownloads(TcpListener cHttp)
+    {
+        List<string> listPaths = new List<string>();
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    using (TcpClient c = cHttp.AcceptTcpClient())
+                    {
+                        NetworkStream ns = c.GetStream();
+                        StreamReader sr = new StreamReader(ns, Encoding.ASCII);
+                        string strLine = sr.ReadLine();
+                        while (!string.IsNullOrEmpty(sr.ReadLine())) { }
+                        lock (listPaths) listPaths.Add(strLine.Split(' ')[1]);
+                        byte[] ary = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 4\r\nConnection: close\r\n\r\nFORM");
+                        ns.Write(ary, 0, ary.Length);
+                    }
+                }
+            }
+            catch (Exception) { } // the listener stopped
+        });
+        return listPaths;
+    }
+
+    static byte[] ReceivePacket(TcpListener cServer)
+    {
+        Socket cPeer = null;
+        for (int i = 0; i < 30 && cPeer == null; i++)
+        {
+            GameHost.Step(1);
+            if (cServer.Pending()) cPeer = cServer.AcceptSocket();
+        }
+        Assert.NotNull(cPeer);
+        GameHost.Step(3);
+        cPeer.ReceiveTimeout = 2000;
+        byte[] aryHead = Receive(cPeer, 2);
+        byte[] aryBody = Receive(cPeer, aryHead[0] | (aryHead[1] << 8));
+        cPeer.Close();
+        return aryBody;
+    }
+
+    [Fact]
+    public void Login_TheDownloadedAccountForm_SendsTheTypedAccountToTheListedServer()
+    {
+        ClearLoginPrefs();
+        Resources.Register("Prefabs/Form_IdPassword", IdPasswordPrefab());
+        TcpListener cHttp = new TcpListener(IPAddress.Loopback, 0);
+        cHttp.Start();
+        List<string> listPaths = ServeDownloads(cHttp);
+        TcpListener cServer = new TcpListener(IPAddress.Loopback, C_GSPort);
+        cServer.Start();
+        try
+        {
+            CUI_Login cLogin = BootToLoginPage();
+            // the download path, as the downloaded url path file sets it
+            string strUrl = "http://127.0.0.1:" + ((IPEndPoint)cHttp.LocalEndpoint).Port + "/";
+            WL.GameManager.DownloadManager.SetInUseUrlPath(true, strUrl);
+            WL.GameManager.DownloadManager.SetInUseUrlPath(false, strUrl);
+
+            Assert.True(UICamera.Click(Btn(cLogin, "Btn_OtherID")));
+            Transform tForm = null;
+            for (int i = 0; i < 100 && (tForm == null || !tForm.gameObject.activeInHierarchy); i++)
+            {
+                System.Threading.Thread.Sleep(5);
+                GameHost.Step(1);
+                tForm = cLogin.transform.Find("Form_IdPassword");
+            }
+            Assert.NotNull(tForm);
+            Assert.True(tForm.gameObject.activeInHierarchy);
+            lock (listPaths) Assert.Contains(listPaths, strPath => strPath.EndsWith("/Form/Login/Form_IdPassword.unity3d"));
+
+            tForm.Find("Input_Account").GetComponent<UIInput>().value = "tester02";
+            tForm.Find("Input_Password").GetComponent<UIInput>().value = "secret";
+            Assert.True(UICamera.Click(tForm.Find("Btn_Login_L").gameObject));
+
+            byte[] aryBody = ReceivePacket(cServer);
+            // [main 63][kind 1][item data check][account length][account][password length][password]
+            Assert.Equal(63, aryBody[0]);
+            Assert.Equal(1, aryBody[1]);
+            Assert.EndsWith("\u0008tester02\u0006secret", Encoding.Latin1.GetString(aryBody));
+        }
+        finally
+        {
+            cServer.Stop();
+            cHttp.Stop();
+            WL.GameManager.FConnect.DoDisconnect();
+            Resources.Register("Prefabs/Form_IdPassword", null);
+            ClearLoginPrefs();
+        }
+    }
+
+    [Fact]
+    public void PlayNow_WithTheSavedLogin_ConnectsToTheListedServerAndSendsTheAccount()
+    {
+        ClearLoginPrefs();
+        // the login saved by an earlier session: version 1; DB 1 (the local list's "1[Local]1"); account; password; side
+        PlayerPrefs.SetString(CUI_Login.C_AutoLoginKey, "1;1;tester01;pw1234;Left");
+        TcpListener cServer = new TcpListener(IPAddress.Loopback, C_GSPort);
+        cServer.Start();
+        try
+        {
+            CUI_Login cLogin = BootToLoginPage();
+            Assert.True(UICamera.Click(Btn(cLogin, "Btn_PLAYimmediately")));
+
+            byte[] aryBody = ReceivePacket(cServer);
+            // [main 63][kind 1][item data check][account length][account][password length][password]
+            Assert.Equal(63, aryBody[0]);
+            Assert.Equal(1, aryBody[1]);
+            string strBody = Encoding.Latin1.GetString(aryBody);
+            Assert.EndsWith("\u0008tester01\u0006pw1234", strBody);
+            Assert.Equal("127.0.0.1", PlayerPrefs.GetString(CUI_Login.C_LastLoginIPKey));
+        }
+        finally
+        {
+            cServer.Stop();
+            WL.GameManager.FConnect.DoDisconnect();
+            ClearLoginPrefs();
+        }
+    }
+
+    [Fact]
+    public void PlayNow_WithNoServerListening_ShowsTheWarningWithoutAnException()
+    {
+        ClearLoginPrefs();
+        Resources.Register("Prefabs/Form_WarningMsg", WarningPrefab());
+        TextWriter cOldErr = Console.Error;
+        StringWriter cErr = new StringWriter();
+        Console.SetError(cErr);
+        try
+        {
+            CUI_Login cLogin = BootToLoginPage();
+            Assert.True(UICamera.Click(Btn(cLogin, "Btn_PLAYimmediately")));
+            GameHost.Step(2);
+
+            Assert.False(WL.GameManager.FConnect.IsConnecting);
+            Assert.True(UIHandle.WarningMsgForm.Visible);
+            Assert.Equal("无法与Server取得连系", UIHandle.WarningMsgForm.FShowObj.transform.Find("Lab_Msg").GetComponent<UILabel>().text);
+
+            // confirming (already on the login screen) closes it and shows the login page again
+            Assert.True(UICamera.Click(UIHandle.WarningMsgForm.FShowObj.transform.Find("Btn_Confirm").gameObject));
+            GameHost.Step(3);
+            Assert.False(UIHandle.WarningMsgForm.Visible);
+            Assert.True(Btn(cLogin, "Btn_PLAYimmediately").activeInHierarchy);
+            Assert.DoesNotContain("[Exception]", cErr.ToString());
+        }
+        finally
+        {
+            Console.SetError(cOldErr);
+            Resources.Register("Prefabs/Form_WarningMsg", null);
+            ClearLoginPrefs();
+        }
+    }
+
+    static byte[] Receive(Socket cPeer, int iLen)
+    {
+        byte[] ary = new byte[iLen];
+        int iGot = 0;
+        while (iGot < iLen)
+        {
+            int n = cPeer.Receive(ary, iGot, iLen - iGot, SocketFlags.None);
+            Assert.True(n > 0);
+            iGot += n;
+        }
+        return ary;
+    }
+}
