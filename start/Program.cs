@@ -14,7 +14,10 @@ public static class Program
         RegisterScenes();
         Engine.LoadFirstScene("0_Game");
         Engine.Run(iMaxFrames);
-        Debug.Log("Stopped at frame " + Time.frameCount + " in scene '" + Application.loadedLevelName + "'");
+        GameObject oLogin = GameObject.Find("UI_Login");
+        bool bLoginRunning = oLogin && oLogin.GetComponent<CUI_Login>() && oLogin.GetComponent<CUI_Login>().isActiveAndEnabled;
+        Debug.Log("Stopped at frame " + Time.frameCount + " in scene '" + Application.loadedLevelName + "'"
+            + (bLoginRunning ? ", CUI_Login running" : ""));
         return 0;
     }
 
