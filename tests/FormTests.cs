@@ -6,29 +6,6 @@ using Xunit;
 
 public class FormTests
 {
-    // The form object the warning box looks up by MyObjName ("Prefabs/Form_WarningMsg"): test data.
-    static GameObject WarningPrefab()
-    {
-        GameObject oRoot = Engine.CreatePrefab("Form_WarningMsg");
-        oRoot.AddComponent<UIPanel>();
-        Child(oRoot, "Background").AddComponent<UISprite>();
-        Child(oRoot, "Lab_Msg").AddComponent<UILabel>();
-        foreach (string strBtn in new[] { "Btn_Confirm", "Btn_Cancel" })
-        {
-            GameObject oBtn = Child(oRoot, strBtn);
-            oBtn.AddComponent<UISprite>();
-            oBtn.AddComponent<UIButton>();
-        }
-        return oRoot;
-    }
-
-    static GameObject Child(GameObject oParent, string strName)
-    {
-        GameObject go = new GameObject(strName);
-        go.transform.SetParent(oParent.transform);
-        return go;
-    }
-
     static bool QuitAsked()
     {
         return (bool)typeof(Application).GetField("s_bQuit", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -38,7 +15,7 @@ public class FormTests
     public void WarningMsgForm_ShowsTheAskAndRunsTheClickedButtonsAction()
     {
         GameHost.Boot();
-        Resources.Register("Prefabs/Form_WarningMsg", WarningPrefab());
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
         try
         {
             CUI_WarningMsgForm cForm = UIHandle.WarningMsgForm;
@@ -66,7 +43,7 @@ public class FormTests
     {
         GameObject oRoot = Engine.CreatePrefab(strName);
         oRoot.AddComponent<UIPanel>().depth = iDepth;
-        foreach (string strBtn in aryBtns) Child(oRoot, strBtn).AddComponent<UIButton>();
+        foreach (string strBtn in aryBtns) GameHost.Child(oRoot, strBtn).AddComponent<UIButton>();
         Resources.Register("Prefabs/" + strName, oRoot);
         return oRoot;
     }
@@ -183,7 +160,7 @@ public class FormTests
     public void WarningMsgForm_ShowsOnlyButtonsWithAnAction_AndTheLatestAskWins()
     {
         GameHost.Boot();
-        Resources.Register("Prefabs/Form_WarningMsg", WarningPrefab());
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
         try
         {
             CUI_WarningMsgForm cForm = UIHandle.WarningMsgForm;

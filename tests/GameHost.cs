@@ -18,6 +18,29 @@ public static class GameHost
         return WL.GameManager;
     }
 
+    // The form object the warning box looks up by MyObjName ("Prefabs/Form_WarningMsg"): test data.
+    public static GameObject WarningPrefab()
+    {
+        GameObject oRoot = Engine.CreatePrefab("Form_WarningMsg");
+        oRoot.AddComponent<UIPanel>();
+        Child(oRoot, "Background").AddComponent<UISprite>();
+        Child(oRoot, "Lab_Msg").AddComponent<UILabel>();
+        foreach (string strBtn in new[] { "Btn_Confirm", "Btn_Cancel" })
+        {
+            GameObject oBtn = Child(oRoot, strBtn);
+            oBtn.AddComponent<UISprite>();
+            oBtn.AddComponent<UIButton>();
+        }
+        return oRoot;
+    }
+
+    public static GameObject Child(GameObject oParent, string strName)
+    {
+        GameObject go = new GameObject(strName);
+        go.transform.SetParent(oParent.transform);
+        return go;
+    }
+
     public static void Step(int iFrames)
     {
         for (int i = 0; i < iFrames; i++)

@@ -13,29 +13,6 @@ public class LoginTests
     // CUI_Login connects to the chosen game server on this port (fixed in the code, no setting points it).
     const int C_GSPort = 6414;
 
-    // The warning form the failure path opens ("Prefabs/Form_WarningMsg"): test data.
-    static GameObject WarningPrefab()
-    {
-        GameObject oRoot = Engine.CreatePrefab("Form_WarningMsg");
-        oRoot.AddComponent<UIPanel>();
-        Child(oRoot, "Background").AddComponent<UISprite>();
-        Child(oRoot, "Lab_Msg").AddComponent<UILabel>();
-        foreach (string strBtn in new[] { "Btn_Confirm", "Btn_Cancel" })
-        {
-            GameObject oBtn = Child(oRoot, strBtn);
-            oBtn.AddComponent<UISprite>();
-            oBtn.AddComponent<UIButton>();
-        }
-        return oRoot;
-    }
-
-    static GameObject Child(GameObject oParent, string strName)
-    {
-        GameObject go = new GameObject(strName);
-        go.transform.SetParent(oParent.transform);
-        return go;
-    }
-
     static void ClearLoginPrefs()
     {
         PlayerPrefs.DeleteKey(CUI_Login.C_AutoLoginKey);
@@ -65,9 +42,9 @@ public class LoginTests
     {
         GameObject oRoot = Engine.CreatePrefab("Form_IdPassword");
         oRoot.AddComponent<UIPanel>();
-        Child(oRoot, "Input_Account").AddComponent<UIInput>();
-        Child(oRoot, "Input_Password").AddComponent<UIInput>();
-        Child(oRoot, "Btn_Login_L").AddComponent<UIButton>();
+        GameHost.Child(oRoot, "Input_Account").AddComponent<UIInput>();
+        GameHost.Child(oRoot, "Input_Password").AddComponent<UIInput>();
+        GameHost.Child(oRoot, "Btn_Login_L").AddComponent<UIButton>();
         return oRoot;
     }
 
@@ -198,7 +175,7 @@ public class LoginTests
     public void PlayNow_WithNoServerListening_ShowsTheWarningWithoutAnException()
     {
         ClearLoginPrefs();
-        Resources.Register("Prefabs/Form_WarningMsg", WarningPrefab());
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
         TextWriter cOldErr = Console.Error;
         StringWriter cErr = new StringWriter();
         Console.SetError(cErr);
