@@ -11,7 +11,7 @@ using Game.Connect;
 /// </summary>
 public class CFightManager : MonoBehaviour
 {
-    /// <summary>戰場格數 (Col, Row 各 0 ~ 3)</summary>
+    /// <summary>戰場格數 (Col, Row 各 1 ~ 4, 呼叫端的位置由 1 起算)</summary>
     public const int C_FightGridSize = 4;
 
     #region 戰鬥指令的子類型 (主類型為 COb.CLIENT_PACKAGE.CS_FIGHTING)
@@ -29,15 +29,15 @@ public class CFightManager : MonoBehaviour
     /// <summary>上一場戰鬥的結果 (劇本回報伺服器用)</summary>
     public static byte FightResult;
 
-    private readonly COneFighterInfo[,] m_aryFighter = new COneFighterInfo[C_FightGridSize, C_FightGridSize];
+    private readonly COneFighterInfo[,] m_aryFighter = new COneFighterInfo[C_FightGridSize + 1, C_FightGridSize + 1];
     /// <summary>各寵物 (NPC ID) 記住的 1 ~ 3 號技能</summary>
     private readonly Dictionary<ushort, ushort[]> m_tFNpcMemSkill = new Dictionary<ushort, ushort[]>();
     /// <summary>主角記住的 1 ~ 3 號技能</summary>
     private readonly ushort[] m_aryMemSkill = new ushort[4];
     /// <summary>各格預設 (自動) 使用的技能</summary>
-    private readonly ushort[,] m_aryAutoSkill = new ushort[C_FightGridSize, C_FightGridSize];
+    private readonly ushort[,] m_aryAutoSkill = new ushort[C_FightGridSize + 1, C_FightGridSize + 1];
     /// <summary>各格寵物的武器</summary>
-    private readonly ushort[,] m_aryFNpcWeapon = new ushort[C_FightGridSize, C_FightGridSize];
+    private readonly ushort[,] m_aryFNpcWeapon = new ushort[C_FightGridSize + 1, C_FightGridSize + 1];
 
     private float m_fCountDownEnd;
     private int m_iSkillCount;
@@ -61,7 +61,7 @@ public class CFightManager : MonoBehaviour
 
     static bool InGrid(int iCol, int iRow)
     {
-        return iCol >= 0 && iCol < C_FightGridSize && iRow >= 0 && iRow < C_FightGridSize;
+        return iCol >= 1 && iCol <= C_FightGridSize && iRow >= 1 && iRow <= C_FightGridSize;
     }
 
     /// <summary>
@@ -278,6 +278,23 @@ public class CFightManager : MonoBehaviour
             cNpc.Degree = cInfo.Degree;
             WL.GameManager.HumManage.SetFightNPC(cInfo.PID, cNpc);
         }
+        // 戰鬥介面上擺出各格參戰者: 先放人物 (主角的單位), 再放寵物與 NPC
+        if (CFightUI.Instance == null)
+        {
+            return;
+        }
+        for (int iPass = 0; iPass < 2; iPass++)
+        {
+            foreach (COneFighterInfo cInfo in m_aryFighter)
+            {
+                bool bHuman = cInfo != null && (cInfo.HumanKind == E_HumKind.Player || cInfo.HumanKind == E_HumKind.Players);
+                if (cInfo != null && bHuman == (iPass == 0))
+                {
+                    CFightUI.Instance.SetNPC(cInfo.MasterID, bHuman ? cInfo.PID : cInfo.NPCIdx, cInfo.PetModelingID,
+                        cInfo.Col, cInfo.Row, cInfo.HumanKind);
+                }
+            }
+        }
     }
 
     #endregion
@@ -359,9 +376,9 @@ public class CFightManager : MonoBehaviour
     /// </summary>
     public void LogOutClear()
     {
-        for (byte c = 0; c < C_FightGridSize; c++)
+        for (byte c = 1; c <= C_FightGridSize; c++)
         {
-            for (byte r = 0; r < C_FightGridSize; r++)
+            for (byte r = 1; r <= C_FightGridSize; r++)
             {
                 ClearOneFighter(c, r);
             }

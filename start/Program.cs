@@ -61,6 +61,12 @@ public static class Program
             Make("UI Root/Map");
             Make("SceneLight");
             Make("Map", typeof(CMap));
+            // CMap.Start 與 MainEveScenePrepare 依名稱找的子物件
+            Make("Map/Element", typeof(UIPanel));
+            Make("Map/Ground/0000", typeof(UISprite));
+            Make("Map/Role/Body", typeof(UISprite));
+            Make("Map/Role/Label", typeof(UILabel));
+            Make("Map/Role", typeof(CRoleAction));
         });
         Application.RegisterScene("House", () =>
         {
@@ -71,7 +77,34 @@ public static class Program
         {
             MakeUIRoots();
             Make("FightCamera", typeof(Camera));
-            Make("Fight", typeof(CFightUI));
+            // CFightUI.Awake 依名稱找的物件: 表單根下的戰鬥狀態列與指令面板, 自己底下的角色面板
+            foreach (string strBtn in new[] { "Btn_CancelAuto", "Btn_ExitGuest", "Panel_FightChoose/Btn_Attack", "Panel_FightChoose/Btn_Skill",
+                "Panel_FightChoose/Btn_Gurd", "Panel_FightChoose/Btn_Grab", "Panel_FightChoose/Btn_Escape", "Panel_FightChoose/Btn_Auto",
+                "Panel_FightChoose/Btn_Item", "Panel_FightChoose/Btn_Choose" })
+            {
+                Make("UI Root_Form/FightStatusUI/" + strBtn, typeof(UISprite), typeof(UIButton));
+            }
+            Make("UI Root_Form/FightStatusUI/Panel_FightChoose/Forbid_Item", typeof(UISprite));
+            Make("UI Root_Form/FightStatusUI", typeof(CFightStatusUI));
+            // 參戰者單位的範本 (CFightUnit 複製它, 依名稱找角色, 血條, 箭頭, 數字)
+            Make("Fight/RolePanel/FightUnit", typeof(UIPanel));
+            Make("Fight/RolePanel/FightUnit/AttackManage");
+            Make("Fight/RolePanel/FightUnit/RoleContainer/FightRole/Label", typeof(UILabel));
+            Make("Fight/RolePanel/FightUnit/RoleContainer/FightRole/ShowBodyContainer", typeof(CSpriteAnimationGroup));
+            for (int i = 1; i < CBaseRoleAction.C_ShowObjNameAry.Length; i++)
+            {
+                Make("Fight/RolePanel/FightUnit/RoleContainer/FightRole/" + CBaseRoleAction.C_ShowObjNameAry[i], typeof(UISprite));
+            }
+            foreach (string strSprite in new[] { "Bar_Empty", "Bar_HP", "Panel_Arrow/Icon_Point", "Panel_Arrow/Icon_Yellow", "Icon_Element" })
+            {
+                Make("Fight/RolePanel/FightUnit/RoleContainer/" + strSprite, typeof(UISprite));
+            }
+            Make("Fight/RolePanel/FightUnit/RoleContainer/Label_DynamicNum", typeof(UILabel));
+            Make("Fight/RolePanel/FightUnit/RoleContainer/Label_Lv", typeof(UILabel));
+            Make("Fight/RolePanel/Label_CountDown", typeof(UILabel));
+            Make("Fight/RolePanel/Panel_SkillInfo/Label_SkillName", typeof(UILabel));
+            Make("Fight/RolePanel/Panel_SkillInfo/Btn_CancelSkill", typeof(UISprite), typeof(UIButton));
+            Make("Fight", typeof(CFightUI)).GetComponent<CFightUI>().FightStausUI = GameObject.Find("FightStatusUI").GetComponent<CFightStatusUI>();
         });
     }
 

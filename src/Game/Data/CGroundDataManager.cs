@@ -54,7 +54,10 @@ namespace Game.Data
                 }
                 cBundle.Unload(true);
                 if (m_strPreparedName == GetGroundFileName(m_wPrepareScene))
+                {
                     HandToWaitMap();
+                    WL.GameManager.DecChangePlayerGameSceneNeed(E_ChangePlrSceneNeed.MapData);
+                }
             }
             catch (Exception ex)
             {
@@ -67,6 +70,7 @@ namespace Game.Data
         {
             WL.DebugLog.AddWarningLog("地形檔 " + GetGroundFileName(m_wPrepareScene) + " 下載失敗");
             m_cWaitMap = null;
+            WL.GameManager.DecChangePlayerGameSceneNeed(E_ChangePlrSceneNeed.MapData, true);
         }
 
         /// <summary>將已備妥的地形資料讀入指定地形物件</summary>

@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Game.Data;
+using Game.Type;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's own scene changes from a booted game: login → map, map → house, map → fight.
+/// </summary>
+public class SceneTests
+{
+    const ushort C_Scene = 10001;
+    // a home (furniture system) scene number: 63501 ~ 65500
+    const ushort C_Home = 63501;
+
+    static GameObject Child(GameObject oParent, string strPath, params Type[] aryComps)
+    {
+        GameObject go = oParent;
+        foreach (string strName in strPath.Split('/'))
+        {
+            Transform t = go.transform.Find(strName);
+            if (t == null)
+            {
+                t = new GameObject(strName).transform;
+                t.SetParent(go.transform, false);
+            }
+            go = t.gameObject;
+        }
+        foreach (Type tp in aryComps) go.AddComponent(tp);
+        return go;
+    }
+
+    // The house a home map puts under the game root (downloaded content "House"): test data.
+    static GameObject HousePrefab()
+    {
+        GameObject oRoot = Engine.CreatePrefab("House");
+        Child(oRoot, "Floor/Floor", typeof(UISprite));
+        Child(oRoot, "Floor/Sprite", typeof(UISprite));
+        Child(oRoot, "Wall/Wall", typeof(UISprite));
+        oRoot.AddComponent<CHouseManager>();
+        return oRoot;
+    }
+
+    // The house form (Prefabs/Form_House): test data.
+    static GameObject FormHousePrefab()
+    {
+        GameObject oRoot = Engine.CreatePrefab("Form_House");
+        oRoot.AddComponent<UIPanel>();
+        foreach (string strBtn in new[] { "Btn_OwnFur", "Btn_CompleteMake", "Btn_OpenComputerForm" })
+        {
+            Child(oRoot, strBtn, typeof(UISprite), typeof(UIButton));
+        }
+        oRoot.AddComponent<CHouseForm>();
+        return oRoot;
+    }
+
+    /// <summary>Values as the data readers decode them: (value + bias) ^ key; strings reversed.</summary>
+    sealed class CDatWriter
+    {
+        readonly List<byte> m_list = new List<byte>();
+        readonly byte m_byXor, m_byBias; readonly ushort m_wXor; readonly int m_iXor;
+        public CDatWriter(byte byXor, ushort wXor, int iXor, byte byBias) { m_byXor = byXor; m_wXor = wXor; m_iXor = iXor; m_byBias = byBias; }
+        public CDatWriter B(int v, int n = 1) { for (int i = 0; i < n; i++) m_list.Add((byte)((v + m_byBias) ^ m_byXor)); return this; }
+        public CDatWriter W(int v, int n = 1) { for (int i = 0; i < n; i++) m_list.AddRange(BitConverter.GetBytes((ushort)((v + m_byBias) ^ m_wXor))); return this; }
+        public CDatWriter I(int v, int n = 1) { for (int i = 0; i < n; i++) m_list.AddRange(BitConverter.GetBytes((v + m_byBias) ^ m_iXor)); return this; }
+        public CDatWriter Str(string str, int iLen)
+        {
+            byte[] ary = new byte[iLen];
+            Encoding.ASCII.GetBytes(str).CopyTo(ary, 0);
+            Array.Reverse(ary);
+            m_list.AddRange(ary);
+            return this;
+        }
+        public byte[] ToArray() { return m_list.ToArray(); }
+    }
+
+    // one SceneData.dat record in the order COneSceneData reads it
+    static void WriteScene(CDatWriter w, int iId, string strName, string strMusic)
+    {
+        w.W(iId).Str(strName, 21).B(0, 2).Str(strMusic, 8).B(0, 3).W(0, 11 + 11 + 4 + 4).B(0, 5).W(0, 5).I(0, 5);
+    }
+
+    // A map's ground file (Ground/Ground<scene>, as the download server holds it): test data. Its bytes are the
+    // ones COneGroundData.LoadGround reads: scene, map size, block array size, maze kind and counts, blocks, elements.
+    static byte[] GroundFile(ushort wScene, ushort wBlocksW, ushort wBlocksH)
+    {
+        MemoryStream ms = new MemoryStream();
+        BinaryWriter bw = new BinaryWriter(ms);
+        bw.Write(wScene);
+        bw.Write(wBlocksW * 32);
+        bw.Write(wBlocksH * 32);
+        bw.Write(wBlocksW);
+        bw.Write(wBlocksH);
+        bw.Write(new byte[3 + wBlocksW * wBlocksH]);
+        bw.Write((ushort)0);
+        return ms.ToArray();
+    }
+
+    // Runs frames until the condition holds (downloads finish on other threads), at most about two seconds.
+    static void StepUntil(Func<bool> fDone)
+    {
+        for (int i = 0; i < 400 && !fDone(); i++)
+        {
+            System.Threading.Thread.Sleep(5);
+            GameHost.Step(1);
+        }
+        GameHost.Step(3);
+    }
+
+    static WWW Fetch(string strPath)
+    {
+        WWW www = new WWW(strPath);
+        for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
+        return www;
+    }
+
+    /// <summary>
+    /// Boots, creates the player the way login does, loads the scene table and points the downloads at a folder
+    /// holding the player's map ground, then runs fAct with the error log captured; returns the log.
+    /// </summary>
+    static string InGameWithLog(Action<CGame> fAct)
+    {
+        TextWriter cOld = Console.Error;
+        StringWriter cErr = new StringWriter();
+        Console.SetError(cErr);
+        string strDir = Path.Combine(Path.GetTempPath(), "scenetests-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            CGame cGame = GameHost.Boot();
+            cGame.HumManage.LoginCallCreatePlayer();
+            WL.InGamePlayer.ID = 4711;
+            WL.InGamePlayer.SceneNum = C_Scene;
+
+            // the scene table, as DataMgrs loads the downloaded SceneData.dat (header record 4 unkeyed, then keyed records)
+            CDatWriter w = new CDatWriter(0, 0, 0, 0);
+            WriteScene(w, 4, "", "");
+            byte[] aryHead = w.ToArray();
+            w = new CDatWriter(44, 60012, 103512999, 9);
+            WriteScene(w, C_Scene, "Town", "BGM0001");
+            WriteScene(w, C_Home, "Home", "BGM0002");
+            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
+            string strData = Path.Combine(strDir, "SceneData.dat");
+            byte[] aryRec = w.ToArray();
+            byte[] aryAll = new byte[aryHead.Length + aryRec.Length];
+            aryHead.CopyTo(aryAll, 0);
+            aryRec.CopyTo(aryAll, aryHead.Length);
+            File.WriteAllBytes(strData, aryAll);
+            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", Fetch(strData).assetBundle));
+
+            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GroundFile(C_Scene, 4, 3));
+            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Home + ".unity3d"), GroundFile(C_Home, 4, 3));
+            cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
+            cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
+            fAct(cGame);
+        }
+        finally
+        {
+            Console.SetError(cOld);
+            Directory.Delete(strDir, true);
+        }
+        return cErr.ToString();
+    }
+
+    static void AssertNoFault(string strLog)
+    {
+        Assert.DoesNotContain("[Exception]", strLog);
+        Assert.DoesNotContain("[Error]", strLog);
+    }
+
+    [Fact]
+    public void ChangePlayerGameScene_AfterLogin_WaitsForTheGroundThenLoadsTheMap()
+    {
+        string strLog = InGameWithLog(cGame =>
+        {
+            // a map whose ground the download server lacks: the change is dropped, the game stays at login
+            WL.InGamePlayer.SceneNum = 10002;
+            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            Assert.True(cGame.IsPreparingNextScene);
+            StepUntil(() => !cGame.IsPreparingNextScene);
+            Assert.Equal(("Login", E_GameScene.LoginScreen, false, false),
+                (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.InGame, cGame.IsPreparingNextScene));
+
+            WL.InGamePlayer.SceneNum = C_Scene;
+            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            GameHost.Step(1);
+            Assert.Equal("Login", Application.loadedLevelName);   // not before the ground is in
+            StepUntil(() => cGame.InGame);
+            Assert.Equal("Map", Application.loadedLevelName);
+            Assert.Equal((E_GameScene.GameScene, E_GameScene.LoginScreen, E_LoadingStatus.Complete),
+                (cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.CurrGameStatus.LoadingStatus));
+            Assert.Same(cGame.MapManage, Game.Logic.NowScene.CurrMap);
+            Assert.Same(cGame.MapManage.transform.Find("Role").GetComponent<CRoleAction>(), WL.InGamePlayer.Role);
+            Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
+            GameHost.Step(5);
+        });
+        Assert.Contains("Ground10002", strLog);
+        AssertNoFault(strLog);
+    }
+
+
+    static void ToMap(CGame cGame, ushort wScene)
+    {
+        WL.InGamePlayer.SceneNum = wScene;
+        cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage);
+    }
+
+    [Fact]
+    public void ChangePlayerGameScene_ToAHomeMap_PutsTheHouseAndItsFormUp()
+    {
+        Resources.Register("Prefabs/House", HousePrefab());
+        Resources.Register("Prefabs/Form_House", FormHousePrefab());
+        try
+        {
+            string strLog = InGameWithLog(cGame =>
+            {
+                ToMap(cGame, C_Scene);
+                Assert.Null(cGame.HouseManager);   // an ordinary map has no house
+
+                CUtensilManage.Instance.HomeSceneSize = 1;   // the house's size, as the server tells it
+                ToMap(cGame, C_Home);
+                StepUntil(() => CHouseForm.Instance != null);
+                Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.GameScene, true),
+                    (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.InGame));
+                Assert.Same(WL.GameRootObj.transform, cGame.HouseManager.transform.parent);
+                Assert.Same(CHouseManager.Instance, cGame.HouseManager);
+                Assert.Same(WL.FormRoot.transform, CHouseForm.Instance.transform.parent);
+                // the floor laid on the house's grid (cells 29..44 x 36..50 for size 1): (30, 40) is in, (10, 40) not
+                Assert.True(cGame.HouseManager.HasGrid(new Vector3(520, -482)));
+                Assert.False(cGame.HouseManager.HasGrid(new Vector3(-80, -182)));
+            });
+            AssertNoFault(strLog);
+        }
+        finally
+        {
+            Resources.Register("Prefabs/House", null);
+            Resources.Register("Prefabs/Form_House", null);
+        }
+    }
+
+    [Fact]
+    public void DoLoadLevel_Fight_PutsThePlayerOnTheFieldAndTheMapComesBack()
+    {
+        string strLog = InGameWithLog(cGame =>
+        {
+            ToMap(cGame, C_Scene);
+            cGame.FightManage.StartFight(E_WarType.War_Event, E_FWSType.FWS_Normal, C_Scene, 30);
+            COneFighterInfo cMe = ScriptableObject.CreateInstance<COneFighterInfo>();
+            cMe.HumanKind = Game.Type.Role.E_HumKind.Player;
+            cMe.PID = WL.InGamePlayer.ID;
+            cMe.MaxHP = 100;
+            cMe.HP = 60;
+            cGame.FightManage.SetFighter(1, 2, cMe);
+            cGame.DoLoadLevel(E_GameScene.Fight);
+            Assert.False(cGame.InGame);
+            StepUntil(() => cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete);
+            Assert.Equal(("Fight", E_GameScene.Fight, false), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.InGame));
+            // the player's unit stands at column 1, row 2 and is the first asked for an order
+            Assert.NotNull(CFightUI.Instance.GetFighter(1, 2));
+            Assert.True(CFightUI.Instance.IsSettingPlayerAtk);
+            Assert.Equal(60, cGame.FightManage.GetFighterAttr(1, 2, E_AttrKind.Hp));
+            GameHost.Step(5);
+
+            // after the fight the player goes back to the same map, its ground already in
+            cGame.StartChangePlayerGameScene();
+            StepUntil(() => cGame.InGame);
+            Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.Fight), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene));
+            Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
+            GameHost.Step(5);
+        });
+        AssertNoFault(strLog);
+    }
+}
