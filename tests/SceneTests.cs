@@ -194,6 +194,10 @@ public class SceneTests
             Assert.Same(cGame.MapManage, Game.Logic.NowScene.CurrMap);
             Assert.Same(cGame.MapManage.transform.Find("Role").GetComponent<CRoleAction>(), WL.InGamePlayer.Role);
             Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
+            // the same map again: its ground is already in and is handed on the next frame
+            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame);
+            Assert.Equal((E_GameScene.GameScene, true), (cGame.CurrGameStatus.BeforeScene, cGame.InGame));
             GameHost.Step(5);
         });
         Assert.Contains("Ground10002", strLog);
@@ -269,6 +273,10 @@ public class SceneTests
             StepUntil(() => cGame.InGame);
             Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.Fight), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene));
             Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
+            // the same map again: its ground is already in and is handed on the next frame
+            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame);
+            Assert.Equal((E_GameScene.GameScene, true), (cGame.CurrGameStatus.BeforeScene, cGame.InGame));
             GameHost.Step(5);
         });
         AssertNoFault(strLog);

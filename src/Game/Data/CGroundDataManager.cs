@@ -32,6 +32,9 @@ namespace Game.Data
             if (m_aryPrepared != null && m_strPreparedName == strName)
             {
                 HandToWaitMap();
+                // 換場景的需求在本函式返回後才計入, 下一畫格再交回
+                if (cMap == null)
+                    Invoke("DecSceneNeed", 0f);
                 return;
             }
             WL.CallDownload(strName, C_SubDir, E_DownloadType.SinglePrefab, true, (int)E_PrefabUseType.OneMapData, true);
@@ -56,7 +59,7 @@ namespace Game.Data
                 if (m_strPreparedName == GetGroundFileName(m_wPrepareScene))
                 {
                     HandToWaitMap();
-                    WL.GameManager.DecChangePlayerGameSceneNeed(E_ChangePlrSceneNeed.MapData);
+                    DecSceneNeed();
                 }
             }
             catch (Exception ex)
@@ -79,6 +82,11 @@ namespace Game.Data
             if (cGround == null || m_aryPrepared == null)
                 return;
             cGround.LoadGround(m_aryPrepared, m_aryPrepared.Length);
+        }
+
+        private void DecSceneNeed()
+        {
+            WL.GameManager.DecChangePlayerGameSceneNeed(E_ChangePlrSceneNeed.MapData);
         }
 
         private void HandToWaitMap()
