@@ -7,7 +7,7 @@ using Game.Utility;
 
 /// <summary>
 /// 地圖阻擋格上的 A* 路徑搜尋.
-/// SetInfo 設定格子大小, 阻擋陣列與可通行的阻擋種類; GetPath 找出路徑 (地圖座標, 每格取中心)
+/// SetInfo 設定格子大小, 阻擋陣列與可通行的阻擋種類; GetPath 找出路徑 (格座標, 起點的格起, 目標的格止)
 /// 填入呼叫者的串列, 找到後呼叫設定的回呼.
 /// </summary>
 public class CAStarPathSearch : MonoBehaviour
@@ -57,13 +57,8 @@ public class CAStarPathSearch : MonoBehaviour
         return new Vector3(Mathf.CeilToInt(v3Map.x / m_iBlockW), Mathf.CeilToInt(fY / m_iBlockH));
     }
 
-    Vector3 ToMap(int iX, int iY)
-    {
-        return new Vector3(iX * m_iBlockW - m_iBlockW / 2f, -(iY * m_iBlockH - m_iBlockH / 2f));
-    }
-
     /// <summary>
-    /// 找 v3Src 到 v3Dest (地圖座標) 的路徑, 結果 (不含起點, 終點為 v3Dest) 填入 tResult.
+    /// 找 v3Src 到 v3Dest (地圖座標) 的路徑, 結果 (格座標, 含起點的格, 終點為 v3Dest 的格) 填入 tResult.
     /// 找到時呼叫回呼並傳回 true.
     /// </summary>
     public bool GetPath(Vector3 v3Src, Vector3 v3Dest, List<Vector3> tResult)
@@ -137,21 +132,15 @@ public class CAStarPathSearch : MonoBehaviour
             return false;
         }
 
+        // CMap 的走路串列為格座標, 第一點是起點的格 (走路前移除)
         int iNode = iEnd;
         while (iNode != iStart)
         {
-            tResult.Add(ToMap(iNode % iW, iNode / iW));
+            tResult.Add(new Vector3(iNode % iW, iNode / iW));
             iNode = tCameFrom[iNode];
         }
+        tResult.Add(new Vector3(iSX, iSY));
         tResult.Reverse();
-        if (tResult.Count > 0)
-        {
-            tResult[tResult.Count - 1] = v3Dest;
-        }
-        else
-        {
-            tResult.Add(v3Dest);
-        }
 
         if (m_evtOnFound != null && m_evtOnFound.isValid)
         {

@@ -1067,7 +1067,7 @@ public class CBaseRoleAction : MonoBehaviour
         }
     }
 
-    private float m_fMoveSpeed;
+    private float m_fMoveSpeed = 0.7f;
     public float MoveSpeed
     {
         get { return m_fMoveSpeed; }

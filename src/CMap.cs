@@ -894,6 +894,7 @@ public partial class CMap : MonoBehaviour
         byte iBlockNum = 2;
         FBlockList.Clear();
         // If the destination itself is blocked, its neighbours are still seeded from it.
+        if (vBlockDest.x > 0 && vBlockDest.y > 0 && FBlockCheckAry[(int)vBlockDest.x, (int)vBlockDest.y] == 0) FBlockCheckAry[(int)vBlockDest.x, (int)vBlockDest.y] = iBlockNum;
         SetPathBlockNum(vBlockDest, iBlockNum);
 
         while (iBlockNum < m_iPathCheckMaxNum)

@@ -102,7 +102,9 @@ public class CUI_ChatMsgForm : MonoBehaviour
             byte byChannel = (byte)strOne[0];
             if (m_iTabKind == 1 && byChannel != 0) continue;
             if (m_iTabKind == 2 && byChannel != 2) continue;
-            sb.Append(strOne.Substring(5)).Append('\n');
+            // 私聊 (頻道 2, 祝福氣球加入) 為 UTF-16 位元組, 其餘為本地編碼 (ChatMsgFormAdd 的 ToLocalStr)
+            string strText = strOne.Substring(5);
+            sb.Append(byChannel == 2 ? GTransWordsFunc.Unicode_CharToStr(strText) : GTransWordsFunc.ToString(strText)).Append('\n');
         }
         m_LabMsg.text = sb.ToString();
     }

@@ -174,7 +174,7 @@ public class CUI_PkForm : CBaseForm
         ShowLoading(false);
         g_Func.SetGOActive(m_LostLinkObj, false);
         g_Func.SetGOActive(m_EnergyShortageObj, false);
-        ShowNoTreasureSpaceUI(false);
+        g_Func.SetGOActive(m_NoTreasureSpaceObj, false);
         g_Func.SetGOActive(m_NoTreasureSpaceObj2, false);
         CloseRank10UI();
         CloseResetTreasuireUI();
@@ -298,7 +298,12 @@ public class CUI_PkForm : CBaseForm
         CloseResetTreasuireUI();
     }
 
-    public void ShowNoTreasureSpaceUI(bool bShow) { g_Func.SetGOActive(m_NoTreasureSpaceObj, bShow); }
+    /// <summary>寶箱已滿, 不能排隊; bNoEnergy: 另加體力不足的提示 (CPkManager.JoinPkSequence)</summary>
+    public void ShowNoTreasureSpaceUI(bool bNoEnergy)
+    {
+        g_Func.SetGOActive(m_NoTreasureSpaceObj, true);
+        g_Func.SetGOActive(m_EnergyShortageObj, bNoEnergy);
+    }
 
     public void ShowNoTreasureSpaceUI_II() { g_Func.SetGOActive(m_NoTreasureSpaceObj2, true); }
     #endregion
@@ -379,9 +384,9 @@ public class CUI_PkForm : CBaseForm
         for (int ii = 0; ii < aryRows.Length; ii++) g_Func.SetGOActive(aryRows[ii], false);
     }
 
-    private void ShowRankRow(GameObject[] aryRows, int iRank, string strName, string strLv, string strWin)
+    private void ShowRankRow(GameObject[] aryRows, int iRank, string strName, string strLv, string strWin, int iPageRows = C_PageRowNum)
     {
-        int iRow = (iRank - 1) % C_PageRowNum;
+        int iRow = (iRank - 1) % iPageRows;
         if (iRank <= 0 || aryRows[iRow] == null) return;
         g_Func.SetGOActive(aryRows[iRow], true);
         SetLab(aryRows[iRow], "Lab_Rank", iRank.ToString());
@@ -394,7 +399,7 @@ public class CUI_PkForm : CBaseForm
 
     public void SetAndShowTop100Rank(int iRank, T_OnePkRankStr rInfo)
     {
-        ShowRankRow(m_RankRows, iRank, rInfo.Name, rInfo.Lv.ToString(), rInfo.WinNum.ToString());
+        ShowRankRow(m_RankRows, iRank, rInfo.Name, rInfo.Lv.ToString(), rInfo.WinNum.ToString(), 4);   // 總排行每頁 4 名 (CPkManager)
     }
 
     public void ShowTop10InfoObjsDo()

@@ -150,12 +150,11 @@ public class RuleTests
         Vector3 v3Dest = BlockCentre(W, 1);   // the last column of the map
         Assert.True(cSearch.GetPath(BlockCentre(1, 1), v3Dest, tPath));
         Assert.Equal(1, iFound);
-        Assert.Equal(v3Dest, tPath[tPath.Count - 1]);
+        Assert.Equal(new Vector3(W, 1), tPath[tPath.Count - 1]);   // the path is in blocks, the start first
         Vector3 v3Prev = new Vector3(1, 1);
         bool bThroughGap = false;
-        foreach (Vector3 v3 in tPath)
+        foreach (Vector3 v3B in tPath)
         {
-            Vector3 v3B = gGameRuleFunc.MapToBlockPos(v3);
             Assert.True(Mathf.Abs(v3B.x - v3Prev.x) <= 1 && Mathf.Abs(v3B.y - v3Prev.y) <= 1, "one block per step");
             Assert.NotEqual((byte)E_Block.Land, aryBlock[(int)v3B.x, (int)v3B.y]);
             bThroughGap |= v3B == new Vector3(3, 5);

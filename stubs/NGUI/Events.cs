@@ -56,6 +56,7 @@ public class EventDelegate
         mMethodName = methodName;
         MethodInfo m = FindMethod();
         mParameters = new Parameter[m != null ? m.GetParameters().Length : 0];
+        for (int i = 0; i < mParameters.Length; i++) mParameters[i] = new Parameter();
     }
 
     public MonoBehaviour target { get { return mTarget; } }

@@ -62,7 +62,8 @@ namespace Game.Data
                 gDataFunc.ReadData(aryBytes, ref iPos, out byMazeColmCount);
                 gDataFunc.ReadData(aryBytes, ref iPos, out byMazeRowCount);
 
-                arybyTempBlock = new byte[uBlockArrayWidth + 2, uBlockArrayHeight + 2];
+                // CMap 讀阻擋到 900 格 (CheckBlocked 的界限, 尋路範圍可超出地圖寬高)
+                arybyTempBlock = new byte[Math.Max(uBlockArrayWidth + 2, 901), Math.Max(uBlockArrayHeight + 2, 901)];
                 for (int y = 1; y <= uBlockArrayHeight; y++)
                     for (int x = 1; x <= uBlockArrayWidth; x++)
                         gDataFunc.ReadData(aryBytes, ref iPos, out arybyTempBlock[x, y]);

@@ -1,0 +1,262 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Game.Connect;
+using Game.Logic;
+using Game.Utility;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Chat and messages: lines the game or the server adds reach the chat form's list, the send button frames the
+/// typed line to the server, the marquee scrolls CGame's list, short and flying messages float up and fade.
+/// </summary>
+public class ChatTests : IDisposable
+{
+    static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
+    static string I(int i) { return CBaseConnect.IntToChar(i); }
+    static string U(string str) { return GTransWordsFunc.Unicode_StrToChar(str); }
+
+    static readonly string[] s_aryPrefabs = { "FlyMsgLabel", "Form_NewChatMsg", "Form_SendMessaging" };
+
+    // The flying messages' font (Prefabs/FlyMsgLabel): test data.
+    static void FlyFontPrefab()
+    {
+        GameObject oFly = Engine.CreatePrefab("FlyMsgLabel");
+        oFly.AddComponent<UILabel>().trueTypeFont = new Font();
+        Resources.Register("Prefabs/FlyMsgLabel", oFly);
+    }
+
+    // Boots, creates the player as login does, gives the form objects (test data): the chat form (its chat
+    // button, the chat box with its list) and the message form (target and text inputs, close / send / clear).
+    static CGame BootWithPlayerAndForms()
+    {
+        CGame cGame = GameHost.Boot();
+        FlyFontPrefab();
+        GameObject oChat = Engine.CreatePrefab("Form_NewChatMsg");
+        oChat.AddComponent<UIPanel>();
+        GameHost.Child(oChat, "Btn_Chat").AddComponent<UIButton>();
+        GameHost.Child(GameHost.Child(oChat, "ChatMsg"), "Lab_Msg").AddComponent<UILabel>();
+        Resources.Register("Prefabs/Form_NewChatMsg", oChat);
+        GameObject oSend = Engine.CreatePrefab("Form_SendMessaging");
+        oSend.AddComponent<UIPanel>();
+        foreach (string strBtn in new[] { "Btn_spite", "Btn_spite2", "Btn_spite3" }) GameHost.Child(oSend, strBtn).AddComponent<UIButton>();
+        foreach (string strInput in new[] { "Input", "Input2" })
+        {
+            GameObject oInput = GameHost.Child(oSend, strInput);
+            oInput.AddComponent<UIInput>().label = GameHost.Child(oInput, "Label").AddComponent<UILabel>();
+        }
+        Resources.Register("Prefabs/Form_SendMessaging", oSend);
+        cGame.HumManage.LoginCallCreatePlayer();
+        WL.InGamePlayer.ID = 4711;
+        WL.InGamePlayer.Name = "Me34567890";    // ten bytes: the longest name the message form takes
+        GameHost.Step(1);
+        return cGame;
+    }
+
+    // after each test: the test data leaves the resources
+    public void Dispose()
+    {
+        foreach (string str in s_aryPrefabs) Resources.Register("Prefabs/" + str, null);
+    }
+
+    // The flying messages now on screen, in the order they were made.
+    static List<string> Flying()
+    {
+        List<string> list = new List<string>();
+        Transform tPanel = WL.FormRoot.transform.Find("FlyMsgPanel");
+        if (tPanel) foreach (UILabel cLab in tPanel.GetComponentsInChildren<UILabel>()) list.Add(cLab.text);
+        return list;
+    }
+
+    static TcpClient ConnectToLocalServer()
+    {
+        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
+        cListener.Start();
+        Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
+        TcpClient cServer = cListener.AcceptTcpClient();
+        cListener.Stop();
+        cServer.ReceiveTimeout = 3000;
+        return cServer;
+    }
+
+    // One framed packet ([2-byte length][main type][rest]) as a byte string.
+    static string ReadPacket(TcpClient cServer)
+    {
+        BinaryReader cReader = new BinaryReader(cServer.GetStream());
+        StringBuilder sb = new StringBuilder();
+        foreach (byte by in cReader.ReadBytes(cReader.ReadUInt16())) sb.Append((char)by);
+        return sb.ToString();
+    }
+
+    static GameObject Find(CBaseForm cForm, string strPath) { return cForm.FShowObj.transform.Find(strPath).gameObject; }
+
+    [Fact]
+    public void ChatList_ShowsTheGamesAndTheServersLinesByTab_AndAClosedChatTellsOnScreen()
+    {
+        CGame cGame = BootWithPlayerAndForms();
+        CUI_NewChatMsgForm cForm = UIHandle.UI_NewChatMsgForm;
+        cForm.Appear();     // as CGame does on entering a map
+        UILabel cList = Find(cForm, "ChatMsg/Lab_Msg").GetComponent<UILabel>();
+
+        UIHandle.ChatMsgFormAdd(0, "Event starts", 0);
+        // a private line from the server (23/129/4: sender, target, UTF-16 text), here said to oneself
+        cGame.FConnect.RevPacket(B(23) + B(129) + B(4) + I(4711) + I(4711) + U("hi"));
+        GameHost.Step(1);
+        Assert.Equal("Event starts\nMe34567890说hi\n", cList.text);
+        CUI_ChatMsgForm.instance.TabKind = 2;   // private
+        GameHost.Step(1);
+        Assert.Equal("Me34567890说hi\n", cList.text);
+        CUI_ChatMsgForm.instance.TabKind = 1;   // system
+        GameHost.Step(1);
+        Assert.Equal("Event starts\n", cList.text);
+
+        // with the chat open, only the received line tells of itself on screen
+        GameHost.Step(30);
+        Assert.Equal(new[] { "[00FF00]訊息送出成功", "[00FF00]收到來自Me34567890的訊息" }, Flying());
+
+        // the chat button closes the chat box: a system line then also shows on screen
+        Assert.True(UICamera.Click(Find(cForm, "Btn_Chat")));
+        Assert.False(CUI_ChatMsgForm.instance.gameObject.activeSelf);
+        UIHandle.ChatMsgFormAdd(0, "Closed now", 0);
+        GameHost.Step(15);
+        Assert.Contains("[00FF00]Closed now", Flying());
+        Assert.Equal(3, cGame.ChatListBuff.Count);
+    }
+
+    // Types the target and the line into the message form and clicks its send button.
+    static void Send(CUI_BlessBallon cForm, string strTarget, string strLine)
+    {
+        Find(cForm, "Input").GetComponent<UIInput>().value = strTarget;
+        Find(cForm, "Input2").GetComponent<UIInput>().value = strLine;
+        Assert.True(UICamera.Click(Find(cForm, "Btn_spite2")));
+    }
+
+    [Fact]
+    public void SendButton_FramesTheTypedLineToTheServer_AndSendsNoMoreUntilItAnswers()
+    {
+        CGame cGame = BootWithPlayerAndForms();
+        UIHandle.UI_NewChatMsgForm.Appear();
+        CUI_BlessBallon cForm = UIHandle.UI_BlessBallon;
+        cForm.Appear();
+        using (TcpClient cServer = ConnectToLocalServer())
+        {
+            // 23/129: item slot, target id, text length, the text in UTF-16 (the longest line: 20 chars)
+            Send(cForm, "Me34567890", "Twenty chars of text");
+            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(40) + U("Twenty chars of text"), ReadPacket(cServer));
+
+            Send(cForm, "Me34567890", "too soon");
+            GameHost.Step(15);
+            Assert.Equal(new[] { "[00FF00]不可连续发送" }, Flying());
+
+            // the server's answer (0: sent) frees the button; the next packet is the new line, not the refused one
+            cGame.FConnect.RevPacket(B(23) + B(129) + B(0));
+            Send(cForm, "Me34567890", "again");
+            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(10) + U("again"), ReadPacket(cServer));
+        }
+        cGame.FConnect.DoDisconnect();
+    }
+
+    [Fact]
+    public void SendButton_RefusesEmptyOverlongAndUnknownInputWithANotice_AndWithoutAChatBoxDoesNothing()
+    {
+        CGame cGame = BootWithPlayerAndForms();
+        CUI_BlessBallon cForm = UIHandle.UI_BlessBallon;
+        cForm.Appear();
+        using (TcpClient cServer = ConnectToLocalServer())
+        {
+            Send(cForm, "Me34567890", "no chat box yet");
+            GameHost.Step(15);
+            Assert.Empty(Flying());
+
+            UIHandle.UI_NewChatMsgForm.Appear();
+            foreach ((string strTarget, string strLine, string strNotice) in new[] {
+                ("Me34567890", "", "請輸入訊息"),
+                ("", "hi", "請先輸入傳訊目標"),
+                ("Me345678901", "hi", "名字长度过长"),
+                ("Nobody", "hi", "该玩家目前不在线上"),
+                ("Me34567890", "Twenty-one chars long", "訊息文字過長") })
+            {
+                Send(cForm, strTarget, strLine);
+                GameHost.Step(15);
+                Assert.Equal("[00FF00]" + strNotice, Flying()[Flying().Count - 1]);
+            }
+
+            // none of them was sent: the first packet is the next good line
+            Send(cForm, "Me34567890", "ok");
+            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(4) + U("ok"), ReadPacket(cServer));
+        }
+        cGame.FConnect.DoDisconnect();
+    }
+
+    static void StepUntil(Func<bool> fDone)
+    {
+        for (int i = 0; i < 400 && !fDone(); i++) GameHost.Step(1);
+        Assert.True(fDone());
+    }
+
+    [Fact]
+    public void Marquee_ScrollsEachMessageTwiceThenTakesTheNext_AndStopsWhenTheListIsEmpty()
+    {
+        CGame cGame = BootWithPlayerAndForms();
+        typeof(CGame).GetProperty("InGame").SetValue(cGame, true);     // on a map
+        CUI_MarqueeMsgForm cMarquee = CMainForm.Instance.m_MarqueeMsgForm;
+        UILabel cText = cMarquee.mMarqueeMsg;
+        // system notice 2, layout 1 (GetItem): the rest of the packet is the text; it queues and starts the marquee
+        int iPos = 0;
+        cGame.AddSys2Msg(B(1) + "First", ref iPos);
+        cGame.MarqueeMsgList.Add("");       // an empty entry is dropped
+        cGame.MarqueeMsgList.Add("Second");
+        GameHost.Step(1);
+        Assert.Equal(("First", 2), (cText.text, cMarquee.miMarqueeMsgShowCount));
+        float fStart = cText.transform.localPosition.x;
+        GameHost.Step(2);
+        Assert.True(cText.transform.localPosition.x < fStart);
+
+        // the first pass ends past the clip's left edge by the text's width; the second starts over
+        StepUntil(() => cMarquee.miMarqueeMsgShowCount == 1);
+        Assert.Equal(fStart, cText.transform.localPosition.x);
+        StepUntil(() => cText.text == "Second");
+        Assert.Equal(2, cMarquee.miMarqueeMsgShowCount);
+        Assert.Empty(cGame.MarqueeMsgList);
+        Assert.Equal("", CMainForm.Instance.m_MarqueeMsgFormForFight.mMarqueeMsg.text);
+
+        StepUntil(() => !cMarquee.mbMarqueeEnable);
+        Assert.Equal("", cText.text);
+    }
+
+    [Fact]
+    public void ShortAndFlyingMessages_WaitForTheFontRiseOneByOneInOrderAndFadeAfterTwoSeconds()
+    {
+        CGame cGame = GameHost.Boot();
+        // no font yet: the messages wait
+        UIHandle.AC_shortMsgForm.showMsg("One", 5f);
+        cGame.FlyMsgManager.AddMsg("");     // dropped
+        cGame.FlyMsgManager.AddMsg("Two");
+        GameHost.Step(20);
+        Assert.Empty(Flying());
+
+        FlyFontPrefab();
+        GameHost.Step(10);
+        Assert.Empty(Flying());             // 0.4 s between messages
+        GameHost.Step(4);
+        Assert.Equal(new[] { "[00FF00]One" }, Flying());
+        GameHost.Step(13);
+        Assert.Equal(new[] { "[00FF00]One", "[00FF00]Two" }, Flying());
+
+        // each fades in 2 s and goes, whatever time the short message asked for
+        GameHost.Step(50);
+        Assert.Equal(new[] { "[00FF00]Two" }, Flying());
+        GameHost.Step(13);
+        Assert.Empty(Flying());
+
+        // logging out drops what still waits
+        cGame.FlyMsgManager.AddMsg("Three");
+        cGame.FlyMsgManager.OnLogoutClear();
+        GameHost.Step(15);
+        Assert.Empty(Flying());
+    }
+}

@@ -1,0 +1,349 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Game.Connect;
+using Game.Data;
+using Game.Logic;
+using Game.Type;
+using Game.Type.Role;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The social jobs: guild (main type 87), PK arena (183), wedding (45): packets through CConnect.RevPacket,
+/// forms opened and clicked as the game does, requests read from a local listener.</summary>
+public class SocialTests
+{
+    const int C_Me = 4711;
+    static string B(int i) => CBaseConnect.ByteToChar((byte)i);
+    static string W(int i) => CBaseConnect.WordToChar((ushort)i);
+    static string I(int i) => CBaseConnect.IntToChar(i);
+    static string S(string str) => B(str.Length) + str;
+    static Cplayer BootWithPlayer() { GameHost.Boot().HumManage.LoginCallCreatePlayer(); WL.InGamePlayer.ID = C_Me; return WL.InGamePlayer; }
+
+    static COtherPlayer AddOther(int iID)      // a player the scene holds
+    {
+        COtherPlayer cOther = ScriptableObject.CreateInstance<COtherPlayer>();
+        cOther.ID = iID;
+        return WL.GameManager.HumManage.OtherPlayers[iID] = cOther;
+    }
+
+    /// <summary>Hands a received packet to CConnect; nothing may reach the error log (RevPacket logs a handler's exception).</summary>
+    static void Rev(string strPacket)
+    {
+        TextWriter cOld = Console.Error;
+        StringWriter cErr = new StringWriter(); Console.SetError(cErr);
+        try { WL.GameManager.FConnect.RevPacket(strPacket); } finally { Console.SetError(cOld); }
+        Assert.Equal("", cErr.ToString());
+    }
+
+    /// <summary>Runs fBody with FConnect linked to a local listener; then unlinks and drops the test's form objects.</summary>
+    static void WithServer(Action<TcpClient> fBody, params string[] aryPrefabs)
+    {
+        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
+        cListener.Start();
+        try
+        {
+            Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
+            using (TcpClient cServer = cListener.AcceptTcpClient()) { cServer.ReceiveTimeout = 3000; fBody(cServer); }
+        }
+        finally
+        {
+            cListener.Stop();
+            WL.GameManager.FConnect.DoDisconnect();
+            foreach (string strName in aryPrefabs) Resources.Register("Prefabs/" + strName, null);
+        }
+    }
+
+    /// <summary>One framed packet ([2-byte length][main type][rest]) as a byte string.</summary>
+    static string ReadPacket(TcpClient cServer)
+    {
+        BinaryReader cReader = new BinaryReader(cServer.GetStream());
+        return new string(Array.ConvertAll(cReader.ReadBytes(cReader.ReadUInt16()), by => (char)by));
+    }
+
+    static void AssertNothingMoreSent(TcpClient cServer) { System.Threading.Thread.Sleep(50); Assert.Equal(0, cServer.Available); }
+
+    /// <summary>A form's object as test data (Prefabs/strName): each path is made under it, ending in a UIButton ("Btn_..."),
+    /// a bare object ("...-") or a UILabel.</summary>
+    static GameObject Prefab(string strName, params string[] aryPaths)
+    {
+        GameObject oRoot = Engine.CreatePrefab(strName);
+        oRoot.AddComponent<UIPanel>();
+        foreach (string strPath in aryPaths)
+        {
+            GameObject go = oRoot;
+            foreach (string strPart in strPath.TrimEnd('-').Split('/'))
+            {
+                Transform t = go.transform.Find(strPart);
+                go = t != null ? t.gameObject : GameHost.Child(go, strPart);
+            }
+            if (strPath.EndsWith("-")) continue;
+            else if (go.name.StartsWith("Btn_")) go.AddComponent<UIButton>();
+            else go.AddComponent<UILabel>();
+        }
+        Resources.Register("Prefabs/" + strName, oRoot);
+        return oRoot;
+    }
+
+    static GameObject Find(GameObject oRoot, string strPath) => oRoot.transform.Find(strPath).gameObject;
+    static string Label(GameObject oRoot, string strPath) => Find(oRoot, strPath).GetComponent<UILabel>().text;
+    static bool Active(GameObject oRoot, string strPath) => Find(oRoot, strPath).activeSelf;
+
+    // one member of the guild info (NewOrg 101): id, name, lv, job, degree, element, sex, head, palettes,
+    // nickname, donation, 5 rights (organize, invite, warehouse view / use, emblem), 5 unread bytes
+    static string Member(int iID, string strName, int iInvite) => I(iID) + S(strName) + B(30) + B(1) + B(2) + B(3) + B(1) + B(4)
+        + I(0) + I(0) + S("") + I(0) + B(0) + B(iInvite) + B(0) + B(0) + B(0) + "\0\0\0\0\0";
+
+    // name, deputies, slots (deputy seats 2..5 count, those past the deputies carry nothing), members, declaration, 2 dates, no-ally
+    static string GuildInfo(string strName, int iDeputies, int iSlots, string strMembers, string strDecl) => B(87) + B(101) + S(strName)
+        + B(iDeputies) + B(iSlots) + strMembers + S(strDecl) + CBaseConnect.FloatToChar(0f) + CBaseConnect.FloatToChar(0f) + B(0);
+
+    // one join request (NewOrg 70): id, name, lv, job, element, sex, head, palettes
+    static string Apply(int iID, string strName) => I(iID) + S(strName) + B(20) + B(1) + B(2) + B(1) + B(3) + I(0) + I(0);
+
+    // one suggested guild (NewOrg 56): serial, name (int length), wins, members, lv, chief (int length)
+    static string Suggest(uint dwSerial, string strName, string strChief) => CBaseConnect.DWordToChar(dwSerial)
+        + I(strName.Length) + strName + I(12) + I(30) + B(3) + I(strChief.Length) + strChief;
+
+    [Fact]
+    public void Guild_MemberListDeclarationAndJoinRequestsReachTheGuildForm()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        COrganManager cOrgan = WL.GameManager.OrganManager;
+        Prefab("Form_Guild", "Lab_Name", "Lab_Declaration", "Btn_Close", "Panel_Member/Grid/Member/Lab_Name", "Panel_Member/Grid/Member/Lab_Lv",
+            "Panel_Apply/Btn_AgreeAll", "Panel_Apply/Btn_RefuseAll", "Panel_Apply/Grid/Apply/Lab_Name", "Panel_Apply/Grid/Apply/Btn_Agree",
+            "Panel_Apply/Grid/Apply/Btn_Refuse");
+        WithServer(cServer =>
+        {
+            // the chief (me, may accept requests), no deputies, a member in slot 6
+            Rev(GuildInfo("Dragons", 0, 6, Member(C_Me, "Me", 1) + Member(5002, "Ann", 0), "Hello"));
+            Assert.Equal("Dragons", cPlayer.ArmyGroupName);
+            Assert.Equal(C_Me, cPlayer.GeneralID);
+            UIHandle.UI_GuildForm.Appear();
+            GameObject oShow = UIHandle.UI_GuildForm.FShowObj;
+            Assert.Equal("Dragons", Label(oShow, "Lab_Name"));
+            Assert.Equal("Ann", Label(oShow, "Panel_Member/Grid/6/Lab_Name"));
+            Assert.True(Active(oShow, "Panel_Apply/Grid"));
+            // NewOrg 116: the declaration is the rest of the packet
+            Assert.Equal("Hello", Label(oShow, "Lab_Declaration"));
+            Rev(B(87) + B(116) + "Be kind");
+            Assert.Equal("Be kind", Label(oShow, "Lab_Declaration"));
+            // NewOrg 70: two requests become two rows; Agree on one sends the answer
+            Rev(B(87) + B(70) + B(2) + Apply(9001, "Bob") + Apply(9002, "Cat"));
+            Assert.Equal(2, cOrgan.ApplyJoinOrgNum);
+            Assert.Equal("Cat  Lv20", Label(oShow, "Panel_Apply/Grid/9002/Lab_Name"));
+            Assert.True(UICamera.Click(Find(oShow, "Panel_Apply/Grid/9001/Btn_Agree")));
+            Assert.Equal(B(87) + B((byte)NetMessage_Game_GuildOperate.ApplyOrgAns) + I(C_Me) + I(9001) + B(1), ReadPacket(cServer));
+            // NewOrg 72: the answered request leaves the list and the form
+            Rev(B(87) + B(72) + I(9001));
+            Assert.False(cOrgan.dic_NJ_ApplyJoinOrgInfo.ContainsKey(9001));
+            Assert.Null(oShow.transform.Find("Panel_Apply/Grid/9001"));
+            // NewOrg 109: the member leaves, the list stays packed, the row is hidden
+            Rev(B(87) + B(109) + I(5002));
+            Assert.Equal(5, cOrgan.Se_MemberNum);
+            Assert.False(Active(oShow, "Panel_Member/Grid/6"));
+        }, "Form_Guild");
+    }
+
+    [Fact]
+    public void Guild_RecommendFormListsGuilds_ApplyClickSendsTheRequest_JoiningOpensTheGuildForm()
+    {
+        BootWithPlayer();
+        const string C_Row = "List/Grid_Info/OneInfo/";
+        Prefab("Form_RecommendGuild", C_Row + "Label_OrgName", C_Row + "Label_OrgWinNum",
+            C_Row + "Label_OrgMemberCount", C_Row + "Label_OrgLv", C_Row + "Label_ChiefName", C_Row + "Label_WaitAns", C_Row + "Btn_ApplyFor");
+        Prefab("Form_Guild");
+        WithServer(cServer =>
+        {
+            // opening asks for suggestions
+            CUI_RecommendGuildForm cForm = UIHandle.UI_RecommendGuildForm;
+            cForm.Appear();
+            Assert.Equal(B(87) + B(56) + I(C_Me), ReadPacket(cServer));
+            Rev(B(87) + B(56) + I(2) + Suggest(301, "Wolves", "Ann") + Suggest(302, "Bears", "Bob"));
+            Transform tGrid = cForm.FShowObj.transform.Find("List/Grid_Info");
+            Assert.Equal(3, tGrid.childCount);      // the hidden template and a row each
+            GameObject oRow = tGrid.GetChild(2).gameObject;
+            Assert.Equal("Bears", Label(oRow, "Label_OrgName"));
+            Assert.Equal("Bob", Label(oRow, "Label_ChiefName"));
+            // Apply: the row waits, the request names the guild's serial and me
+            Assert.True(UICamera.Click(Find(oRow, "Btn_ApplyFor")));
+            Assert.False(Active(oRow, "Btn_ApplyFor"));
+            Assert.True(Active(oRow, "Label_WaitAns"));
+            Assert.Equal(B(87) + B((byte)NetMessage_Game_GuildOperate.ApplyOrg) + CBaseConnect.DWordToChar(302) + I(C_Me), ReadPacket(cServer));
+            // accepted: the guild info arrives, the recommend form gives way to the guild form
+            Rev(GuildInfo("Bears", 0, 1, Member(C_Me, "Me", 0), ""));
+            Assert.Equal("Bears", WL.InGamePlayer.ArmyGroupName);
+            Assert.False(cForm.Visible);
+            Assert.True(UIHandle.UI_GuildForm.Visible);
+        }, "Form_RecommendGuild", "Form_Guild");
+    }
+
+    [Fact]
+    public void Guild_DeputySeatsStayPackedAndLeavingClearsTheGuild()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        COrganManager cOrgan = WL.GameManager.OrganManager;
+        // 2 deputies: slots 1..3 and 6..7 carry members, 4 and 5 nothing
+        Rev(GuildInfo("Owls", 2, 7, Member(5001, "Chief", 1) + Member(5002, "D1", 0) + Member(5003, "D2", 0)
+            + Member(C_Me, "Me", 0) + Member(5007, "M7", 0), ""));
+        Assert.Equal(C_Me, cOrgan.Se_ArmyMemberList[6].ID);
+        Assert.Equal(5001, cPlayer.GeneralID);
+        Assert.True(cOrgan.IsGeneral(5003));
+        // a deputy leaves: the next deputy moves up, its seat empties
+        Rev(B(87) + B(109) + I(5002));
+        Assert.Equal(1, cOrgan.deputyNum);
+        Assert.Equal(5003, cOrgan.Se_ArmyMemberList[2].ID);
+        Assert.Equal(0, cOrgan.Se_ArmyMemberList[3].ID);
+        Assert.False(cOrgan.IsGeneral(5002));
+        // NewOrg 44: online state of members (0 = online); unknown ids are skipped
+        Assert.False(cOrgan.IsOnline(5007));
+        Rev(B(87) + B(44) + I(6060) + B(0) + I(5007) + B(0));
+        Assert.True(cOrgan.IsOnline(5007));
+        // NewOrg 70: a request already listed stops the packet; 74 clears them all
+        Rev(B(87) + B(70) + B(1) + Apply(9001, "Bob"));
+        Rev(B(87) + B(70) + B(2) + Apply(9001, "Bob") + Apply(9002, "Cat"));
+        Assert.False(cOrgan.dic_NJ_ApplyJoinOrgInfo.ContainsKey(9002));
+        Rev(B(87) + B(74));
+        Assert.Empty(cOrgan.dic_NJ_ApplyJoinOrgInfo);
+        // NewOrg 110: another leaving changes nothing; I leave: the guild is gone
+        Rev(B(87) + B(110) + B(0) + I(5007));
+        Assert.Equal("Owls", cOrgan.Name);
+        Rev(B(87) + B(110) + B(0) + I(C_Me));
+        Assert.Equal("", cOrgan.Name);
+        Assert.False(cPlayer.FHaveArmyGroup);
+        Assert.Equal(0, cPlayer.GeneralID);
+        Assert.False(cOrgan.IsGeneral(5001));
+    }
+
+    static string Pk(E_DC_PkTcpType eKind) => B(183) + B((byte)eKind);
+    static string PkReq(E_CL_PkTcpType eKind) => B(183) + B((byte)eKind);
+    // the queue info: offline flag, my wins, my victories, 3 chests (level, kind), then queued ids until the end
+    static string PkQueue(int iChests, string strIDs) => Pk(E_DC_PkTcpType.DC_REPLIST) + B(1) + I(50) + W(7)
+        + (B(iChests >= 1 ? 1 : 0) + W(2)) + (B(iChests >= 2 ? 1 : 0) + W(2)) + (B(iChests >= 3 ? 1 : 0) + W(3)) + strIDs;
+
+    // one ranked player: id, wins, sex, head, palettes, lv, name, job
+    static string Ranked(int iID) => I(iID) + I(100 - iID) + B(1) + B(2) + I(0) + I(0) + B(40) + S("P" + iID) + B(3);
+
+    static GameObject PkForm()
+    {
+        Prefab("Form_Pk", "Lab_MyRank", "Rank/Lab_Page", "Btn_Match", "Btn_CancelMatch", "Rank/Btn_Next4", "Rank/Btn_Pre4", "Matching-", "LostLink-",
+            "EnergyShortage-", "RegainEnergy-", "NoTreasureSpace-", "Rank/Grid/Row1/Lab_Rank", "Rank/Grid/Row2/Lab_Rank",
+            "Rank/Grid/Row3/Lab_Rank", "Rank/Grid/Row4/Lab_Rank", "Rank/Grid/Row5/Lab_Rank");
+        UIHandle.UI_PkForm.Appear();
+        return UIHandle.UI_PkForm.FShowObj;
+    }
+
+    [Fact]
+    public void Pk_QueueMatchButtonAndRankListReachThePkForm()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        cPlayer.Energy = 5;
+        CPkManager cPk = WL.GameManager.PkManager;
+        AddOther(8080);
+        WithServer(cServer =>
+        {
+            // opening asks for the rank list (none cached yet) and for my neighbours
+            GameObject oShow = PkForm();
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_SEND_K), ReadPacket(cServer));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_GAS_K), ReadPacket(cServer));
+            // only queued players loaded here are kept
+            Rev(PkQueue(1, I(8080) + I(9999)));
+            Assert.Equal(50, cPlayer.PKWinNum_Total);
+            Assert.Equal(1, cPk.PkRewards[1]);
+            Assert.Equal(1, cPk.GetPkPlayersCount());
+            // Match sends the join; the server's echo of my id puts me in the queue
+            Assert.True(UICamera.Click(Find(oShow, "Btn_Match")));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_REQPKREGP) + I(C_Me), ReadPacket(cServer));
+            Assert.True(Active(oShow, "Btn_CancelMatch"));
+            Rev(Pk(E_DC_PkTcpType.DC_NEWREP) + I(C_Me));
+            Assert.True(cPk.IsInPkQueue);
+            Assert.False(cPk.mIsSendingJoinQueueRequire);
+            Rev(Pk(E_DC_PkTcpType.DC_DELP) + I(8080));
+            Assert.Equal(1, cPk.GetPkPlayersCount());     // me
+            // the rank list: part tag, my id, my rank, count, players; pages of four
+            Rev(Pk(E_DC_PkTcpType.DC_K) + B(0) + I(C_Me) + I(6) + W(6) + Ranked(1) + Ranked(2) + Ranked(3) + Ranked(4) + Ranked(5) + Ranked(6));
+            Assert.Equal(6, cPlayer.PkRankTotal);
+            Assert.Equal("6", Label(oShow, "Lab_MyRank"));
+            Assert.Equal("4", Label(oShow, "Rank/Grid/Row4/Lab_Rank"));
+            Assert.False(Active(oShow, "Rank/Grid/Row5"));
+            Assert.True(UICamera.Click(Find(oShow, "Rank/Btn_Next4")));
+            Assert.Equal("5", Label(oShow, "Rank/Grid/Row1/Lab_Rank"));
+            Assert.Equal("6", Label(oShow, "Rank/Grid/Row2/Lab_Rank"));
+            Assert.False(Active(oShow, "Rank/Grid/Row3"));
+            Assert.Equal("2", Label(oShow, "Rank/Lab_Page"));
+        }, "Form_Pk");
+    }
+
+    [Fact]
+    public void Pk_JoinIsRefusedWithoutEnergyOrChestSpaceOrInATeam_AndUnansweredFallsBack()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        CPkManager cPk = WL.GameManager.PkManager;
+        WithServer(cServer =>
+        {
+            GameObject oShow = PkForm();
+            GameObject oMatch = Find(oShow, "Btn_Match");
+            ReadPacket(cServer);
+            ReadPacket(cServer);
+            // no energy: the regain panel
+            cPlayer.Energy = 0;
+            Assert.True(UICamera.Click(oMatch));
+            Assert.True(Active(oShow, "EnergyShortage"));
+            Assert.True(Active(oShow, "RegainEnergy"));
+            // three chests held: no space
+            cPlayer.Energy = 5;
+            Rev(PkQueue(3, ""));
+            Assert.True(UICamera.Click(oMatch));
+            Assert.True(Active(oShow, "NoTreasureSpace"));
+            // in a team
+            Rev(PkQueue(0, ""));
+            cPlayer.TeamStatus = E_TeamStatus.Leader;
+            Assert.True(UICamera.Click(oMatch));
+            cPlayer.TeamStatus = E_TeamStatus.None;
+            // only now sent; no echo within 8 s: lost link, Match again
+            Assert.True(UICamera.Click(oMatch));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_REQPKREGP) + I(C_Me), ReadPacket(cServer));
+            AssertNothingMoreSent(cServer);
+            Assert.True(cPk.mIsSendingJoinQueueRequire);
+            GameHost.Step(250);
+            Assert.False(cPk.mIsSendingJoinQueueRequire);
+            Assert.True(Active(oShow, "LostLink"));
+            Assert.True(oMatch.activeSelf);
+            Assert.False(cPk.IsInPkQueue);
+        }, "Form_Pk");
+    }
+
+    [Fact]
+    public void Wedding_SpouseBridalSeatAndDivorceComeFromTheServer()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        COtherPlayer cOther = AddOther(8080);
+        WithServer(cServer =>
+        {
+            // the refresh is asked only with a spouse; 9 names the spouse
+            WL.GameManager.WeddingManager.SedMarryFresh();
+            Rev(B(45) + B(9) + I(8080));
+            Assert.Equal(8080, cPlayer.MarryId);
+            WL.GameManager.WeddingManager.SedMarryFresh();
+            Assert.Equal(B(45) + B(4), ReadPacket(cServer));
+            AssertNothingMoreSent(cServer);
+            // 22: my bridal dress; 30: another's (a player not loaded here: nothing read, nothing set)
+            Rev(B(45) + B(22) + B(1));
+            Assert.True(cPlayer.bIsBridal);
+            Rev(B(45) + B(30) + I(8080) + B(1));
+            Assert.True(cOther.bIsBridal);
+            Rev(B(45) + B(30) + I(7777) + B(1));
+            // 13: seated (id, scene, x, y) without walking; 14 / 15: the love bath on and off
+            Rev(B(45) + B(13) + I(C_Me) + W(10001) + W(12) + W(34));
+            Assert.Equal(12, cPlayer.DestX);
+            Rev(B(45) + B(14) + I(8080));
+            Assert.True(cOther.DoLoveBath);
+            Rev(B(45) + B(15) + I(8080));
+            Assert.False(cOther.DoLoveBath);
+            // 24 / 9: divorced
+            Rev(B(45) + B(24) + B(9));
+            Assert.Equal(0, cPlayer.MarryId);
+        });
+    }
+}
