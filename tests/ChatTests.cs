@@ -72,26 +72,6 @@ public class ChatTests : IDisposable
         return list;
     }
 
-    static TcpClient ConnectToLocalServer()
-    {
-        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
-        cListener.Start();
-        Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
-        TcpClient cServer = cListener.AcceptTcpClient();
-        cListener.Stop();
-        cServer.ReceiveTimeout = 3000;
-        return cServer;
-    }
-
-    // One framed packet ([2-byte length][main type][rest]) as a byte string.
-    static string ReadPacket(TcpClient cServer)
-    {
-        BinaryReader cReader = new BinaryReader(cServer.GetStream());
-        StringBuilder sb = new StringBuilder();
-        foreach (byte by in cReader.ReadBytes(cReader.ReadUInt16())) sb.Append((char)by);
-        return sb.ToString();
-    }
-
     static GameObject Find(CBaseForm cForm, string strPath) { return cForm.FShowObj.transform.Find(strPath).gameObject; }
 
     [Fact]
@@ -142,11 +122,11 @@ public class ChatTests : IDisposable
         UIHandle.UI_NewChatMsgForm.Appear();
         CUI_BlessBallon cForm = UIHandle.UI_BlessBallon;
         cForm.Appear();
-        using (TcpClient cServer = ConnectToLocalServer())
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
         {
             // 23/129: item slot, target id, text length, the text in UTF-16 (the longest line: 20 chars)
             Send(cForm, "Me34567890", "Twenty chars of text");
-            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(40) + U("Twenty chars of text"), ReadPacket(cServer));
+            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(40) + U("Twenty chars of text"), GameHost.ReadPacket(cServer));
 
             Send(cForm, "Me34567890", "too soon");
             GameHost.Step(15);
@@ -155,7 +135,7 @@ public class ChatTests : IDisposable
             // the server's answer (0: sent) frees the button; the next packet is the new line, not the refused one
             cGame.FConnect.RevPacket(B(23) + B(129) + B(0));
             Send(cForm, "Me34567890", "again");
-            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(10) + U("again"), ReadPacket(cServer));
+            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(10) + U("again"), GameHost.ReadPacket(cServer));
         }
         cGame.FConnect.DoDisconnect();
     }
@@ -166,7 +146,7 @@ public class ChatTests : IDisposable
         CGame cGame = BootWithPlayerAndForms();
         CUI_BlessBallon cForm = UIHandle.UI_BlessBallon;
         cForm.Appear();
-        using (TcpClient cServer = ConnectToLocalServer())
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
         {
             Send(cForm, "Me34567890", "no chat box yet");
             GameHost.Step(15);
@@ -187,7 +167,7 @@ public class ChatTests : IDisposable
 
             // none of them was sent: the first packet is the next good line
             Send(cForm, "Me34567890", "ok");
-            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(4) + U("ok"), ReadPacket(cServer));
+            Assert.Equal(B(23) + B(129) + B(0) + I(4711) + B(4) + U("ok"), GameHost.ReadPacket(cServer));
         }
         cGame.FConnect.DoDisconnect();
     }

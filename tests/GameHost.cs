@@ -1,3 +1,7 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +43,33 @@ public static class GameHost
         GameObject go = new GameObject(strName);
         go.transform.SetParent(oParent.transform);
         return go;
+    }
+
+    /// <summary>Points the game's connection at a listener on 127.0.0.1 that stands for the game server; returns the server's side.</summary>
+    public static TcpClient ConnectToLocalServer()
+    {
+        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
+        cListener.Start();
+        try
+        {
+            Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
+            TcpClient cServer = cListener.AcceptTcpClient();
+            cServer.ReceiveTimeout = 3000;
+            return cServer;
+        }
+        finally
+        {
+            cListener.Stop();
+        }
+    }
+
+    /// <summary>The next framed packet ([2-byte length][main type][rest]) that the game sent, as a packet string.</summary>
+    public static string ReadPacket(TcpClient cServer)
+    {
+        BinaryReader cReader = new BinaryReader(cServer.GetStream());
+        StringBuilder sb = new StringBuilder();
+        foreach (byte by in cReader.ReadBytes(cReader.ReadUInt16())) sb.Append((char)by);
+        return sb.ToString();
     }
 
     public static void Step(int iFrames)

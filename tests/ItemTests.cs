@@ -111,26 +111,6 @@ public class ItemTests : IDisposable
         return oRoot;
     }
 
-    // points FConnect at a local listener and keeps the server side of the link
-    void Connect()
-    {
-        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
-        cListener.Start();
-        Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
-        m_cServer = cListener.AcceptTcpClient();
-        m_cServer.ReceiveTimeout = 3000;
-        cListener.Stop();
-    }
-
-    // the next framed packet ([2-byte length][main type][rest]) as a byte string
-    string Read()
-    {
-        BinaryReader cReader = new BinaryReader(m_cServer.GetStream());
-        StringBuilder sb = new StringBuilder();
-        foreach (byte by in cReader.ReadBytes(cReader.ReadUInt16())) sb.Append((char)by);
-        return sb.ToString();
-    }
-
     static GameObject Find(CBaseForm cForm, string strPath) { return cForm.FShowObj.transform.Find(strPath).gameObject; }
 
     [Fact]
@@ -186,18 +166,18 @@ public class ItemTests : IDisposable
         GameHost.Child(Prefab("Form_HotKey"), "HotKey1").AddComponent<UIButton>();
         UIHandle.UI_HotKeyForm.Appear();
         Assert.True(UIHandle.UI_HotKeyForm.SetHotKey(E_HotKeyKind.HotKey_Item, C_Herb, 1));
-        Connect();
+        m_cServer = GameHost.ConnectToLocalServer();
         // the item on the hot key bar clicked, then the character to use it on (the player): slot, quant, character, type
         Assert.True(UICamera.Click(Find(UIHandle.UI_HotKeyForm, "HotKey1")));
         cPlayer.OnClickPlayer();
-        Assert.Equal(B(156) + B(4) + B(2) + B(1) + B(0) + B(0), Read());
+        Assert.Equal(B(156) + B(4) + B(2) + B(1) + B(0) + B(0), GameHost.ReadPacket(m_cServer));
         cPlayer.MaxHp = 500;
         cPlayer.Hp = 500;
         cThing.SedUseItem(4, 1, 0);
         cThing.SedUseItem(5, 1, 0);
         cPlayer.Hp = 200;
         cThing.SedUseItem(4, 1, 0);
-        Assert.Equal(B(156) + B(4) + B(4) + B(1) + B(0) + B(0), Read());   // the two before were refused
+        Assert.Equal(B(156) + B(4) + B(4) + B(1) + B(0) + B(0), GameHost.ReadPacket(m_cServer));   // the two before were refused
     }
 
     [Fact]
@@ -207,14 +187,14 @@ public class ItemTests : IDisposable
         Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
         m_listPrefabs.Add("Form_WarningMsg");
         Game.Show.UI.CUI_ItemForm cForm = UIHandle.UI_ItemForm;
-        Connect();
+        m_cServer = GameHost.ConnectToLocalServer();
         // a bag item dragged onto the trash can: asked, then sent
         cForm.m_byUseNo = 3;
         cForm.B4DeleteItemCheck();
         Assert.True(UIHandle.WarningMsgForm.Visible);
         GameObject oOk = Find(UIHandle.WarningMsgForm, "Btn_Confirm");
         Assert.True(UICamera.Click(oOk));
-        Assert.Equal(B(156) + B(6) + B(3) + B(20) + B(1), Read());
+        Assert.Equal(B(156) + B(6) + B(3) + B(20) + B(1), GameHost.ReadPacket(m_cServer));
         Assert.Equal(0, cForm.m_byUseNo);
 
         // chosen for a trade, or locked: not even asked
@@ -234,7 +214,7 @@ public class ItemTests : IDisposable
         cForm.m_byUseNo = 3;
         cForm.B4DeleteItemCheck();
         Assert.True(UICamera.Click(oOk));
-        Assert.Equal(B(156) + B(6) + B(3) + B(20) + B(1), Read());
+        Assert.Equal(B(156) + B(6) + B(3) + B(20) + B(1), GameHost.ReadPacket(m_cServer));
     }
 
     [Fact]
@@ -244,15 +224,15 @@ public class ItemTests : IDisposable
         CUI_ThrowOrDropNumForm cNum = UIHandle.UI_ThrowOrDropNumForm;
         string strBg = "Go_SetActive/Bg_ThrowOrDropNum/";
         Prefab("Form_ThrowOrDropNum", strBg + "Input_Quant", strBg + "Btn_Confirm");
-        Connect();
+        m_cServer = GameHost.ConnectToLocalServer();
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.GridToGrid, 3, 4);
         Assert.Equal("15", Find(cNum, strBg + "Input_Quant").GetComponent<UIInput>().value);
         Assert.True(UICamera.Click(Find(cNum, strBg + "Btn_Confirm")));
-        Assert.Equal(B(156) + B(2) + B(3) + B(15) + B(4), Read());
+        Assert.Equal(B(156) + B(2) + B(3) + B(15) + B(4), GameHost.ReadPacket(m_cServer));
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.GridToGrid, 3, 5);
         Assert.Equal("30", Find(cNum, strBg + "Input_Quant").GetComponent<UIInput>().value);
         Assert.True(UICamera.Click(Find(cNum, strBg + "Btn_Confirm")));
-        Assert.Equal(B(156) + B(1) + B(3) + B(5), Read());
+        Assert.Equal(B(156) + B(1) + B(3) + B(5), GameHost.ReadPacket(m_cServer));
     }
 
     [Fact]
@@ -263,7 +243,7 @@ public class ItemTests : IDisposable
         CUI_ThrowOrDropNumForm cNum = UIHandle.UI_ThrowOrDropNumForm;
         string strBg = "Go_SetActive/Bg_ThrowOrDropNum/";
         Prefab("Form_ThrowOrDropNum", strBg + "Input_Quant", strBg + "Btn_Confirm", strBg + "Btn_MoveOne", strBg + "Btn_XClose");
-        Connect();
+        m_cServer = GameHost.ConnectToLocalServer();
         // bag slot 3 to storage slot 5, chosen for compounding, locked, or in use (a ridden vehicle): the form stays shut
         foreach (Action<int> fLock in new Action<int>[] { i => cForm.ItemImage[3].SelectedKind = (byte)i,
             i => cForm.ItemImage[3].isLockKind = (byte)i, i => cPlayer.Thing[3].isUsed = (E_TrafficUse)(2 * i) })
@@ -291,13 +271,13 @@ public class ItemTests : IDisposable
         Assert.Equal("15", Confirm("20"));
         Confirm("10");
         Assert.False(cNum.Visible);
-        Assert.Equal(B(62) + B(7) + B(3) + B(5) + B(10) + W(0), Read());   // the first request sent
+        Assert.Equal(B(62) + B(7) + B(3) + B(5) + B(10) + W(0), GameHost.ReadPacket(m_cServer));   // the first request sent
 
         // take out to an empty bag slot: all 35 offered, "one" sends one
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.GarageToItem, 5, 9);
         Assert.Equal("35", cInput.value);
         Assert.True(UICamera.Click(Find(cNum, strBg + "Btn_MoveOne")));
-        Assert.Equal(B(62) + B(9) + B(5) + B(9) + B(1) + W(0), Read());
+        Assert.Equal(B(62) + B(9) + B(5) + B(9) + B(1) + W(0), GameHost.ReadPacket(m_cServer));
     }
 
     // one shop catalogue record: id, quant, price, rebate, log kind, kind (1: the third menu), shop index
@@ -319,9 +299,9 @@ public class ItemTests : IDisposable
         Assert.True(UICamera.Click(Find(cForm, "Menus/Btn_Menu3")));
         Assert.Equal("Herb", Find(cForm, "Items/Item1/Lab_Name").GetComponent<UILabel>().text);
         GameObject oBuy = Find(cForm, "Items/Item1/Btn_Buy");
-        Connect();
+        m_cServer = GameHost.ConnectToLocalServer();
         Assert.True(UICamera.Click(oBuy));
-        Assert.Equal(B(75) + B(1) + B(1) + W(C_Herb) + B(1) + B(1) + W(11), Read());
+        Assert.Equal(B(75) + B(1) + B(1) + W(C_Herb) + B(1) + B(1) + W(11), GameHost.ReadPacket(m_cServer));
 
         // the player's limits: index 11 may be bought twice and was bought twice
         iPos = 0;
@@ -334,7 +314,7 @@ public class ItemTests : IDisposable
         cShop.RevOneLimitInfo(W(11) + B(1) + B(3) + B(2), ref iPos);
         Assert.True(oBuy.GetComponent<UIButton>().isEnabled);
         Assert.True(UICamera.Click(Find(cForm, "Items/Item2/Btn_Buy")));
-        Assert.Equal(B(75) + B(1) + B(1) + W(C_Tonic) + B(1) + B(1) + W(15), Read());   // nothing sent between
+        Assert.Equal(B(75) + B(1) + B(1) + W(C_Tonic) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
     }
 
     [Fact]
@@ -348,19 +328,19 @@ public class ItemTests : IDisposable
         int iPos = 0;
         cStore.RevMutiBoxResult(B(3) + B(2) + W(C_Seed) + B(4), ref iPos);
         Assert.Equal((C_Seed, 4), (cPlayer.StoreBoxSpace[2].ID, (int)cPlayer.StoreBoxSpace[2].Quant));
-        Connect();
+        m_cServer = GameHost.ConnectToLocalServer();
         // a bag item dropped onto box slot 5: operation, furniture, box slot, bag slot
         Assert.True(cStore.DoSaveItem(3, 5));
-        Assert.Equal(B(90) + B(3) + B(3) + B(7) + B(5) + B(3), Read());
+        Assert.Equal(B(90) + B(3) + B(3) + B(7) + B(5) + B(3), GameHost.ReadPacket(m_cServer));
         // onto a taken slot: the first free one; a kind the box doesn't take, or an empty bag slot: refused
         Assert.True(cStore.DoSaveItem(3, 2));
-        Assert.Equal(B(90) + B(3) + B(3) + B(7) + B(1) + B(3), Read());
+        Assert.Equal(B(90) + B(3) + B(3) + B(7) + B(1) + B(3), GameHost.ReadPacket(m_cServer));
         Assert.False(cStore.DoSaveItem(4, 5));
         Assert.False(cStore.DoSaveItem(9, 5));
 
         // take out of slot 2 while the bag has room; with a full bag nothing is asked for
         cStore.DoGetItem(2);
-        Assert.Equal(B(90) + B(3) + B(4) + B(7) + B(2), Read());
+        Assert.Equal(B(90) + B(3) + B(4) + B(7) + B(2), GameHost.ReadPacket(m_cServer));
         StringBuilder sb = new StringBuilder(B(1));
         for (int i = 1; i <= 50; i++) sb.Append(Rec(i, C_Herb, 1));
         WL.GameManager.ThingManage.RevPlayerThing(sb.ToString());
@@ -368,6 +348,6 @@ public class ItemTests : IDisposable
         cStore.DoGetItem(2);
         cStore.m_eStorageKind = E_StorageKind.CarCase;
         Assert.True(cStore.DoSaveItem(3, 1));
-        Assert.Equal(B(90) + B(4) + W(7) + B(3) + B(1), Read());          // the next request on the wire
+        Assert.Equal(B(90) + B(4) + W(7) + B(3) + B(1), GameHost.ReadPacket(m_cServer));          // the next request on the wire
     }
 }

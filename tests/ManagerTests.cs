@@ -49,37 +49,6 @@ public class ManagerTests
         return cErr.ToString();
     }
 
-    /// <summary>Points FConnect at a local listener and returns the server side of the link.</summary>
-    private static TcpClient ConnectToLocalServer()
-    {
-        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
-        cListener.Start();
-        try
-        {
-            Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
-            TcpClient cServer = cListener.AcceptTcpClient();
-            cServer.ReceiveTimeout = 3000;
-            return cServer;
-        }
-        finally
-        {
-            cListener.Stop();
-        }
-    }
-
-    /// <summary>Reads one framed packet ([2-byte length][main type][rest]) as a byte string.</summary>
-    private static string ReadPacket(TcpClient cServer)
-    {
-        BinaryReader cReader = new BinaryReader(cServer.GetStream());
-        byte[] aryBody = cReader.ReadBytes(cReader.ReadUInt16());
-        StringBuilder sb = new StringBuilder();
-        foreach (byte by in aryBody)
-        {
-            sb.Append((char)by);
-        }
-        return sb.ToString();
-    }
-
     [Fact]
     public void OnlineLottery_TakesCountdownAndRewardListFromPackets()
     {
@@ -234,11 +203,11 @@ public class ManagerTests
     public void HangingNet_ReleaseButtonSendsTheReleaseRequest()
     {
         GameHost.Boot();
-        using (TcpClient cServer = ConnectToLocalServer())
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
         {
             // what the offline-training form's Release button calls
             WL.GameManager.HangingNetManager.C_GSSendReleaseHangingNet();
-            Assert.Equal(B(105) + B(3), ReadPacket(cServer));
+            Assert.Equal(B(105) + B(3), GameHost.ReadPacket(cServer));
         }
         WL.GameManager.FConnect.DoDisconnect();
     }
@@ -250,11 +219,11 @@ public class ManagerTests
         CTeamManager cTeam = WL.GameManager.TeamManager;
         COtherPlayer cOther = UnityEngine.ScriptableObject.CreateInstance<COtherPlayer>();
         cOther.ID = 8080;
-        using (TcpClient cServer = ConnectToLocalServer())
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
         {
             // what the player card's "join team" button calls
             cTeam.RequestAddTeam(cOther);
-            Assert.Equal(B(15) + B((byte)E_RelatedOption.eOpAskPlayerTeamReq) + I(8080), ReadPacket(cServer));
+            Assert.Equal(B(15) + B((byte)E_RelatedOption.eOpAskPlayerTeamReq) + I(8080), GameHost.ReadPacket(cServer));
 
             // someone asks to join; with no answer the frame loop declines (3) after 10 s
             Assert.Equal("", Rev(B(15) + B((byte)E_RelatedOption.eOpAskPlayerTeamSC) + I(8080)));
@@ -263,7 +232,7 @@ public class ManagerTests
             Assert.Equal(8080, cTeam.RequestID);
             GameHost.Step(20);
             Assert.Equal(0, cTeam.RequestID);
-            Assert.Equal(B(15) + B((byte)E_RelatedOption.eOpAskPlayerTeam) + B(3) + I(8080), ReadPacket(cServer));
+            Assert.Equal(B(15) + B((byte)E_RelatedOption.eOpAskPlayerTeam) + B(3) + I(8080), GameHost.ReadPacket(cServer));
         }
         WL.GameManager.FConnect.DoDisconnect();
     }

@@ -55,13 +55,6 @@ public class SocialTests
         }
     }
 
-    /// <summary>One framed packet ([2-byte length][main type][rest]) as a byte string.</summary>
-    static string ReadPacket(TcpClient cServer)
-    {
-        BinaryReader cReader = new BinaryReader(cServer.GetStream());
-        return new string(Array.ConvertAll(cReader.ReadBytes(cReader.ReadUInt16()), by => (char)by));
-    }
-
     static void AssertNothingMoreSent(TcpClient cServer) { System.Threading.Thread.Sleep(50); Assert.Equal(0, cServer.Available); }
 
     /// <summary>A form's object as test data (Prefabs/strName): each path is made under it, ending in a UIButton ("Btn_..."),
@@ -134,7 +127,7 @@ public class SocialTests
             Assert.Equal(2, cOrgan.ApplyJoinOrgNum);
             Assert.Equal("Cat  Lv20", Label(oShow, "Panel_Apply/Grid/9002/Lab_Name"));
             Assert.True(UICamera.Click(Find(oShow, "Panel_Apply/Grid/9001/Btn_Agree")));
-            Assert.Equal(B(87) + B((byte)NetMessage_Game_GuildOperate.ApplyOrgAns) + I(C_Me) + I(9001) + B(1), ReadPacket(cServer));
+            Assert.Equal(B(87) + B((byte)NetMessage_Game_GuildOperate.ApplyOrgAns) + I(C_Me) + I(9001) + B(1), GameHost.ReadPacket(cServer));
             // NewOrg 72: the answered request leaves the list and the form
             Rev(B(87) + B(72) + I(9001));
             Assert.False(cOrgan.dic_NJ_ApplyJoinOrgInfo.ContainsKey(9001));
@@ -159,7 +152,7 @@ public class SocialTests
             // opening asks for suggestions
             CUI_RecommendGuildForm cForm = UIHandle.UI_RecommendGuildForm;
             cForm.Appear();
-            Assert.Equal(B(87) + B(56) + I(C_Me), ReadPacket(cServer));
+            Assert.Equal(B(87) + B(56) + I(C_Me), GameHost.ReadPacket(cServer));
             Rev(B(87) + B(56) + I(2) + Suggest(301, "Wolves", "Ann") + Suggest(302, "Bears", "Bob"));
             Transform tGrid = cForm.FShowObj.transform.Find("List/Grid_Info");
             Assert.Equal(3, tGrid.childCount);      // the hidden template and a row each
@@ -170,7 +163,7 @@ public class SocialTests
             Assert.True(UICamera.Click(Find(oRow, "Btn_ApplyFor")));
             Assert.False(Active(oRow, "Btn_ApplyFor"));
             Assert.True(Active(oRow, "Label_WaitAns"));
-            Assert.Equal(B(87) + B((byte)NetMessage_Game_GuildOperate.ApplyOrg) + CBaseConnect.DWordToChar(302) + I(C_Me), ReadPacket(cServer));
+            Assert.Equal(B(87) + B((byte)NetMessage_Game_GuildOperate.ApplyOrg) + CBaseConnect.DWordToChar(302) + I(C_Me), GameHost.ReadPacket(cServer));
             // accepted: the guild info arrives, the recommend form gives way to the guild form
             Rev(GuildInfo("Bears", 0, 1, Member(C_Me, "Me", 0), ""));
             Assert.Equal("Bears", WL.InGamePlayer.ArmyGroupName);
@@ -245,8 +238,8 @@ public class SocialTests
         {
             // opening asks for the rank list (none cached yet) and for my neighbours
             GameObject oShow = PkForm();
-            Assert.Equal(PkReq(E_CL_PkTcpType.CL_SEND_K), ReadPacket(cServer));
-            Assert.Equal(PkReq(E_CL_PkTcpType.CL_GAS_K), ReadPacket(cServer));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_SEND_K), GameHost.ReadPacket(cServer));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_GAS_K), GameHost.ReadPacket(cServer));
             // only queued players loaded here are kept
             Rev(PkQueue(1, I(8080) + I(9999)));
             Assert.Equal(50, cPlayer.PKWinNum_Total);
@@ -254,7 +247,7 @@ public class SocialTests
             Assert.Equal(1, cPk.GetPkPlayersCount());
             // Match sends the join; the server's echo of my id puts me in the queue
             Assert.True(UICamera.Click(Find(oShow, "Btn_Match")));
-            Assert.Equal(PkReq(E_CL_PkTcpType.CL_REQPKREGP) + I(C_Me), ReadPacket(cServer));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_REQPKREGP) + I(C_Me), GameHost.ReadPacket(cServer));
             Assert.True(Active(oShow, "Btn_CancelMatch"));
             Rev(Pk(E_DC_PkTcpType.DC_NEWREP) + I(C_Me));
             Assert.True(cPk.IsInPkQueue);
@@ -284,8 +277,8 @@ public class SocialTests
         {
             GameObject oShow = PkForm();
             GameObject oMatch = Find(oShow, "Btn_Match");
-            ReadPacket(cServer);
-            ReadPacket(cServer);
+            GameHost.ReadPacket(cServer);
+            GameHost.ReadPacket(cServer);
             // no energy: the regain panel
             cPlayer.Energy = 0;
             Assert.True(UICamera.Click(oMatch));
@@ -303,7 +296,7 @@ public class SocialTests
             cPlayer.TeamStatus = E_TeamStatus.None;
             // only now sent; no echo within 8 s: lost link, Match again
             Assert.True(UICamera.Click(oMatch));
-            Assert.Equal(PkReq(E_CL_PkTcpType.CL_REQPKREGP) + I(C_Me), ReadPacket(cServer));
+            Assert.Equal(PkReq(E_CL_PkTcpType.CL_REQPKREGP) + I(C_Me), GameHost.ReadPacket(cServer));
             AssertNothingMoreSent(cServer);
             Assert.True(cPk.mIsSendingJoinQueueRequire);
             GameHost.Step(250);
@@ -326,7 +319,7 @@ public class SocialTests
             Rev(B(45) + B(9) + I(8080));
             Assert.Equal(8080, cPlayer.MarryId);
             WL.GameManager.WeddingManager.SedMarryFresh();
-            Assert.Equal(B(45) + B(4), ReadPacket(cServer));
+            Assert.Equal(B(45) + B(4), GameHost.ReadPacket(cServer));
             AssertNothingMoreSent(cServer);
             // 22: my bridal dress; 30: another's (a player not loaded here: nothing read, nothing set)
             Rev(B(45) + B(22) + B(1));

@@ -96,31 +96,6 @@ public class WorldTests
         return cErr.ToString();
     }
 
-    /// <summary>Points FConnect at a local listener and returns the server side of the link.</summary>
-    static TcpClient ConnectToLocalServer()
-    {
-        TcpListener cListener = new TcpListener(IPAddress.Loopback, 0);
-        cListener.Start();
-        try
-        {
-            Assert.True(WL.GameManager.FConnect.DoConnect("127.0.0.1", ((IPEndPoint)cListener.LocalEndpoint).Port));
-            TcpClient cServer = cListener.AcceptTcpClient();
-            cServer.ReceiveTimeout = 3000;
-            return cServer;
-        }
-        finally { cListener.Stop(); }
-    }
-
-    /// <summary>Reads one framed packet ([2-byte length][main type][rest]) as a byte string.</summary>
-    static string ReadPacket(TcpClient cServer)
-    {
-        BinaryReader cReader = new BinaryReader(cServer.GetStream());
-        byte[] aryBody = cReader.ReadBytes(cReader.ReadUInt16());
-        StringBuilder sb = new StringBuilder();
-        foreach (byte by in aryBody) sb.Append((char)by);
-        return sb.ToString();
-    }
-
     static byte[,] OpenGround(int iW, int iH) { return new byte[iW + 1, iH + 1]; }
 
     static Vector3 RolePos() { return WL.InGamePlayer.Role.transform.localPosition; }
@@ -177,7 +152,7 @@ public class WorldTests
         {
             CAutoPlayManager cAuto = Game.Logic.Flags.AutoPlay;
             CRoleAction cRole = WL.InGamePlayer.Role;
-            using (TcpClient cServer = ConnectToLocalServer())
+            using (TcpClient cServer = GameHost.ConnectToLocalServer())
             {
                 cAuto.IsCheckDie_Player = true;
                 cAuto.MaxPlayerDie = 2;
@@ -198,12 +173,12 @@ public class WorldTests
                 // the second death: head back (5, 8) once, and the patrol stops
                 cAuto.PlayerDieCnt = 2;
                 GameHost.Step(1);
-                Assert.Equal(B(5) + B(8), ReadPacket(cServer));
+                Assert.Equal(B(5) + B(8), GameHost.ReadPacket(cServer));
                 Assert.Equal((0, false, true), (cAuto.PlayerDieCnt, cAuto.IsAutoWalk, cAuto.FisSendAutoGoBack));
                 cAuto.PlayerDieCnt = 2;
                 GameHost.Step(1);
                 WL.GameManager.HangingNetManager.C_GSSendReleaseHangingNet();
-                Assert.Equal(B(105) + B(3), ReadPacket(cServer));   // the next packet: no second head-back
+                Assert.Equal(B(105) + B(3), GameHost.ReadPacket(cServer));   // the next packet: no second head-back
 
                 // working again starts over; a team member leaves the team (13, 4, leader) first
                 cAuto.IsWorking = false;
@@ -212,8 +187,8 @@ public class WorldTests
                 WL.InGamePlayer.Team.LeaderID = 777;
                 cAuto.PlayerDieCnt = 2;
                 GameHost.Step(1);
-                Assert.Equal(B(13) + B(4) + CBaseConnect.IntToChar(777), ReadPacket(cServer));
-                Assert.Equal(B(5) + B(8), ReadPacket(cServer));
+                Assert.Equal(B(13) + B(4) + CBaseConnect.IntToChar(777), GameHost.ReadPacket(cServer));
+                Assert.Equal(B(5) + B(8), GameHost.ReadPacket(cServer));
                 cAuto.IsWorking = false;
             }
             WL.GameManager.FConnect.DoDisconnect();
@@ -277,7 +252,7 @@ public class WorldTests
             cPlayer.Thing[5].ID = C_Raft;
             GameObject oTile = cMap.transform.Find("Ground/0101").gameObject;
             string strThrow = B((byte)E_Connect.CM_PlayerThing) + B((byte)E_SubThingMsg.Traffic_ThrowAndUse) + B(5) + CBaseConnect.WordToChar(C_Raft);
-            using (TcpClient cServer = ConnectToLocalServer())
+            using (TcpClient cServer = GameHost.ConnectToLocalServer())
             {
                 // refused: the auto-play remote is on; the special scene 10085
                 Game.Logic.Flags.AutoPlay.IsWorking = true;
@@ -288,11 +263,11 @@ public class WorldTests
                 cPlayer.SceneNum = C_Scene;
                 Assert.False(cPlayer.Role.IsWalking);
                 WL.GameManager.HangingNetManager.C_GSSendReleaseHangingNet();
-                Assert.Equal(B(105) + B(3), ReadPacket(cServer));   // the first packet: nothing was thrown
+                Assert.Equal(B(105) + B(3), GameHost.ReadPacket(cServer));   // the first packet: nothing was thrown
 
                 // allowed: the throw-and-use request for bag grid 5 goes out
                 UICamera.Click(oTile, new Vector3(75, -50));
-                Assert.Equal(strThrow, ReadPacket(cServer));
+                Assert.Equal(strThrow, GameHost.ReadPacket(cServer));
                 Assert.Equal((5, C_Raft), (WL.GameManager.TrafficMgr.ThrowIdx, WL.GameManager.TrafficMgr.ThrowID));
             }
             WL.GameManager.FConnect.DoDisconnect();
