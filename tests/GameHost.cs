@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -78,5 +80,56 @@ public static class GameHost
         {
             Engine.Step(1f / 30);
         }
+    }
+
+    // Runs frames until the condition holds (downloads finish on other threads), at most about two seconds, then iThen more.
+    public static void StepUntil(Func<bool> fDone, int iThen = 0)
+    {
+        for (int i = 0; i < 400 && !fDone(); i++)
+        {
+            System.Threading.Thread.Sleep(5);
+            Step(1);
+        }
+        Step(iThen);
+    }
+
+    // A WWW of the path, waited for (at most about five seconds).
+    public static WWW Fetch(string strPath)
+    {
+        WWW www = new WWW(strPath);
+        for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
+        return www;
+    }
+
+    // SceneData.dat (test data) in the order COneSceneData reads it: the first record (the head) unkeyed, the rest coded as the readers decode, (v + 9) ^ key, strings reversed.
+    public static byte[] SceneTable(params (ushort wId, string strName, string strMusic)[] aryScenes)
+    {
+        List<byte> l = new List<byte>();
+        for (int iRec = 0; iRec < aryScenes.Length; iRec++)
+        {
+            bool bKeyed = iRec > 0;
+            byte byX = (byte)(bKeyed ? 44 : 0), byB = (byte)(bKeyed ? 9 : 0);
+            ushort wX = (ushort)(bKeyed ? 60012 : 0);
+            int iX = bKeyed ? 103512999 : 0;
+            Action<int, int> W = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((ushort)((v + byB) ^ wX))); };
+            Action<int, int> Bt = (v, n) => { for (int i = 0; i < n; i++) l.Add((byte)((v + byB) ^ byX)); };
+            Action<string, int> S = (s, n) => { byte[] a = new byte[n]; Encoding.ASCII.GetBytes(s).CopyTo(a, 0); Array.Reverse(a); l.AddRange(a); };
+            W(aryScenes[iRec].wId, 1); S(aryScenes[iRec].strName, 21); Bt(0, 2); S(aryScenes[iRec].strMusic, 8); Bt(0, 3); W(0, 30); Bt(0, 5); W(0, 5);
+            for (int i = 0; i < 5; i++) l.AddRange(BitConverter.GetBytes((0 + byB) ^ iX));
+        }
+        return l.ToArray();
+    }
+
+    // A map's ground file (Ground/Ground<scene>, test data) as COneGroundData.LoadGround reads it; aryBlock[x, y] (1-based) are the blocks.
+    public static byte[] GroundFile(ushort wScene, byte[,] aryBlock)
+    {
+        int iW = aryBlock.GetLength(0) - 1, iH = aryBlock.GetLength(1) - 1;
+        MemoryStream ms = new MemoryStream();
+        BinaryWriter bw = new BinaryWriter(ms);
+        bw.Write(wScene); bw.Write(iW * 32); bw.Write(iH * 32); bw.Write((ushort)iW); bw.Write((ushort)iH);
+        bw.Write(new byte[3]);
+        for (int y = 1; y <= iH; y++) for (int x = 1; x <= iW; x++) bw.Write(aryBlock[x, y]);
+        bw.Write((ushort)0);
+        return ms.ToArray();
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using Game.Data;
 using Game.Type;
 using UnityEngine;
@@ -57,66 +55,6 @@ public class SceneTests
         return oRoot;
     }
 
-    /// <summary>Values as the data readers decode them: (value + bias) ^ key; strings reversed.</summary>
-    sealed class CDatWriter
-    {
-        readonly List<byte> m_list = new List<byte>();
-        readonly byte m_byXor, m_byBias; readonly ushort m_wXor; readonly int m_iXor;
-        public CDatWriter(byte byXor, ushort wXor, int iXor, byte byBias) { m_byXor = byXor; m_wXor = wXor; m_iXor = iXor; m_byBias = byBias; }
-        public CDatWriter B(int v, int n = 1) { for (int i = 0; i < n; i++) m_list.Add((byte)((v + m_byBias) ^ m_byXor)); return this; }
-        public CDatWriter W(int v, int n = 1) { for (int i = 0; i < n; i++) m_list.AddRange(BitConverter.GetBytes((ushort)((v + m_byBias) ^ m_wXor))); return this; }
-        public CDatWriter I(int v, int n = 1) { for (int i = 0; i < n; i++) m_list.AddRange(BitConverter.GetBytes((v + m_byBias) ^ m_iXor)); return this; }
-        public CDatWriter Str(string str, int iLen)
-        {
-            byte[] ary = new byte[iLen];
-            Encoding.ASCII.GetBytes(str).CopyTo(ary, 0);
-            Array.Reverse(ary);
-            m_list.AddRange(ary);
-            return this;
-        }
-        public byte[] ToArray() { return m_list.ToArray(); }
-    }
-
-    // one SceneData.dat record in the order COneSceneData reads it
-    static void WriteScene(CDatWriter w, int iId, string strName, string strMusic)
-    {
-        w.W(iId).Str(strName, 21).B(0, 2).Str(strMusic, 8).B(0, 3).W(0, 11 + 11 + 4 + 4).B(0, 5).W(0, 5).I(0, 5);
-    }
-
-    // A map's ground file (Ground/Ground<scene>, as the download server holds it): test data. Its bytes are the
-    // ones COneGroundData.LoadGround reads: scene, map size, block array size, maze kind and counts, blocks, elements.
-    static byte[] GroundFile(ushort wScene, ushort wBlocksW, ushort wBlocksH)
-    {
-        MemoryStream ms = new MemoryStream();
-        BinaryWriter bw = new BinaryWriter(ms);
-        bw.Write(wScene);
-        bw.Write(wBlocksW * 32);
-        bw.Write(wBlocksH * 32);
-        bw.Write(wBlocksW);
-        bw.Write(wBlocksH);
-        bw.Write(new byte[3 + wBlocksW * wBlocksH]);
-        bw.Write((ushort)0);
-        return ms.ToArray();
-    }
-
-    // Runs frames until the condition holds (downloads finish on other threads), at most about two seconds.
-    static void StepUntil(Func<bool> fDone)
-    {
-        for (int i = 0; i < 400 && !fDone(); i++)
-        {
-            System.Threading.Thread.Sleep(5);
-            GameHost.Step(1);
-        }
-        GameHost.Step(3);
-    }
-
-    static WWW Fetch(string strPath)
-    {
-        WWW www = new WWW(strPath);
-        for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
-        return www;
-    }
-
     /// <summary>
     /// Boots, creates the player the way login does, loads the scene table and points the downloads at a folder
     /// holding the player's map ground, then runs fAct with the error log captured; returns the log.
@@ -135,23 +73,14 @@ public class SceneTests
             WL.InGamePlayer.SceneNum = C_Scene;
 
             // the scene table, as DataMgrs loads the downloaded SceneData.dat (header record 4 unkeyed, then keyed records)
-            CDatWriter w = new CDatWriter(0, 0, 0, 0);
-            WriteScene(w, 4, "", "");
-            byte[] aryHead = w.ToArray();
-            w = new CDatWriter(44, 60012, 103512999, 9);
-            WriteScene(w, C_Scene, "Town", "BGM0001");
-            WriteScene(w, C_Home, "Home", "BGM0002");
             Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
             string strData = Path.Combine(strDir, "SceneData.dat");
-            byte[] aryRec = w.ToArray();
-            byte[] aryAll = new byte[aryHead.Length + aryRec.Length];
-            aryHead.CopyTo(aryAll, 0);
-            aryRec.CopyTo(aryAll, aryHead.Length);
-            File.WriteAllBytes(strData, aryAll);
-            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", Fetch(strData).assetBundle));
+            File.WriteAllBytes(strData, GameHost.SceneTable((4, "", ""), (C_Scene, "Town", "BGM0001"), (C_Home, "Home", "BGM0002")));
+            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", GameHost.Fetch(strData).assetBundle));
 
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GroundFile(C_Scene, 4, 3));
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Home + ".unity3d"), GroundFile(C_Home, 4, 3));
+            // the maps' ground files, 4 x 3 blocks all open
+            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GameHost.GroundFile(C_Scene, new byte[4 + 1, 3 + 1]));
+            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Home + ".unity3d"), GameHost.GroundFile(C_Home, new byte[4 + 1, 3 + 1]));
             cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
             cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
             fAct(cGame);
@@ -179,7 +108,7 @@ public class SceneTests
             WL.InGamePlayer.SceneNum = 10002;
             cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
             Assert.True(cGame.IsPreparingNextScene);
-            StepUntil(() => !cGame.IsPreparingNextScene);
+            GameHost.StepUntil(() => !cGame.IsPreparingNextScene, 3);
             Assert.Equal(("Login", E_GameScene.LoginScreen, false, false),
                 (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.InGame, cGame.IsPreparingNextScene));
 
@@ -187,7 +116,7 @@ public class SceneTests
             cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
             GameHost.Step(1);
             Assert.Equal("Login", Application.loadedLevelName);   // not before the ground is in
-            StepUntil(() => cGame.InGame);
+            GameHost.StepUntil(() => cGame.InGame, 3);
             Assert.Equal("Map", Application.loadedLevelName);
             Assert.Equal((E_GameScene.GameScene, E_GameScene.LoginScreen, E_LoadingStatus.Complete),
                 (cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.CurrGameStatus.LoadingStatus));
@@ -196,7 +125,7 @@ public class SceneTests
             Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
             // the same map again: its ground is already in and is handed on the next frame
             cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-            StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame);
+            GameHost.StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame, 3);
             Assert.Equal((E_GameScene.GameScene, true), (cGame.CurrGameStatus.BeforeScene, cGame.InGame));
             GameHost.Step(5);
         });
@@ -209,7 +138,7 @@ public class SceneTests
     {
         WL.InGamePlayer.SceneNum = wScene;
         cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage);
+        GameHost.StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
     }
 
     [Fact]
@@ -226,7 +155,7 @@ public class SceneTests
 
                 CUtensilManage.Instance.HomeSceneSize = 1;   // the house's size, as the server tells it
                 ToMap(cGame, C_Home);
-                StepUntil(() => CHouseForm.Instance != null);
+                GameHost.StepUntil(() => CHouseForm.Instance != null, 3);
                 Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.GameScene, true),
                     (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.InGame));
                 Assert.Same(WL.GameRootObj.transform, cGame.HouseManager.transform.parent);
@@ -260,7 +189,7 @@ public class SceneTests
             cGame.FightManage.SetFighter(1, 2, cMe);
             cGame.DoLoadLevel(E_GameScene.Fight);
             Assert.False(cGame.InGame);
-            StepUntil(() => cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete);
+            GameHost.StepUntil(() => cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete, 3);
             Assert.Equal(("Fight", E_GameScene.Fight, false), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.InGame));
             // the player's unit stands at column 1, row 2 and is the first asked for an order
             Assert.NotNull(CFightUI.Instance.GetFighter(1, 2));
@@ -270,12 +199,12 @@ public class SceneTests
 
             // after the fight the player goes back to the same map, its ground already in
             cGame.StartChangePlayerGameScene();
-            StepUntil(() => cGame.InGame);
+            GameHost.StepUntil(() => cGame.InGame, 3);
             Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.Fight), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene));
             Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
             // the same map again: its ground is already in and is handed on the next frame
             cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-            StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame);
+            GameHost.StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame, 3);
             Assert.Equal((E_GameScene.GameScene, true), (cGame.CurrGameStatus.BeforeScene, cGame.InGame));
             GameHost.Step(5);
         });

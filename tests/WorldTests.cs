@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using Game.Connect;
 using Game.Data;
 using Game.Type;
@@ -21,41 +20,6 @@ public class WorldTests
 
     static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
 
-    // one SceneData.dat record in the order COneSceneData reads it, coded as the data readers decode: (v + bias) ^ key
-    static void WriteScene(List<byte> l, bool bKeyed, int iId, string strName)
-    {
-        byte byX = (byte)(bKeyed ? 44 : 0), byB = (byte)(bKeyed ? 9 : 0);
-        ushort wX = (ushort)(bKeyed ? 60012 : 0);
-        int iX = bKeyed ? 103512999 : 0;
-        Action<int, int> W = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((ushort)((v + byB) ^ wX))); };
-        Action<int, int> Bt = (v, n) => { for (int i = 0; i < n; i++) l.Add((byte)((v + byB) ^ byX)); };
-        Action<string, int> S = (s, n) => { byte[] a = new byte[n]; Encoding.ASCII.GetBytes(s).CopyTo(a, 0); Array.Reverse(a); l.AddRange(a); };
-        W(iId, 1); S(strName, 21); Bt(0, 2); S("BGM0001", 8); Bt(0, 3); W(0, 30); Bt(0, 5); W(0, 5);
-        for (int i = 0; i < 5; i++) l.AddRange(BitConverter.GetBytes((0 + byB) ^ iX));
-    }
-
-    // The map's ground file as COneGroundData.LoadGround reads it; aryBlock[x, y] (1-based) are the blocks.
-    static byte[] GroundFile(ushort wScene, byte[,] aryBlock)
-    {
-        int iW = aryBlock.GetLength(0) - 1, iH = aryBlock.GetLength(1) - 1;
-        MemoryStream ms = new MemoryStream();
-        BinaryWriter bw = new BinaryWriter(ms);
-        bw.Write(wScene); bw.Write(iW * 32); bw.Write(iH * 32); bw.Write((ushort)iW); bw.Write((ushort)iH);
-        bw.Write(new byte[3]);
-        for (int y = 1; y <= iH; y++) for (int x = 1; x <= iW; x++) bw.Write(aryBlock[x, y]);
-        bw.Write((ushort)0);
-        return ms.ToArray();
-    }
-
-    static void StepUntil(Func<bool> fDone, int iMax = 400)
-    {
-        for (int i = 0; i < iMax && !fDone(); i++)
-        {
-            System.Threading.Thread.Sleep(5);
-            GameHost.Step(1);
-        }
-    }
-
     /// <summary>Boots, creates the player at (x, y), enters the Map scene on the given ground; returns the error log.</summary>
     static string InMap(byte[,] aryBlock, int iX, int iY, Action<CGame, CMap> fAct)
     {
@@ -71,20 +35,14 @@ public class WorldTests
             WL.InGamePlayer.SceneNum = C_Scene;
             WL.InGamePlayer.DestX = (ushort)iX;
             WL.InGamePlayer.DestY = (ushort)iY;
-            List<byte> l = new List<byte>();
-            WriteScene(l, false, 4, "");
-            WriteScene(l, true, C_Scene, "Town");
             Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
-            File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), l.ToArray());
-            WWW www = new WWW(Path.Combine(strDir, "SceneData.dat"));
-            for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
-            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", www.assetBundle));
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GroundFile(C_Scene, aryBlock));
+            File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), GameHost.SceneTable((4, "", "BGM0001"), (C_Scene, "Town", "BGM0001")));
+            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", GameHost.Fetch(Path.Combine(strDir, "SceneData.dat")).assetBundle));
+            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GameHost.GroundFile(C_Scene, aryBlock));
             cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
             cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
             cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-            StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage);
-            GameHost.Step(3);
+            GameHost.StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
             Assert.Equal("Map", Application.loadedLevelName);
             fAct(cGame, cGame.MapManage);
         }
@@ -231,9 +189,7 @@ public class WorldTests
         File.WriteAllBytes(strFile, l.ToArray());
         try
         {
-            WWW www = new WWW(strFile);
-            for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
-            Assert.True(DataMgrs.ItemData.LoadBundleData("Item.Dat", www.assetBundle));
+            Assert.True(DataMgrs.ItemData.LoadBundleData("Item.Dat", GameHost.Fetch(strFile).assetBundle));
         }
         finally { File.Delete(strFile); }
     }
