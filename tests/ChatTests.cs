@@ -182,7 +182,9 @@ public class ChatTests : IDisposable
     public void Marquee_ScrollsEachMessageTwiceThenTakesTheNext_AndStopsWhenTheListIsEmpty()
     {
         CGame cGame = BootWithPlayerAndForms();
-        typeof(CGame).GetProperty("InGame").SetValue(cGame, true);     // on a map
+        string strDir = Path.Combine(Path.GetTempPath(), "chattests-" + Guid.NewGuid().ToString("N"));
+        try { GameHost.EnterMap(cGame, strDir, 10001, new byte[4 + 1, 3 + 1]); }   // the marquee runs on a map
+        finally { Directory.Delete(strDir, true); }
         CUI_MarqueeMsgForm cMarquee = CMainForm.Instance.m_MarqueeMsgForm;
         UILabel cText = cMarquee.mMarqueeMsg;
         // system notice 2, layout 1 (GetItem): the rest of the packet is the text; it queues and starts the marquee

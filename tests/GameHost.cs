@@ -74,6 +74,24 @@ public static class GameHost
         return sb.ToString();
     }
 
+    /// <summary>
+    /// Enters the Map scene the way the game does after login: the scene table and the map's ground served from a
+    /// download folder (strDir, made and kept by the caller), then the player's scene change; the player must exist.
+    /// </summary>
+    public static void EnterMap(CGame cGame, string strDir, ushort wScene, byte[,] aryBlock)
+    {
+        WL.InGamePlayer.SceneNum = wScene;
+        Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
+        File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), SceneTable((4, "", "BGM0001"), (wScene, "Town", "BGM0001")));
+        Assert.True(Game.Data.DataMgrs.SceneData.LoadBundleData("SceneData.dat", Fetch(Path.Combine(strDir, "SceneData.dat")).assetBundle));
+        File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + wScene + ".unity3d"), GroundFile(wScene, aryBlock));
+        cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
+        cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
+        cGame.StartChangePlayerGameScene(Game.Type.E_ChangePlrSceneNeed.MapData);
+        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
+        Assert.Equal("Map", Application.loadedLevelName);
+    }
+
     public static void Step(int iFrames)
     {
         for (int i = 0; i < iFrames; i++)

@@ -32,18 +32,9 @@ public class WorldTests
             CGame cGame = GameHost.Boot();
             cGame.HumManage.LoginCallCreatePlayer();
             WL.InGamePlayer.ID = 4711;
-            WL.InGamePlayer.SceneNum = C_Scene;
             WL.InGamePlayer.DestX = (ushort)iX;
             WL.InGamePlayer.DestY = (ushort)iY;
-            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
-            File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), GameHost.SceneTable((4, "", "BGM0001"), (C_Scene, "Town", "BGM0001")));
-            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", GameHost.Fetch(Path.Combine(strDir, "SceneData.dat")).assetBundle));
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GameHost.GroundFile(C_Scene, aryBlock));
-            cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
-            cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
-            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-            GameHost.StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
-            Assert.Equal("Map", Application.loadedLevelName);
+            GameHost.EnterMap(cGame, strDir, C_Scene, aryBlock);
             fAct(cGame, cGame.MapManage);
         }
         finally
