@@ -1,4 +1,3 @@
-using System.Reflection;
 using Game.Logic;
 using Game.Show.UI;
 using UnityEngine;
@@ -6,9 +5,11 @@ using Xunit;
 
 public class FormTests
 {
+    // the frame loop ends at once when the game has asked to quit, and the game then marks itself closed
     static bool QuitAsked()
     {
-        return (bool)typeof(Application).GetField("s_bQuit", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Engine.Run(1);
+        return WL.GameClosed;
     }
 
     [Fact]
