@@ -97,6 +97,7 @@ public class FormTests
             Resources.Register("Prefabs/Form_NewChatMsg", null);
         }
     }
+
     [Fact]
     public void FormWithoutItsObject_DownloadsItAndOpensWhenTheDownloadCompletes()
     {
@@ -157,6 +158,7 @@ public class FormTests
             Resources.Register("Prefabs/Form_NewChatMsg", null);
         }
     }
+
     [Fact]
     public void WarningMsgForm_ShowsOnlyButtonsWithAnAction_AndTheLatestAskWins()
     {

@@ -306,10 +306,6 @@ namespace Game.Connect
                 WL.DebugLog.AddLog("Rev [" + byType + "] len " + strRest.Length);
             }
 
-            if (m_tHandlers.Count == 0)
-            {
-                RegisterDefaultHandlers();
-            }
             Action<string> fHandler;
             if (!m_tHandlers.TryGetValue(byType, out fHandler))
             {
