@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (UnityEngine.AssetBundle): written for this project's headless build, not the engine itself.
 // There is no real bundle format here: a bundle made from bytes holds those bytes as one TextAsset, which is its
-// mainAsset and what Load of any name returns (when the asked type fits).
+// mainAsset and what Load of any name returns (when the asked type fits); bytes that hold a text view (ViewText)
+// give that view's GameObject tree instead.
 using System;
 
 namespace UnityEngine
@@ -13,10 +14,17 @@ namespace UnityEngine
 
         internal static AssetBundle CreateFromMemoryImmediate(byte[] binary, string strName)
         {
-            TextAsset txt = new TextAsset(binary);
-            txt.name = strName;
             AssetBundle b = new AssetBundle();
-            b.m_MainAsset = txt;
+            if (ViewText.IsView(binary))
+            {
+                b.m_MainAsset = ViewText.Parse(System.Text.Encoding.UTF8.GetString(binary), strName);
+            }
+            else
+            {
+                TextAsset txt = new TextAsset(binary);
+                txt.name = strName;
+                b.m_MainAsset = txt;
+            }
             b.name = strName;
             return b;
         }

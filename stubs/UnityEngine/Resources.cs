@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine (UnityEngine.Resources): written for this project's headless build, not the engine itself.
 // Load looks first in a registry that the start fills (Register), then for a file under the folder named by the
 // environment variable UNITY_STANDIN_RESOURCES (default "<current dir>/Resources"): "<path>.txt", ".bytes", ... gives a
-// TextAsset. Anything else isn't there: null.
+// TextAsset, and "<path>.view" a GameObject tree (a prefab, ViewText). Anything else isn't there: null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +47,13 @@ namespace UnityEngine
             {
                 if (s_Registry.TryGetValue(strKey, out o) && o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
                 if (s_Loaded.TryGetValue(strKey, out o) && o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
+            }
+            string strView = Path.Combine(RootFolder, strKey + ".view");
+            if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(strView))
+            {
+                GameObject go = ViewText.Parse(File.ReadAllText(strView), strView);
+                lock (s_Lock) s_Loaded[strKey] = go;
+                return go;
             }
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
             foreach (string strExt in sc_TextExts)

@@ -15,7 +15,7 @@ namespace Game.Connect
     /// 長度為主類型起算的位元組數. 資料自 CBaseConnect.C_DefaultPacketInfoStart 開始.
     /// 收到的封包去掉主類型後 (子類型在位置 0) 交給該主類型登記的處理者.
     /// </summary>
-    public class CConnect : MonoBehaviour
+    public partial class CConnect : MonoBehaviour
     {
         /// <summary>封包長度欄位的位元組數</summary>
         public const int C_PacketLenSize = 2;
@@ -52,6 +52,10 @@ namespace Game.Connect
         /// 收到封包時依主類型呼叫的處理者. 參數為去掉主類型的封包 (子類型在位置 0).
         /// </summary>
         private readonly Dictionary<byte, Action<string>> m_tHandlers = new Dictionary<byte, Action<string>>();
+        /// <summary>
+        /// 依主類型與子類型 (主類型 * 256 + 子類型) 登記的處理者, 先於主類型的處理者. 參數同上.
+        /// </summary>
+        private readonly Dictionary<int, Action<string>> m_tSubHandlers = new Dictionary<int, Action<string>>();
 
         /// <summary>
         /// 已連上伺服器
@@ -307,7 +311,8 @@ namespace Game.Connect
             }
 
             Action<string> fHandler;
-            if (!m_tHandlers.TryGetValue(byType, out fHandler))
+            if ((strRest.Length == 0 || !m_tSubHandlers.TryGetValue(byType * 256 + CBaseConnect.CharToByte(strRest, 0), out fHandler))
+                && !m_tHandlers.TryGetValue(byType, out fHandler))
             {
                 LogConnect("Rev packet of unhandled type " + byType);
                 return;
@@ -338,10 +343,35 @@ namespace Game.Connect
         }
 
         /// <summary>
+        /// 登記 (或以 null 取消) 一個主類型之下一個子類型的處理者
+        /// </summary>
+        public void RegisterHandler(byte byType, byte byKind, Action<string> fHandler)
+        {
+            if (fHandler == null)
+            {
+                m_tSubHandlers.Remove(byType * 256 + byKind);
+            }
+            else
+            {
+                m_tSubHandlers[byType * 256 + byKind] = fHandler;
+            }
+        }
+
+        // 各區的處理者 (CConnect.*.cs)
+        partial void RegisterLoginMapHandlers();
+        partial void RegisterItemHandlers();
+        partial void RegisterSocialHandlers();
+        partial void RegisterFightHandlers();
+
+        /// <summary>
         /// 主類型已知 (Game.PacketType.PacketTypes) 的各管理者
         /// </summary>
         private void RegisterDefaultHandlers()
         {
+            RegisterLoginMapHandlers();
+            RegisterItemHandlers();
+            RegisterSocialHandlers();
+            RegisterFightHandlers();
             RegisterHandler(Game.PacketType.PacketTypes.C_Type_HangingNet, delegate (string s)
             {
                 if (WL.GameManager.HangingNetManager) WL.GameManager.HangingNetManager.RevPacketFromGS(s);
