@@ -344,6 +344,72 @@ public class CUtensilManage : MonoBehaviour
 
     #endregion
 
+    #region 伺服器送來 (CConnect.Social 分派)
+
+    /// <summary>家園資訊: 主人 ID (int), 場景大小 (byte), 地板, 牆, 柱子的 ID (word)</summary>
+    public void RevHouseInfo(string strPacket, ref int iPos)
+    {
+        OwnerId = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+        HomeSceneSize = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        wFloorID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        wWallID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        SetPillarID(CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos));
+    }
+
+    /// <summary>
+    /// 家具 (全部或拖放的結果): 每筆 索引 (word), ID (word, 0 = 移除), X, Y, Z (int), 方位, 所在地板 (byte).
+    /// 換掉的家具物件重建; 等待中的拖放要求就此完成.
+    /// </summary>
+    public void RevFurniture(string strPacket, ref int iPos)
+    {
+        bWaitRespond = false;
+        while (iPos + 17 <= strPacket.Length)
+        {
+            ushort wIdx = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            rdRE_Furniture rFur = new rdRE_Furniture();
+            rFur.initial();
+            rFur.ID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            rFur.X = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            rFur.Y = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            rFur.Z = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            rFur.Direction = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rFur.FloorIdx = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            if (wIdx == 0 || wIdx > C_MaxFurniture)
+            {
+                continue;
+            }
+            if (UtensilAry[wIdx])
+            {
+                g_Func.DestroyAndGC(UtensilAry[wIdx].gameObject);
+                UtensilAry[wIdx] = null;
+            }
+            FurnitureAry[wIdx] = rFur;
+        }
+        AddAllUtensil();
+    }
+
+    /// <summary>製作佇列: 每筆 位置 (byte 1 ~ 10), 道具 ID (word), 數量 (byte), 一個的秒數 (int), 製作中 (byte); 沒有的位置清空</summary>
+    public void RevMakingList(string strPacket, ref int iPos)
+    {
+        bWaitRespond = false;
+        Array.Clear(MakingThingAry, 0, MakingThingAry.Length);
+        while (iPos + 9 <= strPacket.Length)
+        {
+            byte byIdx = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rMakingThing rMake = new rMakingThing();
+            rMake.Id = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            rMake.Quant = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rMake.NeedSecs = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            rMake.bMaking = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos) != 0;
+            if (byIdx > 0 && byIdx <= C_MaxMaking)
+            {
+                MakingThingAry[byIdx] = rMake;
+            }
+        }
+    }
+
+    #endregion
+
     #region 家具擺放
 
     /// <summary>在場景上建立所有家具物件</summary>

@@ -5,8 +5,9 @@ namespace Game.Type
     /// </summary>
     public enum E_ConnectOpCode
     {
-        Friend = 80,
-        AttackBattleChange,
+        /// <summary>好友 (CFriendManager, CUI_FriendForm 的好友封包都是 14)</summary>
+        Friend = 14,
+        AttackBattleChange = 81,
         Battlefield,
         TrafficOrg,
     }

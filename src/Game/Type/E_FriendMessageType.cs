@@ -5,6 +5,7 @@ namespace Game.Type
     /// </summary>
     public enum E_FriendMessageType
     {
-        AddFriend = 1,
+        /// <summary>以 ID 加好友 (推荐好友送出的也是 14/2)</summary>
+        AddFriend = 2,
     }
 }
