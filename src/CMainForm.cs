@@ -121,10 +121,26 @@ public class CMainForm : CBaseForm
         tfCompound = LinkFormBtn("Buttons/Btn_Compound", UIHandle.UI_ComPoundForm);
         tfTeam = LinkFormBtn("Buttons/Btn_Team", UIHandle.UI_GroupForm);
         tfSystem = LinkFormBtn("Buttons/Btn_System", UIHandle.UI_SystemForm);
-        tfChat = g_Func.GetChildComponent<Transform>(m_oShow, "Buttons/Btn_Chat");
+        tfChat = LinkFormBtn("Buttons/Btn_Chat", UIHandle.UI_FriendForm);
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_Organ", this, "OnClickOrgan", true, false);
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_SiegeWar", this, "OnClickSiegeWar", true, false);
         g_Func.SetGOActive(m_PopItemInfo, false);
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PowerList, false);
+    }
+
+    /// <summary>組織按鈕: 已有組織開組織介面, 否則開推薦組織 (申請加入或創立)</summary>
+    private void OnClickOrgan()
+    {
+        if (WL.InGamePlayer != null && WL.InGamePlayer.OrgSerial != 0) UIHandle.UI_GuildForm.TriggerAppear();
+        else UIHandle.UI_RecommendGuildForm.TriggerAppear();
+    }
+
+    /// <summary>據點爭奪戰按鈕: 開表單並要求狀態 (表單開著時回來的 187/1 更新它)</summary>
+    private void OnClickSiegeWar()
+    {
+        UIHandle.OrgOccupiedBattleForm.TriggerAppear();
+        if (WL.GameManager.OrgOccupiedBattleMgr) WL.GameManager.OrgOccupiedBattleMgr.C_SSendGetStateInfo();
     }
 
     private GameObject ChildObj(string strPath)

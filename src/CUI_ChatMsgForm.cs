@@ -75,7 +75,7 @@ public class CUI_ChatMsgForm : MonoBehaviour
     }
 
     /// <summary>
-    /// 由名稱找私聊對象的角色ID(好友名單), 找不到為 0
+    /// 由名稱找私聊對象的角色ID(好友名單, 再找場景上的玩家), 找不到為 0
     /// </summary>
     public int GetPrivateChatID(string strName)
     {
@@ -84,6 +84,10 @@ public class CUI_ChatMsgForm : MonoBehaviour
         if (aryFriend == null) return 0;
         for (int ii = 0; ii < aryFriend.Length; ii++)
             if (aryFriend[ii].ID != 0 && aryFriend[ii].Name == strName) return aryFriend[ii].ID;
+        // 不是好友時找場景上的玩家 (點選玩家的私聊對象)
+        if (WL.GameManager.HumManage != null)
+            foreach (COtherPlayer cOther in WL.GameManager.HumManage.OtherPlayers.Values)
+                if (cOther && cOther.Name == strName) return cOther.ID;
         return 0;
     }
 

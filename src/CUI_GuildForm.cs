@@ -22,6 +22,7 @@ public class CUI_GuildForm : CBaseForm
     private Dictionary<int, GameObject> m_ApplyRows = new Dictionary<int, GameObject>();    // 申請者ID -> 列
     private UILabel m_LabName, m_LabDeclaration, m_LabChestPoint, m_LabOrgWin, m_LabSearchAns;
     private GameObject m_BtnAgreeAll = null;
+    private UIInput m_InputDeclaration = null;
 
     public override string MyObjName { get { return "Form_Guild"; } }
 
@@ -53,6 +54,11 @@ public class CUI_GuildForm : CBaseForm
         m_LabChestPoint = g_Func.GetChildComponent<UILabel>(m_oShow, "Lab_ChestPoint");
         m_LabOrgWin = g_Func.GetChildComponent<UILabel>(m_oShow, "Lab_OrgWin");
         m_LabSearchAns = g_Func.GetChildComponent<UILabel>(m_oShow, "Panel_Search/Lab_Ans");
+        // 管理: 離開組織, 修改宣言, 開除成員 (成員列上的按鈕), 組織寶箱
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_Leave", this, "DoLeave", true, false);
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_Declaration", this, "DoDeclaration", true, false);
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_GuildChest", this, "DoOpenChest", true, false);
+        m_InputDeclaration = g_Func.GetChildComponent<UIInput>(m_oShow, "Input_Declaration");
     }
 
     public override void OnShowStateChange()
@@ -102,6 +108,7 @@ public class CUI_GuildForm : CBaseForm
             m_MemberRows[idx] = oRow;
         }
         g_Func.SetGOActive(oRow, true);
+        g_Func.UIBtnAddClickMethod(oRow, "Btn_Expel", this, "DoExpel", true, true);
         UILabel cLab = g_Func.GetChildComponent<UILabel>(oRow, "Lab_Name");
         if (cLab) cLab.text = string.IsNullOrEmpty(rMem.Nickname) ? rMem.Name : rMem.Name + "(" + rMem.Nickname + ")";
         cLab = g_Func.GetChildComponent<UILabel>(oRow, "Lab_Lv");
@@ -238,6 +245,19 @@ public class CUI_GuildForm : CBaseForm
     private void DoAgreeAll() { if (OrgMgr != null) OrgMgr.SendAgreeAllApplyJoinOrg(true); }
 
     private void DoRefuseAll() { if (OrgMgr != null) OrgMgr.SendAgreeAllApplyJoinOrg(false); }
+
+    /// <summary>開除該列 (名稱為成員序號) 的成員</summary>
+    private void DoExpel(GameObject oBtn)
+    {
+        int idx = RowID(oBtn);
+        if (OrgMgr != null && idx > 0 && idx < OrgMgr.Se_ArmyMemberList.Length && OrgMgr.Se_ArmyMemberList[idx].ID != 0) OrgMgr.ExpelMember(OrgMgr.Se_ArmyMemberList[idx].ID);
+    }
+
+    private void DoLeave() { if (OrgMgr != null) OrgMgr.LeaveBand(); }
+
+    private void DoDeclaration() { if (OrgMgr != null && m_InputDeclaration) OrgMgr.SendDeclaration(m_InputDeclaration.value); }
+
+    private void DoOpenChest() { if (UIHandle.UI_GuildChest != null) UIHandle.UI_GuildChest.TriggerAppear(); }
     #endregion
 
     #region 組織資訊
