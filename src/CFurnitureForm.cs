@@ -3,7 +3,7 @@ using Game.Utility;
 
 /// <summary>
 /// 家具面板: 點選家具後詢問要做什麼 (CHouseForm.Appear 設定 Label_0 並顯示).
-/// 使用: 儲藏類家具打開儲藏面板, 製作機台打開製作清單 (CHouseForm.Form_MakeList).
+/// 使用: 門牌, 黑板, 鋼琴, 寶物櫃, 書桌, 書櫃開各自的表單, 儲藏類家具打開儲藏面板, 製作機台打開製作清單 (CHouseForm.Form_MakeList).
 /// </summary>
 public class CFurnitureForm : MonoBehaviour
 {
@@ -45,8 +45,34 @@ public class CFurnitureForm : MonoBehaviour
             return;
         }
 
+        // 家中的小物各開自己的表單: 門牌, 黑板, 鋼琴 (道具資料判斷), 寶物櫃, 書桌, 書櫃
+        Game.Data.CItemDataManager cItem = Game.Data.DataMgrs.ItemData;
+        if (cItem != null && cItem.IsDoorplate(cFur.rdFur.ID) != 0)
+        {
+            Game.Logic.UIHandle.UI_DoorplateForm.Appear();
+            return;
+        }
+        if (cItem != null && cItem.IsBlackBoard(cFur.rdFur.ID) != 0)
+        {
+            Game.Logic.UIHandle.UI_BlackBoardForm.Appear();
+            return;
+        }
+        if (cItem != null && cItem.IsPiano(cFur.rdFur.ID) != 0)
+        {
+            Game.Logic.UIHandle.UI_PianoForm.Appear();
+            return;
+        }
         switch (cFur.rdFur.ID)
         {
+            case Game.Const.gSpecialIDConst.PledgeBoxID:
+                Game.Logic.UIHandle.PledgeBoxForm.Appear();
+                return;
+            case Game.Const.gSpecialIDConst.BookDeskID:
+                Game.Logic.UIHandle.BookDeskStorageForm.Appear();
+                return;
+            case Game.Const.gSpecialIDConst.BookCaseID:
+                Game.Logic.UIHandle.BookCaseStorageForm.Appear();
+                return;
             case 39023://大冰箱
             case 39132://方舟儲藏箱
             case 39157://藥水保管箱

@@ -75,6 +75,18 @@ public class CUI_ChatMsgForm : MonoBehaviour
     }
 
     /// <summary>
+    /// 開傳訊息介面, 收訊人為目前的私聊對象
+    /// </summary>
+    public void OpenSendForm()
+    {
+        CUI_BlessBallon cSend = UIHandle.UI_BlessBallon;
+        if (cSend == null) return;
+        cSend.Appear();
+        UIInput cInputID = cSend.FShowObj ? g_Func.GetChildComponent<UIInput>(cSend.FShowObj, "Input") : null;
+        if (cInputID && !string.IsNullOrEmpty(m_strPrivateTarget)) cInputID.value = m_strPrivateTarget;
+    }
+
+    /// <summary>
     /// 由名稱找私聊對象的角色ID(好友名單, 再找場景上的玩家), 找不到為 0
     /// </summary>
     public int GetPrivateChatID(string strName)

@@ -74,12 +74,25 @@ public class CUI_KeepPetForm	: CUI_ItemGridForm
 	
 	
 	
+	// 格子建好後: 點一格選它 (同 CUI_SaleToNpcForm)
 	private		void		FirstGridInitDelg()
 	{
+		UIEventTrigger trigger = go_ItemGrid != null ? go_ItemGrid.GetComponent<UIEventTrigger>() : null;
+		if (trigger != null)
+		{
+			EventDelegate _NewDelg = new EventDelegate(this, "DoSelectOne");
+			_NewDelg.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
+			trigger.onClick.Add(_NewDelg);
+		}
 	}
     
     
+	// 選了一格 (物件名稱為格子序號): 顯示該物品的資訊
 	private		void		DoSelectOne		(UnityEngine.GameObject oSele)
 	{
+		int _pos = 0;
+		if (!FShowObj || ItemImage == null || oSele == null || !int.TryParse(oSele.name, out _pos)) return;
+		if (_pos <= 0 || _pos >= ItemImage.Length || ItemImage[_pos] == null || ItemImage[_pos].ID <= 0) return;
+		CMainForm.Instance.ShowPopItemInfo(true, ItemImage[_pos], E_PopInfoShowkind.Body);
 	}
 }

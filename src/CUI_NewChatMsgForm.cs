@@ -20,11 +20,19 @@ public class CUI_NewChatMsgForm : CBaseForm
         m_cChat = oChat.GetComponent<CUI_ChatMsgForm>();
         if (m_cChat == null) m_cChat = oChat.AddComponent<CUI_ChatMsgForm>();
         g_Func.UIBtnAddClickMethod(m_oShow, "Btn_Chat", this, "SwitchActiveFalse", true, false);
+        // 附近玩家清單 (點一列開玩家名片) 與傳訊息給目前的私聊對象
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_PlayerList", this, "OpenPlayerList", true, false);
+        g_Func.UIBtnAddClickMethod(m_oShow, "Btn_SendMsg", m_cChat, "OpenSendForm", true, false);
     }
 
     public override void OnShowStateChange()
     {
         if (Visible && m_cChat) m_cChat.TabKind = m_cChat.TabKind;
+    }
+
+    public void OpenPlayerList()
+    {
+        UIHandle.UI_PlayerListForm.TriggerAppear();
     }
 
     /// <summary>

@@ -78,6 +78,7 @@ namespace Game.Logic
         static CUI_OrgOccupiedBattleForm m_OrgOccupiedBattleForm = null;            // 組織據點選單
         static CUI_ConundrumGameForm m_ConundrumGameForm = null;                    // 猜拳
         static CUI_RepairVehicleForm m_RepairVehicleForm = null;                    // 露莉亞狡兔修理車輛
+        static CUI_KeepPetForm m_KeepPetForm = null;                                // 寵物保管
         static CUI_PetvaryForm m_PetvaryForm = null;                                // 強化仙篆變身   
         static CUI_DuplicationForm m_DuplicationForm = null;                        // 副本
         static CUI_CooperateFightForm m_CooperateFightForm = null;                  // 同心協力合戰界面
@@ -989,6 +990,17 @@ namespace Game.Logic
                     m_RepairVehicleForm = RegisterManagedUI<CUI_RepairVehicleForm>(true, false);
                 }
                 return m_RepairVehicleForm;
+            }
+        }
+        public static CUI_KeepPetForm KeepPetForm
+        {
+            get
+            {
+                if (m_KeepPetForm == null && !WL.GameClosed)
+                {
+                    m_KeepPetForm = RegisterManagedUI<CUI_KeepPetForm>(true, false);
+                }
+                return m_KeepPetForm;
             }
         }
         public static CUI_PetvaryForm PetvaryForm
