@@ -1330,6 +1330,13 @@ public class CThingManage : MonoBehaviour
             }
             return;
         }
+        else if (ItemData.IsChangePetModel(wItemID))
+        {
+            // 寵物變身道具: 變身介面記下道具格再開啟
+            UIHandle.PetvaryForm.mbyToolThingIdx = byThingIdx;
+            UIHandle.PetvaryForm.Appear();
+            return;
+        }
         else if (wItemID == 34022)
         {
             UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, (byte)1);

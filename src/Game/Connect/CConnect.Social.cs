@@ -61,7 +61,8 @@ namespace Game.Connect
 
             // 31 旅舍寵物 (CINNManager): 31/2 取出 → 寫回玩家寵物, 31/3 存入, 31/4 交換 → 由備份寫回;
             // 名單與刪除沒有要求, 用未用的 1 與 5; 是否持有客房 (Cplayer.RevHaveInnScene) 用未用的 6
-            RegisterHandler(C_Type_INN, 1, delegate (string s) { int iPos = 1; if (WL.GameManager.INNManager) WL.GameManager.INNManager.RevInitINNFNpc(s, ref iPos); });
+            // 名單在與旅舍 NPC 的事件中送來: 收到後開旅舍介面 (事件外介面自己拒絕顯示)
+            RegisterHandler(C_Type_INN, 1, delegate (string s) { int iPos = 1; if (WL.GameManager.INNManager) WL.GameManager.INNManager.RevInitINNFNpc(s, ref iPos); if (UIHandle.INNForm != null) UIHandle.INNForm.Appear(); });
             RegisterHandler(C_Type_INN, 2, delegate (string s) { int iPos = 1; if (WL.GameManager.INNManager) WL.GameManager.INNManager.SavePlayerFNpc(s, ref iPos); });
             RegisterHandler(C_Type_INN, 3, delegate (string s) { int iPos = 1; if (WL.GameManager.INNManager) WL.GameManager.INNManager.SaveINNFNpc(s, ref iPos); });
             RegisterHandler(C_Type_INN, 4, delegate (string s) { int iPos = 1; if (WL.GameManager.INNManager) WL.GameManager.INNManager.SavePlayerNpcWithBackUPInnFNpc(s, ref iPos); });
