@@ -129,7 +129,7 @@ public class CMainForm : CBaseForm
         g_Func.SetGOActive(m_PowerList, false);
     }
 
-    /// <summary>組織按鈕: 已有組織開組織介面, 否則開推薦組織 (申請加入或創立)</summary>
+    /// <summary>組織按鈕: 已有組織開組織介面, 否則開推薦組織 (申請加入)</summary>
     private void OnClickOrgan()
     {
         if (WL.InGamePlayer != null && WL.InGamePlayer.OrgSerial != 0) UIHandle.UI_GuildForm.TriggerAppear();

@@ -19,6 +19,7 @@ public class CUI_ChatMsgForm : MonoBehaviour
     private UILabel m_LabMsg = null;
     private UILabel m_LabTarget = null;
     private int m_iShowBuffCount = -1;
+    private bool m_bFillSendTarget = false;                         // 傳訊息介面下載中, 之後填入收訊人
 
     /// <summary>
     /// 目前分頁: 0 全部, 1 系統, 2 私聊
@@ -47,6 +48,7 @@ public class CUI_ChatMsgForm : MonoBehaviour
 
     void Update()
     {
+        if (m_bFillSendTarget) FillSendTarget();
         if (WL.GameManager == null || m_LabMsg == null) return;
         if (m_iShowBuffCount == WL.GameManager.ChatListBuff.Count) return;
         m_iShowBuffCount = WL.GameManager.ChatListBuff.Count;
@@ -75,15 +77,24 @@ public class CUI_ChatMsgForm : MonoBehaviour
     }
 
     /// <summary>
-    /// 開傳訊息介面, 收訊人為目前的私聊對象
+    /// 開傳訊息介面, 收訊人為目前的私聊對象 (介面下載完成後填入)
     /// </summary>
     public void OpenSendForm()
     {
         CUI_BlessBallon cSend = UIHandle.UI_BlessBallon;
         if (cSend == null) return;
         cSend.Appear();
-        UIInput cInputID = cSend.FShowObj ? g_Func.GetChildComponent<UIInput>(cSend.FShowObj, "Input") : null;
-        if (cInputID && !string.IsNullOrEmpty(m_strPrivateTarget)) cInputID.value = m_strPrivateTarget;
+        m_bFillSendTarget = !string.IsNullOrEmpty(m_strPrivateTarget);
+        FillSendTarget();
+    }
+
+    private void FillSendTarget()
+    {
+        CUI_BlessBallon cSend = UIHandle.UI_BlessBallon;
+        UIInput cInputID = cSend != null && cSend.FShowObj ? g_Func.GetChildComponent<UIInput>(cSend.FShowObj, "Input") : null;
+        if (cInputID == null) return;
+        cInputID.value = m_strPrivateTarget;
+        m_bFillSendTarget = false;
     }
 
     /// <summary>

@@ -273,13 +273,6 @@ public class CUI_RecommendGuildForm : CBaseForm
             }
         }
 
-        // 沒有組織的玩家由此創立組織
-        tf = m_oShow.transform.FindChild("Btn_CreateGuild");
-        if (tf != null && tf.gameObject.GetComponent<UIButton>() != null)
-        {
-            EventDelegate.Add(tf.gameObject.GetComponent<UIButton>().onClick, Game.Logic.UIHandle.UI_CreateGuildForm.TriggerAppear);
-        }
-
         // Lays out the grid once at creation, before any rows exist.
         this.ResetPos();
 	}

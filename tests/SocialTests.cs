@@ -339,4 +339,109 @@ public class SocialTests
             Assert.Equal(0, cPlayer.MarryId);
         });
     }
+
+    static string RepoDir()
+    {
+        string str = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(str, "Game.sln"))) str = Path.GetDirectoryName(str.TrimEnd(Path.DirectorySeparatorChar));
+        return str;
+    }
+
+    /// <summary>Forms from the shipped views: downloads from content/, Resources from src/Resources.</summary>
+    static void UseShippedViews()
+    {
+        string strContent = "file://" + Path.Combine(RepoDir(), "content") + "/";
+        WL.GameManager.DownloadManager.SetInUseUrlPath(true, strContent);
+        WL.GameManager.DownloadManager.SetInUseUrlPath(false, strContent);
+        Environment.SetEnvironmentVariable("UNITY_STANDIN_RESOURCES", Path.Combine(RepoDir(), "src", "Resources"));
+    }
+
+    static GameObject Open(CBaseForm cForm)
+    {
+        if (!cForm.Visible) cForm.Appear();
+        GameHost.StepUntil(() => cForm.FShowObj != null && cForm.Visible, 1);
+        Assert.True(cForm.Visible);
+        return cForm.FShowObj;
+    }
+
+    // one friend of the list (14/6): id, name, lv, job, degree, element, sex, head, palettes, nickname, guild, PK wins
+    static string Friend(int iID, string strName) => I(iID) + S(strName) + B(20) + B(1) + B(0) + B(1) + B(1) + B(2) + I(0) + I(0) + S("") + S("") + I(0);
+
+    [Fact]
+    public void Friend_PlayerCardAddsOn14_TheAnswerAndTheListFillTheFriends()
+    {
+        BootWithPlayer();
+        COtherPlayer cAnn = AddOther(8080);
+        cAnn.Name = "Ann";
+        UseShippedViews();
+        CFriendManager cFriends = WL.GameManager.FriendManager;
+        WithServer(cServer =>
+        {
+            UIHandle.UI_ClickPlayerForm.ShowPlayer(cAnn);
+            GameObject oCard = Open(UIHandle.UI_ClickPlayerForm);
+            Assert.True(UICamera.Click(Find(oCard, "Grid_BtnList/Btn_AddFriend")));
+            Assert.Equal(B(14) + B(2) + I(8080), GameHost.ReadPacket(cServer));
+            Rev(B(14) + B(2) + I(8080) + B(1));
+            Assert.Equal("Ann", cFriends.FriendList[1].Name);
+            // the whole list, then a friend's request answered by its timeout (14/3 busy)
+            Rev(B(14) + B(6) + Friend(8080, "Ann") + Friend(9001, "Bob"));
+            Assert.Equal((2, "Bob"), (cFriends.CurrentFriendNum, cFriends.FriendList[2].Name));
+            Rev(B(14) + B(4) + I(9001));
+            Assert.Equal(1, cFriends.CurrentFriendNum);
+        });
+    }
+
+    [Fact]
+    public void Chat_TheCardsPrivateTargetGoesToTheSendForm_APlayerNearbyIsFoundByName()
+    {
+        BootWithPlayer();
+        COtherPlayer cAnn = AddOther(8080);
+        cAnn.Name = "Ann";
+        UseShippedViews();
+        WithServer(cServer =>
+        {
+            GameObject oChat = Open(UIHandle.UI_NewChatMsgForm);
+            UIHandle.UI_ClickPlayerForm.ShowPlayer(cAnn);
+            Assert.True(UICamera.Click(Find(Open(UIHandle.UI_ClickPlayerForm), "Grid_BtnList/Btn_SendMsg")));
+            Assert.Equal("Ann", Label(oChat, "ChatMsg/Lab_Target"));
+            Assert.True(UICamera.Click(Find(oChat, "Btn_SendMsg")));
+            GameObject oSend = Open(UIHandle.UI_BlessBallon);
+            Assert.Equal("Ann", Find(oSend, "Input").GetComponent<UIInput>().value);
+            Find(oSend, "Input2").GetComponent<UIInput>().value = "hi";
+            Assert.True(UICamera.Click(Find(oSend, "Btn_spite2")));
+            string strSent = GameHost.ReadPacket(cServer);
+            Assert.Equal(B(23) + B(129) + B(0) + I(8080), strSent.Substring(0, 7));
+        });
+    }
+
+    [Fact]
+    public void Guild_CreateInAnEvent_ManageButtonsSend_AddedMemberArrives()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        COrganManager cOrgan = WL.GameManager.OrganManager;
+        UseShippedViews();
+        WithServer(cServer =>
+        {
+            // the create-guild NPC's event: the server asks for the name (39/1), the form answers on 39/1
+            WL.GameManager.EventManage.DoingEvent = true;
+            Rev(B(39) + B(1));
+            GameObject oCreate = Open(UIHandle.UI_CreateGuildForm);
+            Find(oCreate, "Label_ENTERNAME").GetComponent<UIInput>().value = "Owls";
+            Assert.True(UICamera.Click(Find(oCreate, "Btn_determine")));
+            Assert.Equal(B(39) + B(1) + "Owls", GameHost.ReadPacket(cServer));
+            WL.GameManager.EventManage.DoingEvent = false;
+            // in a guild: declaration and expel from the guild form
+            Rev(GuildInfo("Owls", 0, 6, Member(C_Me, "Me", 1) + Member(5002, "Ann", 0), ""));
+            GameObject oGuild = Open(UIHandle.UI_GuildForm);
+            Find(oGuild, "Input_Declaration").GetComponent<UIInput>().value = "Be kind";
+            Assert.True(UICamera.Click(Find(oGuild, "Btn_Declaration")));
+            Assert.Equal(B(87) + B(104) + "Be kind", GameHost.ReadPacket(cServer));
+            Assert.True(UICamera.Click(Find(oGuild, "Panel_Member/Grid/6/Btn_Expel")));
+            Assert.Equal(B(87) + B(108) + I(5002), GameHost.ReadPacket(cServer));
+            // 9/08/06 (106): a member added; 9/08/22 (122): an error shown, nothing thrown
+            Rev(B(87) + B(106) + I(5003) + S("Cat") + B(30) + B(1) + B(2) + B(3) + B(1) + B(4) + B(0) + I(0) + I(0));
+            Assert.Contains(cOrgan.Se_ArmyMemberList, m => m.ID == 5003);
+            Rev(B(87) + B(122) + B(3));
+        });
+    }
 }

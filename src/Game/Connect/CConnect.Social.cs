@@ -12,6 +12,8 @@ namespace Game.Connect
         public const byte C_Type_Friend = 14;
         /// <summary>旅舍寵物 (CINNManager 送出 31/2 取出, 31/3 存入, 31/4 交換)</summary>
         public const byte C_Type_INN = 31;
+        /// <summary>創立組織 (CUI_CreateGuildForm 送出 39/1 名稱)</summary>
+        public const byte C_Type_CreateGuild = 39;
         /// <summary>柱子 (CPillarManage 送出 65/11)</summary>
         public const byte C_Type_Pillar = 65;
         /// <summary>系統公告 2 (CGame.AddSys2Msg, 跑馬燈): 沒有要求提到它的主類型, 未用的編號; 子類型即 E_SysMsg2Condi, 由處理者讀出</summary>
@@ -47,8 +49,11 @@ namespace Game.Connect
             RegisterHandler((byte)Game.Type.NetMessageState.NJ_GuildOperate, 150, delegate (string s) { int iPos = 1; if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevResetOrganBoxInfo(s, ref iPos); });
             RegisterHandler((byte)Game.Type.NetMessageState.NJ_GuildOperate, 151, delegate (string s) { int iPos = 1; if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevOrganBoxEnd(s, ref iPos); });
             RegisterHandler((byte)Game.Type.NetMessageState.NJ_GuildOperate, 152, delegate (string s) { if (WL.GameManager.CastleManage) WL.GameManager.CastleManage.RevOwnerOrgName(s, 1); });
-            // 9/08/22 錯誤訊息 → 122 (同上的編號); 創立組織 39/1 的結果由 87/100 (RevCreateMsg) 或此訊息送回, 39 沒有處理者
+            // 9/08/22 錯誤訊息 → 122 (同上的編號); 創立組織 39/1 的結果由 87/100 (RevCreateMsg) 或此訊息送回
             RegisterHandler((byte)Game.Type.NetMessageState.NJ_GuildOperate, 122, delegate (string s) { int iPos = 1; if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevErrorMsg(s, ref iPos); });
+
+            // 39/1 創立組織 (CUI_CreateGuildForm 以 39/1 送出名稱): NPC 事件中伺服器要名稱, 開創立介面 (事件外介面自己拒絕顯示)
+            RegisterHandler(C_Type_CreateGuild, 1, delegate (string s) { if (UIHandle.UI_CreateGuildForm != null) UIHandle.UI_CreateGuildForm.Appear(); });
 
             // 83 搭乘團 (E_ConnectOpCode.TrafficOrg): 邀請 83/1 與要求 83/2 同送出的子類型 (E_TrafficOrgType);
             // 訊息, 成員, 管理資訊, 單一團資訊沒有要求, 用未用的 3 ~ 6. 回答走 15/21 ~ 15/24
