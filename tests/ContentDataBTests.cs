@@ -38,12 +38,12 @@ public class ContentDataBTests
         Assert.True(LoadShipped(DataMgrs.EveDoorLinkData));
         Assert.Equal(new ushort[] { 2 }, DataMgrs.EveDoorLinkData.GetLinkSceneID(1));
         Assert.True(LoadShipped(DataMgrs.TrafficSettingDataMgr));
-        Assert.Equal(E_TrafficKind.Motor, DataMgrs.TrafficSettingDataMgr.GetTrafficKind(1008));
+        Assert.Equal(E_TrafficKind.Motor, DataMgrs.TrafficSettingDataMgr.GetTrafficKind(35001));
         Assert.True(LoadShipped(DataMgrs.FurnitureSettingDataMgr));
-        Assert.Equal(1, DataMgrs.FurnitureSettingDataMgr.GetSeatCount(1006));
+        Assert.Equal(1, DataMgrs.FurnitureSettingDataMgr.GetSeatCount(36001));
         Assert.True(LoadShipped(DataMgrs.RidePetSettingDataMgr));
         Assert.Equal(new Vector2(0, -20), DataMgrs.RidePetSettingDataMgr.GetRidePos(1, 1, 1, 1));
         Assert.True(LoadShipped(DataMgrs.OrgOccupiedBattleData));
-        Assert.Equal((1, (ushort)1010), (DataMgrs.OrgOccupiedBattleData.miOpenContinentsNum, DataMgrs.OrgOccupiedBattleData.GetOne(1)[0].MakingID));
+        Assert.Equal((1, (ushort)20003), (DataMgrs.OrgOccupiedBattleData.miOpenContinentsNum, DataMgrs.OrgOccupiedBattleData.GetOne(1)[0].MakingID));
     }
 }
