@@ -1055,6 +1055,7 @@ public class CGame : MonoBehaviour {
                         CMainForm.Instance.m_MarqueeMsgForm.Play();
                     }
 
+                    CMainForm.Instance.Appear();
                     CMainForm.Instance.SetBtnSiegeWarActive();
                     CMainForm.Instance.SetStateRewardHint();
                 }
@@ -1376,7 +1377,10 @@ public class CGame : MonoBehaviour {
 
 		// Settings are saved before the connection drops, then the login screen load runs
 		// OnLogoutClear.
-		this.UILogin.ChangeGSDoSave();
+		// The login form is gone in the map; it saved the same settings when the game was entered.
+		if ( this.UILogin != null ) {
+			this.UILogin.ChangeGSDoSave();
+		}
 
 		FConnect.DoDisconnect();
 

@@ -1487,6 +1487,7 @@ public class CUI_Login : MonoBehaviour {
                     Form_InputPw_2 = findObj.gameObject;
 
                     g_Func.CreateBtnClick(Form_InputPw_2, "Btn_InputPw2_Cancel", "Btn_InputPw2_Cancel", this, "CharacterSelectBtnFunc");
+                    g_Func.CreateBtnClick(Form_InputPw_2, "Btn_InputPw2_Ok", "Btn_InputPw2_Ok", this, "CharacterSelectBtnFunc");
                     for (int i = 1; i <= 4; i++)
                     {
                         findObj = Form_InputPw_2.transform.Find(string.Format("InputPw2_{0:D}/Label", i));
@@ -2204,6 +2205,17 @@ public class CUI_Login : MonoBehaviour {
         DoEnterState(E_LoginUIState.SelectChara);
     }
 
+    //進入遊戲接口
+    public void RevLoginInGame(string Data, ref int iPos)
+    {     //6.選定的角色進入遊戲: 角色ID Int, 之後同轉場景 (Cplayer.RevChangeScene)------->
+        WL.InGamePlayer.ID = CBaseConnect.PacketReadOne<int>(Data, ref iPos);
+        AddAutoLoginStep(E_AutoLoginStep.SeledLR);
+        // 登出與切換分流時登入介面已不在, 進入遊戲時先存下自動登入資料.
+        ChangeGSDoSave();
+        WL.InGamePlayer.RevChangeScene(Data, ref iPos);
+        AddAutoLoginStep(E_AutoLoginStep.RecvdLogin);
+    }
+
     public void CharacterSelectBtnFunc(GameObject go)
     {
         switch (go.name)
@@ -2242,6 +2254,12 @@ public class CUI_Login : MonoBehaviour {
                 break;
             case "Btn_InputPw2_Cancel":
                 DoEnterState(E_LoginUIState.SelectChara);
+                break;
+            case "Btn_InputPw2_Ok":
+                // 刪除角色: 位置與密碼 (同創角色送出密碼的格式), 由 63/5 (RevDeleteRole) 回覆
+                WL.GameManager.FConnect.SedMessage((byte)63, (byte)5, CBaseConnect.ByteToChar(DeleteIdx) +
+                    CBaseConnect.ByteToChar((byte)InputPw2[1].text.Length) + InputPw2[1].text);
+                DoEnterState(E_LoginUIState.Connecting);
                 break;
         }
     }
@@ -3352,7 +3370,11 @@ public class CUI_Login : MonoBehaviour {
 
         switch (byResult)
         {
-            case 1: // success
+            case 1: // success: 取得的帳號以暫時密碼登入, 之後在創角色時設定密碼
+                byte byAccLen = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+                string strAccount = GTransWordsFunc.GetString((byte[])CBaseConnect.PacketReadOne(strPacket, E_PacketReadType.eCharArray, ref iPos, byAccLen), true);
+                SetPwFormAccount(strAccount);
+                DoSendAccPass(strAccount, "TEMPPASSWD");
                 break;
             case 2: 
                 byte byUseNo = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);

@@ -859,7 +859,8 @@ public class CUI_SystemForm : CBaseForm
         {
             return;
         }
-        WL.GameManager.UILogin.ChangeGSDoSave();
+        // 登入介面在地圖中已不在, 進入遊戲時已存下同樣的自動登入資料
+        if (WL.GameManager.UILogin != null) WL.GameManager.UILogin.ChangeGSDoSave();
         CChangeServerManager.Instance.ChangeGS(DBidx, SelectGSidx);
     }
 

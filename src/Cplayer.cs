@@ -3093,6 +3093,21 @@ public class Cplayer : CBasePlayer
     }
     #endregion
 
+    #region 转场景
+
+    /// <summary>
+    /// 伺服器把主角送到场景的位置 (进入游戏, 传送, GPS 传送, 传送道具): 场景号 Word, X Word, Y Word; 接着转入该场景
+    /// </summary>
+    public void RevChangeScene(string strPacket, ref int iPos)
+    {
+        SceneNum = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        DestX = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        DestY = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        WL.GameManager.HumManage.ClearAllOtherPlayersNoValidOnChangeScene();
+        WL.GameManager.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+    }
+    #endregion
+
     #region 总钱庄金钱上新
 
     public void RevInitBankGold(string strPacket, ref int iPos)

@@ -92,6 +92,27 @@ public static class GameHost
         Assert.Equal("Map", Application.loadedLevelName);
     }
 
+    /// <summary>The shipped content folder (content/ beside Game.sln), which the download server serves.</summary>
+    public static string ContentDir()
+    {
+        DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(d.FullName, "Game.sln"))) d = d.Parent;
+        return Path.Combine(d.FullName, "content");
+    }
+
+    /// <summary>A packet as the game server sends it: main type, sub type, then the fields (byte, ushort, int or string) coded as CBaseConnect reads them.</summary>
+    public static string Packet(byte byType, byte byKind, params object[] aryFields)
+    {
+        StringBuilder sb = new StringBuilder();
+        sb.Append((char)byType).Append((char)byKind);
+        foreach (object o in aryFields)
+        {
+            byte[] ary = o is byte by ? new[] { by } : o is ushort w ? BitConverter.GetBytes(w) : o is int i ? BitConverter.GetBytes(i) : Encoding.Latin1.GetBytes((string)o);
+            foreach (byte b in ary) sb.Append((char)b);
+        }
+        return sb.ToString();
+    }
+
     public static void Step(int iFrames)
     {
         for (int i = 0; i < iFrames; i++)
