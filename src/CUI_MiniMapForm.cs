@@ -452,7 +452,7 @@ public class CUI_MiniMapForm : CBaseForm
         {
             // If the atlas is not cached, it is requested here, and SetMiniMap runs later from
             // AfterAtlasDownloadDo. The path list holds each ground name only once.
-            WL.CallDownload(strAtlasMiniMapName, "MiniMap/", (int)E_PrefabUseType.MiniMapObj);
+            WL.CallDownload(strAtlasMiniMapName, "MiniMap/", (int)E_PrefabUseType.MiniMap);
             //如果名單中未曾下載過，則加入名單中
             if (!strDownloadMiniMapPath.Contains(strDownloadMiniMapName))
             {

@@ -67,6 +67,13 @@ public static class Program
             Make("Map/Role/Body", typeof(UISprite));
             Make("Map/Role/Label", typeof(UILabel));
             Make("Map/Role", typeof(CRoleAction));
+            // 小地圖 (CUI_MiniMapForm 在場景中依名稱找, 不下載)
+            Make("UI Root/Form_MiniMap/MiniMap/Head", typeof(UISprite));
+            Make("UI Root/Form_MiniMap/MiniMap/Door", typeof(UISprite));
+            Make("UI Root/Form_MiniMap/MiniMap/Mission", typeof(UISprite));
+            Make("UI Root/Form_MiniMap/MiniMap", typeof(UISprite), typeof(BoxCollider));
+            Make("UI Root/Form_MiniMap/Btn_Minimize", typeof(UISprite), typeof(UIButton), typeof(BoxCollider));
+            Make("UI Root/Form_MiniMap/Btn_Windows", typeof(UISprite), typeof(UIButton), typeof(BoxCollider));
         });
         Application.RegisterScene("House", () =>
         {

@@ -82,6 +82,23 @@ public class WorldTests
     }
 
     [Fact]
+    public void ServerSendsThePlayerToAPlace_TheMapIsLoadedAgainWithTheRoleThere_AndTheMiniMapKeepsItsSigns()
+    {
+        string strLog = InMap(OpenGround(8, 6), 10, 10, (cGame, cMap) =>
+        {
+            // 12/115: a mini map sign [map id high byte][low word][icon]
+            cGame.FConnect.RevPacket(GameHost.Packet(12, 115, (byte)1, (ushort)2, (byte)7));
+            Assert.Equal(7, Game.Logic.NowScene.MiniMapInfoSave[65538]);
+            // 23/89, the answer to the teleport: [scene][x][y]
+            cGame.FConnect.RevPacket(GameHost.Packet(23, 89, C_Scene, (ushort)100, (ushort)60));
+            GameHost.StepUntil(() => cGame.InGame && RolePos() == new Vector3(100, -60, 0), 3);
+            Assert.Equal((E_GameScene.GameScene, true, new Vector3(100, -60, 0)), (cGame.CurrGameStatus.BeforeScene, cGame.InGame, RolePos()));
+        });
+        Assert.DoesNotContain("[Exception]", strLog);
+        Assert.DoesNotContain("[Error]", strLog);
+    }
+
+    [Fact]
     public void ClickOnTheGround_WalksTheRoleAroundTheWallFrameByFrame()
     {
         string strLog = InMap(WalledGround(), 10, 10, (cGame, cMap) =>
