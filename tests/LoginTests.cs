@@ -172,6 +172,22 @@ public class LoginTests
     }
 
     [Fact]
+    public void GetAccount_TheGrantedAccount_LogsInWithTheTemporaryPassword()
+    {
+        ClearLoginPrefs();
+        BootToLoginPage();
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
+        {
+            // 35/5 [result 1 = granted][account length][account]
+            WL.GameManager.FConnect.RevPacket(GameHost.Packet(35, 5, (byte)1, (byte)7, "newacct"));
+            string strSent = GameHost.ReadPacket(cServer);
+            Assert.Equal((char)63 + "" + (char)1, strSent.Substring(0, 2));
+            Assert.EndsWith("\u0007newacct\u000ATEMPPASSWD", strSent);
+            WL.GameManager.FConnect.DoDisconnect();
+        }
+    }
+
+    [Fact]
     public void EnterGame_TheServersEntryPacket_FillsThePlayerLoadsItsMapAndShowsTheMainForm()
     {
         ClearLoginPrefs();
