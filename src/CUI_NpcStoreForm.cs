@@ -108,6 +108,8 @@ public class CUI_NpcStoreForm : CBaseForm
     #endregion
 
     E_NpcStoreKind mStoreKind = E_NpcStoreKind.Thing;
+    /// <summary>商店種類 (出售介面依此種類)</summary>
+    public E_NpcStoreKind StoreKind { get { return mStoreKind; } }
     List<int> FSaleIDList = new List<int>();
     
     List<ROneSelectedInfo> FSelectedList = new List<ROneSelectedInfo>();

@@ -235,7 +235,7 @@ public class CUI_SaleToNpcForm : CUI_ItemGridForm
     /// 选择某一格
     /// </summary>
     /// <param name="oSele"></param>
-    void DoSelectOne(GameObject oSele)
+    public void DoSelectOne(GameObject oSele)
     {
         if (!FShowObj) { return; }
 

@@ -841,8 +841,10 @@ public class CUI_ThrowOrDropNumForm : CBaseForm
                                 WL.GameManager.ThingManage.SedMoveItem(m_bySIdx, (byte)1, m_byDIdx, true);
                                 break;
                             case E_ThrowOrDropType.GridToGround:                        //丢在地上
+                                WL.GameManager.ThingManage.SedThrowThing(m_bySIdx, (byte)1);
                                 break;
                             case E_ThrowOrDropType.UseItem:                             //USE
+                                WL.GameManager.ThingManage.SedUseItem(m_bySIdx, (byte)1, 0);
                                 break;
                             case E_ThrowOrDropType.Compound:
                                 break;
@@ -892,8 +894,10 @@ public class CUI_ThrowOrDropNumForm : CBaseForm
                                     WL.GameManager.ThingManage.SedMoveItem(m_bySIdx, (byte)i_byMoveNum, m_byDIdx,true);
                                     break;
                                 case E_ThrowOrDropType.GridToGround:                        //丢在地上
+                                    WL.GameManager.ThingManage.SedThrowThing(m_bySIdx, (byte)i_byMoveNum);
                                     break;
                                 case E_ThrowOrDropType.UseItem:                             //USE
+                                    WL.GameManager.ThingManage.SedUseItem(m_bySIdx, (byte)i_byMoveNum, 0);
                                     break;
                                 case E_ThrowOrDropType.Compound:
                                     break;

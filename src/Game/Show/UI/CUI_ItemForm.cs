@@ -198,7 +198,7 @@ namespace Game.Show.UI
         }
 
         /// <summary>
-        /// 拖到出售鈕: 開著NPC商店時才出售(數量介面確認後交給商店)
+        /// 拖到出售鈕: 開著NPC商店時才出售; 打開依商店種類的出售介面並選取這一格
         /// </summary>
         public void DoSellItem(byte byIdx)
         {
@@ -209,8 +209,9 @@ namespace Game.Show.UI
                 UIHandle.AC_shortMsgForm.showMsg("请先与商店NPC对话", 2);
                 return;
             }
-            m_byUseNo = byIdx;
-            UIHandle.UI_ThrowOrDropNumForm.SetMoveToWhitchGrid(E_ThrowOrDropType.NpcStore, byIdx, 0);
+            CUI_SaleToNpcForm cSale = UIHandle.SaleToNpcForm;
+            if (!cSale.Visible) cSale.Appear(UIHandle.NpcStoreForm.StoreKind);
+            if (cSale.ItemImage != null && cSale.ItemImage[byIdx] != null) cSale.DoSelectOne(cSale.ItemImage[byIdx].Go_Item);
         }
 
         /// <summary>
