@@ -223,6 +223,14 @@ public class CUI_Shop : CBaseForm
         m_LabToken.text = wTokens == 0xFFFF ? "0" : wTokens.ToString();
     }
 
+    /// <summary>
+    /// 連到儲值 (CUI_LinkToExchange 確認後): 打開儲值介面
+    /// </summary>
+    public void CheckIsMember()
+    {
+        if (UIHandle.UI_ExchangeForm != null) UIHandle.UI_ExchangeForm.Appear();
+    }
+
     public bool IsInShopAtlas(string strAtlasName)
     {
         for (int ii = 0; ii < C_SlotNum; ii++)
