@@ -17,10 +17,13 @@ using Xunit;
 /// </summary>
 public class ItemTests : IDisposable
 {
-    const ushort C_Herb = 45001, C_Chest = 45002, C_Tonic = 45003, C_Relic = 45004, C_Pet = 45005, C_Hidden = 45006, C_Seed = 45007;
+    const ushort C_Herb = 45001, C_Chest = 45002, C_Tonic = 45003, C_Relic = 45004, C_Pet = 45005, C_Hidden = 45006, C_Seed = 45007, C_Hat = 45008;
     static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
     static string W(int i) { return CBaseConnect.WordToChar((ushort)i); }
     static string I(int i) { return CBaseConnect.IntToChar(i); }
+    // a server packet through the game's dispatch: main type, sub type, data
+    static void Rev(int iType, int iKind, string strData) { WL.GameManager.FConnect.RevPacket(B(iType) + B(iKind) + strData); }
+    const int C_Unused = CConnect.C_Kind_ItemUnused;
 
     readonly List<string> m_listPrefabs = new List<string>();
     TcpClient m_cServer;
@@ -34,7 +37,7 @@ public class ItemTests : IDisposable
 
     // one Item.Dat record in the order COneItemData reads it: (value + 9) ^ key, strings reversed
     static void Item(List<byte> list, int iId, string strName, int iSize = 1, int iAbility = 0, int iOpenUsed = 0,
-        int iRestrict = 0, int iAttr = 0, int iKind = 1)
+        int iRestrict = 0, int iAttr = 0, int iKind = 1, int iFit = 0)
     {
         Action<int> W = v => list.AddRange(BitConverter.GetBytes((ushort)((v + 9) ^ 0xEFC3)));
         W(iId);
@@ -43,7 +46,7 @@ public class ItemTests : IDisposable
         Array.Reverse(aryName, 0, COneItemData.C_NameLen);
         list.AddRange(aryName);
         // kind, level, fit, ability, need lv, gender, evolution (big), open used, width, height, 4 more
-        foreach (int v in new[] { iKind, 1, 0, iAbility, 0, 0, iSize > 1 ? 1 : 0, iOpenUsed, iSize, iSize, 0, 0, 0, 0 }) list.Add((byte)((v + 9) ^ 0x9A));
+        foreach (int v in new[] { iKind, 1, iFit, iAbility, 0, 0, iSize > 1 ? 1 : 0, iOpenUsed, iSize, iSize, 0, 0, 0, 0 }) list.Add((byte)((v + 9) ^ 0x9A));
         for (int i = 0; i < 3; i++) list.AddRange(BitConverter.GetBytes(((i == 0 ? 100 : i == 1 ? 40 : 0) + 9) ^ 0xB80FE34));
         for (int i = 0; i < 19; i++) W(i == 2 ? iRestrict : i == 15 ? iAttr : 0);
         for (int i = 0; i < 4 + 4 * 4 + 1; i++) list.AddRange(BitConverter.GetBytes(9 ^ 0xB80FE34));
@@ -63,6 +66,7 @@ public class ItemTests : IDisposable
         Item(list, C_Pet, "PetFood", 1, 0, 0, 0, 120);      // for a follower only
         Item(list, C_Hidden, "Hidden", 1, 0, 1);            // not sold
         Item(list, C_Seed, "Seed", 1, 0, 0, 0, 0, 28);      // of a kind the store box takes
+        Item(list, C_Hat, "Hat", 1, 0, 0, 0, 0, 1, 1);        // worn in equipment slot 1
         string strFile = Path.Combine(Path.GetTempPath(), "titems-" + Guid.NewGuid().ToString("N") + ".Dat");
         File.WriteAllBytes(strFile, list.ToArray());
         WWW www = new WWW(strFile);
@@ -71,7 +75,7 @@ public class ItemTests : IDisposable
         File.Delete(strFile);
         if (strBag != null)
         {
-            cGame.ThingManage.RevPlayerThing(B(1) + strBag);
+            Rev(156, C_Unused, strBag);
             Prefab("Form_Equipment");
             UIHandle.UI_ItemForm.Appear();
         }
@@ -120,7 +124,7 @@ public class ItemTests : IDisposable
         Assert.Equal((C_Herb, 5), (cPlayer.Thing[9].ID, (int)cPlayer.Thing[9].Quant));
 
         // the whole list: a slot it doesn't name is emptied, a record fills the slot it names
-        WL.GameManager.ThingManage.RevPlayerThing(B(1) + Rec(3, C_Herb, 20) + Rec(1, C_Chest, 3));
+        Rev(156, C_Unused, Rec(3, C_Herb, 20) + Rec(1, C_Chest, 3));
         Assert.Equal(0, cPlayer.Thing[9].ID);
         Assert.Equal((C_Herb, 20), (cPlayer.Thing[3].ID, (int)cPlayer.Thing[3].Quant));
         Assert.Equal((C_Chest, 1), (cPlayer.Thing[1].ID, (int)cPlayer.Thing[1].Quant));   // doesn't stack: one
@@ -137,25 +141,35 @@ public class ItemTests : IDisposable
     public void Bag_GotItemsFillTheirStackFirst_DeleteAndMoveChangeTheNamedSlots()
     {
         Cplayer cPlayer = Boot(Rec(3, C_Herb, 20));
-        CThingManage cThing = WL.GameManager.ThingManage;
-        int iPos = 0;
-        cThing.RevGetItem(Got(C_Herb, 45), ref iPos);      // ignored at login
+        Rev(156, C_Unused + 1, Got(C_Herb, 45));      // ignored at login
         Assert.Equal(20, cPlayer.Thing[3].Quant);
 
         WL.GameManager.DoLoadLevel(E_GameScene.GameScene);
         GameHost.Step(3);
-        iPos = 0;
-        cThing.RevGetItem(Got(C_Herb, 45), ref iPos);
+        Rev(156, C_Unused + 1, Got(C_Herb, 45));
         Assert.Equal((50, C_Herb, 15), (cPlayer.Thing[3].Quant, cPlayer.Thing[1].ID, (int)cPlayer.Thing[1].Quant));
 
-        cThing.RevDelItemIdx(B(1) + B(3) + B(10));
+        Rev(156, 4, B(3) + B(10));                     // used
         Assert.Equal(40, cPlayer.Thing[3].Quant);
-        cThing.RevMoveItem(B(1) + B(1) + B(5) + B(9));
+        Rev(156, 2, B(1) + B(5) + B(9));
         Assert.Equal((10, 5, C_Herb), (cPlayer.Thing[1].Quant, cPlayer.Thing[9].Quant, cPlayer.Thing[9].ID));
-        cThing.RevMoveItem(B(1) + B(9) + B(6) + B(10));    // more than the slot holds: nothing moves
+        Rev(156, 2, B(9) + B(6) + B(10));    // more than the slot holds: nothing moves
         Assert.Equal((5, 0), ((int)cPlayer.Thing[9].Quant, (int)cPlayer.Thing[10].Quant));
-        cThing.RevDelItemIdx(B(1) + B(9) + B(5));
+        Rev(156, 7, B(9) + B(5));                      // thrown away
         Assert.Equal(0, cPlayer.Thing[9].ID);
+    }
+
+    [Fact]
+    public void Equip_TheFitIsSent_TheServersFitAndTakeOffRepliesMoveTheItemBetweenBagAndEquipment()
+    {
+        Cplayer cPlayer = Boot(Rec(5, C_Hat, 1), true);
+        m_cServer = GameHost.ConnectToLocalServer();
+        WL.GameManager.EquipManage.SedFitEquip(5);
+        Assert.Equal(B(84) + B(3) + B(5), GameHost.ReadPacket(m_cServer));
+        Rev(84, 3, B(5) + B(5));                        // fitted: bag slot, slot for what was worn
+        Assert.Equal((0, C_Hat), (cPlayer.Thing[5].ID, cPlayer.Equip[1].ID));
+        Rev(84, 1, B(1) + B(7));                        // taken off into bag slot 7
+        Assert.Equal((C_Hat, 0), (cPlayer.Thing[7].ID, cPlayer.Equip[1].ID));
     }
 
     [Fact]
@@ -304,14 +318,12 @@ public class ItemTests : IDisposable
         Assert.Equal(B(75) + B(1) + B(1) + W(C_Herb) + B(1) + B(1) + W(11), GameHost.ReadPacket(m_cServer));
 
         // the player's limits: index 11 may be bought twice and was bought twice
-        iPos = 0;
-        cShop.RevAllLimitInfo(I(1) + W(11) + B(1) + B(2) + B(2), ref iPos);
+        Rev(75, 12, I(1) + W(11) + B(1) + B(2) + B(2));
         Assert.True(cShop.CheckIsReachLimit(11));
         Assert.False(oBuy.GetComponent<UIButton>().isEnabled);
         UICamera.Click(oBuy);
         // one more allowed: the button works again
-        iPos = 0;
-        cShop.RevOneLimitInfo(W(11) + B(1) + B(3) + B(2), ref iPos);
+        Rev(75, 13, W(11) + B(1) + B(3) + B(2));
         Assert.True(oBuy.GetComponent<UIButton>().isEnabled);
         Assert.True(UICamera.Click(Find(cForm, "Items/Item2/Btn_Buy")));
         Assert.Equal(B(75) + B(1) + B(1) + W(C_Tonic) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
@@ -325,8 +337,7 @@ public class ItemTests : IDisposable
         cStore.m_eStorageKind = E_StorageKind.StoreBox;
         cStore.FurIdx = 7;
         // the box as the server tells it: slot 2 holds seeds
-        int iPos = 0;
-        cStore.RevMutiBoxResult(B(3) + B(2) + W(C_Seed) + B(4), ref iPos);
+        Rev(90, 3, B(3) + B(2) + W(C_Seed) + B(4));
         Assert.Equal((C_Seed, 4), (cPlayer.StoreBoxSpace[2].ID, (int)cPlayer.StoreBoxSpace[2].Quant));
         m_cServer = GameHost.ConnectToLocalServer();
         // a bag item dropped onto box slot 5: operation, furniture, box slot, bag slot
@@ -341,9 +352,9 @@ public class ItemTests : IDisposable
         // take out of slot 2 while the bag has room; with a full bag nothing is asked for
         cStore.DoGetItem(2);
         Assert.Equal(B(90) + B(3) + B(4) + B(7) + B(2), GameHost.ReadPacket(m_cServer));
-        StringBuilder sb = new StringBuilder(B(1));
+        StringBuilder sb = new StringBuilder();
         for (int i = 1; i <= 50; i++) sb.Append(Rec(i, C_Herb, 1));
-        WL.GameManager.ThingManage.RevPlayerThing(sb.ToString());
+        Rev(156, C_Unused, sb.ToString());
         UIHandle.UI_ItemForm.UpdateItemImage();
         cStore.DoGetItem(2);
         cStore.m_eStorageKind = E_StorageKind.CarCase;
