@@ -1,6 +1,7 @@
 // The start of the game client. It does the engine's part and no more: it registers what each scene that the
 // code loads holds (the objects that the code finds by name, with their components and inspector values), loads
 // the first scene and runs the engine stand-in's frame loop until Application.Quit, printing the engine's log.
+// Between frames the device stand-in (CommandReader) carries out the commands read from the standard input.
 // Usage: dotnet run --project start [-- <frames>]   (no number: run until the game quits)
 using System;
 using System.IO;
@@ -13,7 +14,8 @@ public static class Program
         int iMaxFrames = args.Length > 0 ? int.Parse(args[0]) : -1;
         RegisterScenes();
         Engine.LoadFirstScene("0_Game");
-        Engine.Run(iMaxFrames);
+        CommandReader cDevice = new CommandReader(Console.In, Console.Out);
+        Engine.Run(iMaxFrames, cDevice.BetweenFrames);
         GameObject oLogin = GameObject.Find("UI_Login");
         bool bLoginRunning = oLogin && oLogin.GetComponent<CUI_Login>() && oLogin.GetComponent<CUI_Login>().isActiveAndEnabled;
         Debug.Log("Stopped at frame " + Time.frameCount + " in scene '" + Application.loadedLevelName + "'"

@@ -28,13 +28,15 @@ namespace UnityEngine
         internal static int s_iSuspend;     // 複製物件樹時暫停生命週期
 
         // ---- 主迴圈 ----
-        // 每幀以實際經過時間跑一幀, 約每秒 30 幀, 直到 Application.Quit (或跑完 iMaxFrames 幀)
-        public static void Run(int iMaxFrames = -1)
+        // 每幀以實際經過時間跑一幀, 約每秒 30 幀, 直到 Application.Quit (或跑完 iMaxFrames 幀);
+        // fnBetweenFrames (裝置的輸入) 在每幀之前呼叫
+        public static void Run(int iMaxFrames = -1, Action fnBetweenFrames = null)
         {
             Stopwatch sw = Stopwatch.StartNew();
             double dLast = -1.0 / 30;
             for (int i = 0; !Application.s_bQuit && (iMaxFrames < 0 || i < iMaxFrames); i++)
             {
+                if (fnBetweenFrames != null) fnBetweenFrames();
                 double dNow = sw.Elapsed.TotalSeconds;
                 Step((float)(dNow - dLast));
                 dLast = dNow;
@@ -65,6 +67,7 @@ namespace UnityEngine
                 if (mb.m_bStarted && Live(mb)) CallLife(mb, CoreLife.LateUpdate);
             RunCoroutines(true);
             for (int iPass = 0; iPass < 8 && RunDestroys(); iPass++) { }
+            Input.EndFrame();
             string strLevel = Application.s_strPendingLevel;
             if (strLevel != null)
             {

@@ -1,17 +1,41 @@
 // Stand-in of the Unity engine (UnityEngine.Input, KeyCode): written for this project's headless build, not the engine itself.
-// There is no keyboard, mouse or touch device here: nothing is ever pressed and no text is typed.
+// The keys and mouse buttons are those that the device stand-in (stubs/Device/CommandReader.cs) presses: a key pressed
+// between two frames is down in the next frame (GetKeyDown) and up in the frame after it (GetKeyUp); a mouse button's
+// press and release (a touch) are each seen in the next frame. No text is typed here (UIInput gets it).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class Input
     {
+        static HashSet<KeyCode> s_setDown = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_setUp = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_setUpNext = new HashSet<KeyCode>();
+
         public static string inputString { get { return ""; } }
         public static string compositionString { get { return ""; } }
 
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return s_setDown.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return s_setUp.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName) { return 0f; }
+
+        // 裝置按下 (bDown) 或放開一個鍵, 下一幀看得到; bTap: 按下後再下一幀放開
+        internal static void Press(KeyCode key, bool bDown, bool bTap = false)
+        {
+            (bDown ? s_setDown : s_setUp).Add(key);
+            if (bTap) s_setUpNext.Add(key);
+        }
+
+        // 一幀結束: 這幀的按下與放開過去了, 輕按的鍵在下一幀放開
+        internal static void EndFrame()
+        {
+            s_setDown.Clear();
+            s_setUp.Clear();
+            s_setUp.UnionWith(s_setUpNext);
+            s_setUpNext.Clear();
+        }
     }
 
     public enum KeyCode
