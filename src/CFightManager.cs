@@ -325,6 +325,160 @@ public class CFightManager : MonoBehaviour
 
     #endregion
 
+    #region 接收 (CConnect.Fight.cs 依主類型與子類型分派; iPos 在子類型之後)
+
+    /// <summary>
+    /// 戰鬥開始 (答覆 11/1 事件戰鬥, 11/2 觀戰或加入, 81/1 PK):
+    /// 戰爭形式, 服務端形式, 背景場景, 回合秒數, 參戰者數, 每位 (Col, Row, 種類, PID, NPC 編號, 主人, MaxHP, HP, MaxSP, SP, LV);
+    /// 之後載入戰鬥場景
+    /// </summary>
+    public void RevStartFight(string strPacket, ref int iPos)
+    {
+        E_WarType eWarType = (E_WarType)CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        E_FWSType eFWSType = (E_FWSType)CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        ushort wSceneID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        byte bySecs = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        byte byCount = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        for (byte c = 1; c <= C_FightGridSize; c++)
+        {
+            for (byte r = 1; r <= C_FightGridSize; r++)
+            {
+                ClearOneFighter(c, r);
+            }
+        }
+        StartFight(eWarType, eFWSType, wSceneID, bySecs);
+        for (int i = 0; i < byCount; i++)
+        {
+            COneFighterInfo cInfo = ScriptableObject.CreateInstance<COneFighterInfo>();
+            byte byCol = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            byte byRow = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            cInfo.WarStyle = (byte)eWarType;
+            cInfo.HumanKind = (E_HumKind)CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            cInfo.PID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            cInfo.NPCIdx = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            cInfo.MasterID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            cInfo.MaxHP = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            cInfo.HP = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            cInfo.MaxSP = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            cInfo.SP = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            cInfo.LV = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            SetFighter(byCol, byRow, cInfo);
+        }
+        if (WL.InGamePlayer != null)
+        {
+            WL.InGamePlayer.War_Style = eWarType;
+        }
+        WL.GameManager.DoLoadLevel(E_GameScene.Fight);
+    }
+
+    /// <summary>
+    /// 本回合一位參戰者的動作 (答覆 41/1 攻擊, 41/2 使用道具): Col, Row, 技能 (動作) ID, 目標數,
+    /// 每個目標 (Col, Row, 攻擊結果, 受擊動作, 屬性數, 每個屬性 (種類, 值, 正負)); 隨即演出
+    /// </summary>
+    public void RevFighterAction(string strPacket, ref int iPos)
+    {
+        byte byCol = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        byte byRow = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        ushort wSkillID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+        byte byTargets = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        CFightUnit cUnit = CFightUI.Instance != null ? CFightUI.Instance.GetFighter(byCol, byRow) : null;
+        if (cUnit != null)
+        {
+            cUnit.SetSkill(wSkillID);
+        }
+        for (int i = 0; i < byTargets; i++)
+        {
+            TOneTargetInfo rTarget = new TOneTargetInfo();
+            rTarget.Col = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rTarget.Row = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rTarget.AttackResult = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rTarget.BeHitAct = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            rTarget.AttrInfo = new TOneAttrInfo[CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos)];
+            for (int j = 0; j < rTarget.AttrInfo.Length; j++)
+            {
+                rTarget.AttrInfo[j].AttrKind = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+                rTarget.AttrInfo[j].FreeValue = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+                rTarget.AttrInfo[j].Sign = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            }
+            if (cUnit != null)
+            {
+                cUnit.AddTargetInfo(rTarget);
+            }
+        }
+        if (cUnit != null)
+        {
+            AddSkillCount();
+            cUnit.OnRoundActInfoDone();
+        }
+    }
+
+    /// <summary>
+    /// 一方逃跑 (答覆 41/4): 逃跑者的 Col
+    /// </summary>
+    public void RevFlee(string strPacket, ref int iPos)
+    {
+        byte byCol = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        if (CFightUI.Instance != null)
+        {
+            CFightUI.Instance.RevFlee(byCol);
+        }
+    }
+
+    /// <summary>
+    /// 新回合 (答覆 41/5 選擇完畢): 回合秒數; 重新倒數並開啟選擇
+    /// </summary>
+    public void RevNewRound(string strPacket, ref int iPos)
+    {
+        StartRound(CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos));
+        if (CFightUI.Instance != null)
+        {
+            CFightUI.Instance.ResetChoose();
+        }
+    }
+
+    /// <summary>
+    /// 戰鬥中換裝 (答覆 41/6): Col, Row, 角色 ID
+    /// </summary>
+    public void RevRefreshEquip(string strPacket, ref int iPos)
+    {
+        byte byCol = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        byte byRow = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        int iID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+        CFightUnit cUnit = CFightUI.Instance != null ? CFightUI.Instance.GetFighter(byCol, byRow) : null;
+        if (cUnit != null)
+        {
+            cUnit.RefreshEquip(iID);
+        }
+    }
+
+    /// <summary>
+    /// 戰鬥結束: 結果; 本回合演完後 (Update) 回到地圖
+    /// </summary>
+    public void RevFightEnd(string strPacket, ref int iPos)
+    {
+        FightResult = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        IsRevFightResult = true;
+    }
+
+    void Update()
+    {
+        if (!IsRevFightResult || m_iSkillCount > 0 || WL.GameManager == null
+            || WL.GameManager.CurrGameStatus.SceneStatus != E_GameScene.Fight
+            || WL.GameManager.CurrGameStatus.LoadingStatus != E_LoadingStatus.Complete)
+        {
+            return;
+        }
+        IsRevFightResult = false;
+        PlayerWarType = E_WarType.War_None;
+        if (WL.InGamePlayer != null)
+        {
+            WL.InGamePlayer.War_Style = E_WarType.War_None;
+        }
+        WL.GameManager.StartChangePlayerGameScene();
+    }
+
+    #endregion
+
     #region 送出
 
     void Send(byte byKind, string strData)
