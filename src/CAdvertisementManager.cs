@@ -38,6 +38,7 @@ public class CAdvertisementManager : MonoBehaviour
         if (WL.GameManager.CurrGameStatus.LoadingStatus == Game.Type.E_LoadingStatus.Complete && mbOpenForm)
         {          
             mbOpenForm = false;
+            Game.Logic.UIHandle.AdvertisementForm.Appear();
         }
     }
 

@@ -122,6 +122,11 @@ public class CMainForm : CBaseForm
         tfTeam = LinkFormBtn("Buttons/Btn_Team", UIHandle.UI_GroupForm);
         tfSystem = LinkFormBtn("Buttons/Btn_System", UIHandle.UI_SystemForm);
         tfChat = g_Func.GetChildComponent<Transform>(m_oShow, "Buttons/Btn_Chat");
+        // 競技場, 線上抽獎, 副本 (活動), 任務引導
+        LinkFormBtn("Btn_PK", UIHandle.UI_PkForm);
+        LinkFormBtn("Btn_Lottery", UIHandle.LotteryForm);
+        LinkFormBtn("Btn_Dup", UIHandle.DuplicationForm);
+        LinkFormBtn("Btn_MissionGuide", UIHandle.MissionGuideForm);
         g_Func.SetGOActive(m_PopItemInfo, false);
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PowerList, false);

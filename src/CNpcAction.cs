@@ -170,9 +170,24 @@ public class CNpcAction : CBaseRoleAction
         NpcID = (ushort)iNpcID;
         ModelingID = (ushort)(iModelingID > 0 ? iModelingID : iNpcID);
         LoadNpcData();
-        if (FEveTrigger != null)
+        CRoleTriggerCtrl cTrigger = FEveTrigger;
+        if (cTrigger == null && bUseEvent)
         {
-            FEveTrigger.enabled = bUseEvent;
+            // 劇本 NPC 的觸發範圍綁在身體圖上 (同 CIdleFNpcAIInHouse.SetClickFuncionName)
+            cTrigger = gameObject.AddComponent<CRoleTriggerCtrl>();
+            cTrigger.MainSprite = BodySprite;
+        }
+        if (cTrigger != null)
+        {
+            cTrigger.enabled = bUseEvent;
+            // 點了劇本 NPC: 以它在事件 NPC 表的索引開始對話
+            EventDelegate.Set(cTrigger.GetComponent<UIEventTrigger>().onClick, delegate
+            {
+                if (cTrigger.enabled && WL.GameManager != null && WL.GameManager.EventManage != null)
+                {
+                    WL.GameManager.EventManage.RunEvent(InAryIndex);
+                }
+            });
         }
         if (strShowName != null)
         {

@@ -100,6 +100,13 @@ public class CStarSystemManager : UnityEngine.MonoBehaviour
 
     public void SetStarinSky(string strPacket, ref int iPos)
     {
+        // 天空中的星星: 個數, 每顆的類型
+        byte byCount = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        StarinSky = new byte[byCount];
+        for (int i = 0; i < byCount; i++)
+        {
+            StarinSky[i] = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+        }
     }
     //从GameServer送过来的星座管理
     public void RecSetStar(string strPacket, ref int iPos)
@@ -145,6 +152,9 @@ public class CStarSystemManager : UnityEngine.MonoBehaviour
 
     public void SetShowInSky()
     {
+        // 進入星空: 顯示星座系統介面
+        SetState_StarInSky();
+        UI_StarSystem.TriggerAppear();
     }
 
     /// <summary>

@@ -1370,6 +1370,16 @@ public class CThingManage : MonoBehaviour
             UseIsForgetItem(byThingIdx);
             return;
         }
+        else if (ItemData.IsAbilityUpgradeItem(wItemID))
+        {
+            WL.GameManager.UpgradeAbilityManage.UseAbilityUpgradeItem(byThingIdx);
+            return;
+        }
+        else if (ItemData.IsAutoGatherItem(wItemID))
+        {
+            WL.GameManager.AutoGatherManage.C_GSSendUseAutoGatherItem(byThingIdx);
+            return;
+        }
         else if (wItemID == 34441)
         {
             UseTreasureMapTool();

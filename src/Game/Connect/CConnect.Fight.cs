@@ -46,7 +46,7 @@ namespace Game.Connect
             {
                 RegisterHandler((byte)Game.Type.Events.CMDActive.Active, byKind, delegate (string s) { WL.GameManager.EventManage.RevNormalEventResult(s); });
             }
-            // 以下無送出的要求, 未用的編號 7 ~ 12, 20 ~ 24
+            // 以下無送出的要求, 未用的編號 7 ~ 12, 20 ~ 25
             RegisterAt(150, 7, (string s, ref int iPos) => WL.GameManager.EventManage.RevEveChangeScene());
             RegisterAt(150, 8, (string s, ref int iPos) => WL.GameManager.EventManage.RevSerEndEvent());
             RegisterAt(150, 9, (string s, ref int iPos) => WL.GameManager.EventManage.RevSerControlEveProcess());
@@ -58,6 +58,7 @@ namespace Game.Connect
             RegisterAt(150, 22, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.RecSetStar(s, ref iPos); });
             RegisterAt(150, 23, (string s, ref int iPos) => { if (WL.GameManager.FireWorksManager) WL.GameManager.FireWorksManager.RevSetBom(s, ref iPos); });
             RegisterAt(150, 24, (string s, ref int iPos) => { if (WL.InGamePlayer != null) WL.InGamePlayer.RevMsg(s, ref iPos); });
+            RegisterAt(150, 25, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.SetStarinSky(s, ref iPos); });
             // 旅店費用: 同住宿要求 31/1 (CEventManage.INNAskAns_YES)
             RegisterAt(31, 1, (string s, ref int iPos) => WL.GameManager.EventManage.RevPlayerRestINN(s, ref iPos));
             // 燈謎: 同答題 16/1 (CEventManage.QuestionSelectItem), 其後一個 byte: 1 出題, 2 答題結果 (E_HeroLightAnswer)
