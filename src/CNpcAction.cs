@@ -181,7 +181,12 @@ public class CNpcAction : CBaseRoleAction
         {
             cTrigger.enabled = bUseEvent;
             // 點了劇本 NPC: 以它在事件 NPC 表的索引開始對話
-            EventDelegate.Set(cTrigger.GetComponent<UIEventTrigger>().onClick, delegate
+            UIEventTrigger cEventTrigger = cTrigger.GetComponent<UIEventTrigger>();
+            if (cEventTrigger == null)
+            {
+                cEventTrigger = gameObject.AddComponent<UIEventTrigger>();   // CRoleTriggerCtrl 的 RequireComponent
+            }
+            EventDelegate.Set(cEventTrigger.onClick, delegate
             {
                 if (cTrigger.enabled && WL.GameManager != null && WL.GameManager.EventManage != null)
                 {
