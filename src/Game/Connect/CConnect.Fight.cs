@@ -8,36 +8,24 @@ namespace Game.Connect
     /// </summary>
     public partial class CConnect
     {
-        /// <summary>登記一個 (主類型, 子類型) 的處理者; fRev 收到子類型之後的讀取位置</summary>
-        delegate void RevAt(string s, ref int iPos);
-
-        void RegisterAt(byte byType, byte byKind, RevAt fRev)
-        {
-            RegisterHandler(byType, byKind, delegate (string s)
-            {
-                int iPos = 1;
-                fRev(s, ref iPos);
-            });
-        }
-
         partial void RegisterFightHandlers()
         {
 
             #region 戰鬥
             // 戰鬥開始: 答覆事件戰鬥 (CEventManage.RunResult_case_Fight 送出 11/1), 觀戰 / 加入 (CBasePlayer.OnClickPlayer 送出 11/2),
             // PK (CUI_ClickPlayer.PKPlayer 送出 81/1 = E_ConnectOpCode.AttackBattleChange / E_AttackBattleChangeType.AskBattle)
-            RegisterAt(11, 1, (string s, ref int iPos) => WL.GameManager.FightManage.RevStartFight(s, ref iPos));
-            RegisterAt(11, 2, (string s, ref int iPos) => WL.GameManager.FightManage.RevStartFight(s, ref iPos));
-            RegisterAt((byte)Game.Type.E_ConnectOpCode.AttackBattleChange, (byte)Game.Type.E_AttackBattleChangeType.AskBattle,
+            On(11, 1, (string s, ref int iPos) => WL.GameManager.FightManage.RevStartFight(s, ref iPos));
+            On(11, 2, (string s, ref int iPos) => WL.GameManager.FightManage.RevStartFight(s, ref iPos));
+            On((byte)Game.Type.E_ConnectOpCode.AttackBattleChange, (byte)Game.Type.E_AttackBattleChangeType.AskBattle,
                 (string s, ref int iPos) => WL.GameManager.FightManage.RevStartFight(s, ref iPos));
             // 41 = COb.CLIENT_PACKAGE.CS_FIGHTING, 子類型同送出的 CFightManager.C_FightKind_* (7, 8 換人屬組隊)
-            RegisterAt((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_Attack, (string s, ref int iPos) => WL.GameManager.FightManage.RevFighterAction(s, ref iPos));
-            RegisterAt((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_UseItem, (string s, ref int iPos) => WL.GameManager.FightManage.RevFighterAction(s, ref iPos));
-            RegisterAt((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_Flee, (string s, ref int iPos) => WL.GameManager.FightManage.RevFlee(s, ref iPos));
-            RegisterAt((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_ChooseOver, (string s, ref int iPos) => WL.GameManager.FightManage.RevNewRound(s, ref iPos));
-            RegisterAt((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_RefreshEquip, (string s, ref int iPos) => WL.GameManager.FightManage.RevRefreshEquip(s, ref iPos));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_Attack, (string s, ref int iPos) => WL.GameManager.FightManage.RevFighterAction(s, ref iPos));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_UseItem, (string s, ref int iPos) => WL.GameManager.FightManage.RevFighterAction(s, ref iPos));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_Flee, (string s, ref int iPos) => WL.GameManager.FightManage.RevFlee(s, ref iPos));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_ChooseOver, (string s, ref int iPos) => WL.GameManager.FightManage.RevNewRound(s, ref iPos));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_RefreshEquip, (string s, ref int iPos) => WL.GameManager.FightManage.RevRefreshEquip(s, ref iPos));
             // 41/9 戰鬥結束: 無送出的要求, 未用的編號
-            RegisterAt((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, 9, (string s, ref int iPos) => WL.GameManager.FightManage.RevFightEnd(s, ref iPos));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, 9, (string s, ref int iPos) => WL.GameManager.FightManage.RevFightEnd(s, ref iPos));
             #endregion
 
             #region 事件 (150 = CMDActive.Active)
@@ -47,22 +35,22 @@ namespace Game.Connect
                 RegisterHandler((byte)Game.Type.Events.CMDActive.Active, byKind, delegate (string s) { WL.GameManager.EventManage.RevNormalEventResult(s); });
             }
             // 以下無送出的要求, 未用的編號 7 ~ 12, 20 ~ 25
-            RegisterAt(150, 7, (string s, ref int iPos) => WL.GameManager.EventManage.RevEveChangeScene());
-            RegisterAt(150, 8, (string s, ref int iPos) => WL.GameManager.EventManage.RevSerEndEvent());
-            RegisterAt(150, 9, (string s, ref int iPos) => WL.GameManager.EventManage.RevSerControlEveProcess());
-            RegisterAt(150, 10, (string s, ref int iPos) => WL.GameManager.EventManage.RevSetExceptKind(s, ref iPos));
-            RegisterAt(150, 11, (string s, ref int iPos) => WL.GameManager.EventManage.RevShowActiveTipMsg());
-            RegisterAt(150, 12, (string s, ref int iPos) => WL.GameManager.EventManage.ResultMsg(s, ref iPos));
-            RegisterAt(150, 20, (string s, ref int iPos) => CActivityManage.RevNewVsTeamMsg(s, ref iPos));
-            RegisterAt(150, 21, (string s, ref int iPos) => CActivityManage.RevTowerActiveMsg(s, ref iPos));
-            RegisterAt(150, 22, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.RecSetStar(s, ref iPos); });
-            RegisterAt(150, 23, (string s, ref int iPos) => { if (WL.GameManager.FireWorksManager) WL.GameManager.FireWorksManager.RevSetBom(s, ref iPos); });
-            RegisterAt(150, 24, (string s, ref int iPos) => { if (WL.InGamePlayer != null) WL.InGamePlayer.RevMsg(s, ref iPos); });
-            RegisterAt(150, 25, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.SetStarinSky(s, ref iPos); });
+            On(150, 7, (string s, ref int iPos) => WL.GameManager.EventManage.RevEveChangeScene());
+            On(150, 8, (string s, ref int iPos) => WL.GameManager.EventManage.RevSerEndEvent());
+            On(150, 9, (string s, ref int iPos) => WL.GameManager.EventManage.RevSerControlEveProcess());
+            On(150, 10, (string s, ref int iPos) => WL.GameManager.EventManage.RevSetExceptKind(s, ref iPos));
+            On(150, 11, (string s, ref int iPos) => WL.GameManager.EventManage.RevShowActiveTipMsg());
+            On(150, 12, (string s, ref int iPos) => WL.GameManager.EventManage.ResultMsg(s, ref iPos));
+            On(150, 20, (string s, ref int iPos) => CActivityManage.RevNewVsTeamMsg(s, ref iPos));
+            On(150, 21, (string s, ref int iPos) => CActivityManage.RevTowerActiveMsg(s, ref iPos));
+            On(150, 22, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.RecSetStar(s, ref iPos); });
+            On(150, 23, (string s, ref int iPos) => { if (WL.GameManager.FireWorksManager) WL.GameManager.FireWorksManager.RevSetBom(s, ref iPos); });
+            On(150, 24, (string s, ref int iPos) => { if (WL.InGamePlayer != null) WL.InGamePlayer.RevMsg(s, ref iPos); });
+            On(150, 25, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.SetStarinSky(s, ref iPos); });
             // 旅店費用: 同住宿要求 31/1 (CEventManage.INNAskAns_YES)
-            RegisterAt(31, 1, (string s, ref int iPos) => WL.GameManager.EventManage.RevPlayerRestINN(s, ref iPos));
+            On(31, 1, (string s, ref int iPos) => WL.GameManager.EventManage.RevPlayerRestINN(s, ref iPos));
             // 燈謎: 同答題 16/1 (CEventManage.QuestionSelectItem), 其後一個 byte: 1 出題, 2 答題結果 (E_HeroLightAnswer)
-            RegisterAt(16, 1, (string s, ref int iPos) =>
+            On(16, 1, (string s, ref int iPos) =>
             {
                 byte byKind2 = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
                 if (byKind2 == 1) WL.GameManager.EventManage.RevLightGuessQuestion(s, ref iPos);
@@ -71,19 +59,19 @@ namespace Game.Connect
             #endregion
 
             // 自動修理: 同自動戰鬥開始 107/1 (GameMessageKind.AutoPlay / GameMessageType.AutoChangePlayer, 含自動修理設定)
-            RegisterAt((byte)GameMessageKind.AutoPlay, (byte)GameMessageType.AutoChangePlayer, (string s, ref int iPos) =>
+            On((byte)GameMessageKind.AutoPlay, (byte)GameMessageType.AutoChangePlayer, (string s, ref int iPos) =>
             {
                 if (Flags.AutoPlay) Flags.AutoPlay.RevRepairEquip(s, ref iPos);
             });
 
             #region 付費小遊戲
             // 57/1 關閉 (同 CSportManage.SedCloseSport 送出的 Tailer57.ClosePayGame)
-            RegisterAt(Header.OpenSports, (byte)Tailer57.ClosePayGame, (string s, ref int iPos) => { if (WL.GameManager.SportManage) WL.GameManager.SportManage.Close(); });
+            On(Header.OpenSports, (byte)Tailer57.ClosePayGame, (string s, ref int iPos) => { if (WL.GameManager.SportManage) WL.GameManager.SportManage.Close(); });
             // 57/20 開啟, 57/21 各機台費用: 無送出的要求, 未用的編號
-            RegisterAt(Header.OpenSports, 20, (string s, ref int iPos) => { if (WL.GameManager.SportManage) WL.GameManager.SportManage.Open(s, ref iPos); });
-            RegisterAt(Header.OpenSports, 21, (string s, ref int iPos) => { if (WL.GameManager.SportManage) WL.GameManager.SportManage.RevCostInfo(s, ref iPos); });
+            On(Header.OpenSports, 20, (string s, ref int iPos) => { if (WL.GameManager.SportManage) WL.GameManager.SportManage.Open(s, ref iPos); });
+            On(Header.OpenSports, 21, (string s, ref int iPos) => { if (WL.GameManager.SportManage) WL.GameManager.SportManage.RevCostInfo(s, ref iPos); });
             // 抓娃娃: 同 57/7 (E_PayMiniGameCode.CatchDolls), 其後一個 byte: 1 / 2 扣點結果, 3 夾到的物品 (未用的編號)
-            RegisterAt(Header.OpenSports, (byte)E_PayMiniGameCode.CatchDolls, (string s, ref int iPos) =>
+            On(Header.OpenSports, (byte)E_PayMiniGameCode.CatchDolls, (string s, ref int iPos) =>
             {
                 byte byKind2 = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
                 if (!UIHandle.CatchDollsForm) return;
@@ -91,14 +79,14 @@ namespace Game.Connect
                 else UIHandle.CatchDollsForm.RevSubPoint(s, byKind2);
             });
             // 拉霸機: 同送出的 71/8, 71/10, 71/19 (各機台的 m_iMiniGameNum), 其後一個 byte: 1 結果, 2 訊息 (SlotmachAct), 3 獎品表 (未用的編號)
-            RevAt fSlot1 = (string s, ref int iPos) => RevSlotmach(UIHandle.SlotmachForm1, s, ref iPos);
-            RevAt fSlot2 = (string s, ref int iPos) => RevSlotmach(UIHandle.SlotmachForm2, s, ref iPos);
-            RevAt fSlot3 = (string s, ref int iPos) => RevSlotmach(UIHandle.SlotmachForm3, s, ref iPos);
-            RegisterAt(71, 8, fSlot1);
-            RegisterAt(71, 10, fSlot2);
-            RegisterAt(71, 19, fSlot3);
+            FRevSub fSlot1 = (string s, ref int iPos) => RevSlotmach(UIHandle.SlotmachForm1, s, ref iPos);
+            FRevSub fSlot2 = (string s, ref int iPos) => RevSlotmach(UIHandle.SlotmachForm2, s, ref iPos);
+            FRevSub fSlot3 = (string s, ref int iPos) => RevSlotmach(UIHandle.SlotmachForm3, s, ref iPos);
+            On(71, 8, fSlot1);
+            On(71, 10, fSlot2);
+            On(71, 19, fSlot3);
             // 兔子轉盤開始: 同送出的 71/21 (CUI_RouteHappyForm C_StartMsgCategory / C_StartMsgHeader), 其後一個 byte: 1 / 2 扣點結果, 3 轉到的物品 (未用的編號)
-            RegisterAt(71, 21, (string s, ref int iPos) =>
+            On(71, 21, (string s, ref int iPos) =>
             {
                 byte byKind2 = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
                 if (!UIHandle.RouteHappyForm) return;
@@ -107,7 +95,7 @@ namespace Game.Connect
             });
             // 瑪莉歐第三彈: 同送出的 1/14 (CmdType.STATUS_SPORT, m_iMiniGameNum; 寵物轉職的 1 其子類型只到 9),
             // 其後一個 byte: 0 / 1 扣點結果 (EAck), 2 換物品, 3 沒中的換物品, 4 獎品表 (未用的編號)
-            RegisterAt((byte)Game.Type.CmdType.STATUS_SPORT, 14, (string s, ref int iPos) =>
+            On((byte)Game.Type.CmdType.STATUS_SPORT, 14, (string s, ref int iPos) =>
             {
                 byte byKind2 = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
                 CUI_PuzzleGameForm cForm = UIHandle.MarioThirdFrom;

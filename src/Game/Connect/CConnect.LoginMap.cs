@@ -102,18 +102,6 @@ namespace Game.Connect
         /// <summary>地圖的主類型 (CMap 進入場景時送出 12/1)</summary>
         public const byte C_Type_Map = 12;
 
-        private delegate void FRevSub(string s, ref int iPos);
-
-        // 登記一個子類型的處理者, 從子類型之後讀
-        private void On(byte byType, byte byKind, FRevSub fRev)
-        {
-            RegisterHandler(byType, byKind, delegate (string s)
-            {
-                int iPos = 1;
-                fRev(s, ref iPos);
-            });
-        }
-
         // 子類型之後為轉場景的資料
         private static void RevChangeScene(string s)
         {

@@ -357,6 +357,20 @@ namespace Game.Connect
             }
         }
 
+        private delegate void FRevSub(string s, ref int iPos);
+
+        /// <summary>
+        /// 登記一個 (主類型, 子類型) 的處理者; fRev 自子類型之後的位置讀起
+        /// </summary>
+        private void On(byte byType, byte byKind, FRevSub fRev)
+        {
+            RegisterHandler(byType, byKind, delegate (string s)
+            {
+                int iPos = 1;
+                fRev(s, ref iPos);
+            });
+        }
+
         // 各區的處理者 (CConnect.*.cs)
         partial void RegisterLoginMapHandlers();
         partial void RegisterItemHandlers();
