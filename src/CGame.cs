@@ -1749,6 +1749,8 @@ public class CGame : MonoBehaviour {
             case E_TextKind.PackageVer:
             case E_TextKind.DownloadUrlPath:
             case E_TextKind.ServerIp:
+            case E_TextKind.PreloadMap:
+            case E_TextKind.PreloadUI:
                 if ( BeforeGameStartDownloadHandler != null ) {
                     BeforeGameStartDownloadHandler.HndFailedDownload( cDownload );
                 }

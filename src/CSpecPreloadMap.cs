@@ -59,7 +59,7 @@ public class CSpecPreloadMap : MonoBehaviour
             for (int i = 0; i < DataMng.FDataList.Count; ++i)
             {
                 strAtlas = C_AtlasNameHead + DataMng.FDataList[i].strPicNameTail;
-                if (WL.CallDownload(strAtlas, "Map/PreloadMap/", E_DownloadType.SinglePrefab, true, 0, true))
+                if (WL.CallDownload(strAtlas, "Map/PreloadMap/", E_DownloadType.SinglePrefab, true, (int)E_PrefabUseType.Preload_MapAtlas, true))
                 {
                     ++m_iTotalAtlasNum;
                 }
@@ -329,7 +329,7 @@ public class CSpecPreloadMap : MonoBehaviour
         /// </summary>
         bool LoadData(string strFullData)
         {
-            if (string.IsNullOrEmpty(strFullData))
+            if (strFullData == null)
             {
                 return false;
             }

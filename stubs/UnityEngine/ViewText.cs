@@ -10,7 +10,8 @@
 // member=value sets an inspector value: "active", "tag", "layer", "pos" (x,y,z), "scale" (x,y,z) on the object,
 // anything else on the last named component that has that field or property ("Type.member=value" names it).
 // A value in "..." may hold spaces (\n, \" and \\ inside); "@path" is the object at that path (relative to the root)
-// or its component of the member's type; arrays and lists take values split by ",".
+// or its component of the member's type; arrays and lists take values split by ",". An asset that the project doesn't
+// ship (a Font, a Material ...) named without "@" is a blank one of that name, as missing art is.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -218,7 +219,14 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(tp))
             {
-                if (!strValue.StartsWith("@")) throw new FormatException("a reference is written @path");
+                if (!strValue.StartsWith("@"))
+                {
+                    if (tp == typeof(GameObject) || typeof(Component).IsAssignableFrom(tp) || tp.GetConstructor(Type.EmptyTypes) == null)
+                        throw new FormatException("a reference is written @path");
+                    Object oBlank = (Object)Activator.CreateInstance(tp);
+                    oBlank.name = strValue;
+                    return oBlank;
+                }
                 GameObject go = strValue.Length == 1 ? oRoot : Path(oRoot, strValue.Substring(1), false);
                 if (go == null) throw new FormatException("no object at " + strValue);
                 if (tp.IsAssignableFrom(typeof(GameObject))) return go;
