@@ -20,22 +20,13 @@ public class ChatTests : IDisposable
     static string I(int i) { return CBaseConnect.IntToChar(i); }
     static string U(string str) { return GTransWordsFunc.Unicode_StrToChar(str); }
 
-    static readonly string[] s_aryPrefabs = { "FlyMsgLabel", "Form_NewChatMsg", "Form_SendMessaging" };
-
-    // The flying messages' font (Prefabs/FlyMsgLabel): test data.
-    static void FlyFontPrefab()
-    {
-        GameObject oFly = Engine.CreatePrefab("FlyMsgLabel");
-        oFly.AddComponent<UILabel>().trueTypeFont = new Font();
-        Resources.Register("Prefabs/FlyMsgLabel", oFly);
-    }
+    static readonly string[] s_aryPrefabs = { "Form_NewChatMsg", "Form_SendMessaging" };
 
     // Boots, creates the player as login does, gives the form objects (test data): the chat form (its chat
     // button, the chat box with its list) and the message form (target and text inputs, close / send / clear).
     static CGame BootWithPlayerAndForms()
     {
         CGame cGame = GameHost.Boot();
-        FlyFontPrefab();
         GameObject oChat = Engine.CreatePrefab("Form_NewChatMsg");
         oChat.AddComponent<UIPanel>();
         GameHost.Child(oChat, "Btn_Chat").AddComponent<UIButton>();
@@ -211,17 +202,13 @@ public class ChatTests : IDisposable
     }
 
     [Fact]
-    public void ShortAndFlyingMessages_WaitForTheFontRiseOneByOneInOrderAndFadeAfterTwoSeconds()
+    public void ShortAndFlyingMessages_RiseOneByOneInOrderAndFadeAfterTwoSeconds()
     {
+        // the font comes from the shipped Prefabs/FlyMsgLabel
         CGame cGame = GameHost.Boot();
-        // no font yet: the messages wait
         UIHandle.AC_shortMsgForm.showMsg("One", 5f);
         cGame.FlyMsgManager.AddMsg("");     // dropped
         cGame.FlyMsgManager.AddMsg("Two");
-        GameHost.Step(20);
-        Assert.Empty(Flying());
-
-        FlyFontPrefab();
         GameHost.Step(10);
         Assert.Empty(Flying());             // 0.4 s between messages
         GameHost.Step(4);

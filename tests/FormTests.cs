@@ -16,7 +16,7 @@ public class FormTests
     public void WarningMsgForm_ShowsTheAskAndRunsTheClickedButtonsAction()
     {
         GameHost.Boot();
-        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
         try
         {
             CUI_WarningMsgForm cForm = UIHandle.WarningMsgForm;
@@ -163,7 +163,7 @@ public class FormTests
     public void WarningMsgForm_ShowsOnlyButtonsWithAnAction_AndTheLatestAskWins()
     {
         GameHost.Boot();
-        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
         try
         {
             CUI_WarningMsgForm cForm = UIHandle.WarningMsgForm;

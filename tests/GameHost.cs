@@ -24,20 +24,40 @@ public static class GameHost
         return WL.GameManager;
     }
 
-    // The form object the warning box looks up by MyObjName ("Prefabs/Form_WarningMsg"): test data.
-    public static GameObject WarningPrefab()
+    /// <summary>
+    /// Boots with the download address on the shipped content/ (what the download server serves; here a file URL, or
+    /// strUrl) and runs the pre-game downloads as far as they go (to the login page). The downloaded DOWNLOADURLPATH.txt
+    /// names the download server (127.0.0.1:8080): the address is put back on the content each frame.
+    /// </summary>
+    public static CGame BootFromContent(string strUrl = null)
     {
-        GameObject oRoot = Engine.CreatePrefab("Form_WarningMsg");
-        oRoot.AddComponent<UIPanel>();
-        Child(oRoot, "Background").AddComponent<UISprite>();
-        Child(oRoot, "Lab_Msg").AddComponent<UILabel>();
-        foreach (string strBtn in new[] { "Btn_Confirm", "Btn_Cancel" })
+        Engine.Reset();
+        Program.RegisterScenes();
+        Engine.LoadFirstScene("0_Game");
+        CGame cGame = WL.GameManager;
+        Action fUseContent = () =>
         {
-            GameObject oBtn = Child(oRoot, strBtn);
-            oBtn.AddComponent<UISprite>();
-            oBtn.AddComponent<UIButton>();
-        }
-        return oRoot;
+            cGame.DownloadManager.SetInUseUrlPath(true, strUrl ?? ContentUrl());
+            cGame.DownloadManager.SetInUseUrlPath(false, strUrl ?? ContentUrl());
+        };
+        fUseContent();
+        Step(1);    // the handler's Start clears IsComplete
+        StepUntil(() => { fUseContent(); return UH_CBeforeGameStartDownloadsHandler.IsComplete || Game.Logic.UIHandle.WarningMsgForm.Visible; }, 2);
+        return cGame;
+    }
+
+    // The project's content/ folder as a file URL.
+    public static string ContentUrl()
+    {
+        DirectoryInfo cDir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(cDir.FullName, "Game.sln"))) cDir = cDir.Parent;
+        return "file://" + Path.Combine(cDir.FullName, "content") + "/";
+    }
+
+    // A view that ships in content/PC/<strPath>.unity3d, as the engine stand-in reads it from the downloaded bundle.
+    public static GameObject ShippedView(string strPath)
+    {
+        return (GameObject)Fetch(ContentUrl() + "PC/" + strPath + ".unity3d").assetBundle.mainAsset;
     }
 
     public static GameObject Child(GameObject oParent, string strName)

@@ -184,7 +184,7 @@ public class ItemTests : IDisposable
     public void Drop_TheItemFormAsksThenSendsTheThrowOfTheWholeStack_LockedOrKeptItemsAreNotThrown()
     {
         Boot(Rec(3, C_Herb, 20) + Rec(6, C_Relic, 1));
-        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
         m_listPrefabs.Add("Form_WarningMsg");
         Game.Show.UI.CUI_ItemForm cForm = UIHandle.UI_ItemForm;
         m_cServer = GameHost.ConnectToLocalServer();

@@ -21,58 +21,17 @@ public class LoginTests
         PlayerPrefs.Save();
     }
 
-    // Boots into the Login scene and waits for the login page (the start UI).
-    // The downloads before the game start (package version, server list, game data ...) need the download
-    // server, which isn't here: the test marks them done, as their handler does when it reaches Done.
+    // Boots into the Login scene and runs the pre-game downloads from the shipped content/ to the login page.
     static CUI_Login BootToLoginPage()
     {
-        CGame cGame = GameHost.Boot();
-        UH_CBeforeGameStartDownloadsHandler.IsComplete = true;
-        GameHost.Step(2);
+        CGame cGame = GameHost.BootFromContent();
+        Assert.True(UH_CBeforeGameStartDownloadsHandler.IsComplete);
         return cGame.UILogin;
     }
 
     static GameObject Btn(CUI_Login cLogin, string strName)
     {
         return cLogin.transform.Find(strName).gameObject;
-    }
-
-    // The account form that the download server holds (Form/Login/Form_IdPassword): test data.
-    static GameObject IdPasswordPrefab()
-    {
-        GameObject oRoot = Engine.CreatePrefab("Form_IdPassword");
-        oRoot.AddComponent<UIPanel>();
-        GameHost.Child(oRoot, "Input_Account").AddComponent<UIInput>();
-        GameHost.Child(oRoot, "Input_Password").AddComponent<UIInput>();
-        GameHost.Child(oRoot, "Btn_Login_L").AddComponent<UIButton>();
-        return oRoot;
-    }
-
-    // Stands for the download server: answers every GET with a few bytes (the stand-in's bundle) and keeps the paths.
-    static List<string> ServeDownloads(TcpListener cHttp)
-    {
-        List<string> listPaths = new List<string>();
-        System.Threading.Tasks.Task.Run(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    using (TcpClient c = cHttp.AcceptTcpClient())
-                    {
-                        NetworkStream ns = c.GetStream();
-                        StreamReader sr = new StreamReader(ns, Encoding.ASCII);
-                        string strLine = sr.ReadLine();
-                        while (!string.IsNullOrEmpty(sr.ReadLine())) { }
-                        lock (listPaths) listPaths.Add(strLine.Split(' ')[1]);
-                        byte[] ary = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 4\r\nConnection: close\r\n\r\nFORM");
-                        ns.Write(ary, 0, ary.Length);
-                    }
-                }
-            }
-            catch (Exception) { } // the listener stopped
-        });
-        return listPaths;
     }
 
     static byte[] ReceivePacket(TcpListener cServer)
@@ -96,31 +55,16 @@ public class LoginTests
     public void Login_TheDownloadedAccountForm_SendsTheTypedAccountToTheListedServer()
     {
         ClearLoginPrefs();
-        Resources.Register("Prefabs/Form_IdPassword", IdPasswordPrefab());
-        TcpListener cHttp = new TcpListener(IPAddress.Loopback, 0);
-        cHttp.Start();
-        List<string> listPaths = ServeDownloads(cHttp);
         TcpListener cServer = new TcpListener(IPAddress.Loopback, C_GSPort);
         cServer.Start();
         try
         {
             CUI_Login cLogin = BootToLoginPage();
-            // the download path, as the downloaded url path file sets it
-            string strUrl = "http://127.0.0.1:" + ((IPEndPoint)cHttp.LocalEndpoint).Port + "/";
-            WL.GameManager.DownloadManager.SetInUseUrlPath(true, strUrl);
-            WL.GameManager.DownloadManager.SetInUseUrlPath(false, strUrl);
-
+            // the account form comes from the download of Form/Login/Form_IdPassword
             Assert.True(UICamera.Click(Btn(cLogin, "Btn_OtherID")));
-            Transform tForm = null;
-            for (int i = 0; i < 100 && (tForm == null || !tForm.gameObject.activeInHierarchy); i++)
-            {
-                System.Threading.Thread.Sleep(5);
-                GameHost.Step(1);
-                tForm = cLogin.transform.Find("Form_IdPassword");
-            }
-            Assert.NotNull(tForm);
-            Assert.True(tForm.gameObject.activeInHierarchy);
-            lock (listPaths) Assert.Contains(listPaths, strPath => strPath.EndsWith("/Form/Login/Form_IdPassword.unity3d"));
+            GameHost.StepUntil(() => cLogin.transform.Find("Form_IdPassword") && cLogin.transform.Find("Form_IdPassword").gameObject.activeInHierarchy);
+            Transform tForm = cLogin.transform.Find("Form_IdPassword");
+            Assert.True(tForm && tForm.gameObject.activeInHierarchy);
 
             tForm.Find("Input_Account").GetComponent<UIInput>().value = "tester02";
             tForm.Find("Input_Password").GetComponent<UIInput>().value = "secret";
@@ -135,9 +79,7 @@ public class LoginTests
         finally
         {
             cServer.Stop();
-            cHttp.Stop();
             WL.GameManager.FConnect.DoDisconnect();
-            Resources.Register("Prefabs/Form_IdPassword", null);
             ClearLoginPrefs();
         }
     }
@@ -175,7 +117,6 @@ public class LoginTests
     public void PlayNow_WithNoServerListening_ShowsTheWarningWithoutAnException()
     {
         ClearLoginPrefs();
-        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
         TextWriter cOldErr = Console.Error;
         StringWriter cErr = new StringWriter();
         Console.SetError(cErr);
@@ -199,7 +140,6 @@ public class LoginTests
         finally
         {
             Console.SetError(cOldErr);
-            Resources.Register("Prefabs/Form_WarningMsg", null);
             ClearLoginPrefs();
         }
     }
