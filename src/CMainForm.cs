@@ -124,6 +124,11 @@ public class CMainForm : CBaseForm
         tfChat = LinkFormBtn("Buttons/Btn_Chat", UIHandle.UI_FriendForm);
         g_Func.UIBtnAddClickMethod(m_oShow, "Btn_Organ", this, "OnClickOrgan", true, false);
         g_Func.UIBtnAddClickMethod(m_oShow, "Btn_SiegeWar", this, "OnClickSiegeWar", true, false);
+        // 競技場, 線上抽獎, 副本 (活動), 任務引導
+        LinkFormBtn("Btn_PK", UIHandle.UI_PkForm);
+        LinkFormBtn("Btn_Lottery", UIHandle.LotteryForm);
+        LinkFormBtn("Btn_Dup", UIHandle.DuplicationForm);
+        LinkFormBtn("Btn_MissionGuide", UIHandle.MissionGuideForm);
         g_Func.SetGOActive(m_PopItemInfo, false);
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PowerList, false);

@@ -24,20 +24,40 @@ public static class GameHost
         return WL.GameManager;
     }
 
-    // The form object the warning box looks up by MyObjName ("Prefabs/Form_WarningMsg"): test data.
-    public static GameObject WarningPrefab()
+    /// <summary>
+    /// Boots with the download address on the shipped content/ (what the download server serves; here a file URL, or
+    /// strUrl) and runs the pre-game downloads as far as they go (to the login page). The downloaded DOWNLOADURLPATH.txt
+    /// names the download server (127.0.0.1:8080): the address is put back on the content each frame.
+    /// </summary>
+    public static CGame BootFromContent(string strUrl = null)
     {
-        GameObject oRoot = Engine.CreatePrefab("Form_WarningMsg");
-        oRoot.AddComponent<UIPanel>();
-        Child(oRoot, "Background").AddComponent<UISprite>();
-        Child(oRoot, "Lab_Msg").AddComponent<UILabel>();
-        foreach (string strBtn in new[] { "Btn_Confirm", "Btn_Cancel" })
+        Engine.Reset();
+        Program.RegisterScenes();
+        Engine.LoadFirstScene("0_Game");
+        CGame cGame = WL.GameManager;
+        Action fUseContent = () =>
         {
-            GameObject oBtn = Child(oRoot, strBtn);
-            oBtn.AddComponent<UISprite>();
-            oBtn.AddComponent<UIButton>();
-        }
-        return oRoot;
+            cGame.DownloadManager.SetInUseUrlPath(true, strUrl ?? ContentUrl());
+            cGame.DownloadManager.SetInUseUrlPath(false, strUrl ?? ContentUrl());
+        };
+        fUseContent();
+        Step(1);    // the handler's Start clears IsComplete
+        StepUntil(() => { fUseContent(); return UH_CBeforeGameStartDownloadsHandler.IsComplete || Game.Logic.UIHandle.WarningMsgForm.Visible; }, 2);
+        return cGame;
+    }
+
+    // The project's content/ folder as a file URL.
+    public static string ContentUrl()
+    {
+        DirectoryInfo cDir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(cDir.FullName, "Game.sln"))) cDir = cDir.Parent;
+        return "file://" + Path.Combine(cDir.FullName, "content") + "/";
+    }
+
+    // A view that ships in content/PC/<strPath>.unity3d, as the engine stand-in reads it from the downloaded bundle.
+    public static GameObject ShippedView(string strPath)
+    {
+        return (GameObject)Fetch(ContentUrl() + "PC/" + strPath + ".unity3d").assetBundle.mainAsset;
     }
 
     public static GameObject Child(GameObject oParent, string strName)
@@ -90,6 +110,27 @@ public static class GameHost
         cGame.StartChangePlayerGameScene(Game.Type.E_ChangePlrSceneNeed.MapData);
         StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
         Assert.Equal("Map", Application.loadedLevelName);
+    }
+
+    /// <summary>The shipped content folder (content/ beside Game.sln), which the download server serves.</summary>
+    public static string ContentDir()
+    {
+        DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(d.FullName, "Game.sln"))) d = d.Parent;
+        return Path.Combine(d.FullName, "content");
+    }
+
+    /// <summary>A packet as the game server sends it: main type, sub type, then the fields (byte, ushort, int or string) coded as CBaseConnect reads them.</summary>
+    public static string Packet(byte byType, byte byKind, params object[] aryFields)
+    {
+        StringBuilder sb = new StringBuilder();
+        sb.Append((char)byType).Append((char)byKind);
+        foreach (object o in aryFields)
+        {
+            byte[] ary = o is byte by ? new[] { by } : o is ushort w ? BitConverter.GetBytes(w) : o is int i ? BitConverter.GetBytes(i) : Encoding.Latin1.GetBytes((string)o);
+            foreach (byte b in ary) sb.Append((char)b);
+        }
+        return sb.ToString();
     }
 
     public static void Step(int iFrames)

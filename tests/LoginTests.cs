@@ -21,58 +21,17 @@ public class LoginTests
         PlayerPrefs.Save();
     }
 
-    // Boots into the Login scene and waits for the login page (the start UI).
-    // The downloads before the game start (package version, server list, game data ...) need the download
-    // server, which isn't here: the test marks them done, as their handler does when it reaches Done.
+    // Boots into the Login scene and runs the pre-game downloads from the shipped content/ to the login page.
     static CUI_Login BootToLoginPage()
     {
-        CGame cGame = GameHost.Boot();
-        UH_CBeforeGameStartDownloadsHandler.IsComplete = true;
-        GameHost.Step(2);
+        CGame cGame = GameHost.BootFromContent();
+        Assert.True(UH_CBeforeGameStartDownloadsHandler.IsComplete);
         return cGame.UILogin;
     }
 
     static GameObject Btn(CUI_Login cLogin, string strName)
     {
         return cLogin.transform.Find(strName).gameObject;
-    }
-
-    // The account form that the download server holds (Form/Login/Form_IdPassword): test data.
-    static GameObject IdPasswordPrefab()
-    {
-        GameObject oRoot = Engine.CreatePrefab("Form_IdPassword");
-        oRoot.AddComponent<UIPanel>();
-        GameHost.Child(oRoot, "Input_Account").AddComponent<UIInput>();
-        GameHost.Child(oRoot, "Input_Password").AddComponent<UIInput>();
-        GameHost.Child(oRoot, "Btn_Login_L").AddComponent<UIButton>();
-        return oRoot;
-    }
-
-    // Stands for the download server: answers every GET with a few bytes (the stand-in's bundle) and keeps the paths.
-    static List<string> ServeDownloads(TcpListener cHttp)
-    {
-        List<string> listPaths = new List<string>();
-        System.Threading.Tasks.Task.Run(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    using (TcpClient c = cHttp.AcceptTcpClient())
-                    {
-                        NetworkStream ns = c.GetStream();
-                        StreamReader sr = new StreamReader(ns, Encoding.ASCII);
-                        string strLine = sr.ReadLine();
-                        while (!string.IsNullOrEmpty(sr.ReadLine())) { }
-                        lock (listPaths) listPaths.Add(strLine.Split(' ')[1]);
-                        byte[] ary = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 4\r\nConnection: close\r\n\r\nFORM");
-                        ns.Write(ary, 0, ary.Length);
-                    }
-                }
-            }
-            catch (Exception) { } // the listener stopped
-        });
-        return listPaths;
     }
 
     static byte[] ReceivePacket(TcpListener cServer)
@@ -96,31 +55,16 @@ public class LoginTests
     public void Login_TheDownloadedAccountForm_SendsTheTypedAccountToTheListedServer()
     {
         ClearLoginPrefs();
-        Resources.Register("Prefabs/Form_IdPassword", IdPasswordPrefab());
-        TcpListener cHttp = new TcpListener(IPAddress.Loopback, 0);
-        cHttp.Start();
-        List<string> listPaths = ServeDownloads(cHttp);
         TcpListener cServer = new TcpListener(IPAddress.Loopback, C_GSPort);
         cServer.Start();
         try
         {
             CUI_Login cLogin = BootToLoginPage();
-            // the download path, as the downloaded url path file sets it
-            string strUrl = "http://127.0.0.1:" + ((IPEndPoint)cHttp.LocalEndpoint).Port + "/";
-            WL.GameManager.DownloadManager.SetInUseUrlPath(true, strUrl);
-            WL.GameManager.DownloadManager.SetInUseUrlPath(false, strUrl);
-
+            // the account form comes from the download of Form/Login/Form_IdPassword
             Assert.True(UICamera.Click(Btn(cLogin, "Btn_OtherID")));
-            Transform tForm = null;
-            for (int i = 0; i < 100 && (tForm == null || !tForm.gameObject.activeInHierarchy); i++)
-            {
-                System.Threading.Thread.Sleep(5);
-                GameHost.Step(1);
-                tForm = cLogin.transform.Find("Form_IdPassword");
-            }
-            Assert.NotNull(tForm);
-            Assert.True(tForm.gameObject.activeInHierarchy);
-            lock (listPaths) Assert.Contains(listPaths, strPath => strPath.EndsWith("/Form/Login/Form_IdPassword.unity3d"));
+            GameHost.StepUntil(() => cLogin.transform.Find("Form_IdPassword") && cLogin.transform.Find("Form_IdPassword").gameObject.activeInHierarchy);
+            Transform tForm = cLogin.transform.Find("Form_IdPassword");
+            Assert.True(tForm && tForm.gameObject.activeInHierarchy);
 
             tForm.Find("Input_Account").GetComponent<UIInput>().value = "tester02";
             tForm.Find("Input_Password").GetComponent<UIInput>().value = "secret";
@@ -135,9 +79,7 @@ public class LoginTests
         finally
         {
             cServer.Stop();
-            cHttp.Stop();
             WL.GameManager.FConnect.DoDisconnect();
-            Resources.Register("Prefabs/Form_IdPassword", null);
             ClearLoginPrefs();
         }
     }
@@ -172,10 +114,63 @@ public class LoginTests
     }
 
     [Fact]
+    public void GetAccount_TheGrantedAccount_LogsInWithTheTemporaryPassword()
+    {
+        ClearLoginPrefs();
+        BootToLoginPage();
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
+        {
+            // 35/5 [result 1 = granted][account length][account]
+            WL.GameManager.FConnect.RevPacket(GameHost.Packet(35, 5, (byte)1, (byte)7, "newacct"));
+            string strSent = GameHost.ReadPacket(cServer);
+            Assert.Equal((char)63 + "" + (char)1, strSent.Substring(0, 2));
+            Assert.EndsWith("\u0007newacct\u000ATEMPPASSWD", strSent);
+            WL.GameManager.FConnect.DoDisconnect();
+        }
+    }
+
+    [Fact]
+    public void EnterGame_TheServersEntryPacket_FillsThePlayerLoadsItsMapAndShowsTheMainForm()
+    {
+        ClearLoginPrefs();
+        string strDir = Path.Combine(Path.GetTempPath(), "entertests-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            CUI_Login cLogin = BootToLoginPage();
+            CGame cGame = WL.GameManager;
+            cGame.HumManage.LoginCallCreatePlayer();
+            // the scene table and the map's ground (test data) beside the shipped main form, in one download folder
+            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Form"));
+            File.Copy(Path.Combine(GameHost.ContentDir(), "PC", "Form", "Form_Main.unity3d"), Path.Combine(strDir, "PC", "Form", "Form_Main.unity3d"));
+            File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), GameHost.SceneTable((4, "", ""), (1, "Town", "BGM0001")));
+            Assert.True(Game.Data.DataMgrs.SceneData.LoadBundleData("SceneData.dat", GameHost.Fetch(Path.Combine(strDir, "SceneData.dat")).assetBundle));
+            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
+            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground1.unity3d"), GameHost.GroundFile(1, new byte[4 + 1, 3 + 1]));
+            cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
+            cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
+            WL.InGamePlayer.Name = "Hero";
+
+            // 63/6: [ID][scene][x][y]
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)40, (ushort)50));
+            GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance.Visible, 3);
+
+            Assert.Equal(("Map", 4711, (ushort)1), (Application.loadedLevelName, WL.InGamePlayer.ID, WL.InGamePlayer.SceneNum));
+            Assert.Equal(new Vector3(40, -50, 0), WL.InGamePlayer.Role.transform.localPosition);
+            GameObject oMain = CMainForm.Instance.FShowObj;
+            Assert.Equal("Hero", oMain.transform.Find("Player/Lab_Name").GetComponent<UILabel>().text);
+            Assert.Same(oMain.transform.Find("Buttons/Btn_System").GetComponent<UIButton>(), UIHandle.UI_SystemForm.BtnOpenThisForm);
+        }
+        finally
+        {
+            Directory.Delete(strDir, true);
+            ClearLoginPrefs();
+        }
+    }
+
+    [Fact]
     public void PlayNow_WithNoServerListening_ShowsTheWarningWithoutAnException()
     {
         ClearLoginPrefs();
-        Resources.Register("Prefabs/Form_WarningMsg", GameHost.WarningPrefab());
         TextWriter cOldErr = Console.Error;
         StringWriter cErr = new StringWriter();
         Console.SetError(cErr);
@@ -199,7 +194,6 @@ public class LoginTests
         finally
         {
             Console.SetError(cOldErr);
-            Resources.Register("Prefabs/Form_WarningMsg", null);
             ClearLoginPrefs();
         }
     }
