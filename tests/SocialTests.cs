@@ -383,9 +383,16 @@ public class SocialTests
             Assert.Equal(B(14) + B(2) + I(8080), GameHost.ReadPacket(cServer));
             Rev(B(14) + B(2) + I(8080) + B(1));
             Assert.Equal("Ann", cFriends.FriendList[1].Name);
-            // the whole list, then a friend's request answered by its timeout (14/3 busy)
+            // the whole list fills the friend form (the main form's Btn_Chat); a row's delete asks, then sends 14/4
             Rev(B(14) + B(6) + Friend(8080, "Ann") + Friend(9001, "Bob"));
             Assert.Equal((2, "Bob"), (cFriends.CurrentFriendNum, cFriends.FriendList[2].Name));
+            Transform tGrid = Open(UIHandle.UI_FriendForm).transform.Find("Panel_FriendList/Grid_Friend");
+            GameObject oBob = null;
+            foreach (Transform t in tGrid) if (t.gameObject.activeSelf && Label(t.gameObject, "Label_PlayerName") == "Bob") oBob = t.gameObject;
+            Assert.True(UICamera.Click(oBob));      // selecting the row shows its delete
+            Assert.True(UICamera.Click(Find(oBob, "Btn_delete")));
+            Assert.True(UICamera.Click(Find(Open(UIHandle.WarningMsgForm), "Btn_Confirm")));
+            Assert.Equal(B(14) + B(4) + I(9001), GameHost.ReadPacket(cServer));
             Rev(B(14) + B(4) + I(9001));
             Assert.Equal(1, cFriends.CurrentFriendNum);
         });
