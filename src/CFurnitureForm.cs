@@ -16,8 +16,10 @@ public class CFurnitureForm : MonoBehaviour
         Instance = this;
 
         Label_0 = g_Func.GetChildComponent<UILabel>(gameObject, "Label_0");
-        g_Func.CreateBtnClick(gameObject, "Btn_Use", "Btn_Use", this, "UseFurniture");
-        g_Func.CreateBtnClick(gameObject, "Btn_Close_s", "Btn_Close_s", this, "DisAppear");
+        g_Func.CreateBtnClick(gameObject, "Btn_Use", "Btn_Use", this, "OnClickUse");
+        g_Func.CreateBtnClick(gameObject, "Btn_Close_s", "Btn_Close_s", this, "OnClickClose");
+        // 點選家具時才顯示 (CHouseForm.Appear)
+        DisAppear();
     }
 
     void OnDestroy()
@@ -32,6 +34,11 @@ public class CFurnitureForm : MonoBehaviour
     {
         g_Func.SetGOActive(gameObject, false);
     }
+
+    // 按鈕 (CreateBtnClick 傳入按下的按鈕)
+    void OnClickUse(GameObject oBtn) { UseFurniture(); }
+
+    void OnClickClose(GameObject oBtn) { DisAppear(); }
 
     /// <summary>
     /// 使用所選的家具 (CHouseManager.SelectFurniture)

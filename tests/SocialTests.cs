@@ -340,20 +340,11 @@ public class SocialTests
         });
     }
 
-    static string RepoDir()
-    {
-        string str = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(str, "Game.sln"))) str = Path.GetDirectoryName(str.TrimEnd(Path.DirectorySeparatorChar));
-        return str;
-    }
-
-    /// <summary>Forms from the shipped views: downloads from content/, Resources from src/Resources.</summary>
+    /// <summary>Forms from the shipped views: downloads from content/ (Resources views ship beside the tests).</summary>
     static void UseShippedViews()
     {
-        string strContent = "file://" + Path.Combine(RepoDir(), "content") + "/";
-        WL.GameManager.DownloadManager.SetInUseUrlPath(true, strContent);
-        WL.GameManager.DownloadManager.SetInUseUrlPath(false, strContent);
-        Environment.SetEnvironmentVariable("UNITY_STANDIN_RESOURCES", Path.Combine(RepoDir(), "src", "Resources"));
+        WL.GameManager.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
+        WL.GameManager.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
     }
 
     static GameObject Open(CBaseForm cForm)
@@ -450,5 +441,33 @@ public class SocialTests
             Assert.Contains(cOrgan.Se_ArmyMemberList, m => m.ID == 5003);
             Rev(B(87) + B(122) + B(3));
         });
+    }
+
+    [Fact]
+    public void House_OwnerAndFurnitureArrive_TheOwnersClickOpensTheMakingList_TheQueueIsAnswered()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        UseShippedViews();
+        foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SceneData, DataMgrs.ItemData, DataMgrs.Compound2Data })
+            Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
+        // the house's owner (me) and size (62/80), then the home map with the shipped House and Form_House
+        Rev(B(62) + B(80) + I(C_Me) + B(1) + W(0) + W(0) + W(0));
+        cPlayer.SceneNum = 63501;
+        WL.GameManager.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+        GameHost.StepUntil(() => CHouseForm.Instance != null, 3);
+        // the furniture (62/81): the machine 36002 in slot 1
+        Rev(B(62) + B(81) + W(1) + W(36002) + I(0) + I(-300) + I(0) + B(0) + B(1));
+        TGdUtensil cMachine = CUtensilManage.Instance.UtensilAry[1];
+        GameHost.Step(1);
+        Assert.True(UICamera.Click(cMachine.gameObject));
+        GameObject oFur = CFurnitureForm.Instance.gameObject;
+        Assert.True(oFur.activeSelf);
+        Assert.Contains(DataMgrs.ItemData.GetName(36002), CFurnitureForm.Instance.Label_0.text);
+        Assert.True(UICamera.Click(Find(oFur, "Btn_Use")));
+        Assert.True(CHouseForm.Instance.Form_MakeList.activeSelf);
+        Assert.Equal(DataMgrs.ItemData.GetName(20003), Label(CHouseForm.Instance.Form_MakeList, "Scroll View/Grid/1/Label"));
+        // the making queue (64/1): item, count, seconds, making
+        Rev(B(64) + B(1) + B(1) + W(20003) + B(2) + I(30) + B(1));
+        Assert.Equal((20003, 2, true), (CUtensilManage.Instance.MakingThingAry[1].Id, CUtensilManage.Instance.MakingThingAry[1].Quant, CUtensilManage.Instance.MakingThingAry[1].bMaking));
     }
 }
