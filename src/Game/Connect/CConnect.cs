@@ -376,6 +376,7 @@ namespace Game.Connect
         partial void RegisterItemHandlers();
         partial void RegisterSocialHandlers();
         partial void RegisterFightHandlers();
+        partial void RegisterEventHandlers();
 
         /// <summary>
         /// 主類型已知 (Game.PacketType.PacketTypes) 的各管理者
@@ -386,6 +387,7 @@ namespace Game.Connect
             RegisterItemHandlers();
             RegisterSocialHandlers();
             RegisterFightHandlers();
+            RegisterEventHandlers();
             RegisterHandler(Game.PacketType.PacketTypes.C_Type_HangingNet, delegate (string s)
             {
                 if (WL.GameManager.HangingNetManager) WL.GameManager.HangingNetManager.RevPacketFromGS(s);
