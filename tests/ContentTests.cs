@@ -10,23 +10,16 @@ using Xunit;
 /// </summary>
 public class ContentTests
 {
-    static string ContentDir()
-    {
-        DirectoryInfo cDir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(cDir.FullName, "content"))) cDir = cDir.Parent;
-        return Path.Combine(cDir.FullName, "content");
-    }
-
     [Fact]
     public void ShippedDataFiles_LoadThroughTheirManagers_AndTheTownIsEnteredWithItsEvents()
     {
         CGame cGame = GameHost.Boot();
-        string strUrl = "file://" + ContentDir() + "/";
+        string strUrl = GameHost.ContentUrl();
         foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SceneData, DataMgrs.EveData, DataMgrs.ItemData,
             DataMgrs.Compound2Data, DataMgrs.TalkData, DataMgrs.MarkData, DataMgrs.NpcData, DataMgrs.FormulaData })
         {
             // as DataMgrs.DoLoadFromDownload does with the download of <url>PC/Data/<name>.unity3d
-            Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(strUrl + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle), cMgr.DataFileName);
+            Assert.True(LoadShipped(cMgr), cMgr.DataFileName);
         }
         Assert.Equal(("Town", "Field", E_LandType.InRoom), (DataMgrs.SceneData.GetName(1), DataMgrs.SceneData.GetName(2), DataMgrs.SceneData.GetLandType(63501)));
         Assert.Equal(("GPS", 39, 2), (DataMgrs.ItemData.GetName(34006), (int)DataMgrs.ItemData.GetKind(35001), (int)DataMgrs.ItemData.IsEggItem(34194)));
@@ -55,5 +48,38 @@ public class ContentTests
             cGround.LoadGround(ary, ary.Length);
             Assert.True(cGround.IsCompleteLoaded && cGround.uNewID == wScene);
         }
+    }
+
+    static bool LoadShipped(CDataBehaviour cMgr)
+    {
+        WWW www = GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + cMgr.DataFileName + ".unity3d");
+        return cMgr.LoadBundleData(cMgr.DataFileName, www.assetBundle);
+    }
+
+    [Fact]
+    public void TheOtherShippedDataFiles_ParseThroughTheirManagers()
+    {
+        GameHost.Boot();
+        Assert.True(LoadShipped(DataMgrs.SkillData));
+        COneSkillData cHeal = DataMgrs.SkillData.FindOne(13001);
+        Assert.Equal(("Heal", (byte)E_TargetType.Both, (ushort)11001), (cHeal.Name, cHeal.TargetKind, DataMgrs.SkillData.FindIdByKey(2)));
+        Assert.True(LoadShipped(DataMgrs.MotionData));
+        Assert.Equal((ushort)10001, DataMgrs.MotionData.FindOneData(10001).SkillNameID);
+        Assert.True(LoadShipped(DataMgrs.WemData));
+        Assert.Equal((44, 48), (DataMgrs.WemData.GetDataPos("Tree"), DataMgrs.WemData.GetDataSize("Tree")));
+        Assert.True(LoadShipped(DataMgrs.TransferPointData));
+        Assert.Equal(("Field", (ushort)2), (DataMgrs.TransferPointData.GetData(2).MapName, DataMgrs.TransferPointData.GetData(2).SceneID));
+        Assert.True(LoadShipped(DataMgrs.MissionGuideData));
+        Assert.Equal("Guide", Game.Utility.gGuideMethods.GetResult_ShowTitle(DataMgrs.MissionGuideData.GetOneData(1).ResultList[0]));
+        Assert.True(LoadShipped(DataMgrs.EveDoorLinkData));
+        Assert.Equal(new ushort[] { 2 }, DataMgrs.EveDoorLinkData.GetLinkSceneID(1));
+        Assert.True(LoadShipped(DataMgrs.TrafficSettingDataMgr));
+        Assert.Equal(E_TrafficKind.Motor, DataMgrs.TrafficSettingDataMgr.GetTrafficKind(35001));
+        Assert.True(LoadShipped(DataMgrs.FurnitureSettingDataMgr));
+        Assert.Equal(1, DataMgrs.FurnitureSettingDataMgr.GetSeatCount(36001));
+        Assert.True(LoadShipped(DataMgrs.RidePetSettingDataMgr));
+        Assert.Equal(new Vector2(0, -20), DataMgrs.RidePetSettingDataMgr.GetRidePos(1, 1, 1, 1));
+        Assert.True(LoadShipped(DataMgrs.OrgOccupiedBattleData));
+        Assert.Equal((1, (ushort)20003), (DataMgrs.OrgOccupiedBattleData.miOpenContinentsNum, DataMgrs.OrgOccupiedBattleData.GetOne(1)[0].MakingID));
     }
 }

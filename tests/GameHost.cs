@@ -49,9 +49,7 @@ public static class GameHost
     // The project's content/ folder as a file URL.
     public static string ContentUrl()
     {
-        DirectoryInfo cDir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(cDir.FullName, "Game.sln"))) cDir = cDir.Parent;
-        return "file://" + Path.Combine(cDir.FullName, "content") + "/";
+        return "file://" + ContentDir() + "/";
     }
 
     // A view that ships in content/PC/<strPath>.unity3d, as the engine stand-in reads it from the downloaded bundle.
