@@ -178,9 +178,8 @@ public class ChatTests : IDisposable
         finally { Directory.Delete(strDir, true); }
         CUI_MarqueeMsgForm cMarquee = CMainForm.Instance.m_MarqueeMsgForm;
         UILabel cText = cMarquee.mMarqueeMsg;
-        // system notice 2, layout 1 (GetItem): the rest of the packet is the text; it queues and starts the marquee
-        int iPos = 0;
-        cGame.AddSys2Msg(B(1) + "First", ref iPos);
+        // system notice 2 (main type CConnect.C_Type_Sys2Msg), layout 1 (GetItem): the rest of the packet is the text; it queues and starts the marquee
+        cGame.FConnect.RevPacket(B(CConnect.C_Type_Sys2Msg) + B(1) + "First");
         cGame.MarqueeMsgList.Add("");       // an empty entry is dropped
         cGame.MarqueeMsgList.Add("Second");
         GameHost.Step(1);
