@@ -132,6 +132,11 @@ public abstract class CUI_ItemGridForm : CBaseForm
 		
 				//#4.Init
 				ItemImage[iSort].DoLinkObj(eFormType, go_ItemGrid_Temp, true, bCanDrag);
+				if (bCanDrag)
+				{
+					UIEventListener cListener = UIEventListener.Get(go_ItemGrid_Temp);
+					cListener.onDragStart = onDragStart;
+				}
 				if (iSort == 1 && OnCreateFirstGrid != null)
 				{
 					OnCreateFirstGrid();
@@ -294,6 +299,8 @@ public abstract class CUI_ItemGridForm : CBaseForm
 		var tmpObj	= GameObject.Find(go.name + "(Clone)");
 		if (tmpObj != null)
 		{
+			// 拖曳的是複製品: 放開時由它通知
+			UIEventListener.Get(tmpObj).onDragEnd = oClone => onDragEnd(oClone);
 			//#1.1 Hide the grid if need.
 			var Tr		= tmpObj.transform.Find("BigItemBg");
 			if (Tr != null)
