@@ -15,9 +15,17 @@ using Xunit;
 /// </summary>
 public static class GameHost
 {
+    // A new process of the game: the engine stand-in's scene and the game's static form records of the last boot go.
+    static void ResetGame()
+    {
+        try { Game.Logic.UIHandle.OnGameFinalize(); }
+        catch (Exception e) { Debug.LogException(e); }
+        Engine.Reset();
+    }
+
     public static CGame Boot()
     {
-        Engine.Reset();
+        ResetGame();
         Program.RegisterScenes();
         Engine.LoadFirstScene("0_Game");
         Step(3);
@@ -31,7 +39,7 @@ public static class GameHost
     /// </summary>
     public static CGame BootFromContent(string strUrl = null)
     {
-        Engine.Reset();
+        ResetGame();
         Program.RegisterScenes();
         Engine.LoadFirstScene("0_Game");
         CGame cGame = WL.GameManager;
