@@ -63,6 +63,18 @@ namespace UnityEngine
         // 以類別名稱加元件: 在所有已載入的組件中找該名稱的類別
         public Component AddComponent(string className)
         {
+            Type t = ComponentType(className);
+            if (t == null)
+            {
+                Debug.LogError("AddComponent: no component class named " + className);
+                return null;
+            }
+            return AddComponent(t);
+        }
+
+        // 名稱 (或完整名稱) 為 className 的元件類別; 沒有為 null
+        internal static Type ComponentType(string className)
+        {
             Type t;
             lock (s_dicTypeByName)
             {
@@ -80,12 +92,7 @@ namespace UnityEngine
                     s_dicTypeByName[className] = t;
                 }
             }
-            if (t == null)
-            {
-                Debug.LogError("AddComponent: no component class named " + className);
-                return null;
-            }
-            return AddComponent(t);
+            return t;
         }
 
         public T GetComponent<T>()

@@ -61,7 +61,7 @@ namespace UnityEngine
                         listSet.Add(listTok[i]);
                         continue;
                     }
-                    Type tp = FindType(listTok[i]);
+                    Type tp = GameObject.ComponentType(listTok[i]);
                     if (tp == null) Debug.LogError(strSource + ":" + (iLine + 1) + ": no component type '" + listTok[i] + "'");
                     else if (go.GetComponent(tp) == null || tp == typeof(Transform)) go.AddComponent(tp);
                 }
@@ -123,28 +123,6 @@ namespace UnityEngine
             }
             if (bAny || sb.Length > 0) list.Add(sb.ToString());
             return list;
-        }
-
-        static readonly Dictionary<string, Type> s_dicTypes = new Dictionary<string, Type>();
-
-        static Type FindType(string strName)
-        {
-            lock (s_dicTypes)
-            {
-                Type t;
-                if (s_dicTypes.TryGetValue(strName, out t)) return t;
-                foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    Type[] aryTypes;
-                    try { aryTypes = asm.GetTypes(); }
-                    catch (ReflectionTypeLoadException e) { aryTypes = e.Types; }
-                    foreach (Type tp in aryTypes)
-                        if (tp != null && typeof(Component).IsAssignableFrom(tp) && (tp.Name == strName || tp.FullName == strName)) { t = tp; break; }
-                    if (t != null) break;
-                }
-                s_dicTypes[strName] = t;
-                return t;
-            }
         }
 
         static void SetValue(GameObject oRoot, GameObject go, string strSet)
