@@ -97,6 +97,66 @@ namespace Game.Connect
             On(byDeliver, (byte)Game.Type.E_Deliver.eDelAccl, (string s, ref int i) => UIHandle.TransportForm.RevDeliverMode(s, ref i));
             RegisterHandler(byDeliver, (byte)Game.Type.E_Deliver.eDelStop, delegate (string s) { UIHandle.TransportForm.RevDoStop(); });
             On(byDeliver, 5, (string s, ref int i) => UIHandle.TransportForm.RevDeliverInfo(s, ref i));
+
+            // 同場景的其他玩家: 沒有請求, 用 12 之下未用的 7 (欄位見 CHumManage.RevOtherPlayer)
+            On(C_Type_Map, 7, (string s, ref int i) => WL.GameManager.HumManage.RevOtherPlayer(s, ref i));
+            // 營地: 收回 = 營地使用中再用營地道具時送出的 157/1 (E_Connect.CM_Battle / CM_CampFunc) 的回覆;
+            // 新營地, 場景所有營地, 營地換樣式沒有請求, 用 12 之下未用的 8 ~ 10
+            On((byte)E_Connect.CM_Battle, (byte)E_Connect.CM_CampFunc, (string s, ref int i) => WL.GameManager.CampManager.RevPlayersCloseCamp(s, ref i));
+            On(C_Type_Map, 8, (string s, ref int i) => WL.GameManager.CampManager.RevNewCamp(s, ref i));
+            On(C_Type_Map, 9, (string s, ref int i) => WL.GameManager.CampManager.RevOldCamp(s, ref i));
+            On(C_Type_Map, 10, (string s, ref int i) => WL.GameManager.CampManager.RevChangCamp(s, ref i));
+
+            // 跟隨寵物: 回覆 CUI_GroupForm 送出的 40 (COb.CLIENT_PACKAGE.CS_HANDLE_FOLLOW_NPC) 1 放逐, 2 下騎, 3 騎乘, 4 改名
+            // 與 41 (CS_FIGHTING) 7 換參戰, 8 取消參戰
+            byte byFollow = (byte)COb.CLIENT_PACKAGE.CS_HANDLE_FOLLOW_NPC;
+            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.Assign_Leave, (string s, ref int i) => WL.GameManager.FNpcManage.RevDelFollowNpc(s, ref i));
+            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.Assign_TakeRide, (string s, ref int i) => WL.GameManager.FNpcManage.RevNotRidePet(s, ref i));
+            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.Assign_Ride, (string s, ref int i) => WL.GameManager.FNpcManage.RevRidePet(s, ref i));
+            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.CharacterName, (string s, ref int i) => WL.GameManager.FNpcManage.RevChangeName(s, ref i));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, (byte)COb.CS_FIGHT_3.Packet_ChangeFighter, (string s, ref int i) => WL.GameManager.FNpcManage.RevSetGoFightFNpc(s, ref i));
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, (byte)COb.CS_FIGHT_3.Packet_CancelFighter, (string s, ref int i) => WL.GameManager.FNpcManage.RevCancelGoFightNpc(s, ref i));
+            // 沒有請求的 (加入跟隨, 進入場景的跟隨者, 屬性, 場景中的騎乘, 換 NPC 編號): 12 之下未用的 11 ~ 15
+            On(C_Type_Map, 11, (string s, ref int i) => WL.GameManager.FNpcManage.RevAddFollowNpc(s, ref i));
+            On(C_Type_Map, 12, (string s, ref int i) => WL.GameManager.FNpcManage.RevIntoSceneFNpc(s, ref i));
+            On(C_Type_Map, 13, (string s, ref int i) => WL.GameManager.FNpcManage.RevSetFNpcAttr(s, ref i));
+            On(C_Type_Map, 14, (string s, ref int i) => WL.GameManager.FNpcManage.RevRidePetToMe(s, ref i));
+            On(C_Type_Map, 15, (string s, ref int i) => WL.GameManager.FNpcManage.RevChangeNpcId(s, ref i));
+
+            // 主角的狀態訊息: 沒有請求, 用 63 之下未用的 20 ~ 29
+            On(C_Type_Login, 20, (string s, ref int i) => WL.InGamePlayer.RevHaveInnScene(s, ref i));
+            On(C_Type_Login, 21, (string s, ref int i) => WL.InGamePlayer.RevUseMagicBottle(s, ref i));
+            On(C_Type_Login, 22, (string s, ref int i) => WL.InGamePlayer.RevExpItemMsg(s, ref i));
+            On(C_Type_Login, 23, (string s, ref int i) => WL.InGamePlayer.RevSpaceFlag(s, ref i));
+            On(C_Type_Login, 24, (string s, ref int i) => WL.InGamePlayer.RevLuckyGrassData(s, ref i));
+            On(C_Type_Login, 25, (string s, ref int i) => WL.InGamePlayer.RevExpPotionData(s, ref i));
+            On(C_Type_Login, 26, (string s, ref int i) => WL.InGamePlayer.RevAttrAddPlusResult(s, ref i));
+            On(C_Type_Login, 27, (string s, ref int i) => WL.InGamePlayer.RevReserveExpData(s, ref i));
+            On(C_Type_Login, 28, (string s, ref int i) => WL.InGamePlayer.RevMercenaryMsg(s, ref i));
+            On(C_Type_Login, 29, (string s, ref int i) => WL.InGamePlayer.RevEatFood(s, ref i));
+            // 音樂中心: 與 CHouseForm 及 RevMusicCenterInfo 自己送出的 62/61 (設定背景音樂) 同一主類型與子類型
+            On(62, 61, (string s, ref int i) => WL.InGamePlayer.RevMusicCenterInfo(s, ref i));
+            // 野餐盒: CUI_PicnicBoxForm 送出 23/131 [操作 1 存入, 2 取出]; 回覆的第一個 byte 同為操作
+            On(Game.PacketType.PacketTypes.C_Type_Players, 131, delegate (string s, ref int i)
+            {
+                byte byOp = CBaseConnect.PacketReadOne<byte>(s, ref i);
+                if (byOp == 1) WL.InGamePlayer.RevSaveToPicnicBox(s, ref i);
+                else if (byOp == 2) WL.InGamePlayer.RevClearFood(s, ref i);
+            });
+
+            // GM 指令台 (CGM_Func) 的結果與系統訊息: 指令台的按鈕沒有送出請求, 用 63 之下未用的 30 ~ 36
+            On(C_Type_Login, 30, (string s, ref int i) => { if (CGM_Func.Instance) CGM_Func.Instance.RevCheckAidServerId(s, ref i); });
+            On(C_Type_Login, 31, (string s, ref int i) => { if (CGM_Func.Instance) CGM_Func.Instance.RevLikeName(s, ref i); });
+            On(C_Type_Login, 32, (string s, ref int i) => { if (CGM_Func.Instance) CGM_Func.Instance.RevLockAccountList(s, ref i); });
+            On(C_Type_Login, 33, (string s, ref int i) => { if (CGM_Func.Instance) CGM_Func.Instance.RevBanSpeakList(s, ref i); });
+            On(C_Type_Login, 34, (string s, ref int i) => { if (CGM_Func.Instance) CGM_Func.Instance.RevFuncResult(s, ref i); });
+            On(C_Type_Login, 35, (string s, ref int i) => { if (CGM_Func.Instance) CGM_Func.Instance.RevGmResult(s, ref i); });
+            // 系統訊息的代碼在封包的位置 2 (主類型, 子類型之後): 交給它整個封包
+            RegisterHandler(C_Type_Login, 36, delegate (string s)
+            {
+                int iPos = 1;
+                if (CGM_Func.Instance) CGM_Func.Instance.RevSystemMessage((char)C_Type_Login + s, ref iPos);
+            });
         }
 
         /// <summary>地圖的主類型 (CMap 進入場景時送出 12/1)</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Game.Connect;
 using Game.Data;
 using Game.Type;
 using Game.Type.Role;
@@ -349,6 +350,40 @@ namespace Game.Logic
                 cOther.Role = cRole;
                 cRole.SetRoleName(cOther.Name, cOther.Hum_Kind);
             }
+        }
+
+        /// <summary>
+        /// 伺服器送來同場景的其他玩家 (加入或更新 OtherPlayers), 接著顯示該顯示的:
+        /// [int ID][byte 名字長][名字][word 場景][word X][word Y][byte 性別][byte 髮型][int 色碼1][int 色碼2][6 個 word 裝備]
+        /// (外觀欄位同選角色清單)
+        /// </summary>
+        public void RevOtherPlayer(string strPacket, ref int iPos)
+        {
+            int iID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+            byte byNameLen = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            byte[] aryName = (byte[])CBaseConnect.PacketReadOne(strPacket, E_PacketReadType.eCharArray, ref iPos, byNameLen);
+            COtherPlayer cOther;
+            if (!OtherPlayers.TryGetValue(iID, out cOther) || !cOther)
+            {
+                cOther = ScriptableObject.CreateInstance<COtherPlayer>();
+                OtherPlayers[iID] = cOther;
+                if (!OtherPlayersID.Contains(iID)) OtherPlayersID.Add(iID);
+            }
+            cOther.ID = iID;
+            cOther.Name = GTransWordsFunc.GetString(aryName, true);
+            cOther.SceneNum = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            cOther.DestX = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            cOther.DestY = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            cOther.Sex = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            cOther.HeadStyle = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            SeparatePatt(ref cOther.Pallet, CBaseConnect.PacketReadOne<int>(strPacket, ref iPos), 1, 255);
+            SeparatePatt(ref cOther.Pallet, CBaseConnect.PacketReadOne<int>(strPacket, ref iPos), 5, 255);
+            for (int i = 1; i <= 6; i++)
+            {
+                cOther.Equip[i].ID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+            }
+            cOther.mbIaValid = true;
+            AddOtherPlayersAllToScene();
         }
 
         /// <summary>
