@@ -71,6 +71,8 @@ public static class Program
             Make("UI Root/Form_MiniMap/MiniMap/Head", typeof(UISprite));
             Make("UI Root/Form_MiniMap/MiniMap/Door", typeof(UISprite));
             Make("UI Root/Form_MiniMap/MiniMap/Mission", typeof(UISprite));
+            Make("UI Root/Form_MiniMap/MiniMap/MazeFrame", typeof(UISprite));
+            Make("UI Root/Form_MiniMap/MiniMap/Label_DupRemainTime", typeof(UILabel));
             Make("UI Root/Form_MiniMap/MiniMap", typeof(UISprite), typeof(BoxCollider));
             Make("UI Root/Form_MiniMap/Btn_Minimize", typeof(UISprite), typeof(UIButton), typeof(BoxCollider));
             Make("UI Root/Form_MiniMap/Btn_Windows", typeof(UISprite), typeof(UIButton), typeof(BoxCollider));
