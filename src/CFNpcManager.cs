@@ -430,7 +430,7 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			int length = strPacket.Length;
 			string empty = string.Empty;
 			int num = 0;
-			while (iPos <= length)
+			while (iPos < length)
 			{
 				byte b = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 				int num2 = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);

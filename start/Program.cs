@@ -69,6 +69,9 @@ public static class Program
             Make("Map/Role/Body", typeof(UISprite));
             Make("Map/Role/Label", typeof(UILabel));
             Make("Map/Role", typeof(CRoleAction));
+            // 地上物品的範本 (CGroundGoodManager 在 "Goods" 下找 UIPanel 複製, 圖為其下的 UISprite)
+            Make("Map/Goods/Good/Sprite", typeof(UISprite));
+            Make("Map/Goods/Good", typeof(UIPanel));
             // 小地圖 (CUI_MiniMapForm 在場景中依名稱找, 不下載)
             Make("UI Root/Form_MiniMap/MiniMap/Head", typeof(UISprite));
             Make("UI Root/Form_MiniMap/MiniMap/Door", typeof(UISprite));
