@@ -1,0 +1,137 @@
+using System.Net.Sockets;
+using Game.Logic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Login answers and the map's world through CConnect's dispatch, with the views and data shipped in content/.
+/// </summary>
+public class MapWorldTests
+{
+    static CGame BootToLoginWithHero()
+    {
+        CGame cGame = GameHost.BootFromContent();
+        Assert.True(UH_CBeforeGameStartDownloadsHandler.IsComplete);
+        // 63/2: the character list, one character on the left
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 2, (byte)1, (byte)4, "Hero", (byte)10, (byte)1, 500, 480, 100, 90, 1234, 5000,
+            (byte)1, (byte)1, (byte)0, (byte)0, 0, 0, (byte)0, (byte)1, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+        GameHost.StepUntil(() => cGame.UILogin.transform.Find("Form_CharacterSelect/Select_L/Btn_DeleteChara1"), 3);
+        return cGame;
+    }
+
+    // Enters the town (scene 1) with the server's entry packet, after the server data that lets others be shown (63/7).
+    static CGame EnterTown()
+    {
+        CGame cGame = BootToLoginWithHero();
+        cGame.HumManage.LoginCallCreatePlayer();
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 7, (ushort)101, (byte)1, "S1"));
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)300, (ushort)200));
+        GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance && CMainForm.Instance.Visible, 3);
+        return cGame;
+    }
+
+    static void Click(Transform tRoot, string strPath)
+    {
+        Assert.True(UICamera.Click(tRoot.Find(strPath).gameObject), strPath);
+        GameHost.StepUntil(() => false, 0);
+    }
+
+    [Fact]
+    public void Characters_TheServersAnswers_RefuseTheLoginCreateAndDelete()
+    {
+        CGame cGame = BootToLoginWithHero();
+        Transform tLogin = cGame.UILogin.transform;
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
+        {
+            // delete: the password form's OK sends 63/5 [side][password]; 63/5 [side] empties that side
+            Click(tLogin, "Form_CharacterSelect/Select_L/Btn_DeleteChara1");
+            Click(tLogin, "Form_InputPw_2/Btn_InputPw2_Ok");
+            Assert.Equal("?\u0005\u0001\u0000", GameHost.ReadPacket(cServer));
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 5, (byte)1));
+            GameHost.StepUntil(() => tLogin.Find("Form_CharacterSelect/Select_Empty_L/Btn_CreateChara1") && tLogin.Find("Form_CharacterSelect/Select_Empty_L").gameObject.activeInHierarchy, 2);
+            Assert.False(tLogin.Find("Form_CharacterSelect/Select_L").gameObject.activeInHierarchy);
+
+            // create: 9/2 (the name is free) opens the second step, 9/1 is the new character list
+            cGame.FConnect.RevPacket(GameHost.Packet(9, 2));
+            GameHost.StepUntil(() => tLogin.Find("Form_CreateRole/STEP_2") && tLogin.Find("Form_CreateRole/STEP_2").gameObject.activeInHierarchy, 2);
+            Assert.True(tLogin.Find("Form_CreateRole/STEP_2").gameObject.activeInHierarchy);
+            cGame.FConnect.RevPacket(GameHost.Packet(9, 1, (byte)2, (byte)3, "Ann", (byte)1, (byte)2, 100, 100, 50, 50, 0, 0,
+                (byte)0, (byte)1, (byte)0, (byte)0, 0, 0, (byte)0, (byte)1, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+            GameHost.StepUntil(() => tLogin.Find("Form_CharacterSelect").gameObject.activeInHierarchy, 2);
+            Assert.Equal("Ann", tLogin.Find("Form_CharacterSelect/Select_R/Name").GetComponent<UILabel>().text);
+
+            // a refused login (63/1): the warning, and the login page again on confirming
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 1));
+            GameHost.Step(3);
+            Assert.EndsWith("此帐号尚未申请注册", UIHandle.WarningMsgForm.FShowObj.transform.Find("Lab_Msg").GetComponent<UILabel>().text);
+            cGame.FConnect.DoDisconnect();
+        }
+    }
+
+    [Fact]
+    public void Town_NpcsOtherPlayersFollowersAndGroundThings_AreDrawnFromTheirPackets()
+    {
+        CGame cGame = EnterTown();
+        Transform tMap = cGame.MapManage.transform;
+        // the NPCs of Event.emg, each from the Npc view
+        Assert.NotNull(tMap.Find("MapNPC_2_102/Body").GetComponent<UISprite>());
+        // 12/7 another player: [ID][name][scene][x][y][sex][hair][two palette ints][six equipment words]
+        cGame.FConnect.RevPacket(GameHost.Packet(12, 7, 5000, (byte)3, "Bob", (ushort)1, (ushort)100, (ushort)150, (byte)1, (byte)0, 0, 0,
+            (ushort)10002, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+        // 12/12 the followers he brings: [player][slot][NPC][riding][kind][name]
+        cGame.FConnect.RevPacket(GameHost.Packet(12, 12, 5000, (byte)1, 401, (byte)0, (byte)0, (byte)5, "Puppy"));
+        // 12/3 a thing thrown on the ground: [item][x][y][offset]
+        cGame.FConnect.RevPacket(GameHost.Packet(12, 3, (ushort)20001, (ushort)250, (ushort)180, 0));
+        GameHost.Step(3);
+
+        Transform tBob = tMap.Find("OtherPlayer_5000");
+        Assert.Equal(new Vector3(100, -150, 0), tBob.localPosition);
+        Assert.Equal(("Bob", 401, "Puppy"), (cGame.HumManage.OtherPlayers[5000].Name, (int)cGame.HumManage.OtherPlayers[5000].Npc[1].ID, cGame.HumManage.OtherPlayers[5000].Npc[1].Name));
+        Assert.Equal(new Vector3(250, -180, 0), tMap.Find("Goods").GetChild(1).localPosition);
+    }
+
+    [Fact]
+    public void SystemForm_ExitAsksToQuitAndLogOutReturnsToTheLoginPage()
+    {
+        CGame cGame = EnterTown();
+        Click(CMainForm.Instance.FShowObj.transform, "Buttons/Btn_System");
+        GameHost.StepUntil(() => UIHandle.UI_SystemForm.Visible, 2);
+        Transform tSystem = UIHandle.UI_SystemForm.FShowObj.transform;
+        Transform tWarning() => UIHandle.WarningMsgForm.FShowObj.transform;
+
+        Click(tSystem, "Btn_Exit");
+        GameHost.StepUntil(() => UIHandle.WarningMsgForm.Visible, 2);
+        Assert.Equal("确定结束游戏?", tWarning().Find("Lab_Msg").GetComponent<UILabel>().text);
+        Click(tWarning(), "Btn_Cancel");
+
+        Click(tSystem, "Btn_LogOut");
+        Assert.Equal("确定要登出游戏?", tWarning().Find("Lab_Msg").GetComponent<UILabel>().text);
+        Click(tWarning(), "Btn_Confirm");
+        GameHost.StepUntil(() => Application.loadedLevelName == "Login" && cGame.UILogin, 3);
+        Assert.Equal("Login", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void Gps_LocateRecordsTheAnsweredPointAndDeliverMovesThere()
+    {
+        CGame cGame = EnterTown();
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
+        {
+            UIHandle.GPSForm.TriggerAppear();
+            GameHost.StepUntil(() => UIHandle.GPSForm.Visible, 2);
+            Transform tGps = UIHandle.GPSForm.FShowObj.transform;
+            Click(tGps, "Btn_Locate");
+            Click(UIHandle.WarningMsgForm.FShowObj.transform, "Btn_Confirm");
+            Assert.StartsWith("J\u0001", GameHost.ReadPacket(cServer));
+            // 74/1 [point][scene][x][y]
+            cGame.FConnect.RevPacket(GameHost.Packet(74, 1, (byte)1, (ushort)2, (ushort)30, (ushort)40));
+            GameHost.Step(2);
+            Assert.Equal(("X：30", "Y：40"), (tGps.Find("Label_X_Point").GetComponent<UILabel>().text, tGps.Find("Label_Y_Point").GetComponent<UILabel>().text));
+            // 74/2 [scene][x][y]: the move to the located point
+            cGame.FConnect.RevPacket(GameHost.Packet(74, 2, (ushort)2, (ushort)30, (ushort)40));
+            GameHost.StepUntil(() => cGame.MapManage && cGame.MapManage.CurrentGround != null && cGame.MapManage.CurrentGround.uNewID == 2, 3);
+            Assert.Equal((ushort)2, WL.InGamePlayer.SceneNum);
+            cGame.FConnect.DoDisconnect();
+        }
+    }
+}
