@@ -93,7 +93,6 @@ namespace Game.Connect
             On(P, C_Kind_ItemUnused, (string s, ref int i) => WL.GameManager.VenderManager.RevOtherSetVender(s, ref i));   // 他人擺攤
             RegisterHandler(P, C_Kind_ItemUnused + 1, s => WL.GameManager.SmithingManager.RevReinForceFail());                       // 鍛造失敗
             RegisterHandler(P, C_Kind_ItemUnused + 2, s => WL.GameManager.SmithingManager.RevEnhaceFail());                          // 強化失敗
-            On(P, C_Kind_ItemUnused + 3, (string s, ref int i) => Flags.AutoPlay.RevRepairEquip(s, ref i)); // 自動修理
 
             // --- 75 商城 (CShoppingManager 送 1 購買, 3 / 7 鍛造, 5 紅利購買, 8 兌換)
             const byte S = 75;

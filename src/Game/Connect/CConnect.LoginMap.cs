@@ -42,7 +42,7 @@ namespace Game.Connect
                 if (WL.InGamePlayer != null) WL.InGamePlayer.RevChangeScene(s, ref iPos);
             });
 
-            // 登入後伺服器送的主角與伺服器資料: 沒有請求送出, 用登入主類型 63 之下未用的編號 7 ~ 19
+            // 登入後伺服器送的主角與伺服器資料: 沒有請求送出, 用登入主類型 63 之下未用的編號 7 ~ 19 (錢莊金額在 30/9, CConnect.Items)
             RegisterHandler(C_Type_Login, 7, delegate (string s) { WL.GameManager.RevServerID(s); });
             On(C_Type_Login, 8, (string s, ref int i) => WL.GameManager.RevFunctionSwitch(s, ref i));
             On(C_Type_Login, 9, (string s, ref int i) => WL.GameManager.RevTradeRules(s, ref i));
@@ -52,7 +52,6 @@ namespace Game.Connect
             On(C_Type_Login, 13, (string s, ref int i) => WL.GameManager.RevSellToNpcTradeRule(s, ref i));
             RegisterHandler(C_Type_Login, 14, delegate (string s) { WL.InGamePlayer.RevInitMission(s); });
             RegisterHandler(C_Type_Login, 15, delegate (string s) { WL.InGamePlayer.RevInitBitMission(s); });
-            On(C_Type_Login, 16, (string s, ref int i) => WL.InGamePlayer.RevInitBankGold(s, ref i));
             On(C_Type_Login, 17, (string s, ref int i) => WL.GameManager.SystemFlagManager.RevServerFlag(s, ref i));
             On(C_Type_Login, 18, (string s, ref int i) => WL.GameManager.FNpcManage.RevInitFNpc(s, ref i));
             On(C_Type_Login, 19, (string s, ref int i) => WL.GameManager.FNpcManage.RevLoginInitGoFightFNpc(s, ref i));
@@ -107,15 +106,6 @@ namespace Game.Connect
             On(C_Type_Map, 9, (string s, ref int i) => WL.GameManager.CampManager.RevOldCamp(s, ref i));
             On(C_Type_Map, 10, (string s, ref int i) => WL.GameManager.CampManager.RevChangCamp(s, ref i));
 
-            // 跟隨寵物: 回覆 CUI_GroupForm 送出的 40 (COb.CLIENT_PACKAGE.CS_HANDLE_FOLLOW_NPC) 1 放逐, 2 下騎, 3 騎乘, 4 改名
-            // 與 41 (CS_FIGHTING) 7 換參戰, 8 取消參戰
-            byte byFollow = (byte)COb.CLIENT_PACKAGE.CS_HANDLE_FOLLOW_NPC;
-            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.Assign_Leave, (string s, ref int i) => WL.GameManager.FNpcManage.RevDelFollowNpc(s, ref i));
-            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.Assign_TakeRide, (string s, ref int i) => WL.GameManager.FNpcManage.RevNotRidePet(s, ref i));
-            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.Assign_Ride, (string s, ref int i) => WL.GameManager.FNpcManage.RevRidePet(s, ref i));
-            On(byFollow, (byte)COb.CS_HANDLE_FOLLOW_NPC_2.CharacterName, (string s, ref int i) => WL.GameManager.FNpcManage.RevChangeName(s, ref i));
-            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, (byte)COb.CS_FIGHT_3.Packet_ChangeFighter, (string s, ref int i) => WL.GameManager.FNpcManage.RevSetGoFightFNpc(s, ref i));
-            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, (byte)COb.CS_FIGHT_3.Packet_CancelFighter, (string s, ref int i) => WL.GameManager.FNpcManage.RevCancelGoFightNpc(s, ref i));
             // 沒有請求的 (加入跟隨, 進入場景的跟隨者, 屬性, 場景中的騎乘, 換 NPC 編號): 12 之下未用的 11 ~ 15
             On(C_Type_Map, 11, (string s, ref int i) => WL.GameManager.FNpcManage.RevAddFollowNpc(s, ref i));
             On(C_Type_Map, 12, (string s, ref int i) => WL.GameManager.FNpcManage.RevIntoSceneFNpc(s, ref i));
@@ -123,8 +113,7 @@ namespace Game.Connect
             On(C_Type_Map, 14, (string s, ref int i) => WL.GameManager.FNpcManage.RevRidePetToMe(s, ref i));
             On(C_Type_Map, 15, (string s, ref int i) => WL.GameManager.FNpcManage.RevChangeNpcId(s, ref i));
 
-            // 主角的狀態訊息: 沒有請求, 用 63 之下未用的 20 ~ 29
-            On(C_Type_Login, 20, (string s, ref int i) => WL.InGamePlayer.RevHaveInnScene(s, ref i));
+            // 主角的狀態訊息: 沒有請求, 用 63 之下未用的 21 ~ 29 (客房在 31/6, CConnect.Social)
             On(C_Type_Login, 21, (string s, ref int i) => WL.InGamePlayer.RevUseMagicBottle(s, ref i));
             On(C_Type_Login, 22, (string s, ref int i) => WL.InGamePlayer.RevExpItemMsg(s, ref i));
             On(C_Type_Login, 23, (string s, ref int i) => WL.InGamePlayer.RevSpaceFlag(s, ref i));
@@ -134,8 +123,6 @@ namespace Game.Connect
             On(C_Type_Login, 27, (string s, ref int i) => WL.InGamePlayer.RevReserveExpData(s, ref i));
             On(C_Type_Login, 28, (string s, ref int i) => WL.InGamePlayer.RevMercenaryMsg(s, ref i));
             On(C_Type_Login, 29, (string s, ref int i) => WL.InGamePlayer.RevEatFood(s, ref i));
-            // 音樂中心: 與 CHouseForm 及 RevMusicCenterInfo 自己送出的 62/61 (設定背景音樂) 同一主類型與子類型
-            On(62, 61, (string s, ref int i) => WL.InGamePlayer.RevMusicCenterInfo(s, ref i));
             // 野餐盒: CUI_PicnicBoxForm 送出 23/131 [操作 1 存入, 2 取出]; 回覆的第一個 byte 同為操作
             On(Game.PacketType.PacketTypes.C_Type_Players, 131, delegate (string s, ref int i)
             {
