@@ -35,7 +35,8 @@ namespace Game.Connect
 
             // 87 組織 (NetMessageState.NJ_GuildOperate): 註解 "9/08/nn" 的編號 100 + nn (同 9/08/00 = NewOrg 100, 9/08/01 = NewOrg 101):
             // 9/8/02 邀請 102, 9/8/03 邀請回應 103, 9/08/06 被加入 106, 9/08/19 改選組織長 (NewOR 119)
-            On((byte)Game.Type.NetMessageState.NJ_GuildOperate, 102, (string s, ref int iPos) => { if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevInviteOrgan(s, ref iPos); });
+            // 邀請 = 名片 InviteLegion 送出的同一主類型與子類型 (E_ConnectOpCode.Battlefield 87 / E_BattlefieldType.Invite 102)
+            On((byte)Game.Type.E_ConnectOpCode.Battlefield, (byte)Game.Type.E_BattlefieldType.Invite, (string s, ref int iPos) => { if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevInviteOrgan(s, ref iPos); });
             On((byte)Game.Type.NetMessageState.NJ_GuildOperate, 103, (string s, ref int iPos) => { if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevInviteMsg(s, ref iPos); });
             On((byte)Game.Type.NetMessageState.NJ_GuildOperate, 106, (string s, ref int iPos) => { if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevAddMember(s, ref iPos); });
             On((byte)Game.Type.NetMessageState.NJ_GuildOperate, 119, (string s, ref int iPos) => { if (WL.GameManager.OrganManager) WL.GameManager.OrganManager.RevSetChief(s, ref iPos); });
@@ -102,7 +103,8 @@ namespace Game.Connect
             On(C_Type_Pillar, 11, (string s, ref int iPos) => { if (WL.GameManager.PillarManage) WL.GameManager.PillarManage.RevAdjustPillar(s, ref iPos); });
             On(C_Type_Pillar, 12, (string s, ref int iPos) => { if (WL.GameManager.PillarManage) WL.GameManager.PillarManage.RevData(s, ref iPos); });
 
-            // 系統公告 2 與黑名單: 整個主類型 (未用的編號), 子類型由處理者讀出
+            // 系統公告 2 與黑名單: 整個主類型 (未用的編號), 子類型由處理者讀出. 沒有常數或要求提到它們:
+            // PacketTypes, Header, E_* 與 COb 的主類型都沒有系統公告或黑名單, 系統介面的 Btn_BlackList 接到 UnReleased (不送出), 240 / 241 無人使用
             RegisterHandler(C_Type_Sys2Msg, delegate (string s) { int iPos = 0; if (WL.GameManager) WL.GameManager.AddSys2Msg(s, ref iPos); });
             RegisterHandler(C_Type_BlackNameList, delegate (string s) { int iPos = 0; if (WL.GameManager.BlackNameListManager) WL.GameManager.BlackNameListManager.GetMessage(s, ref iPos); });
         }

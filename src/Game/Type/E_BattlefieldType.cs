@@ -5,6 +5,7 @@ namespace Game.Type
     /// </summary>
     public enum E_BattlefieldType
     {
-        Invite = 1,
+        /// <summary>邀請加入組織: COrganManager 的 "9/8/02 邀請加入組織" (9/08/nn 收到時為 100 + nn, 同 9/08/00 = NewOrg 100)</summary>
+        Invite = 102,
     }
 }
