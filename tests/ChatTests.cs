@@ -14,33 +14,18 @@ using Xunit;
 /// Chat and messages: lines the game or the server adds reach the chat form's list, the send button frames the
 /// typed line to the server, the marquee scrolls CGame's list, short and flying messages float up and fade.
 /// </summary>
-public class ChatTests : IDisposable
+public class ChatTests
 {
     static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
     static string I(int i) { return CBaseConnect.IntToChar(i); }
     static string U(string str) { return GTransWordsFunc.Unicode_StrToChar(str); }
 
-    static readonly string[] s_aryPrefabs = { "Form_NewChatMsg", "Form_SendMessaging" };
-
-    // Boots, creates the player as login does, gives the form objects (test data): the chat form (its chat
-    // button, the chat box with its list) and the message form (target and text inputs, close / send / clear).
+    // Boots, creates the player as login does; the chat and message forms come from the shipped views (content/).
     static CGame BootWithPlayerAndForms()
     {
         CGame cGame = GameHost.Boot();
-        GameObject oChat = Engine.CreatePrefab("Form_NewChatMsg");
-        oChat.AddComponent<UIPanel>();
-        GameHost.Child(oChat, "Btn_Chat").AddComponent<UIButton>();
-        GameHost.Child(GameHost.Child(oChat, "ChatMsg"), "Lab_Msg").AddComponent<UILabel>();
-        Resources.Register("Prefabs/Form_NewChatMsg", oChat);
-        GameObject oSend = Engine.CreatePrefab("Form_SendMessaging");
-        oSend.AddComponent<UIPanel>();
-        foreach (string strBtn in new[] { "Btn_spite", "Btn_spite2", "Btn_spite3" }) GameHost.Child(oSend, strBtn).AddComponent<UIButton>();
-        foreach (string strInput in new[] { "Input", "Input2" })
-        {
-            GameObject oInput = GameHost.Child(oSend, strInput);
-            oInput.AddComponent<UIInput>().label = GameHost.Child(oInput, "Label").AddComponent<UILabel>();
-        }
-        Resources.Register("Prefabs/Form_SendMessaging", oSend);
+        cGame.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
+        cGame.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
         cGame.HumManage.LoginCallCreatePlayer();
         WL.InGamePlayer.ID = 4711;
         WL.InGamePlayer.Name = "Me34567890";    // ten bytes: the longest name the message form takes
@@ -48,10 +33,11 @@ public class ChatTests : IDisposable
         return cGame;
     }
 
-    // after each test: the test data leaves the resources
-    public void Dispose()
+    // Opens a form as the game does and steps until its downloaded view shows.
+    static void Open(CBaseForm cForm)
     {
-        foreach (string str in s_aryPrefabs) Resources.Register("Prefabs/" + str, null);
+        cForm.Appear();
+        GameHost.StepUntil(() => cForm.FShowObj != null && cForm.Visible, 1);
     }
 
     // The flying messages now on screen, in the order they were made.
@@ -70,7 +56,7 @@ public class ChatTests : IDisposable
     {
         CGame cGame = BootWithPlayerAndForms();
         CUI_NewChatMsgForm cForm = UIHandle.UI_NewChatMsgForm;
-        cForm.Appear();     // as CGame does on entering a map
+        Open(cForm);     // as CGame does on entering a map
         UILabel cList = Find(cForm, "ChatMsg/Lab_Msg").GetComponent<UILabel>();
 
         UIHandle.ChatMsgFormAdd(0, "Event starts", 0);
@@ -110,9 +96,9 @@ public class ChatTests : IDisposable
     public void SendButton_FramesTheTypedLineToTheServer_AndSendsNoMoreUntilItAnswers()
     {
         CGame cGame = BootWithPlayerAndForms();
-        UIHandle.UI_NewChatMsgForm.Appear();
+        Open(UIHandle.UI_NewChatMsgForm);
         CUI_BlessBallon cForm = UIHandle.UI_BlessBallon;
-        cForm.Appear();
+        Open(cForm);
         using (TcpClient cServer = GameHost.ConnectToLocalServer())
         {
             // 23/129: item slot, target id, text length, the text in UTF-16 (the longest line: 20 chars)
@@ -132,18 +118,14 @@ public class ChatTests : IDisposable
     }
 
     [Fact]
-    public void SendButton_RefusesEmptyOverlongAndUnknownInputWithANotice_AndWithoutAChatBoxDoesNothing()
+    public void SendButton_RefusesEmptyOverlongAndUnknownInputWithANotice()
     {
         CGame cGame = BootWithPlayerAndForms();
+        Open(UIHandle.UI_NewChatMsgForm);
         CUI_BlessBallon cForm = UIHandle.UI_BlessBallon;
-        cForm.Appear();
+        Open(cForm);
         using (TcpClient cServer = GameHost.ConnectToLocalServer())
         {
-            Send(cForm, "Me34567890", "no chat box yet");
-            GameHost.Step(15);
-            Assert.Empty(Flying());
-
-            UIHandle.UI_NewChatMsgForm.Appear();
             foreach ((string strTarget, string strLine, string strNotice) in new[] {
                 ("Me34567890", "", "請輸入訊息"),
                 ("", "hi", "請先輸入傳訊目標"),

@@ -104,17 +104,14 @@ public class SocialTests
     {
         Cplayer cPlayer = BootWithPlayer();
         COrganManager cOrgan = WL.GameManager.OrganManager;
-        Prefab("Form_Guild", "Lab_Name", "Lab_Declaration", "Btn_Close", "Panel_Member/Grid/Member/Lab_Name", "Panel_Member/Grid/Member/Lab_Lv",
-            "Panel_Apply/Btn_AgreeAll", "Panel_Apply/Btn_RefuseAll", "Panel_Apply/Grid/Apply/Lab_Name", "Panel_Apply/Grid/Apply/Btn_Agree",
-            "Panel_Apply/Grid/Apply/Btn_Refuse");
+        UseShippedViews();
         WithServer(cServer =>
         {
             // the chief (me, may accept requests), no deputies, a member in slot 6
             Rev(GuildInfo("Dragons", 0, 6, Member(C_Me, "Me", 1) + Member(5002, "Ann", 0), "Hello"));
             Assert.Equal("Dragons", cPlayer.ArmyGroupName);
             Assert.Equal(C_Me, cPlayer.GeneralID);
-            UIHandle.UI_GuildForm.Appear();
-            GameObject oShow = UIHandle.UI_GuildForm.FShowObj;
+            GameObject oShow = Open(UIHandle.UI_GuildForm);
             Assert.Equal("Dragons", Label(oShow, "Lab_Name"));
             Assert.Equal("Ann", Label(oShow, "Panel_Member/Grid/6/Lab_Name"));
             Assert.True(Active(oShow, "Panel_Apply/Grid"));
@@ -136,22 +133,19 @@ public class SocialTests
             Rev(B(87) + B(109) + I(5002));
             Assert.Equal(5, cOrgan.Se_MemberNum);
             Assert.False(Active(oShow, "Panel_Member/Grid/6"));
-        }, "Form_Guild");
+        });
     }
 
     [Fact]
     public void Guild_RecommendFormListsGuilds_ApplyClickSendsTheRequest_JoiningOpensTheGuildForm()
     {
         BootWithPlayer();
-        const string C_Row = "List/Grid_Info/OneInfo/";
-        Prefab("Form_RecommendGuild", C_Row + "Label_OrgName", C_Row + "Label_OrgWinNum",
-            C_Row + "Label_OrgMemberCount", C_Row + "Label_OrgLv", C_Row + "Label_ChiefName", C_Row + "Label_WaitAns", C_Row + "Btn_ApplyFor");
-        Prefab("Form_Guild");
+        UseShippedViews();
         WithServer(cServer =>
         {
             // opening asks for suggestions
             CUI_RecommendGuildForm cForm = UIHandle.UI_RecommendGuildForm;
-            cForm.Appear();
+            Open(cForm);
             Assert.Equal(B(87) + B(56) + I(C_Me), GameHost.ReadPacket(cServer));
             Rev(B(87) + B(56) + I(2) + Suggest(301, "Wolves", "Ann") + Suggest(302, "Bears", "Bob"));
             Transform tGrid = cForm.FShowObj.transform.Find("List/Grid_Info");
@@ -168,8 +162,9 @@ public class SocialTests
             Rev(GuildInfo("Bears", 0, 1, Member(C_Me, "Me", 0), ""));
             Assert.Equal("Bears", WL.InGamePlayer.ArmyGroupName);
             Assert.False(cForm.Visible);
+            GameHost.StepUntil(() => UIHandle.UI_GuildForm.Visible);
             Assert.True(UIHandle.UI_GuildForm.Visible);
-        }, "Form_RecommendGuild", "Form_Guild");
+        });
     }
 
     [Fact]
@@ -469,5 +464,41 @@ public class SocialTests
         // the making queue (64/1): item, count, seconds, making
         Rev(B(64) + B(1) + B(1) + W(20003) + B(2) + I(30) + B(1));
         Assert.Equal((20003, 2, true), (CUtensilManage.Instance.MakingThingAry[1].Id, CUtensilManage.Instance.MakingThingAry[1].Quant, CUtensilManage.Instance.MakingThingAry[1].bMaking));
+    }
+
+    [Fact]
+    public void Blacklist_ListAddAndDeleteArriveOnTheirMainType_TheAddAndDeleteTellOnScreen()
+    {
+        BootWithPlayer();
+        CBlackNameListManager cBlack = WL.GameManager.BlackNameListManager;
+        // main type CConnect.C_Type_BlackNameList: 1 the list (id, name ...), 2 added, 3 deleted, 0 the count
+        Rev(B(CConnect.C_Type_BlackNameList) + B(1) + I(9001) + S("Bob") + I(9002) + S("Cat"));
+        Assert.Equal((2, "Cat"), (cBlack.BlackListNum, cBlack.BlackList[9002]));
+        Rev(B(CConnect.C_Type_BlackNameList) + B(2) + I(9003) + S("Dan"));
+        Rev(B(CConnect.C_Type_BlackNameList) + B(3) + I(9001) + S("Bob"));
+        Assert.Equal(new[] { 9002, 9003 }, cBlack.BlackList.Keys);
+        Rev(B(CConnect.C_Type_BlackNameList) + B(0) + W(7));
+        Assert.Equal(7, cBlack.BlackListNum);
+        GameHost.Step(30);
+        Transform tFly = WL.FormRoot.transform.Find("FlyMsgPanel");
+        Assert.Contains(tFly.GetComponentsInChildren<UILabel>(), c => c.text.Contains("Dan"));
+    }
+
+    // one inn pet (31/7): slot, id, exp, lv, hp, sp, int, stg, con, agi, wis, died, faith, grow, skill points, name, 3 skills, 6 equips, degree, potential, modeling
+    static string InnPet(int iSlot, int iNpc, string strName) => B(iSlot) + W(iNpc) + I(0) + B(5) + I(80) + W(20) + W(1) + W(1) + W(1) + W(1) + W(1)
+        + B(0) + B(50) + B(1) + W(0) + S(strName) + B(0) + I(0) + B(0) + I(0) + B(0) + I(0) + W(0) + W(0) + W(0) + W(0) + W(0) + W(0) + B(0) + B(0) + W(0);
+
+    [Fact]
+    public void Inn_TheListInTheInnkeepersEventOpensTheInnForm_ASlotShowsItsPet()
+    {
+        BootWithPlayer();
+        UseShippedViews();
+        Assert.True(DataMgrs.NpcData.LoadBundleData(DataMgrs.NpcData.DataFileName, GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + DataMgrs.NpcData.DataFileName + ".unity3d").assetBundle));
+        WL.GameManager.EventManage.DoingEvent = true;
+        Rev(B(CConnect.C_Type_INN) + B(7) + InnPet(1, 401, "Rex"));
+        Assert.Equal("Rex", WL.GameManager.INNManager.INNFNpcList[1].Name);
+        GameObject oInn = Open(UIHandle.INNForm);
+        Assert.Contains(oInn.GetComponentsInChildren<UILabel>(), c => c.text == "Rex");
+        WL.GameManager.EventManage.DoingEvent = false;
     }
 }
