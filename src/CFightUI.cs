@@ -759,7 +759,8 @@ public class CFightUI : MonoBehaviour
         {
             m_Btn_Choose.normalSprite = m_Btn_Item.normalSprite;
         }
-        UI_ItemForm.Appear();
+        // 戰鬥中的道具: 野餐盒 (CUI_PicnicBoxFormForFight 選格後以 SetCurrentUseItem 下令)
+        UIHandle.PicnicBoxFormForFight.Appear();
     }
     /// <summary>
     /// Repeats the fighter's last order. A skill is refused first if SP is too low. An attack or a

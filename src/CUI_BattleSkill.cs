@@ -14,10 +14,9 @@ public class CUI_BattleSkill : CBaseForm
 {
 
     /// <summary>
-    /// The field initializer reads UIHandle.BattleSkillForm once, when the class is first touched,
-    /// and is not refreshed later.
+    /// The managed form of UIHandle (made again once the old one is gone).
     /// </summary>
-    public static CUI_BattleSkill instance = UIHandle.BattleSkillForm;
+    public static CUI_BattleSkill instance { get { return UIHandle.BattleSkillForm; } }
 
     #region UIObject
 

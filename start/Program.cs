@@ -87,7 +87,7 @@ public static class Program
             MakeUIRoots();
             Make("FightCamera", typeof(Camera));
             // CFightUI.Awake 依名稱找的物件: 表單根下的戰鬥狀態列與指令面板, 自己底下的角色面板
-            foreach (string strBtn in new[] { "Btn_CancelAuto", "Btn_ExitGuest", "Panel_FightChoose/Btn_Attack", "Panel_FightChoose/Btn_Skill",
+            foreach (string strBtn in new[] { "Btn_CancelAuto", "Btn_ExitGuest", "Btn_AutoPlay", "Panel_FightChoose/Btn_Attack", "Panel_FightChoose/Btn_Skill",
                 "Panel_FightChoose/Btn_Gurd", "Panel_FightChoose/Btn_Grab", "Panel_FightChoose/Btn_Escape", "Panel_FightChoose/Btn_Auto",
                 "Panel_FightChoose/Btn_Item", "Panel_FightChoose/Btn_Choose" })
             {

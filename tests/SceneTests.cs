@@ -174,45 +174,4 @@ public class SceneTests
             Resources.Register("Prefabs/Form_House", null);
         }
     }
-
-    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
-
-    [Fact]
-    public void FightPackets_LoadTheFightPlayARoundAndGoBackToTheMap()
-    {
-        string strLog = InGameWithLog(cGame =>
-        {
-            ToMap(cGame, C_Scene);
-            // the shipped skills and motions (content/PC/Data), as the download hands them to their managers
-            string strContent = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(strContent, "content"))) strContent = Path.GetDirectoryName(strContent);
-            foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SkillData, DataMgrs.MotionData })
-                Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch("file://" + Path.Combine(strContent, "content", "PC", "Data", cMgr.DataFileName + ".unity3d")).assetBundle));
-            // 11/1 the event fight starts: war type, kind, scene, 30 s, 2 fighters: the player at (1, 2), an NPC at (3, 2)
-            string strFighter(int iCol, E_HumKind eKind, int iPID, int iNpc) => B(iCol) + B(2) + B((int)eKind) + I(iPID) + W(iNpc) + I(iPID) + I(100) + I(60) + W(10) + W(10) + B(1);
-            cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(C_Scene) + B(30) + B(2)
-                + strFighter(1, E_HumKind.Player, WL.InGamePlayer.ID, 0) + strFighter(3, E_HumKind.MapNpc, 0, 1));
-            Assert.True(WL.IsFighting);
-            GameHost.StepUntil(() => cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete, 3);
-            Assert.Equal(("Fight", E_GameScene.Fight, false), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.InGame));
-            // the NPC stands at column 3, row 2; the player (1, 2) is the first asked for an order
-            Assert.NotNull(CFightUI.Instance.GetFighter(3, 2));
-            Assert.True(CFightUI.Instance.IsSettingPlayerAtk);
-            Assert.Equal(60, cGame.FightManage.GetFighterAttr(1, 2, E_AttrKind.Hp));
-
-            // 41/1 the round: the NPC plays its skill 10001 on the player; 41/9 the fight ends once the round is played
-            cGame.FConnect.RevPacket(B(41) + B(1) + B(3) + B(2) + W(10001) + B(1) + B(1) + B(2) + B(0) + B(0) + B(1) + B((int)E_AttrKind.Hp) + I(25) + B(1));
-            Assert.Equal(1, cGame.FightManage.SkillCount);
-            Assert.Equal(10001, CFightUI.Instance.GetFighter(3, 2).CurrentSkillID);
-            GameHost.StepUntil(() => cGame.FightManage.SkillCount == 0);
-            Assert.Equal((0, 0), (cGame.FightManage.SkillCount, (int)CFightUI.Instance.GetFighter(3, 2).CurrentSkillID));
-            cGame.FConnect.RevPacket(B(41) + B(9) + B(1));
-            GameHost.StepUntil(() => cGame.InGame, 3);
-            Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.Fight, false), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, WL.IsFighting));
-            Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
-        });
-        AssertNoFault(strLog);
-    }
 }

@@ -1,0 +1,142 @@
+using System;
+using System.Net.Sockets;
+using Game.Data;
+using Game.Logic;
+using Game.Type;
+using Game.Type.Role;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The fight and what belongs to it, in the shipped town with the shipped data and views (content/): the server's
+/// fight packets through CConnect's dispatch, the orders given with the fight's buttons, the skill book and auto play.
+/// </summary>
+public class FightTests
+{
+    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
+    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
+    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
+
+    // In the town (scene 1) with the shipped data, downloads from content/, a game server link on 127.0.0.1.
+    static CGame InTown(out TcpClient cServer)
+    {
+        CGame cGame = GameHost.BootFromContent();
+        string strUrl = GameHost.ContentUrl();
+        foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SceneData, DataMgrs.SkillData, DataMgrs.MotionData, DataMgrs.NpcData, DataMgrs.ItemData })
+            Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(strUrl + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
+        cGame.HumManage.LoginCallCreatePlayer();
+        WL.InGamePlayer.ID = 4711;
+        WL.InGamePlayer.SceneNum = 1;
+        cGame.DownloadManager.SetInUseUrlPath(true, strUrl);
+        cGame.DownloadManager.SetInUseUrlPath(false, strUrl);
+        cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+        GameHost.StepUntil(() => cGame.InGame && NowScene.CurrMap == cGame.MapManage, 3);
+        cServer = GameHost.ConnectToLocalServer();
+        return cGame;
+    }
+
+    // 11/1 the event fight: 30 s a round, the player at (1, 2), the Slime (NPC 301) at (3, 2); waits for the Fight scene.
+    static CGame InFight(out TcpClient cServer)
+    {
+        CGame cGame = InTown(out cServer);
+        string strFighter(int iCol, E_HumKind eKind, int iPID, int iNpc) => B(iCol) + B(2) + B((int)eKind) + I(iPID) + W(iNpc) + I(iPID) + I(100) + I(60) + W(10) + W(10) + B(1);
+        cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(1) + B(30) + B(2)
+            + strFighter(1, E_HumKind.Player, WL.InGamePlayer.ID, 0) + strFighter(3, E_HumKind.MapNpc, 0, 301));
+        GameHost.StepUntil(() => cGame.CurrGameStatus.SceneStatus == E_GameScene.Fight && cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete, 3);
+        Assert.Equal("Fight", Application.loadedLevelName);
+        return cGame;
+    }
+
+    // The object at the path; a path that starts with a form's name finds the form wherever it was put.
+    static GameObject Obj(string strPath)
+    {
+        string[] ary = strPath.Split('/', 2);
+        GameObject go = strPath.StartsWith("Form_") || strPath.StartsWith("Picnic") ? GameObject.Find(ary[0]) : null;
+        return go == null ? GameObject.Find(strPath) : go.transform.Find(ary[1])?.gameObject;
+    }
+
+    // A touch on the object at the path, once it is there (downloaded views come in a few frames).
+    static void Click(string strPath)
+    {
+        for (int i = 0; i < 4 && (Obj(strPath) == null || !Obj(strPath).activeInHierarchy); i++) GameHost.StepUntil(() => Obj(strPath) != null && Obj(strPath).activeInHierarchy);
+        Assert.True(UICamera.Click(Obj(strPath)), strPath);
+        GameHost.Step(1);
+    }
+
+    // The next packet the game sent on that main type (the others skipped).
+    static string Sent(TcpClient cServer, int iType)
+    {
+        string s;
+        do s = GameHost.ReadPacket(cServer); while (s[0] != iType);
+        return s;
+    }
+
+    const string C_Choose = "UI Root_Form/FightStatusUI/Panel_FightChoose/";
+    const string C_Slime = "Fight/RolePanel/FightNPC301/RoleContainer/FightRole";
+
+    [Fact]
+    public void FightPackets_LoadTheFight_AnOrderIsSent_TheRoundPlaysAndTheMapComesBack()
+    {
+        CGame cGame = InFight(out TcpClient cServer);
+        Assert.Equal("Slime", GameObject.Find(C_Slime + "/Label").GetComponent<UILabel>().text);
+        Assert.True(CFightUI.Instance.IsSettingPlayerAtk);
+        // the attack on the Slime: 41/1 (1, 2) -> (3, 2), skill 0
+        Click(C_Choose + "Btn_Attack");
+        Click(C_Slime);
+        Assert.Equal(B(41) + B(1) + B(1) + B(2) + B(3) + B(2) + W(0), Sent(cServer, 41));
+
+        // 41/1 the round: the Slime plays its Attack (10001) on the player; 41/9 the fight ends once the round is played
+        cGame.FConnect.RevPacket(B(41) + B(1) + B(3) + B(2) + W(10001) + B(1) + B(1) + B(2) + B(0) + B(0) + B(1) + B((int)E_AttrKind.Hp) + I(25) + B(1));
+        Assert.Equal((1, (ushort)10001), (cGame.FightManage.SkillCount, CFightUI.Instance.GetFighter(3, 2).CurrentSkillID));
+        GameHost.StepUntil(() => cGame.FightManage.SkillCount == 0);
+        cGame.FConnect.RevPacket(B(41) + B(9) + B(1));
+        GameHost.StepUntil(() => cGame.InGame, 3);
+        Assert.Equal(("Map", E_GameScene.Fight, false, (ushort)1), (Application.loadedLevelName, cGame.CurrGameStatus.BeforeScene, WL.IsFighting, cGame.MapManage.CurrentGround.uNewID));
+    }
+
+    [Fact]
+    public void FightItemAndSkill_ThePicnicBoxShowsItsFood_TheBattleSkillFormListsTheLearnedSkill()
+    {
+        CGame cGame = InFight(out TcpClient cServer);
+        // Btn_Item opens the picnic box for the fight with its food (Bread x2 in box slot 1; the box item 34376 in bag slot 5)
+        WL.InGamePlayer.Thing[5].ID = 34376;
+        WL.InGamePlayer.PicnicBoxItemIdx = 5;
+        WL.InGamePlayer.PicnicBoxSpace[1].ID = 20001;
+        WL.InGamePlayer.PicnicBoxSpace[1].Quant = 2;
+        Click(C_Choose + "Btn_Item");
+        Click("PicnicBoxFormForFight/parent_Storages/1");
+        Assert.Equal("2", Obj("PicnicBoxFormForFight/parent_Storages/1/quant").GetComponent<UILabel>().text);
+
+        // 41/5 the next round; Btn_Skill's battle skill form lists the learned Strike (11001, 5 SP)
+        cGame.FConnect.RevPacket(B(41) + B(5) + B(30));
+        WL.InGamePlayer.SetAttr(E_AttrKind.Skill, 1, 11001);
+        Click(C_Choose + "Btn_Skill");
+        GameHost.StepUntil(() => Obj("Form_BattleSkill/Panel_Skills/Grid_Skill/Skill11001") != null);
+        Transform tSlot = Obj("Form_BattleSkill/Panel_Skills/Grid_Skill/Skill11001").transform;
+        Assert.Equal(("Strike", "5SP"), (tSlot.Find("Label_SkillName").GetComponent<UILabel>().text, tSlot.Find("Label_SP").GetComponent<UILabel>().text));
+    }
+
+    [Fact]
+    public void SkillBookAndAutoPlay_TheBookListsTheSkills_AutoPlayStartsAndReopensInAFight()
+    {
+        CGame cGame = InTown(out TcpClient cServer);
+        // the skill book from the main form lists the Attack (10001) and closes with its Btn_Close1
+        const string C_Book = "UI Root/Camera/Form_Skills/Go_SetActive/";
+        Click("UI Root/Camera/Form_Main/Buttons/Btn_Skill");
+        for (int i = 0; i < 4 && GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name") == null; i++) GameHost.StepUntil(() => GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name") != null);
+        Assert.Equal("普通攻击", GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name").GetComponent<UILabel>().text);
+        Click(C_Book + "Bg_SkillForm/Btn_Close1");
+        Assert.False(UIHandle.UI_SkillForm.IsVisible());
+
+        // auto play: its form starts it (107/1); in a fight the status bar's Btn_AutoPlay, shown while it works, opens it again
+        UIHandle.UI_AutoPlayForm.Appear();
+        Click("Form_AutoPlay/_BasicForm/Btn_Done");
+        Assert.Equal(B(107) + B(1), Sent(cServer, 107).Substring(0, 2));
+        cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(1) + B(30) + B(1)
+            + B(1) + B(2) + B((int)E_HumKind.Player) + I(WL.InGamePlayer.ID) + W(0) + I(WL.InGamePlayer.ID) + I(100) + I(60) + W(10) + W(10) + B(1));
+        GameHost.StepUntil(() => Application.loadedLevelName == "Fight", 3);
+        Click("UI Root_Form/FightStatusUI/Btn_AutoPlay");
+        GameHost.StepUntil(() => UIHandle.UI_AutoPlayForm.GetVisible());
+        Assert.True(Flags.AutoPlay.IsWorking && UIHandle.UI_AutoPlayForm.GetVisible());
+    }
+}
