@@ -7,11 +7,13 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>A call to run on an event: a delegate, or a method of a MonoBehaviour by name with parameters.</summary>
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     /// <summary>An argument: a fixed value, or a field/property of an object read when the call runs.</summary>
+    [Serializable]
     public class Parameter
     {
         public object obj;
@@ -45,7 +47,7 @@ public class EventDelegate
     MonoBehaviour mTarget;
     string mMethodName;
     Parameter[] mParameters;
-    Callback mCallback;
+    [NonSerialized] Callback mCallback;
     public bool oneShot;
 
     public EventDelegate() { }

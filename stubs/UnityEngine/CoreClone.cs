@@ -60,12 +60,14 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(F))
                 {
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    f.SetValue(oDst, CopyValue(f.GetValue(oSrc), dicMap));
+                    f.SetValue(oDst, CopyValue(f.GetValue(oSrc), dicMap, 0));
                 }
             }
         }
 
-        static object CopyValue(object v, Dictionary<Object, Object> dicMap)
+        // 值的複本: 物件參考指向複製出的物件; 陣列, List 與專案或外掛的 [Serializable] 類別 (如 NGUI 的 EventDelegate)
+        // 如引擎的序列化般逐欄複製 (至多 7 層)
+        static object CopyValue(object v, Dictionary<Object, Object> dicMap, int iDepth)
         {
             Object o = v as Object;
             if (!ReferenceEquals(o, null))
@@ -77,14 +79,24 @@ namespace UnityEngine
             if (ary != null)
             {
                 Array aryNew = (Array)ary.Clone();
-                for (int i = 0; i < aryNew.Length && aryNew.Rank == 1; i++) aryNew.SetValue(CopyValue(ary.GetValue(i), dicMap), i);
+                for (int i = 0; i < aryNew.Length && aryNew.Rank == 1; i++) aryNew.SetValue(CopyValue(ary.GetValue(i), dicMap, iDepth + 1), i);
                 return aryNew;
             }
             if (v != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(v.GetType());
-                foreach (object e in (IList)v) list.Add(CopyValue(e, dicMap));
+                foreach (object e in (IList)v) list.Add(CopyValue(e, dicMap, iDepth + 1));
                 return list;
+            }
+            Type tp = v != null ? v.GetType() : null;
+            if (tp != null && tp.IsClass && tp.IsSerializable && tp.Assembly != typeof(object).Assembly && !(v is Delegate) && iDepth < 7)
+            {
+                object oNew = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(tp);
+                for (Type t = tp; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                            f.SetValue(oNew, CopyValue(f.GetValue(v), dicMap, iDepth + 1));
+                return oNew;
             }
             return v;
         }
