@@ -54,6 +54,38 @@ public static class GameHost
         return cGame;
     }
 
+    /// <summary>
+    /// Boots from the shipped content to the login page, makes the player as the login does, and enters scene wScene at
+    /// (wX, wY) with the server's entry packet 63/6 [ID][scene][x][y]; returns when the map is in and shown.
+    /// </summary>
+    public static CGame EnterScene(ushort wScene, ushort wX, ushort wY)
+    {
+        CGame cGame = BootFromContent();
+        Assert.True(UH_CBeforeGameStartDownloadsHandler.IsComplete);
+        cGame.HumManage.LoginCallCreatePlayer();
+        cGame.FConnect.RevPacket(Packet(63, 6, 4711, wScene, wX, wY));
+        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
+        Assert.Equal(("Map", wScene), (Application.loadedLevelName, cGame.MapManage.CurrentGround.uNewID));
+        return cGame;
+    }
+
+    // Runs fAct with the error log (Console.Error) captured; returns the log.
+    public static string ErrorLog(Action fAct)
+    {
+        TextWriter cOld = Console.Error;
+        StringWriter cErr = new StringWriter();
+        Console.SetError(cErr);
+        try { fAct(); }
+        finally { Console.SetError(cOld); }
+        return cErr.ToString();
+    }
+
+    public static void AssertNoFault(string strLog)
+    {
+        Assert.DoesNotContain("[Exception]", strLog);
+        Assert.DoesNotContain("[Error]", strLog);
+    }
+
     // The project's content/ folder as a file URL.
     public static string ContentUrl()
     {

@@ -133,38 +133,21 @@ public class LoginTests
     public void EnterGame_TheServersEntryPacket_FillsThePlayerLoadsItsMapAndShowsTheMainForm()
     {
         ClearLoginPrefs();
-        string strDir = Path.Combine(Path.GetTempPath(), "entertests-" + Guid.NewGuid().ToString("N"));
-        try
-        {
-            CUI_Login cLogin = BootToLoginPage();
-            CGame cGame = WL.GameManager;
-            cGame.HumManage.LoginCallCreatePlayer();
-            // the scene table and the map's ground (test data) beside the shipped main form, in one download folder
-            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Form"));
-            File.Copy(Path.Combine(GameHost.ContentDir(), "PC", "Form", "Form_Main.unity3d"), Path.Combine(strDir, "PC", "Form", "Form_Main.unity3d"));
-            File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), GameHost.SceneTable((4, "", ""), (1, "Town", "BGM0001")));
-            Assert.True(Game.Data.DataMgrs.SceneData.LoadBundleData("SceneData.dat", GameHost.Fetch(Path.Combine(strDir, "SceneData.dat")).assetBundle));
-            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground1.unity3d"), GameHost.GroundFile(1, new byte[4 + 1, 3 + 1]));
-            cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
-            cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
-            WL.InGamePlayer.Name = "Hero";
+        BootToLoginPage();
+        CGame cGame = WL.GameManager;
+        cGame.HumManage.LoginCallCreatePlayer();
+        WL.InGamePlayer.Name = "Hero";
 
-            // 63/6: [ID][scene][x][y]
-            cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)40, (ushort)50));
-            GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance.Visible, 3);
+        // 63/6: [ID][scene][x][y]: the town, its ground and the main form from the shipped content
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)40, (ushort)50));
+        GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance && CMainForm.Instance.Visible, 3);
 
-            Assert.Equal(("Map", 4711, (ushort)1), (Application.loadedLevelName, WL.InGamePlayer.ID, WL.InGamePlayer.SceneNum));
-            Assert.Equal(new Vector3(40, -50, 0), WL.InGamePlayer.Role.transform.localPosition);
-            GameObject oMain = CMainForm.Instance.FShowObj;
-            Assert.Equal("Hero", oMain.transform.Find("Player/Lab_Name").GetComponent<UILabel>().text);
-            Assert.Same(oMain.transform.Find("Buttons/Btn_System").GetComponent<UIButton>(), UIHandle.UI_SystemForm.BtnOpenThisForm);
-        }
-        finally
-        {
-            Directory.Delete(strDir, true);
-            ClearLoginPrefs();
-        }
+        Assert.Equal(("Map", 4711, (ushort)1, (ushort)1), (Application.loadedLevelName, WL.InGamePlayer.ID, WL.InGamePlayer.SceneNum, cGame.MapManage.CurrentGround.uNewID));
+        Assert.Equal(new Vector3(40, -50, 0), WL.InGamePlayer.Role.transform.localPosition);
+        GameObject oMain = CMainForm.Instance.FShowObj;
+        Assert.Equal("Hero", oMain.transform.Find("Player/Lab_Name").GetComponent<UILabel>().text);
+        Assert.Same(oMain.transform.Find("Buttons/Btn_System").GetComponent<UIButton>(), UIHandle.UI_SystemForm.BtnOpenThisForm);
+        ClearLoginPrefs();
     }
 
     [Fact]

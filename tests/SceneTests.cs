@@ -1,120 +1,36 @@
-using System;
-using System.IO;
-using Game.Data;
 using Game.Type;
 using Game.Type.Role;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game's own scene changes from a booted game: login → map, map → house, map → fight.
+/// The game's own scene changes from a booted game with the shipped content: login → map, map → house, map → fight.
 /// </summary>
 public class SceneTests
 {
-    const ushort C_Scene = 10001;
+    const ushort C_Town = 1;
     // a home (furniture system) scene number: 63501 ~ 65500
     const ushort C_Home = 63501;
 
-    static GameObject Child(GameObject oParent, string strPath, params Type[] aryComps)
-    {
-        GameObject go = oParent;
-        foreach (string strName in strPath.Split('/'))
-        {
-            Transform t = go.transform.Find(strName);
-            if (t == null)
-            {
-                t = new GameObject(strName).transform;
-                t.SetParent(go.transform, false);
-            }
-            go = t.gameObject;
-        }
-        foreach (Type tp in aryComps) go.AddComponent(tp);
-        return go;
-    }
-
-    // The house a home map puts under the game root (downloaded content "House"): test data.
-    static GameObject HousePrefab()
-    {
-        GameObject oRoot = Engine.CreatePrefab("House");
-        Child(oRoot, "Floor/Floor", typeof(UISprite));
-        Child(oRoot, "Floor/Sprite", typeof(UISprite));
-        Child(oRoot, "Wall/Wall", typeof(UISprite));
-        oRoot.AddComponent<CHouseManager>();
-        return oRoot;
-    }
-
-    // The house form (Prefabs/Form_House): test data.
-    static GameObject FormHousePrefab()
-    {
-        GameObject oRoot = Engine.CreatePrefab("Form_House");
-        oRoot.AddComponent<UIPanel>();
-        foreach (string strBtn in new[] { "Btn_OwnFur", "Btn_CompleteMake", "Btn_OpenComputerForm" })
-        {
-            Child(oRoot, strBtn, typeof(UISprite), typeof(UIButton));
-        }
-        oRoot.AddComponent<CHouseForm>();
-        return oRoot;
-    }
-
-    /// <summary>
-    /// Boots, creates the player the way login does, loads the scene table and points the downloads at a folder
-    /// holding the player's map ground, then runs fAct with the error log captured; returns the log.
-    /// </summary>
-    static string InGameWithLog(Action<CGame> fAct)
-    {
-        TextWriter cOld = Console.Error;
-        StringWriter cErr = new StringWriter();
-        Console.SetError(cErr);
-        string strDir = Path.Combine(Path.GetTempPath(), "scenetests-" + Guid.NewGuid().ToString("N"));
-        try
-        {
-            CGame cGame = GameHost.Boot();
-            cGame.HumManage.LoginCallCreatePlayer();
-            WL.InGamePlayer.ID = 4711;
-            WL.InGamePlayer.SceneNum = C_Scene;
-
-            // the scene table, as DataMgrs loads the downloaded SceneData.dat (header record 4 unkeyed, then keyed records)
-            Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
-            string strData = Path.Combine(strDir, "SceneData.dat");
-            File.WriteAllBytes(strData, GameHost.SceneTable((4, "", ""), (C_Scene, "Town", "BGM0001"), (C_Home, "Home", "BGM0002")));
-            Assert.True(DataMgrs.SceneData.LoadBundleData("SceneData.dat", GameHost.Fetch(strData).assetBundle));
-
-            // the maps' ground files, 4 x 3 blocks all open
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Scene + ".unity3d"), GameHost.GroundFile(C_Scene, new byte[4 + 1, 3 + 1]));
-            File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + C_Home + ".unity3d"), GameHost.GroundFile(C_Home, new byte[4 + 1, 3 + 1]));
-            cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
-            cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
-            fAct(cGame);
-        }
-        finally
-        {
-            Console.SetError(cOld);
-            Directory.Delete(strDir, true);
-        }
-        return cErr.ToString();
-    }
-
-    static void AssertNoFault(string strLog)
-    {
-        Assert.DoesNotContain("[Exception]", strLog);
-        Assert.DoesNotContain("[Error]", strLog);
-    }
+    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
+    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
+    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
 
     [Fact]
     public void ChangePlayerGameScene_AfterLogin_WaitsForTheGroundThenLoadsTheMap()
     {
-        string strLog = InGameWithLog(cGame =>
+        string strLog = GameHost.ErrorLog(() =>
         {
-            // a map whose ground the download server lacks: the change is dropped, the game stays at login
-            WL.InGamePlayer.SceneNum = 10002;
-            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            CGame cGame = GameHost.BootFromContent();
+            cGame.HumManage.LoginCallCreatePlayer();
+            // 63/6 [ID][scene][x][y] into a map whose ground the download server lacks: the change is dropped, the game stays at login
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)10002, (ushort)10, (ushort)10));
             Assert.True(cGame.IsPreparingNextScene);
             GameHost.StepUntil(() => !cGame.IsPreparingNextScene, 3);
             Assert.Equal(("Login", E_GameScene.LoginScreen, false, false),
                 (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.InGame, cGame.IsPreparingNextScene));
 
-            WL.InGamePlayer.SceneNum = C_Scene;
-            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, C_Town, (ushort)10, (ushort)10));
             GameHost.Step(1);
             Assert.Equal("Login", Application.loadedLevelName);   // not before the ground is in
             GameHost.StepUntil(() => cGame.InGame, 3);
@@ -123,76 +39,50 @@ public class SceneTests
                 (cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.CurrGameStatus.LoadingStatus));
             Assert.Same(cGame.MapManage, Game.Logic.NowScene.CurrMap);
             Assert.Same(cGame.MapManage.transform.Find("Role").GetComponent<CRoleAction>(), WL.InGamePlayer.Role);
-            Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
-            // the same map again: its ground is already in and is handed on the next frame
-            cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+            Assert.Equal(C_Town, cGame.MapManage.CurrentGround.uNewID);
+            // the same map again (23/89 [scene][x][y]): its ground is already in and is handed on the next frame
+            cGame.FConnect.RevPacket(GameHost.Packet(23, 89, C_Town, (ushort)30, (ushort)30));
             GameHost.StepUntil(() => cGame.CurrGameStatus.BeforeScene == E_GameScene.GameScene && cGame.InGame, 3);
             Assert.Equal((E_GameScene.GameScene, true), (cGame.CurrGameStatus.BeforeScene, cGame.InGame));
             GameHost.Step(5);
         });
         Assert.Contains("Ground10002", strLog);
-        AssertNoFault(strLog);
-    }
-
-
-    static void ToMap(CGame cGame, ushort wScene)
-    {
-        WL.InGamePlayer.SceneNum = wScene;
-        cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-        GameHost.StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
+        GameHost.AssertNoFault(strLog);
     }
 
     [Fact]
-    public void ChangePlayerGameScene_ToAHomeMap_PutsTheHouseAndItsFormUp()
+    public void ChangeScene_ToAHomeMap_PutsTheHouseAndItsFormUp()
     {
-        Resources.Register("Prefabs/House", HousePrefab());
-        Resources.Register("Prefabs/Form_House", FormHousePrefab());
-        try
+        GameHost.AssertNoFault(GameHost.ErrorLog(() =>
         {
-            string strLog = InGameWithLog(cGame =>
-            {
-                ToMap(cGame, C_Scene);
-                Assert.Null(cGame.HouseManager);   // an ordinary map has no house
+            CGame cGame = GameHost.EnterScene(C_Town, 100, 100);
+            Assert.Null(cGame.HouseManager);   // an ordinary map has no house
 
-                CUtensilManage.Instance.HomeSceneSize = 1;   // the house's size, as the server tells it
-                ToMap(cGame, C_Home);
-                GameHost.StepUntil(() => CHouseForm.Instance != null, 3);
-                Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.GameScene, true),
-                    (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.InGame));
-                Assert.Same(WL.GameRootObj.transform, cGame.HouseManager.transform.parent);
-                Assert.Same(CHouseManager.Instance, cGame.HouseManager);
-                Assert.Same(WL.FormRoot.transform, CHouseForm.Instance.transform.parent);
-                // the floor laid on the house's grid (cells 29..44 x 36..50 for size 1): (30, 40) is in, (10, 40) not
-                Assert.True(cGame.HouseManager.HasGrid(new Vector3(520, -482)));
-                Assert.False(cGame.HouseManager.HasGrid(new Vector3(-80, -182)));
-            });
-            AssertNoFault(strLog);
-        }
-        finally
-        {
-            Resources.Register("Prefabs/House", null);
-            Resources.Register("Prefabs/Form_House", null);
-        }
+            // the house's owner and size (62/80 [owner][size]...), then the change into the house (23/89)
+            cGame.FConnect.RevPacket(B(62) + B(80) + I(4711) + B(1) + W(0) + W(0) + W(0));
+            cGame.FConnect.RevPacket(GameHost.Packet(23, 89, C_Home, (ushort)100, (ushort)100));
+            GameHost.StepUntil(() => CHouseForm.Instance != null && cGame.InGame, 3);
+            Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.GameScene, C_Home),
+                (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, cGame.MapManage.CurrentGround.uNewID));
+            Assert.Same(WL.GameRootObj.transform, cGame.HouseManager.transform.parent);
+            Assert.Same(CHouseManager.Instance, cGame.HouseManager);
+            Assert.Same(WL.FormRoot.transform, CHouseForm.Instance.transform.parent);
+            // the floor laid on the house's grid (cells 29..44 x 36..50 for size 1): (30, 40) is in, (10, 40) not
+            Assert.True(cGame.HouseManager.HasGrid(new Vector3(520, -482)));
+            Assert.False(cGame.HouseManager.HasGrid(new Vector3(-80, -182)));
+        }));
     }
-
-    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
 
     [Fact]
     public void FightPackets_LoadTheFightPlayARoundAndGoBackToTheMap()
     {
-        string strLog = InGameWithLog(cGame =>
+        GameHost.AssertNoFault(GameHost.ErrorLog(() =>
         {
-            ToMap(cGame, C_Scene);
-            // the shipped skills and motions (content/PC/Data), as the download hands them to their managers
-            string strContent = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(strContent, "content"))) strContent = Path.GetDirectoryName(strContent);
-            foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SkillData, DataMgrs.MotionData })
-                Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch("file://" + Path.Combine(strContent, "content", "PC", "Data", cMgr.DataFileName + ".unity3d")).assetBundle));
+            // the shipped skills and motions come with the pre-game downloads
+            CGame cGame = GameHost.EnterScene(C_Town, 100, 100);
             // 11/1 the event fight starts: war type, kind, scene, 30 s, 2 fighters: the player at (1, 2), an NPC at (3, 2)
             string strFighter(int iCol, E_HumKind eKind, int iPID, int iNpc) => B(iCol) + B(2) + B((int)eKind) + I(iPID) + W(iNpc) + I(iPID) + I(100) + I(60) + W(10) + W(10) + B(1);
-            cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(C_Scene) + B(30) + B(2)
+            cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(C_Town) + B(30) + B(2)
                 + strFighter(1, E_HumKind.Player, WL.InGamePlayer.ID, 0) + strFighter(3, E_HumKind.MapNpc, 0, 1));
             Assert.True(WL.IsFighting);
             GameHost.StepUntil(() => cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete, 3);
@@ -211,8 +101,7 @@ public class SceneTests
             cGame.FConnect.RevPacket(B(41) + B(9) + B(1));
             GameHost.StepUntil(() => cGame.InGame, 3);
             Assert.Equal(("Map", E_GameScene.GameScene, E_GameScene.Fight, false), (Application.loadedLevelName, cGame.CurrGameStatus.SceneStatus, cGame.CurrGameStatus.BeforeScene, WL.IsFighting));
-            Assert.Equal(C_Scene, cGame.MapManage.CurrentGround.uNewID);
-        });
-        AssertNoFault(strLog);
+            Assert.Equal(C_Town, cGame.MapManage.CurrentGround.uNewID);
+        }));
     }
 }
