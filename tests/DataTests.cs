@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using Game.Data;
 using Game.Utility.Data;
@@ -8,8 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The data readers and the tables the game parses with them, each fed a small table built here in the format the
-/// code reads.
+/// The data readers (fed values coded here as they decode them) and the tables the game parses with them.
 /// </summary>
 public class DataTests
 {
@@ -102,71 +100,45 @@ public class DataTests
         }
     }
 
-    // one Item.Dat record in the order COneItemData reads it, with the keys of CItemDataManager
-    static void WriteItem(CDatWriter w, int iId, string strName, int iKind, int iEvolution, int iW, int iH)
-    {
-        w.W(iId).Str(strName, COneItemData.C_NameLen).Str("", COneItemData.C_DescLen);
-        w.B(iKind).B(1).B(0).B(0).B(0).B(0).B(iEvolution).B(0).B(iW).B(iH).B(0).B(0).B(0).B(0);
-        w.I(100).I(40).I(0);
-        for (int i = 0; i < 15; i++) w.W(0);
-        for (int i = 0; i < 4; i++) w.W(0);
-        for (int i = 0; i < 4 + 4 * 4 + 1; i++) w.I(0);
-    }
-
     [Fact]
-    public void ItemData_LoadsADownloadedTableAndTheItemGridPlacesStacksAndRemovesByItsSizes()
+    public void ItemData_LoadsTheDownloadedTableAndTheItemGridPlacesStacksAndRemovesByItsSizes()
     {
-        GameHost.Boot();
-        CDatWriter w = new CDatWriter(0x9A, 0xEFC3, 0xB80FE34, 9);
-        WriteItem(w, 45001, "Herb", 1, 0, 1, 1);        // stackable
-        WriteItem(w, 0, "Nothing", 1, 0, 1, 1);         // id 0: skipped
-        WriteItem(w, 45001, "HerbTwo", 1, 0, 1, 1);     // the same id again: the first one stays
-        WriteItem(w, 45002, "Chest", 1, 1, 2, 2);       // big (2x2): doesn't stack
-        string strFile = Path.Combine(Path.GetTempPath(), "trules-Item-" + Guid.NewGuid().ToString("N") + ".Dat");
-        File.WriteAllBytes(strFile, w.ToArray());
-        try
-        {
-            // as DataMgrs does when the download of Item.Dat completes
-            WWW www = new WWW(strFile);
-            for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
-            Assert.True(DataMgrs.ItemData.LoadBundleData("Item.Dat", www.assetBundle));
-        }
-        finally { File.Delete(strFile); }
-
+        const ushort C_Bread = 20001, C_Raft = 48010;   // stackable; 2 x 2 in the bag, not stackable
+        GameHost.BootFromContent();   // the pre-game downloads load the shipped Item.Dat
         CItemDataManager cItems = DataMgrs.ItemData;
-        Assert.Equal(("Herb", 100, 40), (cItems.GetOneItem(45001).Name, cItems.GetOneItem(45001).Price, cItems.GetOneItem(45001).SellPrice));
-        Assert.Equal("Chest", cItems.GetOneItem(45002).Name);
-        Assert.Equal("Herb", cItems.GetOneItem(45001).Name);   // through the two-slot cache
+        Assert.Equal(("Bread", 5, 2), (cItems.GetOneItem(C_Bread).Name, cItems.GetOneItem(C_Bread).Price, cItems.GetOneItem(C_Bread).SellPrice));
+        Assert.Equal("Raft", cItems.GetOneItem(C_Raft).Name);
+        Assert.Equal("Bread", cItems.GetOneItem(C_Bread).Name);   // through the two-slot cache
         Assert.Equal(0, cItems.GetOneItem(45003).ID);
-        Assert.True(cItems.GetCanOverlap(45001));
-        Assert.False(cItems.GetCanOverlap(45002));
+        Assert.True(cItems.GetCanOverlap(C_Bread));
+        Assert.False(cItems.GetCanOverlap(C_Raft));
 
         // the bag as CUI_ItemForm makes it: 5 columns x 10 rows, stacks of 50
         CTRE_ItemGrid cGrid = CTRE_ItemGrid.Create(50, 50);
         byte byPos = 0;
-        Assert.Equal(1, cGrid.AddItemInto(45002, 1, ref byPos));
+        Assert.Equal(1, cGrid.AddItemInto(C_Raft, 1, ref byPos));
         Assert.Equal(1, byPos);
         foreach (byte byCell in new byte[] { 1, 2, 6, 7 }) Assert.Equal(1, cGrid.GetHeadIdx(byCell));
         byPos = 0;
-        Assert.Equal(30, cGrid.AddItemInto(45001, 30, ref byPos));
-        Assert.Equal(3, byPos);                                   // past the chest
+        Assert.Equal(30, cGrid.AddItemInto(C_Bread, 30, ref byPos));
+        Assert.Equal(3, byPos);                                   // past the raft
         byPos = 0;
-        Assert.Equal(30, cGrid.AddItemInto(45001, 30, ref byPos));
+        Assert.Equal(30, cGrid.AddItemInto(C_Bread, 30, ref byPos));
         Assert.Equal(4, byPos);                                   // the first stack lacks room for all 30
         byPos = 3;
-        Assert.Equal(20, cGrid.AddItemInto(45001, 30, ref byPos)); // fills it to 50
+        Assert.Equal(20, cGrid.AddItemInto(C_Bread, 30, ref byPos)); // fills it to 50
         Assert.Equal(50, cGrid.ItemInfoAry[3].Quant);
-        Assert.Equal(0, cGrid.CanMoveItemTo(5, 45002, 1));         // would run past the right column
-        Assert.Equal(0, cGrid.CanMoveItemTo(46, 45002, 1));        // would run past the bottom row
-        Assert.Equal(8, cGrid.FindInsPos(45002, 1));
-        Assert.Equal(8, cGrid.FindEmpty(45002));
+        Assert.Equal(0, cGrid.CanMoveItemTo(5, C_Raft, 1));         // would run past the right column
+        Assert.Equal(0, cGrid.CanMoveItemTo(46, C_Raft, 1));        // would run past the bottom row
+        Assert.Equal(8, cGrid.FindInsPos(C_Raft, 1));
+        Assert.Equal(8, cGrid.FindEmpty(C_Raft));
 
         Assert.False(cGrid.RemoveItem(7, 1));                      // not the head cell
         Assert.True(cGrid.RemoveItem(3, 10));
         Assert.Equal(40, cGrid.ItemInfoAry[3].Quant);
         Assert.True(cGrid.RemoveItem(1, 1));
         foreach (byte byCell in new byte[] { 1, 2, 6, 7 }) Assert.Equal(0, cGrid.GetHeadIdx(byCell));
-        Assert.Equal(1, cGrid.FindEmpty(45002));
+        Assert.Equal(1, cGrid.FindEmpty(C_Raft));
     }
 
     [Fact]

@@ -133,8 +133,9 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Enters the Map scene the way the game does after login: the scene table and the map's ground served from a
-    /// download folder (strDir, made and kept by the caller), then the player's scene change; the player must exist.
+    /// Enters the Map scene with a scene table and a ground built here (test data), served from strDir (made and kept
+    /// by the caller); the player must exist. Left for ChatTests' marquee test only: it goes, with SceneTable and
+    /// GroundFile, once that test enters the shipped town with EnterScene.
     /// </summary>
     public static void EnterMap(CGame cGame, string strDir, ushort wScene, byte[,] aryBlock)
     {

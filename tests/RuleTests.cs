@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// The rules the jobs rest on: facing, scene names, the string and bit readers, the local string table, the path
-/// search on a map's blocks and the server list.
+/// search on the shipped field's blocks and the server list.
 /// </summary>
 public class RuleTests
 {
@@ -128,17 +128,14 @@ public class RuleTests
         Assert.Equal("Hi", GTransWordsFunc.ToLocalStr("Hi"));
     }
 
-    // a map's block array as COneGroundData builds it: [1..W, 1..H] with a spare border
     static Vector3 BlockCentre(int iX, int iY) { return gGameRuleFunc.BlockToMapPos(iX, iY); }
 
     [Fact]
-    public void AStarPathSearch_GoesAroundAWallThroughPassableWaterAndFailsWhenClosed()
+    public void AStarPathSearch_GoesAroundAWallAndKeepsABoatOnTheWater()
     {
-        GameHost.Boot();
-        const int W = 6, H = 5;
-        byte[,] aryBlock = new byte[W + 2, H + 2];
-        for (int y = 1; y <= 4; y++) aryBlock[3, y] = (byte)E_Block.Land;   // a wall at x = 3 ...
-        aryBlock[3, 5] = (byte)E_Block.Water;                                // ... with a gap that walkers pass
+        // the shipped field (20 x 15 blocks): a wall at column 16, rows 1 to 3; a pond at columns 8 to 11, rows 6 to 9
+        byte[,] aryBlock = GameHost.EnterScene(2, 10, 10).MapManage.CurrentGround.arybyTempBlock;
+        const int W = 20, H = 15;
         // as CMap.UseAStarSearchPath: the target's block is checked, then the pass list of the way is used
         Assert.True(gGameRuleFunc.CheckBlockPass(E_TrafficWay.None, E_Block.Water));
         Assert.False(gGameRuleFunc.CheckBlockPass(E_TrafficWay.Land, E_Block.Water));
@@ -147,29 +144,24 @@ public class RuleTests
         cSearch.SetInfo(20, 20, W, H, aryBlock, gGameRuleFunc.GetBlockPassList(E_TrafficWay.None), new EventDelegate(() => iFound++));
 
         List<Vector3> tPath = new List<Vector3>();
-        Vector3 v3Dest = BlockCentre(W, 1);   // the last column of the map
-        Assert.True(cSearch.GetPath(BlockCentre(1, 1), v3Dest, tPath));
+        Assert.True(cSearch.GetPath(BlockCentre(14, 1), BlockCentre(18, 1), tPath));
         Assert.Equal(1, iFound);
-        Assert.Equal(new Vector3(W, 1), tPath[tPath.Count - 1]);   // the path is in blocks, the start first
-        Vector3 v3Prev = new Vector3(1, 1);
-        bool bThroughGap = false;
+        Assert.Equal(new Vector3(18, 1), tPath[tPath.Count - 1]);   // the path is in blocks, the start first
+        Vector3 v3Prev = new Vector3(14, 1);
         foreach (Vector3 v3B in tPath)
         {
             Assert.True(Mathf.Abs(v3B.x - v3Prev.x) <= 1 && Mathf.Abs(v3B.y - v3Prev.y) <= 1, "one block per step");
             Assert.NotEqual((byte)E_Block.Land, aryBlock[(int)v3B.x, (int)v3B.y]);
-            bThroughGap |= v3B == new Vector3(3, 5);
             v3Prev = v3B;
         }
-        Assert.True(bThroughGap);
+        Assert.Contains(new Vector3(16, 4), tPath);   // below the wall's end
 
-        // a boat (Sea way) may not leave the water; with the gap closed walkers find no way either
-        cSearch.SetInfo(20, 20, W, H, aryBlock, gGameRuleFunc.GetBlockPassList(E_TrafficWay.Sea), null);
-        Assert.False(cSearch.GetPath(BlockCentre(1, 1), v3Dest, tPath));
-        aryBlock[3, 5] = (byte)E_Block.Land;
-        cSearch.SetInfo(20, 20, W, H, aryBlock, gGameRuleFunc.GetBlockPassList(E_TrafficWay.None), new EventDelegate(() => iFound++));
-        Assert.False(cSearch.GetPath(BlockCentre(1, 1), v3Dest, tPath));
+        // a boat (Sea way) crosses the pond but may not leave it
+        cSearch.SetInfo(20, 20, W, H, aryBlock, gGameRuleFunc.GetBlockPassList(E_TrafficWay.Sea), new EventDelegate(() => iFound++));
+        Assert.True(cSearch.GetPath(BlockCentre(8, 6), BlockCentre(11, 9), tPath));
+        Assert.False(cSearch.GetPath(BlockCentre(9, 7), BlockCentre(14, 7), tPath));
         Assert.Empty(tPath);
-        Assert.Equal(1, iFound);
+        Assert.Equal(2, iFound);
     }
 
     [Fact]

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Game.Logic;
 using UnityEngine;
 using Xunit;
@@ -23,34 +21,22 @@ public class StartTests
         Assert.NotNull(Game.Data.DataMgrs.Handler);
     }
 
-    // The start's device stand-in fed lines as its standard input would be, run by the frame loop as the start runs it:
-    // Escape asks the quit question, show prints it, a click on its confirm button quits the game before the frame
-    // limit; a hidden or missing object is told. The downloads wait on a server that never answers (no failure dialog).
+    // The start's device stand-in fed lines as its standard input would be, run by the frame loop as the start runs it,
+    // on the login page reached from the shipped content: Escape asks the quit question, show prints it, its cancel
+    // closes it (its confirm button is then hidden), a missing object is told, and the confirm of a second ask quits
+    // the game before the frame limit.
     [Fact]
     public void StartCommands_EscapeAsksTheQuitQuestionAndItsConfirmQuits()
     {
-        TcpListener cSilent = new TcpListener(IPAddress.Loopback, 0);
-        cSilent.Start();
-        Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
+        GameHost.BootFromContent();
         StringWriter cOut = new StringWriter();
-        try
-        {
-            CGame cGame = GameHost.Boot();
-            cGame.DownloadManager.SetInUseUrlPath(true, "http://127.0.0.1:" + ((IPEndPoint)cSilent.LocalEndpoint).Port + "/");
-            cGame.DownloadManager.SetInUseUrlPath(false, "http://127.0.0.1:" + ((IPEndPoint)cSilent.LocalEndpoint).Port + "/");
-            CommandReader cDevice = new CommandReader(new StringReader("key Escape\nwait 1\nshow\nclick UI Root/UI_Login/Btn_OtherID\n"
-                + "click Nothing/There\nclick UI Root/Camera/Form_WarningMsg/Btn_Confirm\n"), cOut);
-            Engine.Run(100, cDevice.BetweenFrames);
-        }
-        finally
-        {
-            Resources.Register("Prefabs/Form_WarningMsg", null);
-            cSilent.Stop();
-        }
+        CommandReader cDevice = new CommandReader(new StringReader("key Escape\nwait 1\nshow\nclick UI Root/Camera/Form_WarningMsg/Btn_Cancel\n"
+            + "click UI Root/Camera/Form_WarningMsg/Btn_Confirm\nclick Nothing/There\nkey Escape\nwait 1\nclick UI Root/Camera/Form_WarningMsg/Btn_Confirm\n"), cOut);
+        Engine.Run(100, cDevice.BetweenFrames);
         string strOut = cOut.ToString();
         Assert.Contains("> key Escape: pressed for one frame", strOut);
         Assert.Contains("\n    Form_WarningMsg\n      Background  sprite \"\"\n      Lab_Msg  label \"确定结束游戏?\"\n", strOut);
-        Assert.Contains("> click UI Root/UI_Login/Btn_OtherID: not active", strOut);
+        Assert.Contains("> click UI Root/Camera/Form_WarningMsg/Btn_Confirm: not active", strOut);
         Assert.Contains("> click Nothing/There: no such object", strOut);
         Assert.EndsWith("Form_WarningMsg/Btn_Confirm: clicked" + Environment.NewLine, strOut);
         Assert.True(WL.GameClosed);
