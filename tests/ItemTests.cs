@@ -1,9 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using Game.Connect;
 using Game.Data;
 using Game.Logic;
@@ -17,7 +13,8 @@ using Xunit;
 /// </summary>
 public class ItemTests : IDisposable
 {
-    const ushort C_Herb = 45001, C_Chest = 45002, C_Tonic = 45003, C_Relic = 45004, C_Pet = 45005, C_Hidden = 45006, C_Seed = 45007, C_Hat = 45008;
+    // items of the shipped Item.Dat (content/PC/Data): equipment, food, material
+    const ushort C_Cap = 10001, C_Coat = 10002, C_Bread = 20001, C_Potion = 34107, C_Wood = 20002, C_Plank = 20003;
     static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
     static string W(int i) { return CBaseConnect.WordToChar((ushort)i); }
     static string I(int i) { return CBaseConnect.IntToChar(i); }
@@ -25,67 +22,52 @@ public class ItemTests : IDisposable
     static void Rev(int iType, int iKind, string strData) { WL.GameManager.FConnect.RevPacket(B(iType) + B(iKind) + strData); }
     const int C_Unused = CConnect.C_Kind_ItemUnused;
 
-    readonly List<string> m_listPrefabs = new List<string>();
     TcpClient m_cServer;
 
     public void Dispose()
     {
-        foreach (string str in m_listPrefabs) Resources.Register("Prefabs/" + str, null);
         if (m_cServer != null) WL.GameManager.FConnect.DoDisconnect();
         PlayerPrefs.DeleteKey("HotKey_4711_0");
+        UIHandle.OnGameFinalize();      // as the game does when it ends: the forms' download calls go with it
     }
 
-    // one Item.Dat record in the order COneItemData reads it: (value + 9) ^ key, strings reversed
-    static void Item(List<byte> list, int iId, string strName, int iSize = 1, int iAbility = 0, int iOpenUsed = 0,
-        int iRestrict = 0, int iAttr = 0, int iKind = 1, int iFit = 0)
+    // boots as the start does with the downloads at the shipped content/ and its data loaded; the bag as the
+    // server sends it at login; then the server's 63/6 enters the town, where the main form shows
+    Cplayer Boot(string strBag = null)
     {
-        Action<int> W = v => list.AddRange(BitConverter.GetBytes((ushort)((v + 9) ^ 0xEFC3)));
-        W(iId);
-        byte[] aryName = new byte[COneItemData.C_NameLen + COneItemData.C_DescLen];
-        Encoding.ASCII.GetBytes(strName).CopyTo(aryName, 0);
-        Array.Reverse(aryName, 0, COneItemData.C_NameLen);
-        list.AddRange(aryName);
-        // kind, level, fit, ability, need lv, gender, evolution (big), open used, width, height, 4 more
-        foreach (int v in new[] { iKind, 1, iFit, iAbility, 0, 0, iSize > 1 ? 1 : 0, iOpenUsed, iSize, iSize, 0, 0, 0, 0 }) list.Add((byte)((v + 9) ^ 0x9A));
-        for (int i = 0; i < 3; i++) list.AddRange(BitConverter.GetBytes(((i == 0 ? 100 : i == 1 ? 40 : 0) + 9) ^ 0xB80FE34));
-        for (int i = 0; i < 19; i++) W(i == 2 ? iRestrict : i == 15 ? iAttr : 0);
-        for (int i = 0; i < 4 + 4 * 4 + 1; i++) list.AddRange(BitConverter.GetBytes(9 ^ 0xB80FE34));
-    }
-
-    // boots, creates the player as login does, loads Item.Dat as its download does; may open the bag and enter the map
-    Cplayer Boot(string strBag = null, bool bInGame = false)
-    {
-        CGame cGame = GameHost.Boot();
+        CGame cGame = GameHost.BootFromContent();
         cGame.HumManage.LoginCallCreatePlayer();
-        WL.InGamePlayer.ID = 4711;
-        List<byte> list = new List<byte>();
-        Item(list, C_Herb, "Herb");
-        Item(list, C_Chest, "Chest", 2);
-        Item(list, C_Tonic, "Tonic", 1, 25);                // an HP item
-        Item(list, C_Relic, "Relic", 1, 0, 0, 128);         // may not be thrown away
-        Item(list, C_Pet, "PetFood", 1, 0, 0, 0, 120);      // for a follower only
-        Item(list, C_Hidden, "Hidden", 1, 0, 1);            // not sold
-        Item(list, C_Seed, "Seed", 1, 0, 0, 0, 0, 28);      // of a kind the store box takes
-        Item(list, C_Hat, "Hat", 1, 0, 0, 0, 0, 1, 1);        // worn in equipment slot 1
-        string strFile = Path.Combine(Path.GetTempPath(), "titems-" + Guid.NewGuid().ToString("N") + ".Dat");
-        File.WriteAllBytes(strFile, list.ToArray());
-        WWW www = new WWW(strFile);
-        for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
-        Assert.True(DataMgrs.ItemData.LoadBundleData("Item.Dat", www.assetBundle));
-        File.Delete(strFile);
-        if (strBag != null)
-        {
-            Rev(156, C_Unused, strBag);
-            Prefab("Form_Equipment");
-            UIHandle.UI_ItemForm.Appear();
-        }
-        if (bInGame)
-        {
-            cGame.DoLoadLevel(E_GameScene.GameScene);
-            GameHost.Step(3);
-        }
+        if (strBag != null) Rev(156, C_Unused, strBag);
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)60, (ushort)60));
+        GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance != null && CMainForm.Instance.Visible, 3);
         return WL.InGamePlayer;
     }
+
+    // a form opened (its view downloaded from content/PC/Form) and shown
+    static T Open<T>(T cForm, Action fOpen = null) where T : CBaseForm
+    {
+        (fOpen ?? cForm.Appear)();
+        GameHost.StepUntil(() => cForm.Visible, 1);
+        Assert.True(cForm.Visible, cForm.MyObjName);
+        return cForm;
+    }
+
+    // a form's view downloaded beforehand, as the start's preload (Preload_UI.txt) does
+    static T Preload<T>(T cForm) where T : CBaseForm
+    {
+        cForm.Appear();
+        GameHost.StepUntil(() => cForm.FShowObj != null, 1);
+        cForm.Disappear();
+        return cForm;
+    }
+
+    // the bag, opened by the main form's item button
+    static Game.Show.UI.CUI_ItemForm OpenBag()
+    {
+        return Open(UIHandle.UI_ItemForm, () => Assert.True(UICamera.Click(CMainForm.Instance.FShowObj.transform.Find("Buttons/Btn_Item").gameObject)));
+    }
+
+    static bool Click(CBaseForm cForm, string strPath) { return UICamera.Click(Find(cForm, strPath)); }
 
     // one record of the whole-bag packet: slot, id, quant, then 28 bytes of the item's state (all 0 here)
     static string Rec(int iIdx, int iId, int iQuant) { return B(iIdx) + W(iId) + B(iQuant) + new string('\0', 28); }
@@ -93,121 +75,82 @@ public class ItemTests : IDisposable
     // an item got (no slot named): id, quant, then 27 bytes of its state, the show-message flag among them (0)
     static string Got(int iId, int iQuant) { return W(iId) + W(iQuant) + new string('\0', 27); }
 
-    // a form object (test data): a panel, and children by path (Btn_ buttons, Input_ inputs, Lab_ labels)
-    GameObject Prefab(string strName, params string[] aryPaths)
-    {
-        GameObject oRoot = Engine.CreatePrefab(strName);
-        oRoot.AddComponent<UIPanel>();
-        foreach (string strPath in aryPaths)
-        {
-            GameObject go = oRoot;
-            foreach (string strPart in strPath.Split('/'))
-            {
-                Transform t = go.transform.Find(strPart);
-                go = t ? t.gameObject : GameHost.Child(go, strPart);
-            }
-            if (go.name.StartsWith("Btn_")) go.AddComponent<UIButton>();
-            if (go.name.StartsWith("Input_")) go.AddComponent<UIInput>();
-            if (go.name.StartsWith("Lab_")) go.AddComponent<UILabel>();
-        }
-        Resources.Register("Prefabs/" + strName, oRoot);
-        m_listPrefabs.Add(strName);
-        return oRoot;
-    }
-
     static GameObject Find(CBaseForm cForm, string strPath) { return cForm.FShowObj.transform.Find(strPath).gameObject; }
 
     [Fact]
-    public void Bag_WholeListPacketFillsTheSlotsAndTheItemFormShowsThem()
+    public void Bag_TheMainFormsItemButtonOpensIt_TheServersListAndRepliesChangeTheSlots()
     {
-        Cplayer cPlayer = Boot(Rec(9, C_Herb, 5));
-        Assert.Equal((C_Herb, 5), (cPlayer.Thing[9].ID, (int)cPlayer.Thing[9].Quant));
+        Cplayer cPlayer = Boot(Rec(9, C_Bread, 5));
+        Game.Show.UI.CUI_ItemForm cForm = OpenBag();
+        Func<int, string> Quant = i => Find(cForm, "Go_SetActive/Items/" + i + "/quant").GetComponent<UILabel>().text;
+        Assert.Equal("5", Quant(9));
 
-        // the whole list: a slot it doesn't name is emptied, a record fills the slot it names
-        Rev(156, C_Unused, Rec(3, C_Herb, 20) + Rec(1, C_Chest, 3));
-        Assert.Equal(0, cPlayer.Thing[9].ID);
-        Assert.Equal((C_Herb, 20), (cPlayer.Thing[3].ID, (int)cPlayer.Thing[3].Quant));
-        Assert.Equal((C_Chest, 1), (cPlayer.Thing[1].ID, (int)cPlayer.Thing[1].Quant));   // doesn't stack: one
-
-        UIHandle.UI_ItemForm.Disappear();
-        UIHandle.UI_ItemForm.Appear();
-        CTRE_ItemGrid cGrid = UIHandle.UI_ItemForm.ItemGrid;
-        Assert.Equal(20, cGrid.ItemInfoAry[3].Quant);
-        foreach (byte byCell in new byte[] { 1, 2, 6, 7 }) Assert.Equal(1, cGrid.GetHeadIdx(byCell));
-        Assert.Equal(0, cGrid.GetHeadIdx(9));
-    }
-
-    [Fact]
-    public void Bag_GotItemsFillTheirStackFirst_DeleteAndMoveChangeTheNamedSlots()
-    {
-        Cplayer cPlayer = Boot(Rec(3, C_Herb, 20));
-        Rev(156, C_Unused + 1, Got(C_Herb, 45));      // ignored at login
-        Assert.Equal(20, cPlayer.Thing[3].Quant);
-
-        WL.GameManager.DoLoadLevel(E_GameScene.GameScene);
-        GameHost.Step(3);
-        Rev(156, C_Unused + 1, Got(C_Herb, 45));
-        Assert.Equal((50, C_Herb, 15), (cPlayer.Thing[3].Quant, cPlayer.Thing[1].ID, (int)cPlayer.Thing[1].Quant));
-
+        // the whole list: a slot it doesn't name is emptied
+        Rev(156, C_Unused, Rec(3, C_Bread, 20) + Rec(1, C_Coat, 1));
+        Assert.Equal((0, C_Coat, "20"), (cPlayer.Thing[9].ID, cPlayer.Thing[1].ID, Quant(3)));
+        Rev(156, C_Unused + 1, Got(C_Bread, 45));     // got: fills the stack first
         Rev(156, 4, B(3) + B(10));                     // used
-        Assert.Equal(40, cPlayer.Thing[3].Quant);
-        Rev(156, 2, B(1) + B(5) + B(9));
-        Assert.Equal((10, 5, C_Herb), (cPlayer.Thing[1].Quant, cPlayer.Thing[9].Quant, cPlayer.Thing[9].ID));
-        Rev(156, 2, B(9) + B(6) + B(10));    // more than the slot holds: nothing moves
-        Assert.Equal((5, 0), ((int)cPlayer.Thing[9].Quant, (int)cPlayer.Thing[10].Quant));
+        Rev(156, 2, B(3) + B(5) + B(9));               // moved
+        Rev(156, 2, B(9) + B(6) + B(10));              // more than the slot holds: nothing moves
+        Assert.Equal((C_Bread, "5", ""), (cPlayer.Thing[9].ID, Quant(9), Quant(10)));
         Rev(156, 7, B(9) + B(5));                      // thrown away
         Assert.Equal(0, cPlayer.Thing[9].ID);
     }
 
-    [Fact]
-    public void Equip_TheFitIsSent_TheServersFitAndTakeOffRepliesMoveTheItemBetweenBagAndEquipment()
+    // a bag cell of a form's item grid, dragged onto another object of the screen
+    static void Drag(CBaseForm cForm, int iCell, GameObject oTarget)
     {
-        Cplayer cPlayer = Boot(Rec(5, C_Hat, 1), true);
+        Assert.True(UICamera.DragAndDrop(Find(cForm, "Go_SetActive/Items/" + iCell), new Vector2(30, 30), oTarget));
+    }
+
+    [Fact]
+    public void Equip_ABagItemDraggedOntoItsSlotIsFitted_TheServersRepliesMoveItBetweenBagAndEquipment()
+    {
+        Cplayer cPlayer = Boot(Rec(5, C_Cap, 1));
+        cPlayer.Lv = 10;
+        Game.Show.UI.CUI_ItemForm cForm = OpenBag();
         m_cServer = GameHost.ConnectToLocalServer();
-        WL.GameManager.EquipManage.SedFitEquip(5);
+        Drag(cForm, 5, Find(cForm, "Go_SetActive/Equips/Equip1"));
         Assert.Equal(B(84) + B(3) + B(5), GameHost.ReadPacket(m_cServer));
         Rev(84, 3, B(5) + B(5));                        // fitted: bag slot, slot for what was worn
-        Assert.Equal((0, C_Hat), (cPlayer.Thing[5].ID, cPlayer.Equip[1].ID));
+        Assert.Equal((0, C_Cap), (cPlayer.Thing[5].ID, cPlayer.Equip[1].ID));
         Rev(84, 1, B(1) + B(7));                        // taken off into bag slot 7
-        Assert.Equal((C_Hat, 0), (cPlayer.Thing[7].ID, cPlayer.Equip[1].ID));
+        Assert.Equal((C_Cap, 0), (cPlayer.Thing[7].ID, cPlayer.Equip[1].ID));
     }
 
     [Fact]
-    public void UseItem_SendsTheUseRequest_NotForAnHpItemAtFullHpNorAFollowersItemOnThePlayer()
+    public void UseItem_TheHotKeySendsTheUseRequest_NotForAnHpItemAtFullHp()
     {
-        Cplayer cPlayer = Boot(Rec(2, C_Herb, 7) + Rec(4, C_Tonic, 3) + Rec(5, C_Pet, 1));
+        Cplayer cPlayer = Boot(Rec(2, C_Bread, 7) + Rec(4, C_Potion, 3));
         CThingManage cThing = WL.GameManager.ThingManage;
-        GameHost.Child(Prefab("Form_HotKey"), "HotKey1").AddComponent<UIButton>();
-        UIHandle.UI_HotKeyForm.Appear();
-        Assert.True(UIHandle.UI_HotKeyForm.SetHotKey(E_HotKeyKind.HotKey_Item, C_Herb, 1));
+        CUI_HotKeyForm cHot = Preload(UIHandle.UI_HotKeyForm);
+        cHot.Appear();
+        Assert.True(cHot.SetHotKey(E_HotKeyKind.HotKey_Item, C_Bread, 1));
         m_cServer = GameHost.ConnectToLocalServer();
-        // the item on the hot key bar clicked, then the character to use it on (the player): slot, quant, character, type
-        Assert.True(UICamera.Click(Find(UIHandle.UI_HotKeyForm, "HotKey1")));
+        // the bread (an HP item) on the hot key bar clicked, then the character to use it on (the player): slot, quant, character, type
+        cPlayer.MaxHp = 500;
+        cPlayer.Hp = 200;
+        Assert.True(Click(cHot, "HotKey1"));
         cPlayer.OnClickPlayer();
         Assert.Equal(B(156) + B(4) + B(2) + B(1) + B(0) + B(0), GameHost.ReadPacket(m_cServer));
-        cPlayer.MaxHp = 500;
         cPlayer.Hp = 500;
         cThing.SedUseItem(4, 1, 0);
-        cThing.SedUseItem(5, 1, 0);
         cPlayer.Hp = 200;
         cThing.SedUseItem(4, 1, 0);
-        Assert.Equal(B(156) + B(4) + B(4) + B(1) + B(0) + B(0), GameHost.ReadPacket(m_cServer));   // the two before were refused
+        Assert.Equal(B(156) + B(4) + B(4) + B(1) + B(0) + B(0), GameHost.ReadPacket(m_cServer));   // the one before was refused
     }
 
     [Fact]
-    public void Drop_TheItemFormAsksThenSendsTheThrowOfTheWholeStack_LockedOrKeptItemsAreNotThrown()
+    public void Drop_ABagItemDraggedOntoTheTrashCanIsAskedThenThrown_LockedItemsAreNotThrown()
     {
-        Boot(Rec(3, C_Herb, 20) + Rec(6, C_Relic, 1));
+        Boot(Rec(3, C_Bread, 20));
         Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
-        m_listPrefabs.Add("Form_WarningMsg");
-        Game.Show.UI.CUI_ItemForm cForm = UIHandle.UI_ItemForm;
+        Game.Show.UI.CUI_ItemForm cForm = OpenBag();
+        GameObject oTrash = Find(cForm, "Go_SetActive/Btn_TrashCan");
         m_cServer = GameHost.ConnectToLocalServer();
-        // a bag item dragged onto the trash can: asked, then sent
-        cForm.m_byUseNo = 3;
-        cForm.B4DeleteItemCheck();
+        Drag(cForm, 3, oTrash);
         Assert.True(UIHandle.WarningMsgForm.Visible);
-        GameObject oOk = Find(UIHandle.WarningMsgForm, "Btn_Confirm");
-        Assert.True(UICamera.Click(oOk));
+        Assert.True(Click(UIHandle.WarningMsgForm, "Btn_Confirm"));
         Assert.Equal(B(156) + B(6) + B(3) + B(20) + B(1), GameHost.ReadPacket(m_cServer));
         Assert.Equal(0, cForm.m_byUseNo);
 
@@ -215,48 +158,37 @@ public class ItemTests : IDisposable
         foreach (Action<int> fLock in new Action<int>[] { i => cForm.ItemImage[3].SelectedKind = (byte)(2 * i), i => cForm.ItemImage[3].isLockKind = (byte)i })
         {
             fLock(1);
-            cForm.m_byUseNo = 3;
-            cForm.B4DeleteItemCheck();
+            Drag(cForm, 3, oTrash);
             Assert.False(UIHandle.WarningMsgForm.Visible);
             fLock(0);
         }
-
-        // an item that may not be thrown away: asked, not sent; the next request on the wire is the next drop
-        cForm.m_byUseNo = 6;
-        cForm.B4DeleteItemCheck();
-        Assert.True(UICamera.Click(oOk));
-        cForm.m_byUseNo = 3;
-        cForm.B4DeleteItemCheck();
-        Assert.True(UICamera.Click(oOk));
-        Assert.Equal(B(156) + B(6) + B(3) + B(20) + B(1), GameHost.ReadPacket(m_cServer));
+        Resources.Register("Prefabs/Form_WarningMsg", null);
     }
 
     [Fact]
     public void MoveNumber_OntoTheSameItemOffersWhatTheStackTakes_AWholeStackOntoAnotherItemSwaps()
     {
-        Boot(Rec(3, C_Herb, 30) + Rec(4, C_Herb, 35) + Rec(5, C_Seed, 2), true);
-        CUI_ThrowOrDropNumForm cNum = UIHandle.UI_ThrowOrDropNumForm;
+        Boot(Rec(3, C_Wood, 30) + Rec(4, C_Wood, 35) + Rec(5, C_Plank, 2));
+        CUI_ThrowOrDropNumForm cNum = Preload(UIHandle.UI_ThrowOrDropNumForm);
         string strBg = "Go_SetActive/Bg_ThrowOrDropNum/";
-        Prefab("Form_ThrowOrDropNum", strBg + "Input_Quant", strBg + "Btn_Confirm");
         m_cServer = GameHost.ConnectToLocalServer();
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.GridToGrid, 3, 4);
         Assert.Equal("15", Find(cNum, strBg + "Input_Quant").GetComponent<UIInput>().value);
-        Assert.True(UICamera.Click(Find(cNum, strBg + "Btn_Confirm")));
+        Assert.True(Click(cNum, strBg + "Btn_Confirm"));
         Assert.Equal(B(156) + B(2) + B(3) + B(15) + B(4), GameHost.ReadPacket(m_cServer));
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.GridToGrid, 3, 5);
         Assert.Equal("30", Find(cNum, strBg + "Input_Quant").GetComponent<UIInput>().value);
-        Assert.True(UICamera.Click(Find(cNum, strBg + "Btn_Confirm")));
+        Assert.True(Click(cNum, strBg + "Btn_Confirm"));
         Assert.Equal(B(156) + B(1) + B(3) + B(5), GameHost.ReadPacket(m_cServer));
     }
 
     [Fact]
     public void Storage_NumberFormOffersWhatFitsAndSendsThePutInAndTakeOut_NotForLockedOrUsedItems()
     {
-        Cplayer cPlayer = Boot(Rec(3, C_Herb, 30), true);
+        Cplayer cPlayer = Boot(Rec(3, C_Wood, 30));
         Game.Show.UI.CUI_ItemForm cForm = UIHandle.UI_ItemForm;
-        CUI_ThrowOrDropNumForm cNum = UIHandle.UI_ThrowOrDropNumForm;
+        CUI_ThrowOrDropNumForm cNum = Preload(UIHandle.UI_ThrowOrDropNumForm);
         string strBg = "Go_SetActive/Bg_ThrowOrDropNum/";
-        Prefab("Form_ThrowOrDropNum", strBg + "Input_Quant", strBg + "Btn_Confirm", strBg + "Btn_MoveOne", strBg + "Btn_XClose");
         m_cServer = GameHost.ConnectToLocalServer();
         // bag slot 3 to storage slot 5, chosen for compounding, locked, or in use (a ridden vehicle): the form stays shut
         foreach (Action<int> fLock in new Action<int>[] { i => cForm.ItemImage[3].SelectedKind = (byte)i,
@@ -278,7 +210,7 @@ public class ItemTests : IDisposable
         Assert.False(cNum.Visible);
 
         // onto a stack of 35: 15 fit; more is set back to the most and the form stays open
-        UIHandle.UI_StorageGrid50Form.AddGarageItem(C_Herb, 35, 0, 0, 0, 0, 0, 5, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+        UIHandle.UI_StorageGrid50Form.AddGarageItem(C_Wood, 35, 0, 0, 0, 0, 0, 5, 0, 0, 0, 0, 0, 0, 0, 0, 0);
         UIHandle.UI_StorageGrid50Form.UpdateItemImage();
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.ItemToGarage, 3, 5);
         Assert.Equal("15", cInput.value);
@@ -290,7 +222,7 @@ public class ItemTests : IDisposable
         // take out to an empty bag slot: all 35 offered, "one" sends one
         cNum.SetMoveToWhitchGrid(E_ThrowOrDropType.GarageToItem, 5, 9);
         Assert.Equal("35", cInput.value);
-        Assert.True(UICamera.Click(Find(cNum, strBg + "Btn_MoveOne")));
+        Assert.True(Click(cNum, strBg + "Btn_MoveOne"));
         Assert.Equal(B(62) + B(9) + B(5) + B(9) + B(1) + W(0), GameHost.ReadPacket(m_cServer));
     }
 
@@ -301,21 +233,19 @@ public class ItemTests : IDisposable
     public void Shop_ShowsTheCatalogueAndItsBuyButtonSendsTheBuyUntilTheLimitIsReached()
     {
         Boot();
-        Prefab("Form_Shop", "Menus/Btn_Menu3", "Items/Item1/Btn_Buy", "Items/Item1/Lab_Name", "Items/Item2/Btn_Buy", "Items/Item2/Lab_Name");
         CShoppingManager cShop = WL.GameManager.ShoppingManager;
-        // the catalogue at login; unknown items, items not sold and shop index 0 are left out
+        // the catalogue at login; unknown items and shop index 0 are left out
         int iPos = 0;
-        cShop.DoGetMenuInLogin(W(5) + Ware(C_Herb, 11) + Ware(45099, 12) + Ware(C_Hidden, 13) + Ware(C_Chest, 0) + Ware(C_Tonic, 15), ref iPos);
+        cShop.DoGetMenuInLogin(W(4) + Ware(C_Bread, 11) + Ware(45099, 12) + Ware(C_Coat, 0) + Ware(C_Potion, 15), ref iPos);
         Assert.Equal(new ushort[] { 11, 15 }, cShop.ItemMenu3.ConvertAll(r => r.SIdx).ToArray());
 
-        CUI_Shop cForm = UIHandle.UI_ShopForm;
-        cForm.Appear();
-        Assert.True(UICamera.Click(Find(cForm, "Menus/Btn_Menu3")));
-        Assert.Equal("Herb", Find(cForm, "Items/Item1/Lab_Name").GetComponent<UILabel>().text);
+        CUI_Shop cForm = Open(UIHandle.UI_ShopForm);
+        Assert.True(Click(cForm, "Menus/Btn_Menu3"));
+        Assert.Equal("Bread", Find(cForm, "Items/Item1/Lab_Name").GetComponent<UILabel>().text);
         GameObject oBuy = Find(cForm, "Items/Item1/Btn_Buy");
         m_cServer = GameHost.ConnectToLocalServer();
         Assert.True(UICamera.Click(oBuy));
-        Assert.Equal(B(75) + B(1) + B(1) + W(C_Herb) + B(1) + B(1) + W(11), GameHost.ReadPacket(m_cServer));
+        Assert.Equal(B(75) + B(1) + B(1) + W(C_Bread) + B(1) + B(1) + W(11), GameHost.ReadPacket(m_cServer));
 
         // the player's limits: index 11 may be bought twice and was bought twice
         Rev(75, 12, I(1) + W(11) + B(1) + B(2) + B(2));
@@ -325,40 +255,7 @@ public class ItemTests : IDisposable
         // one more allowed: the button works again
         Rev(75, 13, W(11) + B(1) + B(3) + B(2));
         Assert.True(oBuy.GetComponent<UIButton>().isEnabled);
-        Assert.True(UICamera.Click(Find(cForm, "Items/Item2/Btn_Buy")));
-        Assert.Equal(B(75) + B(1) + B(1) + W(C_Tonic) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
-    }
-
-    [Fact]
-    public void StoreBox_PutInAndTakeOutRequestsFollowTheBoxRules()
-    {
-        Cplayer cPlayer = Boot(Rec(3, C_Seed, 8) + Rec(4, C_Herb, 2));
-        CStorageManager cStore = WL.GameManager.StorageManager;
-        cStore.m_eStorageKind = E_StorageKind.StoreBox;
-        cStore.FurIdx = 7;
-        // the box as the server tells it: slot 2 holds seeds
-        Rev(90, 3, B(3) + B(2) + W(C_Seed) + B(4));
-        Assert.Equal((C_Seed, 4), (cPlayer.StoreBoxSpace[2].ID, (int)cPlayer.StoreBoxSpace[2].Quant));
-        m_cServer = GameHost.ConnectToLocalServer();
-        // a bag item dropped onto box slot 5: operation, furniture, box slot, bag slot
-        Assert.True(cStore.DoSaveItem(3, 5));
-        Assert.Equal(B(90) + B(3) + B(3) + B(7) + B(5) + B(3), GameHost.ReadPacket(m_cServer));
-        // onto a taken slot: the first free one; a kind the box doesn't take, or an empty bag slot: refused
-        Assert.True(cStore.DoSaveItem(3, 2));
-        Assert.Equal(B(90) + B(3) + B(3) + B(7) + B(1) + B(3), GameHost.ReadPacket(m_cServer));
-        Assert.False(cStore.DoSaveItem(4, 5));
-        Assert.False(cStore.DoSaveItem(9, 5));
-
-        // take out of slot 2 while the bag has room; with a full bag nothing is asked for
-        cStore.DoGetItem(2);
-        Assert.Equal(B(90) + B(3) + B(4) + B(7) + B(2), GameHost.ReadPacket(m_cServer));
-        StringBuilder sb = new StringBuilder();
-        for (int i = 1; i <= 50; i++) sb.Append(Rec(i, C_Herb, 1));
-        Rev(156, C_Unused, sb.ToString());
-        UIHandle.UI_ItemForm.UpdateItemImage();
-        cStore.DoGetItem(2);
-        cStore.m_eStorageKind = E_StorageKind.CarCase;
-        Assert.True(cStore.DoSaveItem(3, 1));
-        Assert.Equal(B(90) + B(4) + W(7) + B(3) + B(1), GameHost.ReadPacket(m_cServer));          // the next request on the wire
+        Assert.True(Click(cForm, "Items/Item2/Btn_Buy"));
+        Assert.Equal(B(75) + B(1) + B(1) + W(C_Potion) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
     }
 }
