@@ -226,6 +226,26 @@ public class ItemTests : IDisposable
         Assert.Equal(B(62) + B(9) + B(5) + B(9) + B(1) + W(0), GameHost.ReadPacket(m_cServer));
     }
 
+    [Fact]
+    public void Trade_TheServersStartOpensTheTradeForm_ItsConfirmSendsMyOfferAndTheOthersOfferShows()
+    {
+        Boot(Rec(3, C_Bread, 5));
+        CGame cGame = WL.GameManager;
+        // 12/7 another player (Bob, 5000) in the town; he asked to trade and the server starts it: 25/1 [partner]
+        cGame.FConnect.RevPacket(GameHost.Packet(12, 7, 5000, (byte)3, "Bob", (ushort)1, (ushort)100, (ushort)150, (byte)1, (byte)0, 0, 0,
+            (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+        m_cServer = GameHost.ConnectToLocalServer();
+        Rev(25, 1, I(5000));
+        Game.Show.UI.CUI_TradeItemForm cForm = Open(UIHandle.UI_TradeItemForm, () => { });
+        Assert.Equal("Bob", Find(cForm, "background/OtherSide/Label_Name").GetComponent<UILabel>().text);
+        GameHost.ReadPacket(m_cServer);                 // the trade limit asked for first
+        // my offer confirmed (no gold, no item): 25/3 [gold][count]; the other's offer comes back on 25/3 [count][gold]
+        Assert.True(Click(cForm, "Btn_Confirm"));
+        Assert.Equal(B(25) + B(3) + I(0) + B(0), GameHost.ReadPacket(m_cServer));
+        Rev(25, 3, I(0) + I(300));
+        Assert.Equal("300", Find(cForm, "background/OtherSide/Label_Money").GetComponent<UILabel>().text);
+    }
+
     // one shop catalogue record: id, quant, price, rebate, log kind, kind (1: the third menu), shop index
     static string Ware(int iId, int iSIdx) { return W(iId) + B(1) + W(250) + B(0) + B(0) + B(1) + W(iSIdx); }
 
