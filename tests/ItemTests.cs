@@ -237,7 +237,7 @@ public class ItemTests : IDisposable
         m_cServer = GameHost.ConnectToLocalServer();
         Rev(25, 1, I(5000));
         Game.Show.UI.CUI_TradeItemForm cForm = Open(UIHandle.UI_TradeItemForm, () => { });
-        Assert.Equal("Bob", Find(cForm, "background/OtherSide/Label_Name").GetComponent<UILabel>().text);
+        Assert.Equal(("Bob", "0"), (Find(cForm, "background/OtherSide/Label_Name").GetComponent<UILabel>().text, Find(cForm, "background/MySide/Money_Input").GetComponent<UIInput>().value));
         GameHost.ReadPacket(m_cServer);                 // the trade limit asked for first
         // my offer confirmed (no gold, no item): 25/3 [gold][count]; the other's offer comes back on 25/3 [count][gold]
         Assert.True(Click(cForm, "Btn_Confirm"));
