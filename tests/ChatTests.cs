@@ -23,9 +23,7 @@ public class ChatTests
     // Boots, creates the player as login does; the chat and message forms come from the shipped views (content/).
     static CGame BootWithPlayerAndForms()
     {
-        CGame cGame = GameHost.Boot();
-        cGame.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
-        cGame.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
+        CGame cGame = GameHost.BootFromContent();
         cGame.HumManage.LoginCallCreatePlayer();
         WL.InGamePlayer.ID = 4711;
         WL.InGamePlayer.Name = "Me34567890";    // ten bytes: the longest name the message form takes
@@ -154,10 +152,7 @@ public class ChatTests
     [Fact]
     public void Marquee_ScrollsEachMessageTwiceThenTakesTheNext_AndStopsWhenTheListIsEmpty()
     {
-        CGame cGame = BootWithPlayerAndForms();
-        string strDir = Path.Combine(Path.GetTempPath(), "chattests-" + Guid.NewGuid().ToString("N"));
-        try { GameHost.EnterMap(cGame, strDir, 10001, new byte[4 + 1, 3 + 1]); }   // the marquee runs on a map
-        finally { Directory.Delete(strDir, true); }
+        CGame cGame = GameHost.EnterScene(1, 100, 100);     // the marquee runs on a map
         CUI_MarqueeMsgForm cMarquee = CMainForm.Instance.m_MarqueeMsgForm;
         UILabel cText = cMarquee.mMarqueeMsg;
         // system notice 2 (main type CConnect.C_Type_Sys2Msg), layout 1 (GetItem): the rest of the packet is the text; it queues and starts the marquee

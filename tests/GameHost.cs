@@ -132,25 +132,6 @@ public static class GameHost
         return sb.ToString();
     }
 
-    /// <summary>
-    /// Enters the Map scene with a scene table and a ground built here (test data), served from strDir (made and kept
-    /// by the caller); the player must exist. Left for ChatTests' marquee test only: it goes, with SceneTable and
-    /// GroundFile, once that test enters the shipped town with EnterScene.
-    /// </summary>
-    public static void EnterMap(CGame cGame, string strDir, ushort wScene, byte[,] aryBlock)
-    {
-        WL.InGamePlayer.SceneNum = wScene;
-        Directory.CreateDirectory(Path.Combine(strDir, "PC", "Ground"));
-        File.WriteAllBytes(Path.Combine(strDir, "SceneData.dat"), SceneTable((4, "", "BGM0001"), (wScene, "Town", "BGM0001")));
-        Assert.True(Game.Data.DataMgrs.SceneData.LoadBundleData("SceneData.dat", Fetch(Path.Combine(strDir, "SceneData.dat")).assetBundle));
-        File.WriteAllBytes(Path.Combine(strDir, "PC", "Ground", "Ground" + wScene + ".unity3d"), GroundFile(wScene, aryBlock));
-        cGame.DownloadManager.SetInUseUrlPath(true, "file://" + strDir + "/");
-        cGame.DownloadManager.SetInUseUrlPath(false, "file://" + strDir + "/");
-        cGame.StartChangePlayerGameScene(Game.Type.E_ChangePlrSceneNeed.MapData);
-        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
-        Assert.Equal("Map", Application.loadedLevelName);
-    }
-
     /// <summary>The shipped content folder (content/ beside Game.sln), which the download server serves.</summary>
     public static string ContentDir()
     {
@@ -197,37 +178,5 @@ public static class GameHost
         WWW www = new WWW(strPath);
         for (int i = 0; i < 500 && !www.isDone; i++) System.Threading.Thread.Sleep(10);
         return www;
-    }
-
-    // SceneData.dat (test data) in the order COneSceneData reads it: the first record (the head) unkeyed, the rest coded as the readers decode, (v + 9) ^ key, strings reversed.
-    public static byte[] SceneTable(params (ushort wId, string strName, string strMusic)[] aryScenes)
-    {
-        List<byte> l = new List<byte>();
-        for (int iRec = 0; iRec < aryScenes.Length; iRec++)
-        {
-            bool bKeyed = iRec > 0;
-            byte byX = (byte)(bKeyed ? 44 : 0), byB = (byte)(bKeyed ? 9 : 0);
-            ushort wX = (ushort)(bKeyed ? 60012 : 0);
-            int iX = bKeyed ? 103512999 : 0;
-            Action<int, int> W = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((ushort)((v + byB) ^ wX))); };
-            Action<int, int> Bt = (v, n) => { for (int i = 0; i < n; i++) l.Add((byte)((v + byB) ^ byX)); };
-            Action<string, int> S = (s, n) => { byte[] a = new byte[n]; Encoding.ASCII.GetBytes(s).CopyTo(a, 0); Array.Reverse(a); l.AddRange(a); };
-            W(aryScenes[iRec].wId, 1); S(aryScenes[iRec].strName, 21); Bt(0, 2); S(aryScenes[iRec].strMusic, 8); Bt(0, 3); W(0, 30); Bt(0, 5); W(0, 5);
-            for (int i = 0; i < 5; i++) l.AddRange(BitConverter.GetBytes((0 + byB) ^ iX));
-        }
-        return l.ToArray();
-    }
-
-    // A map's ground file (Ground/Ground<scene>, test data) as COneGroundData.LoadGround reads it; aryBlock[x, y] (1-based) are the blocks.
-    public static byte[] GroundFile(ushort wScene, byte[,] aryBlock)
-    {
-        int iW = aryBlock.GetLength(0) - 1, iH = aryBlock.GetLength(1) - 1;
-        MemoryStream ms = new MemoryStream();
-        BinaryWriter bw = new BinaryWriter(ms);
-        bw.Write(wScene); bw.Write(iW * 32); bw.Write(iH * 32); bw.Write((ushort)iW); bw.Write((ushort)iH);
-        bw.Write(new byte[3]);
-        for (int y = 1; y <= iH; y++) for (int x = 1; x <= iW; x++) bw.Write(aryBlock[x, y]);
-        bw.Write((ushort)0);
-        return ms.ToArray();
     }
 }
