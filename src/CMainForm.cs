@@ -127,6 +127,7 @@ public class CMainForm : CBaseForm
         LinkFormBtn("Btn_Lottery", UIHandle.LotteryForm);
         LinkFormBtn("Btn_Dup", UIHandle.DuplicationForm);
         LinkFormBtn("Btn_MissionGuide", UIHandle.MissionGuideForm);
+        LinkFormBtn("Buttons/Btn_Task", UIHandle.UI_TaskViewForm);   // 任務
         g_Func.SetGOActive(m_PopItemInfo, false);
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PowerList, false);

@@ -1380,6 +1380,12 @@ public class CThingManage : MonoBehaviour
             WL.GameManager.AutoGatherManage.C_GSSendUseAutoGatherItem(byThingIdx);
             return;
         }
+        else if (ItemData.IsKungDoll(wItemID))
+        {
+            // 木人樁玩偶: 開始自動練功
+            WL.GameManager.HangingNetManager.C_GSSendUseWoodManItem(byThingIdx);
+            return;
+        }
         else if (wItemID == 34441)
         {
             UseTreasureMapTool();

@@ -2053,6 +2053,9 @@ public class Cplayer : CBasePlayer
                     if (Lv > oldLvRec)
                     {
                         SportExp = 0;
+                        // 升級特效 (原大小)
+                        UIHandle.LevelUPAni.SetSize(1f);
+                        UIHandle.LevelUPAni.Appear();
                     }
                     break;
                 case E_AttrKind.Exp:
