@@ -1,45 +1,159 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
 using Game.Data;
+using Game.Logic;
 using Game.Type;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// NPC talk in the shipped town: tapping a script NPC asks the server (150/4), the server's talk result (150/4) runs.
+/// NPC talk, doors and the event forms in the shipped town: the client's requests, the server's answers through CConnect, the shipped views.
 /// </summary>
-public class EventTests
+public class EventTests : IDisposable
 {
     static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
     static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
     static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
+    static string S(string s) => B(s.Length) + s;
+
+    CGame m_cGame;
+    TcpClient m_cServer;
+    List<string> m_listLent = new List<string>();
+
+    // views that other areas ship in src/Resources/Prefabs (the map's NPCs and roles, the item grid): lent here until they land there
+    static readonly string[,] s_aryLentViews = {
+        { "Npc", "#view\nNpc CRoleTriggerCtrl UIEventTrigger\nBody UISprite\nLabel UILabel" },
+        { "Role", "#view\nRole CRoleAction\nBody UISprite\nLabel UILabel" },
+        { "ItemGrid", "#view\nItemGrid UISprite BoxCollider UIToggle UIEventTrigger\nItemPic UISprite\nquant UILabel" } };
+
+    public void Dispose()
+    {
+        foreach (string str in m_listLent) Resources.Register("Prefabs/" + str, null);
+    }
+
+    // the shipped town entered as the start does; the download address stays on content/ (the downloaded DOWNLOADURLPATH.txt names 127.0.0.1:8080)
+    void EnterTown()
+    {
+        m_cGame = GameHost.Boot();
+        for (int i = 0; i < s_aryLentViews.GetLength(0); i++)
+        {
+            if (File.Exists(Path.Combine(Resources.RootFolder, "Prefabs", s_aryLentViews[i, 0] + ".view"))) continue;
+            Resources.Register("Prefabs/" + s_aryLentViews[i, 0], ViewText.Parse(s_aryLentViews[i, 1], s_aryLentViews[i, 0]));
+            m_listLent.Add(s_aryLentViews[i, 0]);
+        }
+        foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SceneData, DataMgrs.EveData, DataMgrs.TalkData, DataMgrs.NpcData, DataMgrs.ItemData })
+            Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
+        m_cGame.HumManage.LoginCallCreatePlayer();
+        WL.InGamePlayer.ID = 1001;
+        WL.InGamePlayer.SceneNum = 1;
+        m_cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
+        StepUntil(() => m_cGame.InGame && NowScene.CurrMap == m_cGame.MapManage && UI("Form_Main") != null);
+        m_cServer = GameHost.ConnectToLocalServer();
+    }
+
+    void StepUntil(Func<bool> fDone)
+    {
+        for (int i = 0; i < 600 && !fDone(); i++)
+        {
+            m_cGame.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
+            m_cGame.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
+            System.Threading.Thread.Sleep(2);
+            GameHost.Step(1);
+        }
+    }
+
+    static GameObject UI(string strPath) => GameObject.Find("UI Root/Camera/" + strPath);
+    static string Text(string strPath) => UI(strPath).GetComponent<UILabel>().text;
+
+    // the server's side: the next packet the client sent on this main type (the map's own requests skipped)
+    string Sent(int iType)
+    {
+        string s;
+        while ((s = GameHost.ReadPacket(m_cServer))[0] != iType) { }
+        return s;
+    }
+
+    void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
 
     [Fact]
-    public void TappingAnNpc_AsksForItsEvent_AndTheServersTalkResultRuns()
+    public void TappingAnNpc_TalksWithTheTalkDataText_AndWalkingIntoTheDoorAsksForItsEvent()
     {
-        CGame cGame = GameHost.Boot();
-        DirectoryInfo cDir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!Directory.Exists(Path.Combine(cDir.FullName, "content"))) cDir = cDir.Parent;
-        string strUrl = "file://" + Path.Combine(cDir.FullName, "content") + "/";
-        foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SceneData, DataMgrs.EveData, DataMgrs.TalkData, DataMgrs.NpcData })
-            Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(strUrl + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
-        cGame.HumManage.LoginCallCreatePlayer();
-        WL.InGamePlayer.ID = 4711;
-        WL.InGamePlayer.SceneNum = 1;
-        cGame.DownloadManager.SetInUseUrlPath(true, strUrl);
-        cGame.DownloadManager.SetInUseUrlPath(false, strUrl);
-        cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-        GameHost.StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
-
-        // the tap on the town's first script NPC
-        CNpcAction cNpc = GameObject.Find("MapNPC_1_" + Game.Logic.NowScene.MapNpc(1).ID).GetComponent<CNpcAction>();
-        cNpc.OutCallClickDo();
-        Assert.Equal(((ushort)1, true, true), (cGame.EventManage.NPCMousedownNO, cGame.EventManage.DoingEvent, cGame.EventManage.C_SSessioning));
-
+        EnterTown();
+        // the tap on the town's first script NPC (the Shopkeeper) asks for its event
+        Assert.True(UICamera.Click(GameObject.Find("UI Root/Map/MapNPC_1_101")));
+        Assert.Equal(B(150) + B(4) + W(1), Sent(150));
         // 150/4 the result: the NPC (parameter 1) says talk 1 (result type RoleTalk, class 3)
-        cGame.FConnect.RevPacket(B(150) + B(4) + B(0) + W(1) + B(1) + B((int)Game.Type.Events.E_RunResultType.RoleTalk) + B(3)
-            + W(1) + B(0) + I(0) + W(1) + B(0));
-        // the result ran (the session is over); the talk view se_TalkMsgFormPlus doesn't ship yet, so its showing isn't checked
-        Assert.Equal((false, false), (cGame.EventManage.C_SSessioning, cGame.EventManage.IsCanAskServerEvent));
+        Rev(B(150) + B(4) + B(0) + W(1) + B(1) + B((int)Game.Type.Events.E_RunResultType.RoleTalk) + B(3) + W(1) + B(0) + I(0) + W(1) + B(0));
+        StepUntil(() => UI("se_TalkMsgFormPlus") != null);
+        Assert.Equal(("Welcome to Town, traveller!", "Shopkeeper"), (Text("se_TalkMsgFormPlus/MsgText"), Text("se_TalkMsgFormPlus/Face_NpcName_Panel/Face_NPCName")));
+        // a tap on the talk goes on with the event (150/2), the server ends it (150/8)
+        Assert.True(UICamera.Click(UI("se_TalkMsgFormPlus")));
+        StepUntil(() => m_cGame.EventManage.IsCanAskServerEvent == false);
+        Assert.Equal(B(150) + B(2), Sent(150));
+        Rev(B(150) + B(8));
+        Assert.False(m_cGame.EventManage.DoingEvent);
+
+        // the player steps into door 1 (cells (20,7)-(20,8)): 150/3 with the door; the server's change of scene holds the scan (150/7)
+        WL.InGamePlayer.Role.transform.localPosition = new Vector3(390, -140);
+        StepUntil(() => m_cGame.EventManage.C_SSessioning);
+        Assert.Equal(B(150) + B(3) + W(1), Sent(150));
+        Rev(B(150) + B(7));
+        Assert.True(m_cGame.EventManage.C_MeetedDoor);
+    }
+
+    [Fact]
+    public void MainFormButtons_OpenTheirForms_AndTheServersAnswersShowInThem()
+    {
+        EnterTown();
+        Assert.True(UICamera.Click(UI("Form_Main/Buttons/Btn_Task")));
+        Assert.True(UICamera.Click(UI("Form_Main/Btn_MissionGuide")));
+        StepUntil(() => UI("Form_TaskView") != null && UIHandle.MissionGuideForm.FShowObj != null);
+        Assert.Equal("1/1", Text("Form_TaskView/Go_SetActive/Bg_TaskView/Label_Page"));
+
+        // PK: the form asks for its state (183); the energy (183/11, DC_ENERGY / DC_GIE) shows
+        Assert.True(UICamera.Click(UI("Form_Main/Btn_PK")));
+        StepUntil(() => UI("Form_Pk") != null);
+        Assert.Equal(183, Sent(183)[0]);
+        Rev(B(183) + B(11) + B(1) + B(80));
+        Assert.Equal("80", Text("Form_Pk/Lab_Energy"));
+
+        // lottery: two draws left (122/1) light two flags
+        Assert.True(UICamera.Click(UI("Form_Main/Btn_Lottery")));
+        StepUntil(() => UI("Form_loginreward") != null);
+        Rev(B(122) + B(1) + B(2) + W(60) + W(10));
+        Assert.Equal(("Flag_Light_04", "Flag_Dark_04"), (UI("Form_loginreward/flag_02").GetComponent<UISprite>().spriteName, UI("Form_loginreward/flag_03").GetComponent<UISprite>().spriteName));
+
+        // dungeons: the activity hub asks for the dungeon list (1/1, E_ActivitiesCType.DunList)
+        Assert.True(UICamera.Click(UI("Form_Main/Btn_Dup")));
+        StepUntil(() => UI("Form_Activity") != null);
+        Assert.Equal(B(1) + B(1), Sent(1));
+    }
+
+    [Fact]
+    public void ServerOpensCareerMaintenanceMiniGameIdleAndAdvertisement_AndTheDollStartsIdleTraining()
+    {
+        EnterTown();
+        Rev(B(79) + B(2));
+        Rev(B(150) + B(24) + B(10) + S("Back at noon"));
+        Rev(B(57) + B(20) + B(3) + W(0) + B(0));                // slot machine 1 (E_PayMiniGameCode.SlotMach1)
+        StepUntil(() => UI("Form_Job") != null && UI("Form_maintain") != null && UI("Form_Slotmach") != null);
+        Assert.Equal(("Back at noon", true, true), (Text("Form_maintain/Label_Msg"), UI("Form_Job/Select_1/Btn_Sliced") != null, UI("Form_Slotmach/Rod") != null));
+
+        // offline exercise info (105/1): kind 1, an hour, 100 exp for the player
+        Rev(B(105) + B(1) + B(1) + B(5) + W(60) + B(1) + I(100) + B(1) + I(50) + I(0) + W(30) + W(10));
+        StepUntil(() => UI("Form_OutLineExercise") != null);
+        Assert.Contains("100 Exp", Text("Form_OutLineExercise/Label_Desc"));
+        // the advertisement shows after a character creation that names the player (150/24 kind 6)
+        Rev(B(150) + B(24) + B(6) + I(1001) + S("Hero"));
+        StepUntil(() => UI("Form_Advertisement") != null);
+        Assert.NotNull(UI("Form_Advertisement"));
+
+        // the kung-fu doll (item 34442) used from bag slot 1 asks for idle training: 105/10 with the slot
+        WL.InGamePlayer.Thing[1].ID = 34442;
+        WL.InGamePlayer.Thing[1].Quant = 1;
+        m_cGame.ThingManage.SedUseItem(1, 1, 0);
+        Assert.Equal(B(105) + B(10) + B(1), Sent(105));
     }
 }
