@@ -78,7 +78,7 @@ public class EventTests : IDisposable
     void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
 
     [Fact]
-    public void TappingAnNpc_TalksWithTheTalkDataText_AndWalkingIntoTheDoorAsksForItsEvent()
+    public void TappingAnNpc_TalksWithTheTalkDataText_ItsMenuAnswers_AndWalkingIntoTheDoorAsksForItsEvent()
     {
         EnterTown();
         // the tap on the town's first script NPC (the Shopkeeper) asks for its event
@@ -94,6 +94,16 @@ public class EventTests : IDisposable
         Assert.Equal(B(150) + B(2), Sent(150));
         Rev(B(150) + B(8));
         Assert.False(m_cGame.EventManage.DoingEvent);
+
+        // the Elder's menu: result MenuSelect (class MustTalk, surface style M_Serface) on surface 1 of the town's Event.emg lists
+        // its two talks; the second chosen answers 150/1 with 31 ("3" and the row)
+        Assert.True(UICamera.Click(GameObject.Find("UI Root/Map/MapNPC_2_102")));
+        Assert.Equal(B(150) + B(4) + W(2), Sent(150));
+        Rev(B(150) + B(4) + B(0) + W(1) + B(1) + B((int)Game.Type.Events.E_RunResultType.MenuSelect) + B(2) + W(2) + B(2) + I(0) + W(1) + B(0));
+        Assert.Equal("The field lies east, beyond the gate.", Text("se_TalkMsgFormPlus/SelectionPanel/Selection 2"));
+        Assert.True(UICamera.Click(UI("se_TalkMsgFormPlus/SelectionPanel/Selection 2")));
+        Assert.Equal(B(150) + B(1) + B(31), Sent(150));
+        Rev(B(150) + B(8));
 
         // the player steps into door 1 (cells (20,7)-(20,8)): 150/3 with the door; the server's change of scene holds the scan (150/7)
         WL.InGamePlayer.Role.transform.localPosition = new Vector3(390, -140);
