@@ -160,12 +160,12 @@ public class FormTests
     {
         CGame cGame = GameHost.BootFromContent();
         // a form whose view doesn't ship: the download fails and the form stays closed
-        CUI_PokeGame cPoke = UIHandle.UI_PokeGame;
-        cPoke.Appear();
-        Assert.NotNull(cGame.DownloadManager.gGetDownloadingObj("Form_PokeGame"));
-        GameHost.StepUntil(() => cGame.DownloadManager.gGetDownloadingObj("Form_PokeGame") == null, 2);
-        Assert.False(cPoke.Visible);
-        Assert.Null(cPoke.FShowObj);
+        CUI_DrawbadgeForm cBadge = UIHandle.UI_DrawbadgeForm;
+        cBadge.Appear();
+        Assert.NotNull(cGame.DownloadManager.gGetDownloadingObj("Form_drawbadge"));
+        GameHost.StepUntil(() => cGame.DownloadManager.gGetDownloadingObj("Form_drawbadge") == null, 2);
+        Assert.False(cBadge.Visible);
+        Assert.Null(cBadge.FShowObj);
 
         // opened, then closed before its view came: made, but not shown
         CUI_GPSForm cForm = UIHandle.GPSForm;
