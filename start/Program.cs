@@ -126,7 +126,8 @@ public static class Program
     static void MakeUIRoots()
     {
         Make("UI Root", typeof(UIRoot));
-        Make("UI Root/Camera", typeof(Camera), typeof(UICamera));
+        // NGUI 的根縮放 UI, 使攝影機的螢幕高正好是根的 activeHeight 像素; 這裡的根不縮放, 攝影機便跨這些像素 (搖桿換算螢幕點)
+        Make("UI Root/Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographicSize = GameObject.Find("UI Root").GetComponent<UIRoot>().activeHeight / 2f;
         Make("UI Root_Form", typeof(UIRoot));
     }
 
