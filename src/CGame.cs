@@ -1060,6 +1060,9 @@ public class CGame : MonoBehaviour {
                     CMainForm.Instance.SetStateRewardHint();
                 }
 
+                // 快捷欄常駐: 登入畫面的快捷欄隨場景消失, 在地圖上再取得 (主角的快捷)
+                UIHandle.UI_HotKeyForm.ShowHotImg(0);
+
                 if ( MySelf != null && MySelf.Role != null ) {
                     Game.Data.COneSceneData cSceneData = Game.Data.DataMgrs.SceneData.FindOne( MySelf.SceneNum );
                     MySelf.SetSceneEffect( cSceneData.SpecialType );

@@ -20,12 +20,12 @@ public class MapWorldTests
     }
 
     // Enters the town (scene 1) with the server's entry packet, after the server data that lets others be shown (63/7).
-    static CGame EnterTown()
+    static CGame EnterTown(ushort wX = 300, ushort wY = 200)
     {
         CGame cGame = BootToLoginWithHero();
         cGame.HumManage.LoginCallCreatePlayer();
         cGame.FConnect.RevPacket(GameHost.Packet(63, 7, (ushort)101, (byte)1, "S1"));
-        cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)300, (ushort)200));
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, wX, wY));
         GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance && CMainForm.Instance.Visible, 3);
         return cGame;
     }
@@ -131,6 +131,33 @@ public class MapWorldTests
             cGame.FConnect.RevPacket(GameHost.Packet(74, 2, (ushort)2, (ushort)30, (ushort)40));
             GameHost.StepUntil(() => cGame.MapManage && cGame.MapManage.CurrentGround != null && cGame.MapManage.CurrentGround.uNewID == 2, 3);
             Assert.Equal((ushort)2, WL.InGamePlayer.SceneNum);
+            cGame.FConnect.DoDisconnect();
+        }
+    }
+
+    [Fact]
+    public void HotKey_ATeleportItemUsedOnTheRole_OpensTheTeleportFormWhosePointSends23_89_AndItsAnswerMovesThere()
+    {
+        CGame cGame = EnterTown(100, 200);
+        Transform tMap = cGame.MapManage.transform;
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
+        {
+            // 156/242: the Mini Transfer put in bag slot 1; the hot key bar of the map holds it in slot 1
+            cGame.FConnect.RevPacket(GameHost.Packet(156, 242, (byte)1, (ushort)34163, (byte)1, (byte)0, (byte)0, (byte)0, 0, (ushort)0, (ushort)0, 0, 0,
+                (byte)0, (byte)0, (ushort)0, (ushort)0, (byte)0, (byte)0, (byte)0));
+            Assert.True(UIHandle.UI_HotKeyForm.SetHotKey(Game.Type.E_HotKeyKind.HotKey_Item, 34163, 1));
+            Click(UIHandle.UI_HotKeyForm.FShowObj.transform, "HotKey1");
+            Click(tMap, "Role");
+            GameHost.StepUntil(() => UIHandle.TransferForm.Visible, 2);
+            Transform tTeleport = UIHandle.TransferForm.FShowObj.transform;
+            Assert.Equal("Field", tTeleport.Find("ScrollView_Transfer/Grid_BtnList/parent_Transfer02/Btn_complete/Label_location").GetComponent<UILabel>().text);
+            Click(tTeleport, "ScrollView_Transfer/Grid_BtnList/parent_Transfer02");
+            Click(UIHandle.WarningMsgForm.FShowObj.transform, "Btn_Confirm");
+            // 23/89 [point][tool slot][tool kind 1, the Mini Transfer]
+            Assert.Equal("\u0017Y\u0002\u0001\u0001", GameHost.ReadPacket(cServer));
+            cGame.FConnect.RevPacket(GameHost.Packet(23, 89, (ushort)2, (ushort)30, (ushort)150));
+            GameHost.StepUntil(() => cGame.MapManage && cGame.MapManage.CurrentGround != null && cGame.MapManage.CurrentGround.uNewID == 2, 3);
+            Assert.Equal(new Vector3(30, -150, 0), cGame.MapManage.transform.Find("Role").localPosition);
             cGame.FConnect.DoDisconnect();
         }
     }
