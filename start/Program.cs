@@ -68,7 +68,8 @@ public static class Program
             Make("Map/Ground/0000", typeof(UISprite));
             Make("Map/Role/Body", typeof(UISprite));
             Make("Map/Role/Label", typeof(UILabel));
-            Make("Map/Role", typeof(CRoleAction));
+            // 主角; 點選主角 (快捷物品的對象, 傳送道具) 經 CBasePlayer.SetClickEvent 接上的 UIEventTrigger
+            Make("Map/Role", typeof(CRoleAction), typeof(UIEventTrigger), typeof(BoxCollider));
             // 地上物品的範本 (CGroundGoodManager 在 "Goods" 下找 UIPanel 複製, 圖為其下的 UISprite)
             Make("Map/Goods/Good/Sprite", typeof(UISprite));
             Make("Map/Goods/Good", typeof(UIPanel));
@@ -126,7 +127,8 @@ public static class Program
     static void MakeUIRoots()
     {
         Make("UI Root", typeof(UIRoot));
-        Make("UI Root/Camera", typeof(Camera), typeof(UICamera));
+        // NGUI 的根縮放 UI, 使攝影機的螢幕高正好是根的 activeHeight 像素; 這裡的根不縮放, 攝影機便跨這些像素 (搖桿換算螢幕點)
+        Make("UI Root/Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographicSize = GameObject.Find("UI Root").GetComponent<UIRoot>().activeHeight / 2f;
         Make("UI Root_Form", typeof(UIRoot));
     }
 
