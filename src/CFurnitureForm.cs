@@ -52,7 +52,7 @@ public class CFurnitureForm : MonoBehaviour
             return;
         }
 
-        // 家中的小物各開自己的表單: 門牌, 黑板, 鋼琴 (道具資料判斷), 寶物櫃, 書桌, 書櫃
+        // 家中的小物各開自己的表單: 門牌, 黑板, 鋼琴, 存錢箱 (道具資料判斷), 寶物櫃, 書桌, 書櫃
         Game.Data.CItemDataManager cItem = Game.Data.DataMgrs.ItemData;
         if (cItem != null && cItem.IsDoorplate(cFur.rdFur.ID) != 0)
         {
@@ -67,6 +67,11 @@ public class CFurnitureForm : MonoBehaviour
         if (cItem != null && cItem.IsPiano(cFur.rdFur.ID) != 0)
         {
             Game.Logic.UIHandle.UI_PianoForm.Appear();
+            return;
+        }
+        if (cItem != null && cItem.IsPiggyCase(cFur.rdFur.ID))
+        {
+            Game.Logic.UIHandle.MoneyBankForm.Appear();
             return;
         }
         switch (cFur.rdFur.ID)
@@ -84,6 +89,7 @@ public class CFurnitureForm : MonoBehaviour
             case 39132://方舟儲藏箱
             case 39157://藥水保管箱
             case 39188://醫療用具箱
+                WL.GameManager.StorageManager.FurIdx = cFur.FurIdx;
                 WL.GameManager.StorageManager.SetOpenFormType();
                 return;
         }

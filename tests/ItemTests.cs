@@ -278,4 +278,42 @@ public class ItemTests : IDisposable
         Assert.True(Click(cForm, "Items/Item2/Btn_Buy"));
         Assert.Equal(B(75) + B(1) + B(1) + W(C_Potion) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
     }
+
+    #region storage, bank, money bank (16d)
+    const ushort C_Gear = 28001, C_StoreBox = 39132, C_PiggyBank = 39121;
+
+    // moved by the server (23/89) into the house, where one furniture (62/81: slot 1, id, x, y, z, direction, floor) stands;
+    // the visitor's click on it uses it (CFurnitureForm.UseFurniture)
+    static void UseHouseFurniture(ushort wFurniture)
+    {
+        Rev(23, 89, W(63501) + W(5) + W(5));
+        GameHost.StepUntil(() => CHouseForm.Instance != null && Game.Logic.NowScene.CurrMap == WL.GameManager.MapManage, 3);
+        Rev(62, 81, W(1) + W(wFurniture) + I(0) + I(-300) + I(0) + B(0) + B(1));
+        GameHost.Step(1);
+        Assert.True(UICamera.Click(CUtensilManage.Instance.UtensilAry[1].gameObject));
+    }
+
+    [Fact]
+    public void HomeStorage_TheStoreBoxsUseOpensIt_PutAndTakeAreSentAndTheServersAnswersFillAndEmptyItsCell()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Gear, 5) + Rec(4, C_Bread, 2));
+        UseHouseFurniture(C_StoreBox);
+        Game.Show.UI.CUI_StorageForm cForm = Open(UIHandle.UI_StorageForm, () => { });
+        m_cServer = GameHost.ConnectToLocalServer();
+        // the bread is refused (not a part), the gear goes in: 90/3 [3 put in store box][furniture][box slot][bag slot]
+        Assert.True(Click(cForm, "Items/4"));
+        Assert.True(Click(cForm, "Items/3"));
+        Assert.True(Click(cForm, "Btn_ToStorage"));
+        Assert.Equal(B(90) + B(3) + B(3) + B(1) + B(1) + B(3), GameHost.ReadPacket(m_cServer));
+        Rev(90, 3, B(3) + B(1) + W(C_Gear) + B(5));
+        Rev(156, 7, B(3) + B(5));
+        Assert.Equal("5", Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text);
+        // take it out: 90/3 [4 take from store box][furniture][box slot]; the answer empties the cell
+        Assert.True(Click(cForm, "StorageItems/Grid10/Items/1"));
+        Assert.True(Click(cForm, "Btn_ToBody"));
+        Assert.Equal(B(90) + B(3) + B(4) + B(1) + B(1), GameHost.ReadPacket(m_cServer));
+        Rev(90, 3, B(4) + B(1));
+        Assert.Equal((0, ""), (cPlayer.StoreBoxSpace[1].ID, Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text));
+    }
+    #endregion
 }

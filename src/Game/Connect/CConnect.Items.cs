@@ -61,7 +61,8 @@ namespace Game.Connect
             // 11 解鎖格子 (PacketTypes.C_Type_030_ReleaseLockBankGrid)
             On(B, Game.PacketType.PacketTypes.C_Type_030_ReleaseLockBankGrid, CBankThingManage.RevReleaseBankGridResult);
             // 沒有要求: 未用的 6 ~ 9 (全部物品, 得到物品, 依編號刪去, 錢莊金額)
-            On(B, 6, CBankThingManage.RevInitThing);
+            // 全部物品: NPC 事件中送來時開銀行 (CUI_BankForm 只在事件中或用道具開啟時顯示, 否則自行關上)
+            On(B, 6, (string s, ref int i) => { CBankThingManage.RevInitThing(s, ref i); UIHandle.UI_BankForm.Appear(); });
             On(B, 7, CBankThingManage.RevGetItem);
             On(B, 8, CBankThingManage.RevDelItem);
             On(B, 9, (string s, ref int i) => { if (WL.InGamePlayer != null) WL.InGamePlayer.RevInitBankGold(s, ref i); });
