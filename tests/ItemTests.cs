@@ -315,5 +315,57 @@ public class ItemTests : IDisposable
         Rev(90, 3, B(4) + B(1));
         Assert.Equal((0, ""), (cPlayer.StoreBoxSpace[1].ID, Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text));
     }
+
+    // a bank record (30/6, the bank list): slot, id, quant, then 28 bytes of the item's state (all 0 here)
+    static string BankRec(int iIdx, int iId, int iQuant) { return B(iIdx) + W(iId) + B(iQuant) + new string('\0', 28); }
+
+    [Fact]
+    public void Bank_ItsListInAnNpcsEventOpensIt_PutAndTakeAreSentAndTheServersAnswersShowInItsCells()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Bread, 5));
+        m_cServer = GameHost.ConnectToLocalServer();
+        // the Elder tapped: his event starts (150 sent); the server's bank list (30/6) opens the bank
+        GameHost.StepUntil(() => GameObject.Find("MapNPC_2_102") != null);
+        GameObject.Find("MapNPC_2_102").GetComponent<CNpcAction>().OutCallClickDo();
+        Assert.Equal(B(150), GameHost.ReadPacket(m_cServer).Substring(0, 1));
+        Rev(30, 6, BankRec(2, C_Wood, 10));
+        Game.Show.UI.CUI_BankForm cForm = Open(UIHandle.UI_BankForm, () => { });
+        Assert.Equal("10", cForm.BankGrid.ItemImage[2].Lab_Quant.text);
+        // bag slot 3 chosen and put in: 30/2 [slots]; the answer ends it, 30/4 puts it in bank slot 1 (slot, id, quant, 23 bytes of state)
+        Assert.True(Click(cForm, "Items/3"));
+        Assert.True(Click(cForm, "Bg_Bank/Btn_ToBank"));
+        Assert.Equal(B(30) + B(2) + B(3), GameHost.ReadPacket(m_cServer));
+        Rev(30, 2, "");
+        Rev(30, 4, B(1) + W(C_Bread) + B(5) + new string('\0', 22));
+        Assert.Equal((C_Bread, "5"), (cPlayer.BankThing[1].ID, cForm.BankGrid.ItemImage[1].Lab_Quant.text));
+        // bank slot 2 chosen and taken: 30/1 [slots]; 30/5 empties it (slot, quant)
+        Assert.True(UICamera.Click(cForm.BankGrid.ItemImage[2].Go_Item));
+        Assert.True(Click(cForm, "Bg_Bank/Btn_ToBody"));
+        Assert.Equal(B(30) + B(1) + B(2), GameHost.ReadPacket(m_cServer));
+        Rev(30, 1, "");
+        Rev(30, 5, B(2) + B(10));
+        Assert.Equal((0, ""), (cPlayer.BankThing[2].ID, cForm.BankGrid.ItemImage[2].Lab_Quant.text));
+    }
+
+    [Fact]
+    public void MoneyBank_ThePiggyBanksUseOpensIt_DepositAndWithdrawAreSentAndTheBanksGoldShows()
+    {
+        Cplayer cPlayer = Boot();
+        cPlayer.Gold = 500;
+        UseHouseFurniture(C_PiggyBank);
+        CUI_MoneyBankForm cForm = Open(UIHandle.MoneyBankForm, () => { });
+        m_cServer = GameHost.ConnectToLocalServer();
+        Find(cForm, "Inp_R_Deposit").GetComponent<UIInput>().value = "200";
+        Assert.True(Click(cForm, "Btn_ToL_Deposit"));
+        Assert.Equal(B(30) + B(2) + I(200), GameHost.ReadPacket(m_cServer));
+        Rev(30, 9, I(200));                             // the bank's gold
+        Assert.Equal("200", Find(cForm, "Lab_L_BankMoney").GetComponent<UILabel>().text);
+        // more than the bank holds is not sent
+        Find(cForm, "Inp_L_Widhdraw").GetComponent<UIInput>().value = "300";
+        Assert.True(Click(cForm, "Btn_ToR_Withdraw"));
+        Find(cForm, "Inp_L_Widhdraw").GetComponent<UIInput>().value = "50";
+        Assert.True(Click(cForm, "Btn_ToR_Withdraw"));
+        Assert.Equal(B(30) + B(1) + I(50), GameHost.ReadPacket(m_cServer));
+    }
     #endregion
 }

@@ -481,6 +481,8 @@ namespace Game.Show.UI
             else
             {
                 UIHandle.UI_ItemForm.UpdateItemImage();
+                // 銀行表單關閉即銷毀, 每次開啟的格子都是新的: 填入身上與銀行的物品
+                this.UpdateItemImage();
                 g_Func.SetGOActive(this.Form_Bank, this.Visible);
                 byte mbyPortableWarehouseIdx = UIHandle.UI_ItemForm.mbyPortableWarehouseIdx;
                 // Marks the portable warehouse slot with 0x20, but only when the slot has no other
