@@ -278,4 +278,94 @@ public class ItemTests : IDisposable
         Assert.True(Click(cForm, "Items/Item2/Btn_Buy"));
         Assert.Equal(B(75) + B(1) + B(1) + W(C_Potion) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
     }
+
+    #region storage, bank, money bank (16d)
+    const ushort C_Gear = 28001, C_StoreBox = 39132, C_PiggyBank = 39121;
+
+    // moved by the server (23/89) into the house, where one furniture (62/81: slot 1, id, x, y, z, direction, floor) stands;
+    // the visitor's click on it uses it (CFurnitureForm.UseFurniture)
+    static void UseHouseFurniture(ushort wFurniture)
+    {
+        Rev(23, 89, W(63501) + W(5) + W(5));
+        GameHost.StepUntil(() => CHouseForm.Instance != null && Game.Logic.NowScene.CurrMap == WL.GameManager.MapManage, 3);
+        Rev(62, 81, W(1) + W(wFurniture) + I(0) + I(-300) + I(0) + B(0) + B(1));
+        GameHost.Step(1);
+        Assert.True(UICamera.Click(CUtensilManage.Instance.UtensilAry[1].gameObject));
+    }
+
+    [Fact]
+    public void HomeStorage_TheStoreBoxsUseOpensIt_PutAndTakeAreSentAndTheServersAnswersFillAndEmptyItsCell()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Gear, 5) + Rec(4, C_Bread, 2));
+        UseHouseFurniture(C_StoreBox);
+        Game.Show.UI.CUI_StorageForm cForm = Open(UIHandle.UI_StorageForm, () => { });
+        m_cServer = GameHost.ConnectToLocalServer();
+        // the bread is refused (not a part), the gear goes in: 90/3 [3 put in store box][furniture][box slot][bag slot]
+        Assert.True(Click(cForm, "Items/4"));
+        Assert.True(Click(cForm, "Items/3"));
+        Assert.True(Click(cForm, "Btn_ToStorage"));
+        Assert.Equal(B(90) + B(3) + B(3) + B(1) + B(1) + B(3), GameHost.ReadPacket(m_cServer));
+        Rev(90, 3, B(3) + B(1) + W(C_Gear) + B(5));
+        Rev(156, 7, B(3) + B(5));
+        Assert.Equal("5", Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text);
+        // take it out: 90/3 [4 take from store box][furniture][box slot]; the answer empties the cell
+        Assert.True(Click(cForm, "StorageItems/Grid10/Items/1"));
+        Assert.True(Click(cForm, "Btn_ToBody"));
+        Assert.Equal(B(90) + B(3) + B(4) + B(1) + B(1), GameHost.ReadPacket(m_cServer));
+        Rev(90, 3, B(4) + B(1));
+        Assert.Equal((0, ""), (cPlayer.StoreBoxSpace[1].ID, Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text));
+    }
+
+    // a bank record (30/6, the bank list): slot, id, quant, then 28 bytes of the item's state (all 0 here)
+    static string BankRec(int iIdx, int iId, int iQuant) { return B(iIdx) + W(iId) + B(iQuant) + new string('\0', 28); }
+
+    [Fact]
+    public void Bank_ItsListInAnNpcsEventOpensIt_PutAndTakeAreSentAndTheServersAnswersShowInItsCells()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Bread, 5));
+        m_cServer = GameHost.ConnectToLocalServer();
+        // the Elder tapped: his event starts (150 sent); the server's bank list (30/6) opens the bank
+        GameHost.StepUntil(() => GameObject.Find("MapNPC_2_102") != null);
+        GameObject.Find("MapNPC_2_102").GetComponent<CNpcAction>().OutCallClickDo();
+        Assert.Equal(B(150), GameHost.ReadPacket(m_cServer).Substring(0, 1));
+        Rev(30, 6, BankRec(2, C_Wood, 10));
+        Game.Show.UI.CUI_BankForm cForm = Open(UIHandle.UI_BankForm, () => { });
+        Assert.Equal("10", cForm.BankGrid.ItemImage[2].Lab_Quant.text);
+        // bag slot 3 chosen and put in: 30/2 [slots]; the answer ends it, 30/4 puts it in bank slot 1 (slot, id, quant, 23 bytes of state)
+        Assert.True(Click(cForm, "Items/3"));
+        Assert.True(Click(cForm, "Bg_Bank/Btn_ToBank"));
+        Assert.Equal(B(30) + B(2) + B(3), GameHost.ReadPacket(m_cServer));
+        Rev(30, 2, "");
+        Rev(30, 4, B(1) + W(C_Bread) + B(5) + new string('\0', 22));
+        Assert.Equal((C_Bread, "5"), (cPlayer.BankThing[1].ID, cForm.BankGrid.ItemImage[1].Lab_Quant.text));
+        // bank slot 2 chosen and taken: 30/1 [slots]; 30/5 empties it (slot, quant)
+        Assert.True(UICamera.Click(cForm.BankGrid.ItemImage[2].Go_Item));
+        Assert.True(Click(cForm, "Bg_Bank/Btn_ToBody"));
+        Assert.Equal(B(30) + B(1) + B(2), GameHost.ReadPacket(m_cServer));
+        Rev(30, 1, "");
+        Rev(30, 5, B(2) + B(10));
+        Assert.Equal((0, ""), (cPlayer.BankThing[2].ID, cForm.BankGrid.ItemImage[2].Lab_Quant.text));
+    }
+
+    [Fact]
+    public void MoneyBank_ThePiggyBanksUseOpensIt_DepositAndWithdrawAreSentAndTheBanksGoldShows()
+    {
+        Cplayer cPlayer = Boot();
+        cPlayer.Gold = 500;
+        UseHouseFurniture(C_PiggyBank);
+        CUI_MoneyBankForm cForm = Open(UIHandle.MoneyBankForm, () => { });
+        m_cServer = GameHost.ConnectToLocalServer();
+        Find(cForm, "Inp_R_Deposit").GetComponent<UIInput>().value = "200";
+        Assert.True(Click(cForm, "Btn_ToL_Deposit"));
+        Assert.Equal(B(30) + B(2) + I(200), GameHost.ReadPacket(m_cServer));
+        Rev(30, 9, I(200));                             // the bank's gold
+        Assert.Equal("200", Find(cForm, "Lab_L_BankMoney").GetComponent<UILabel>().text);
+        // more than the bank holds is not sent
+        Find(cForm, "Inp_L_Widhdraw").GetComponent<UIInput>().value = "300";
+        Assert.True(Click(cForm, "Btn_ToR_Withdraw"));
+        Find(cForm, "Inp_L_Widhdraw").GetComponent<UIInput>().value = "50";
+        Assert.True(Click(cForm, "Btn_ToR_Withdraw"));
+        Assert.Equal(B(30) + B(1) + I(50), GameHost.ReadPacket(m_cServer));
+    }
+    #endregion
 }
