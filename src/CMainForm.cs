@@ -36,6 +36,7 @@ public class CMainForm : CBaseForm
     private UIButton m_BtnPK;
     private UILabel m_LabPopItem, m_LabPopMake, m_LabDupEnemyName;
     private UIToggle m_PopToggle = null;
+    private E_PopInfoShowkind m_ePopKind = E_PopInfoShowkind.None;   // 彈窗的用途 (使用鈕依此)
     private int m_iLotteryAnimTimes = 0;
 
     public static CMainForm Instance
@@ -92,6 +93,7 @@ public class CMainForm : CBaseForm
         m_LabFNpcLv = g_Func.GetChildComponent<UILabel>(m_oShow, "FNpc/Lab_Lv");
         m_PopItemInfo = ChildObj("PopItemInfo");
         m_LabPopItem = g_Func.GetChildComponent<UILabel>(m_oShow, "PopItemInfo/Label");
+        g_Func.UIBtnAddClickMethod(m_oShow, "PopItemInfo/Btn_Use", this, "OnClickPopUse", true, false);
         m_PopMakeThing = ChildObj("PopMakeThing");
         m_LabPopMake = g_Func.GetChildComponent<UILabel>(m_oShow, "PopMakeThing/Label");
         m_UseBtnSpr = g_Func.GetChildComponent<UISprite>(m_oShow, "Btn_Use");
@@ -299,6 +301,7 @@ public class CMainForm : CBaseForm
             return;
         }
         m_PopToggle = bToggle && UIToggle.current != null ? UIToggle.current : null;
+        m_ePopKind = eKind;
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PopItemInfo, true);
         if (m_PopItemInfo)
@@ -308,6 +311,14 @@ public class CMainForm : CBaseForm
             m_PopItemInfo.transform.localPosition = v3Pos;
         }
         if (m_LabPopItem) m_LabPopItem.text = cImage.ID > 0 ? Game.Data.DataMgrs.ItemData.GetName(cImage.ID) : string.Empty;
+    }
+
+    /// <summary>彈窗的使用鈕: 戰鬥用野餐盒的食物交給戰鬥 (CUI_PicnicBoxFormForFight.DoUseFood)</summary>
+    private void OnClickPopUse()
+    {
+        E_PopInfoShowkind eKind = m_ePopKind;
+        PopInfoClose();
+        if (eKind == E_PopInfoShowkind.PicnicBoxForFight) UIHandle.PicnicBoxFormForFight.DoUseFood();
     }
 
     public void ShowPopMakeThingInfo(bool bShow, ushort wItemID, Vector3 v3Pos)
@@ -326,6 +337,7 @@ public class CMainForm : CBaseForm
     public void PopInfoClose()
     {
         m_PopToggle = null;
+        m_ePopKind = E_PopInfoShowkind.None;
         g_Func.SetGOActive(m_PopItemInfo, false);
         g_Func.SetGOActive(m_PopMakeThing, false);
     }
@@ -381,7 +393,10 @@ public class CMainForm : CBaseForm
         m_bInFight = bInFight;
         g_Func.SetGOActive(m_MarqueeMsgForm, !bInFight);
         g_Func.SetGOActive(m_MarqueeMsgFormForFight, bInFight);
-        if (bInFight) PopInfoClose();
+        if (!bInFight) return;
+        // 戰鬥場景也有主介面 (戰鬥底座對齊它的按鈕, 戰鬥野餐盒用它的物品彈窗); 換場景時表單物件已隨舊場景消失
+        Appear();
+        PopInfoClose();
     }
 
     public void SetInvitePKObjActive(bool bActive) { g_Func.SetGOActive(m_InvitePKObj, bActive); }

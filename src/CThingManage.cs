@@ -1337,6 +1337,13 @@ public class CThingManage : MonoBehaviour
             UIHandle.PetvaryForm.Appear();
             return;
         }
+        else if (ItemData.IsAutoTool(wItemID))
+        {
+            // 全自動工具 (gItemSpecialEffect.ItemSpec_AutoPlay): 自動設定表單記下道具格 (開始時標示這一格, 停止時清除) 再開啟
+            Flags.AutoPlay.AutoPlayIdx = byThingIdx;
+            UIHandle.UI_AutoPlayForm.Appear();
+            return;
+        }
         else if (wItemID == 34022)
         {
             UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, (byte)1);

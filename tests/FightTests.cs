@@ -106,14 +106,24 @@ public class FightTests
         Click(C_Choose + "Btn_Item");
         Click("PicnicBoxFormForFight/parent_Storages/1");
         Assert.Equal("2", Obj("PicnicBoxFormForFight/parent_Storages/1/quant").GetComponent<UILabel>().text);
+        // the pop-up's Btn_Use, then the player as target: 41/2 (1, 2) -> (1, 2), box slot 1, Bread, from the box
+        Click("UI Root/Camera/Form_Main/PopItemInfo/Btn_Use");
+        Click("Fight/RolePanel/FightNPC4711/RoleContainer/FightRole");
+        Assert.Equal(B(41) + B(2) + B(1) + B(2) + B(1) + B(2) + B(1) + W(20001) + B(1), Sent(cServer, 41));
 
-        // 41/5 the next round; Btn_Skill's battle skill form lists the learned Strike (11001, 5 SP)
+        // 41/10 the learned Strike (11001, level 1); 41/5 the next round; Btn_Skill's battle skill form lists it (5 SP)
+        cGame.FConnect.RevPacket(B(41) + B(10) + W(11001) + B(1));
         cGame.FConnect.RevPacket(B(41) + B(5) + B(30));
-        WL.InGamePlayer.SetAttr(E_AttrKind.Skill, 1, 11001);
         Click(C_Choose + "Btn_Skill");
         GameHost.StepUntil(() => Obj("Form_BattleSkill/Panel_Skills/Grid_Skill/Skill11001") != null);
         Transform tSlot = Obj("Form_BattleSkill/Panel_Skills/Grid_Skill/Skill11001").transform;
         Assert.Equal(("Strike", "5SP"), (tSlot.Find("Label_SkillName").GetComponent<UILabel>().text, tSlot.Find("Label_SP").GetComponent<UILabel>().text));
+        // chosen bare-handed (its motion fits the fist) on the Slime: 41/1 with the skill
+        Click("Form_BattleSkill/Panel_Skills/Grid_Skill/Skill11001");
+        Click(C_Slime);
+        string strSent;
+        do strSent = Sent(cServer, 41); while (strSent[1] != 1);
+        Assert.Equal(B(41) + B(1) + B(1) + B(2) + B(3) + B(2) + W(11001), strSent);
     }
 
     [Fact]
@@ -124,14 +134,22 @@ public class FightTests
         const string C_Book = "UI Root/Camera/Form_Skills/Go_SetActive/";
         Click("UI Root/Camera/Form_Main/Buttons/Btn_Skill");
         for (int i = 0; i < 4 && GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name") == null; i++) GameHost.StepUntil(() => GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name") != null);
-        Assert.Equal("普通攻击", GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name").GetComponent<UILabel>().text);
+        Assert.Equal(("普通攻击", "Defend"), (GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/10001/Name").GetComponent<UILabel>().text,
+            GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/60021/Name").GetComponent<UILabel>().text));
         Click(C_Book + "Bg_SkillForm/Btn_Close1");
         Assert.False(UIHandle.UI_SkillForm.IsVisible());
 
-        // auto play: its form starts it (107/1); in a fight the status bar's Btn_AutoPlay, shown while it works, opens it again
-        UIHandle.UI_AutoPlayForm.Appear();
+        // auto play: the auto-play item (special ability 105; Item.Dat doesn't ship 34900 yet, so its record is made here) in bag
+        // slot 3 opens its form, which starts it (107/1) and marks the item's slot; in a fight the status bar's Btn_AutoPlay,
+        // shown while it works, opens it again
+        COneItemData rAuto = new COneItemData { ID = 34900, SpecialAbility = 105 };
+        ((System.Collections.Generic.Dictionary<ushort, IGameDataStruct>)typeof(CDataBehaviour).GetProperty("DataMap",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DataMgrs.ItemData))[34900] = rAuto;
+        WL.InGamePlayer.Thing[3].ID = 34900;
+        WL.InGamePlayer.Thing[3].Quant = 1;
+        cGame.ThingManage.SedUseItem(3, 1, 0);
         Click("Form_AutoPlay/_BasicForm/Btn_Done");
-        Assert.Equal(B(107) + B(1), Sent(cServer, 107).Substring(0, 2));
+        Assert.Equal((B(107) + B(1), 10), (Sent(cServer, 107).Substring(0, 2), (int)UIHandle.UI_ItemForm.ItemImage[3].SelectedKind));
         cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(1) + B(30) + B(1)
             + B(1) + B(2) + B((int)E_HumKind.Player) + I(WL.InGamePlayer.ID) + W(0) + I(WL.InGamePlayer.ID) + I(100) + I(60) + W(10) + W(10) + B(1));
         GameHost.StepUntil(() => Application.loadedLevelName == "Fight", 3);

@@ -26,6 +26,14 @@ namespace Game.Connect
             On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, CFightManager.C_FightKind_RefreshEquip, (string s, ref int iPos) => WL.GameManager.FightManage.RevRefreshEquip(s, ref iPos));
             // 41/9 戰鬥結束: 無送出的要求, 未用的編號
             On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, 9, (string s, ref int iPos) => WL.GameManager.FightManage.RevFightEnd(s, ref iPos));
+            // 41/10 主角的技能 [word 技能][byte 等級] (Cplayer.SetAttr 的 E_AttrKind.Skill; 技能簿與戰鬥技能表依此列出):
+            // 無送出的要求, 未用的編號
+            On((byte)COb.CLIENT_PACKAGE.CS_FIGHTING, 10, (string s, ref int iPos) =>
+            {
+                ushort wSkillID = CBaseConnect.PacketReadOne<ushort>(s, ref iPos);
+                byte byLv = CBaseConnect.PacketReadOne<byte>(s, ref iPos);
+                if (WL.InGamePlayer != null) WL.InGamePlayer.SetAttr(Game.Type.E_AttrKind.Skill, byLv, wSkillID);
+            });
             #endregion
 
             #region 事件 (150 = CMDActive.Active)
