@@ -129,6 +129,8 @@ public class CMainForm : CBaseForm
         LinkFormBtn("Btn_Lottery", UIHandle.LotteryForm);
         LinkFormBtn("Btn_Dup", UIHandle.DuplicationForm);
         LinkFormBtn("Btn_MissionGuide", UIHandle.MissionGuideForm);
+        // 擺攤 (攤位表單在功能關閉時把開它的按鈕重新啟用)
+        LinkFormBtn("Buttons/Btn_Vender", UIHandle.VenderForm);
         g_Func.SetGOActive(m_PopItemInfo, false);
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PowerList, false);

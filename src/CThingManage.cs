@@ -1322,6 +1322,32 @@ public class CThingManage : MonoBehaviour
             UseDismantle(byThingIdx);
             return;
         }
+        else if (wItemID == 34167 || wItemID == 34170)
+        {
+            // 缝制套箱 / 专用武器用缝制: 剪缝工作包依此格的套箱开启
+            UIHandle.SewingKitForm.SetFormTypeThenOpen(byThingIdx);
+            return;
+        }
+        else if (ItemData.IsReinforceItem(wItemID) > 0)
+        {
+            // 锻造素材: 打铁工具包以此格为锻造道具开启
+            UIHandle.SmithingForm.ToolIdx = byThingIdx;
+            UIHandle.SmithingForm.TriggerAppear();
+            return;
+        }
+        else if (wItemID == 34481 || wItemID == 34485)
+        {
+            // 附魔卷 (手部 / 脚部装备): 装备强化以此卷开启
+            UIHandle.UI_EquipStrong.EnhanceID = wItemID;
+            UIHandle.UI_EquipStrong.Appear();
+            return;
+        }
+        else if (ItemData.EnhanceToolKind(wItemID) > 0)
+        {
+            // 砥石: 噬魂石介面以此格为镶嵌的石头开启
+            UseConfuseStone(byThingIdx);
+            return;
+        }
         else if (ItemData.IsCanChangeCareer(wItemID))
         {
             if (WL.IsDebug)

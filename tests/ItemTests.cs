@@ -278,4 +278,154 @@ public class ItemTests : IDisposable
         Assert.True(Click(cForm, "Items/Item2/Btn_Buy"));
         Assert.Equal(B(75) + B(1) + B(1) + W(C_Potion) + B(1) + B(1) + W(15), GameHost.ReadPacket(m_cServer));   // nothing sent between
     }
+
+    #region 打造, 剪縫, 強化, 噬魂石, 擺攤, 商城與儲值 (h-area16e)
+    // Item.Dat records these jobs need that the shipped data doesn't hold yet (asked of the data's owner), coded as
+    // COneItemData reads them ((v + 9) ^ key, strings reversed) and added to the loaded items: id, name, fit type, attribute
+    static void AddItems(params (int iId, string strName, int iFit, int iAttr)[] aryItems)
+    {
+        var l = new System.Collections.Generic.List<byte>();
+        Action<int, int> Bt = (v, n) => { for (int i = 0; i < n; i++) l.Add((byte)((v + 9) ^ 0x9A)); };
+        Action<int, int> Wd = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((ushort)((v + 9) ^ 0xEFC3))); };
+        Action<int, int> In = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((v + 9) ^ 0xB80FE34)); };
+        foreach (var r in aryItems)
+        {
+            Wd(r.iId, 1);
+            foreach (int n in new[] { 21, 101 }) { byte[] a = new byte[n]; System.Text.Encoding.ASCII.GetBytes(n == 21 ? r.strName : "").CopyTo(a, 0); Array.Reverse(a); l.AddRange(a); }
+            Bt(0, 1); Bt(2, 1); Bt(r.iFit, 1); Bt(0, 1); Bt(1, 1); Bt(0, 3); Bt(1, 2); Bt(0, 4);
+            In(10, 1); In(5, 1); In(0, 1); Wd(0, 7); Wd(1, 2); Wd(0, 2); Wd(1, 2); Wd(0, 2);
+            Wd(r.iAttr, 1); Wd(0, 3); In(0, 21);
+        }
+        string strFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ItemTests.Item.Dat." + Environment.ProcessId);
+        System.IO.File.WriteAllBytes(strFile, l.ToArray());
+        Assert.True(DataMgrs.ItemData.LoadBundleData("Item.Dat", GameHost.Fetch(strFile).assetBundle));
+        System.IO.File.Delete(strFile);
+    }
+    const ushort C_Tool = 34238, C_Kit = 34167, C_Scroll = 34481, C_Crystal = 61062, C_Glove = 10004, C_Mitten = 10005;
+
+    // boots with the bag, the records above added, and the game server listening
+    Cplayer BootCraft(string strBag)
+    {
+        Cplayer cPlayer = Boot(strBag);
+        AddItems((C_Tool, "Hammer", 8, 0), (C_Kit, "Sewing Kit", 8, 0), (C_Scroll, "Glove Scroll", 8, 0), (C_Crystal, "Whetstone", 8, 0),
+            (C_Glove, "Glove", 4, 1), (C_Mitten, "Mitten", 4, 1));
+        OpenBag();                                      // where the player takes the item to the hot key bar
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
+        m_cServer = GameHost.ConnectToLocalServer();
+        return cPlayer;
+    }
+
+    // the item used as the player does: put on the hot key bar, its key clicked, then the player; its form opens
+    static T Use<T>(Cplayer cPlayer, ushort wId, T cForm) where T : CBaseForm
+    {
+        CUI_HotKeyForm cHot = Preload(UIHandle.UI_HotKeyForm);
+        cHot.Appear();
+        Assert.True(cHot.SetHotKey(E_HotKeyKind.HotKey_Item, wId, 1));
+        Assert.True(Click(cHot, "HotKey1"));
+        cPlayer.OnClickPlayer();
+        return Open(cForm, () => { });
+    }
+
+    static void Confirm() { Assert.True(Click(UIHandle.WarningMsgForm, "Btn_Confirm")); }
+
+    [Fact]
+    public void Smithing_TheToolOpensTheForm_TheChosenEquipmentIsForgedAndTheServersAnswerSetsItsLevel()
+    {
+        Cplayer cPlayer = BootCraft(Rec(3, C_Tool, 1) + Rec(5, C_Glove, 1));
+        CUI_SmithingForm cForm = Use(cPlayer, C_Tool, UIHandle.SmithingForm);
+        Assert.True(Click(cForm, "background/Items/5"));
+        Assert.True(Click(cForm, "Btn_Smithing"));
+        Confirm();
+        Assert.Equal(B(23) + B(100) + B(3) + B(5), GameHost.ReadPacket(m_cServer));
+        Rev(23, 100, B(5) + B(1));
+        Assert.Equal(1, cPlayer.Thing[5].BeatLv);
+        // the failure (no request names its number) frees the next request
+        Rev(23, C_Unused + 1, "");
+        Assert.False(WL.GameManager.SmithingManager.IsSendBeat);
+    }
+
+    [Fact]
+    public void SewingKit_TheKitOpensTheForm_TwoEquipmentsDroppedOnItsSlotsAreSewn()
+    {
+        Cplayer cPlayer = BootCraft(Rec(6, C_Kit, 1) + Rec(7, C_Glove, 1) + Rec(8, C_Mitten, 1));
+        CUI_SewingKitForm cForm = Use(cPlayer, C_Kit, UIHandle.SewingKitForm);
+        Assert.True(UICamera.DragAndDrop(Find(cForm, "Go_SetActive/Items/7"), new Vector2(30, 30), Find(cForm, "Go_SetActive/1")));
+        Confirm();                                      // the look's equipment goes
+        Assert.True(UICamera.DragAndDrop(Find(cForm, "Go_SetActive/Items/8"), new Vector2(30, 30), Find(cForm, "Go_SetActive/2")));
+        Assert.True(Click(cForm, "Go_SetActive/Btn_Confirm"));
+        Confirm();                                      // they can't be traded after
+        Assert.Equal(B(23) + B(105) + B(1) + B(6) + B(8) + B(7), GameHost.ReadPacket(m_cServer));
+    }
+
+    [Fact]
+    public void EquipStrong_TheScrollOpensTheForm_ItsUseSendsTheChosenEquipment()
+    {
+        Cplayer cPlayer = BootCraft(Rec(5, C_Glove, 1) + Rec(9, C_Scroll, 2));
+        CUI_EquipStrong cForm = Use(cPlayer, C_Scroll, UIHandle.UI_EquipStrong);
+        Assert.True(Click(cForm, "background/Items/5"));
+        Assert.True(Click(cForm, "background/Btn_USE"));
+        Confirm();                                      // it can't be traded after
+        Assert.Equal(B(23) + B(137) + B(1) + B(5), GameHost.ReadPacket(m_cServer));
+        Rev(23, 137, B(5) + W(300));
+        Assert.Equal(300, cPlayer.Thing[5].EnhanceLv);
+    }
+
+    [Fact]
+    public void ConfuseStone_TheWhetstoneOpensTheFormWithItAsTheStone()
+    {
+        Cplayer cPlayer = BootCraft(Rec(5, C_Coat, 1) + Rec(10, C_Crystal, 3));
+        CUI_ConfuseStoneForm cForm = Use(cPlayer, C_Crystal, UIHandle.ConfuseStoneForm);
+        Assert.Equal((10, "3"), (WL.GameManager.ConfuseStoneManager.mbyThingGridIdx, Find(cForm, "Label_crystalNumber").GetComponent<UILabel>().text));
+    }
+
+    [Fact]
+    public void TopUp_ShopsNoPointsAnswerLinksToTheTopUp_ACardIsSentToTheServer_NothingIsPaidOutside()
+    {
+        Cplayer cPlayer = BootCraft("");
+        cPlayer.Account = "tester02";
+        Rev(75, 3, B(4));                               // the shop's forge: not enough points
+        CUI_LinkToExchange cLink = Open(UIHandle.LinkToExchange, () => { });
+        Assert.True(Click(cLink, "Btn_Confirm"));
+        CUI_Exchange cForm = Open(UIHandle.UI_ExchangeForm, () => { });
+        Assert.True(Click(cForm, "Sub_ChoseKind/4"));   // WeChat: an amount chosen records the order, nothing is posted
+        Assert.True(Click(cForm, "Sub_ChosePoint/Scroll View/Grid/1"));
+        Assert.True(Click(cForm, "Sub_ChosePoint/Btn_Close_s"));
+        Open(cForm);
+        Assert.True(Click(cForm, "Sub_ChoseKind/1"));   // the card: its number and password go to the game server
+        Find(cForm, "Sub_MyCard/Input_Field").GetComponent<UIInput>().value = "1234567890";
+        Find(cForm, "Sub_MyCard/Input_Pass").GetComponent<UIInput>().value = "abcdefghij";
+        Assert.True(Click(cForm, "Sub_MyCard/Btn_Model"));
+        Assert.Equal(B((int)E_MAINTYPE.MT_ACCOUNT) + B(1) + W(2) + B(10) + "1234567890" + B(10) + "abcdefghij" + I(0), GameHost.ReadPacket(m_cServer));
+    }
+
+    [Fact]
+    public void CashShop_TheAdShownOnEnteringTheGameOpensTheShop()
+    {
+        Boot();
+        Rev(150, 24, B(7) + I(4711) + B(4) + "Hero");   // this player entered the game: the ad shows once loading is done
+        CAdvertisementForm cAd = Open(UIHandle.AdvertisementForm, () => { });
+        Assert.True(Click(cAd, "Btn_Buy"));
+        GameHost.StepUntil(() => UIHandle.UI_ShopForm.Visible, 1);
+        Assert.True(UIHandle.UI_ShopForm.Visible);
+    }
+
+    [Fact]
+    public void Stall_TheMainFormsButtonOpensMine_TheServersLookShowsAnothersAndItsBuySendsTheBuy()
+    {
+        Cplayer cPlayer = BootCraft("");
+        Assert.True(Click(CMainForm.Instance, "Buttons/Btn_Vender"));
+        CUI_VenderForm cForm = Open(UIHandle.VenderForm, () => { });
+        Assert.Equal("个人商店", Find(cForm, "Label_StoreName").GetComponent<UILabel>().text);
+        cForm.DoDisappear();
+        // the server shows stall of player 5000: ID, HP, max HP, gold, icon, name, then a 40-byte record a row
+        string strRow = B(2) + W(C_Bread) + B(3) + B(0) + I(20) + B(0) + B(0) + W(0) + new string('\0', 4) + B(0) + B(0) + W(0) + I(0) + W(0) + I(0) + W(0) + B(0) + W(0);
+        Rev(23, 32, I(5000) + I(1) + I(1) + I(0) + B(0) + B(3) + "Bob" + strRow);
+        Open(cForm, () => { });
+        cPlayer.Lv = 100;
+        cPlayer.Gold = 1000;
+        Assert.True(Click(cForm, "Grid_Item_case/Item_case1/Btn_Buy1"));
+        Confirm();
+        Assert.Equal(B(23) + B(33) + I(5000) + B(2) + B(3) + W(C_Bread) + I(0), GameHost.ReadPacket(m_cServer));
+    }
+    #endregion
 }
