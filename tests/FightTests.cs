@@ -139,12 +139,9 @@ public class FightTests
         Click(C_Book + "Bg_SkillForm/Btn_Close1");
         Assert.False(UIHandle.UI_SkillForm.IsVisible());
 
-        // auto play: the auto-play item (special ability 105; Item.Dat doesn't ship 34900 yet, so its record is made here) in bag
+        // auto play: the shipped auto-play item 34900 (special ability 105) in bag
         // slot 3 opens its form, which starts it (107/1) and marks the item's slot; in a fight the status bar's Btn_AutoPlay,
         // shown while it works, opens it again
-        COneItemData rAuto = new COneItemData { ID = 34900, SpecialAbility = 105 };
-        ((System.Collections.Generic.Dictionary<ushort, IGameDataStruct>)typeof(CDataBehaviour).GetProperty("DataMap",
-            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DataMgrs.ItemData))[34900] = rAuto;
         WL.InGamePlayer.Thing[3].ID = 34900;
         WL.InGamePlayer.Thing[3].Quant = 1;
         cGame.ThingManage.SedUseItem(3, 1, 0);
