@@ -1731,6 +1731,7 @@ public class CUI_Login : MonoBehaviour {
 
         if (WL.InGamePlayer == null)
             WL.GameManager.HumManage.LoginCallCreatePlayer();
+        WL.InGamePlayer.Account = strAccount;
 
         m_rManualLoginInfo.Account = strAccount;
         m_rManualLoginInfo.Password = strPassword;
