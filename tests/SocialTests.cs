@@ -501,4 +501,55 @@ public class SocialTests
         Assert.Contains(oInn.GetComponentsInChildren<UILabel>(), c => c.text == "Rex");
         WL.GameManager.EventManage.DoingEvent = false;
     }
+    // one own pet (63/18): slot, NPC, exp, lv, hp, sp, 5 attributes, died, faith, grow kind, skill points, name,
+    // 3 skills, 6 equips (22 bytes each: a float is 8), sublime, sport exp, degree, potential, modeling
+    static string OwnPet(int iSlot, int iNpc, string strName) => B(iSlot) + W(iNpc) + I(0) + B(5) + I(80) + W(20) + W(1) + W(1) + W(1) + W(1) + W(1)
+        + B(0) + B(50) + B(0) + W(0) + S(strName) + B(0) + I(0) + B(0) + I(0) + B(0) + I(0) + new string('\0', 6 * 22) + B(0) + B(0) + B(0) + B(0) + W(0);
+
+    [Fact]
+    public void Pet_TheGroupFormsPetButtonsSend_FightRestRideDismountRenameAndLeaveAnswersChangeThePet()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Cplayer cPlayer = WL.InGamePlayer;
+        Rev(B(63) + B(18) + OwnPet(1, 401, "Rex"));
+        CFollowNpc cRex = cPlayer.Npc[1];
+        WithServer(cServer =>
+        {
+            // Form_Main's Btn_Team, the pets' tab, slot 1's state menu, then one of its buttons
+            Func<string, GameObject> fSlot = strButton =>
+            {
+                Assert.True(UICamera.Click(GameObject.Find("UI Root/Camera/Form_Main/Buttons/Btn_Team")));
+                GameObject oGroup = Open(UIHandle.UI_GroupForm);
+                Find(oGroup, "Buttons/NPCGroup_1").GetComponent<UIToggle>().value = true;
+                Assert.True(UICamera.Click(Find(oGroup, "Panel_NPC/Grid_Status/FNpc_CtrlState_1/Btn_ModifyState")));
+                return Find(oGroup, "Panel_NPC/Grid_Status/FNpc_CtrlState_1/" + strButton);
+            };
+            Assert.True(UICamera.Click(fSlot("PetStatus/Btn_AssignFight")));
+            Assert.Equal(B(41) + B(7) + I(401), GameHost.ReadPacket(cServer));
+            Rev(B(41) + B(7) + I(401));
+            Assert.Same(cRex, cPlayer.GoFightNpc);
+            Assert.True(UICamera.Click(fSlot("PetStatus/Btn_AssignRest")));
+            Assert.Equal(B(41) + B(8), GameHost.ReadPacket(cServer));
+            Rev(B(41) + B(8) + I(cPlayer.ID));
+            Assert.Null(cPlayer.GoFightNpc);
+            Assert.True(UICamera.Click(fSlot("PetStatus/Btn_AssignRide")));
+            Assert.Equal(B(40) + B(3) + B(1) + I(401), GameHost.ReadPacket(cServer));
+            Rev(B(40) + B(3) + B(1) + I(cPlayer.ID) + I(401) + W(0));
+            Assert.Same(cRex, cPlayer.FHorse);
+            Assert.True(UICamera.Click(fSlot("PetStatus/Btn_AssignRest")));
+            Assert.Equal(B(40) + B(2) + B(1) + I(401), GameHost.ReadPacket(cServer));
+            Rev(B(40) + B(2) + I(cPlayer.ID));
+            Assert.Null(cPlayer.FHorse);
+            // the name: clicked, typed, Enter
+            GameObject oName = fSlot("_NpcName");
+            Assert.True(UICamera.Click(oName));
+            oName.GetComponent<UIInput>().value = "Max";
+            oName.GetComponent<UIInput>().Submit();
+            Assert.Equal(B(40) + B(4) + B(1) + "Max", GameHost.ReadPacket(cServer));
+            Rev(B(40) + B(4) + I(cPlayer.ID) + B(1) + "Max");
+            Assert.Equal("Max", cRex.Name);
+            Rev(B(40) + B(1) + I(cPlayer.ID) + B(1));
+            Assert.Null(cPlayer.Npc[1]);
+        });
+    }
 }
