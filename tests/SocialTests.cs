@@ -552,4 +552,70 @@ public class SocialTests
             Assert.Null(cPlayer.Npc[1]);
         });
     }
+    // another player in the town (12/7): ID, name, scene, x, y, sex, hair, palettes, 6 equipment words
+    static void RevOther(int iID, string strName) => Rev(B(12) + B(7) + I(iID) + S(strName) + W(1) + W(100) + W(150) + B(1) + B(0) + I(0) + I(0) + W(10002) + W(0) + W(0) + W(0) + W(0) + W(0));
+
+    [Fact]
+    public void Team_TheGroupFormsLeaderKickAndLeaveSendOn42_15And15_6AnswersChangeTheTeam()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Cplayer cPlayer = WL.InGamePlayer;
+        RevOther(5000, "Bob");
+        RevOther(5001, "Cat");
+        Rev(B(15) + B(7) + I(cPlayer.ID) + I(5000));   // joined (eOpAcceptMsg): leader, member
+        Rev(B(15) + B(7) + I(cPlayer.ID) + I(5001));
+        WithServer(cServer =>
+        {
+            Assert.True(UICamera.Click(GameObject.Find("UI Root/Camera/Form_Main/Buttons/Btn_Team")));
+            GameObject oPlayers = Find(Open(UIHandle.UI_GroupForm), "Panel_Players");
+            Assert.Equal("Bob", Label(oPlayers, "Grid_PlayerGroup/Player_CtrlState_1/Player_Name"));
+            Assert.True(UICamera.Click(Find(oPlayers, "Grid_PlayerGroup/Player_CtrlState_1/Btn_Leader")));
+            Assert.Equal(B(42) + B(1) + B(1) + I(5000), GameHost.ReadPacket(cServer));
+            Rev(B(15) + B(15) + B(3) + I(5000) + I(cPlayer.ID));     // the new leader, the one handing over
+            Assert.Equal((E_TeamStatus.Member, 5000), (cPlayer.TeamStatus, cPlayer.Team.LeaderID));
+            Rev(B(15) + B(15) + B(3) + I(cPlayer.ID) + I(5000));
+            Assert.True(UICamera.Click(Find(oPlayers, "Grid_PlayerGroup/Player_CtrlState_2/Btn_AssugnLeave")));
+            Assert.Equal(B(42) + B(2) + I(5001), GameHost.ReadPacket(cServer));
+            Rev(B(15) + B(6) + I(5001));
+            Assert.Equal(1, cPlayer.Team.PartnerNum);
+            Assert.True(UICamera.Click(Find(oPlayers, "Btn_Disband")));
+            Assert.Equal(B(42) + B(3) + I(cPlayer.ID), GameHost.ReadPacket(cServer));
+            Rev(B(15) + B(6) + I(cPlayer.ID));
+            Assert.Equal(E_TeamStatus.None, cPlayer.TeamStatus);
+        });
+    }
+
+    [Fact]
+    public void TrafficOrg_ThePlayerCardsAskAndInviteSendOn83_TheBoardingAndTheInviteArrive()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Cplayer cPlayer = WL.InGamePlayer;
+        Rev(B(63) + B(7) + W(101) + B(1) + S("S1"));   // the server's "show other players"
+        RevOther(5000, "Bob");
+        RevOther(5001, "Cat");
+        string strTitle = S("Owls") + CBaseConnect.DoubleToChar(0);   // 87/115: each player's guild serial, name, join time
+        Rev(B(87) + B(115) + I(cPlayer.ID) + I(7) + strTitle + I(5000) + I(7) + strTitle + I(5001) + I(7) + strTitle);
+        // 83/6 one traffic org: slot, guild, master, vehicle, crew
+        Rev(B(83) + B(6) + B(2) + I(7) + I(5001) + W(48010) + B(1) + I(5001));
+        WithServer(cServer =>
+        {
+            Func<int, GameObject> fCard = iID =>
+            {
+                Assert.True(UICamera.Click(GameObject.Find("UI Root/Map/OtherPlayer_" + iID)));
+                return Open(UIHandle.UI_ClickPlayerForm);
+            };
+            Assert.True(UICamera.Click(Find(fCard(5001), "Grid_BtnList/Btn_AskBoardOrg")));
+            Assert.Equal(B(83) + B(2) + I(5001), GameHost.ReadPacket(cServer));
+            Rev(B(83) + B(6) + B(1) + I(7) + I(cPlayer.ID) + W(48010) + B(1) + I(cPlayer.ID));
+            Assert.True(UICamera.Click(Find(fCard(5000), "Grid_BtnList/Btn_InviteBoardOrg")));
+            Assert.Equal(B(83) + B(1) + I(5000), GameHost.ReadPacket(cServer));
+            Rev(B(83) + B(4) + I(5000) + B(2) + B(1));   // Bob boards slot 1
+            Assert.Equal((2, (byte)1), (WL.GameManager.TrafficOrgManager.TraOrgInfo[1].byCrewCount, WL.GameManager.HumManage.FindPlayer(5000).byTraOrgIdx));
+            // Cat's invite: the question's yes answers on 15/21
+            Rev(B(83) + B(1) + I(5001) + W(48010));
+            GameHost.StepUntil(() => GameObject.Find("UI Root/Camera/se_TalkMsgFormPlus/btn_ok_1") != null, 1);
+            Assert.True(UICamera.Click(GameObject.Find("UI Root/Camera/se_TalkMsgFormPlus/btn_ok_1")));
+            Assert.Equal(B(15) + B(21) + I(5001) + B(1), GameHost.ReadPacket(cServer));
+        });
+    }
 }
