@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Sockets;
 using Game.Logic;
 using UnityEngine;
@@ -109,6 +110,65 @@ public class MapWorldTests
         Click(tWarning(), "Btn_Confirm");
         GameHost.StepUntil(() => Application.loadedLevelName == "Login" && cGame.UILogin, 3);
         Assert.Equal("Login", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void SystemForm_ChangeServer_ReconnectsToTheChosenServersListedAddressAndLogsInThere()
+    {
+        // the login connects to port 6414 (fixed in the code) of a listed address: the login page's DB 2 has 127.0.0.1,
+        // DB 1 (server ID 101: DB 1's first server) has GS2 on 127.0.0.2
+        TcpListener cListener = new TcpListener(IPAddress.Any, 6414);
+        cListener.Start();
+        try
+        {
+            CGame cGame = GameHost.BootFromContent();
+            Transform tLogin = cGame.UILogin.transform;
+            Click(tLogin, "Btn_OtherID");
+            GameHost.StepUntil(() => tLogin.Find("Form_IdPassword"), 2);
+            tLogin.Find("Form_IdPassword/Input_Account").GetComponent<UIInput>().value = "tester02";
+            tLogin.Find("Form_IdPassword/Input_Password").GetComponent<UIInput>().value = "secret";
+            Click(tLogin, "Form_IdPassword/Btn_Login_L");
+            TcpClient cGS1 = cListener.AcceptTcpClient();
+            Assert.StartsWith("?\u0001", GameHost.ReadPacket(cGS1));
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 2, (byte)1, (byte)4, "Hero", (byte)10, (byte)1, 500, 480, 100, 90, 1234, 5000,
+                (byte)1, (byte)1, (byte)0, (byte)0, 0, 0, (byte)0, (byte)1, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+            GameHost.StepUntil(() => tLogin.Find("Form_CharacterSelect/Select_L/Btn_Login1"), 3);
+            Click(tLogin, "Form_CharacterSelect/Select_L/Btn_Login1");
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 7, (ushort)101, (byte)1, "S1"));
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)300, (ushort)200));
+            GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance && CMainForm.Instance.Visible, 3);
+
+            Click(CMainForm.Instance.FShowObj.transform, "Buttons/Btn_System");
+            GameHost.StepUntil(() => UIHandle.UI_SystemForm.Visible, 2);
+            Transform tSystem = UIHandle.UI_SystemForm.FShowObj.transform;
+            Click(tSystem, "Btn_ChangeServer");
+            Assert.Equal("Local-GS2", tSystem.Find("ChangeServer/Scroll View/Grid/1/Lable_Server").GetComponent<UILabel>().text);
+            Click(tSystem, "ChangeServer/Scroll View/Grid/1");
+            Click(tSystem, "ChangeServer/Btn_OK");
+
+            // back on the login page, the auto-login connects to GS2's address and sends the saved account (63/1)
+            GameHost.StepUntil(() => cListener.Pending());
+            TcpClient cGS2 = cListener.AcceptTcpClient();
+            cGS2.ReceiveTimeout = 3000;
+            Assert.Equal(IPAddress.Parse("127.0.0.2"), ((IPEndPoint)cGS2.Client.LocalEndPoint).Address);
+            Assert.EndsWith("\u0008tester02\u0006secret", GameHost.ReadPacket(cGS2));
+            // 63/2 the character list: the auto-login picks the saved side again (63/2 [left])
+            cGame.FConnect.RevPacket(GameHost.Packet(63, 2, (byte)1, (byte)4, "Hero", (byte)10, (byte)1, 500, 480, 100, 90, 1234, 5000,
+                (byte)1, (byte)1, (byte)0, (byte)0, 0, 0, (byte)0, (byte)1, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+            GameHost.StepUntil(() => cGS2.Available > 0, 1);
+            Assert.Equal("?\u0002\u0001", GameHost.ReadPacket(cGS2));
+            cGame.FConnect.DoDisconnect();
+            cGS1.Close();
+            cGS2.Close();
+        }
+        finally
+        {
+            cListener.Stop();
+            PlayerPrefs.DeleteKey(CUI_Login.C_AutoLoginKey);
+            PlayerPrefs.DeleteKey(CUI_Login.C_AutoLoginKey + "2");
+            PlayerPrefs.DeleteKey(CUI_Login.C_LastLoginIPKey);
+            PlayerPrefs.Save();
+        }
     }
 
     [Fact]

@@ -2,8 +2,9 @@
 // no game logic and no canned answers. Run it in another terminal before the start: `dotnet run --project stubs/Servers`.
 // - Download server: HTTP on the address of src/Game/Download/DownloadUrlPath.Local.txt (its first address line),
 //   serving the files of content/ (a request for /PC/Data/X.txt answers content/PC/Data/X.txt), 404 for what isn't there.
-// - Game server: TCP on the GS address of src/Game/Connect/ServerIP.Local.txt, port 6414. Prints each packet that the
-//   client sends; sends the packets typed on the standard input, one a line: <main> <sub> <field> ...
+// - Game server: TCP on every GS address of src/Game/Connect/ServerIP.Local.txt, port 6414 each (it prints which one a
+//   client connected to). Prints each packet that the client sends; sends the packets typed on the standard input, one
+//   a line: <main> <sub> <field> ...
 //   Fields: b:5 (byte), w:300 (word), i:70000 (int), s:text or s:"two words" (length byte, then the text: ASCII),
 //   x:0a0b (raw bytes in hex). Coded with the game's CBaseConnect and framed as CConnect reads them.
 using System;
@@ -56,15 +57,28 @@ public static class CServers
     /// <summary>檔案中第一個 "名稱*位址" 行的位址 ("//" 起始的行為註解)</summary>
     static string FirstAddress(string strFile, string strNamePrefix)
     {
+        List<string> listAddresses = Addresses(strFile, strNamePrefix);
+        if (listAddresses.Count == 0)
+        {
+            throw new InvalidDataException("no address line in " + strFile);
+        }
+        return listAddresses[0];
+    }
+
+    /// <summary>檔案中每個 "名稱*位址" 行的位址, 重複的只算一次</summary>
+    static List<string> Addresses(string strFile, string strNamePrefix)
+    {
+        List<string> listAddresses = new List<string>();
         foreach (string strLine in File.ReadAllLines(strFile))
         {
             int iSep = strLine.IndexOf('*');
-            if (!strLine.TrimStart().StartsWith("//") && iSep > 0 && strLine.TrimStart().StartsWith(strNamePrefix))
+            if (!strLine.TrimStart().StartsWith("//") && iSep > 0 && strLine.TrimStart().StartsWith(strNamePrefix) &&
+                !listAddresses.Contains(strLine.Substring(iSep + 1).Trim()))
             {
-                return strLine.Substring(iSep + 1).Trim();
+                listAddresses.Add(strLine.Substring(iSep + 1).Trim());
             }
         }
-        throw new InvalidDataException("no address line in " + strFile);
+        return listAddresses;
     }
 
     #region 下載伺服器
@@ -116,7 +130,15 @@ public static class CServers
 
     static void StartGameServer(string strRoot)
     {
-        string strHost = FirstAddress(Path.Combine(strRoot, "src/Game/Connect/ServerIP.Local.txt"), "GS");
+        foreach (string strHost in Addresses(Path.Combine(strRoot, "src/Game/Connect/ServerIP.Local.txt"), "GS"))
+        {
+            ListenGameServer(strHost);
+        }
+    }
+
+    /// <summary>一個 GS 位址的遊戲伺服器: 所有位址共用同一個目前的客戶端</summary>
+    static void ListenGameServer(string strHost)
+    {
         TcpListener cListener = new TcpListener(IPAddress.Parse(strHost), C_GSPort);
         cListener.Start();
         Console.WriteLine("[GS] listening on " + strHost + ":" + C_GSPort + "; type packets as <main> <sub> <field> ...");
@@ -134,7 +156,7 @@ public static class CServers
                     }
                     s_cClient = cClient;
                 }
-                Console.WriteLine("[GS] connected " + cClient.Client.RemoteEndPoint);
+                Console.WriteLine("[GS] connected " + cClient.Client.RemoteEndPoint + " to " + strHost + ":" + C_GSPort);
                 new Thread(() => ReadClientPackets(cClient)) { IsBackground = true }.Start();
             }
         }) { IsBackground = true }.Start();
