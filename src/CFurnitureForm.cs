@@ -3,7 +3,7 @@ using Game.Utility;
 
 /// <summary>
 /// 家具面板: 點選家具後詢問要做什麼 (CHouseForm.Appear 設定 Label_0 並顯示).
-/// 使用: 門牌, 黑板, 鋼琴, 寶物櫃, 書桌, 書櫃開各自的表單, 儲藏類家具打開儲藏面板, 製作機台打開製作清單 (CHouseForm.Form_MakeList).
+/// 使用: 門牌, 黑板, 鋼琴, 寶物櫃, 書桌, 書櫃, 垃圾桶開各自的表單, 儲藏類家具打開儲藏面板, 製作機台打開製作清單 (CHouseForm.Form_MakeList).
 /// </summary>
 public class CFurnitureForm : MonoBehaviour
 {
@@ -84,6 +84,13 @@ public class CFurnitureForm : MonoBehaviour
                 return;
             case Game.Const.gSpecialIDConst.BookCaseID:
                 Game.Logic.UIHandle.BookCaseStorageForm.Appear();
+                return;
+            case Game.Const.gSpecialIDConst.TrashCan:
+            case Game.Const.gSpecialIDConst.TrashCanCat:
+            case Game.Const.gSpecialIDConst.TrashCanRabbit:
+                // 垃圾桶: 回收時送出的家具索引
+                Game.Logic.UIHandle.TrashCanForm.mwTrashCanFurIdx = cFur.FurIdx;
+                Game.Logic.UIHandle.TrashCanForm.Appear();
                 return;
             case 39023://大冰箱
             case 39132://方舟儲藏箱

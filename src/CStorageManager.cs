@@ -404,6 +404,25 @@ public class CStorageManager : MonoBehaviour
         CarCaseItem[idx].Firing = 0;
     }
     /// <summary>
+    /// 使用经验腰包 (gSpecialIDConst.ExpBoxID): 10 格的栏位显示身上的经验药水栏, 腰包所在的背包格锁定 (SetLockIdx), 存取时送出它
+    /// </summary>
+    public void OpenExpBox(byte byThingIdx)
+    {
+        UI_StorageForm.Disappear();
+        m_eStorageKind = Game.Type.E_StorageKind.ExpBox;
+        if (UI_StorageGrid10Form.ItemImage == null)
+        {
+            UI_StorageGrid10Form.OnBeforeAwake(Game.Type.E_Itemkind.ExpBoxItem, 10);
+        }
+        for (int ii = 1; ii <= 10; ii++)
+        {
+            UI_StorageGrid10Form.ItemImage[ii].ChangeItemKind(Game.Type.E_Itemkind.ExpBoxItem);
+            UI_StorageGrid10Form.ItemImage[ii].SetReferenceThing(Player.ExpBoxSpace[ii]);
+        }
+        UI_StorageForm.SetLockIdx(byThingIdx);
+        UI_StorageForm.Appear();
+    }
+    /// <summary>
     /// Hides the storage form, points the shared 10-slot grid at the player's matching space, then
     /// shows the form again. For an unlisted furniture ID the switch returns early and the form
     /// stays hidden.

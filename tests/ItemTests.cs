@@ -368,4 +368,56 @@ public class ItemTests : IDisposable
         Assert.Equal(B(30) + B(1) + I(50), GameHost.ReadPacket(m_cServer));
     }
     #endregion
+
+    #region trash can, exp waist bag (16f)
+    const ushort C_TrashCan = 38055, C_ExpBag = 34377, C_ExpPotion = 34389;
+
+    [Fact]
+    public void TrashCan_ItsUseOpensIt_TheChosenNumberIsRecycledAndTheServersAnswerEmptiesTheCell()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Wood, 30));
+        Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
+        UseHouseFurniture(C_TrashCan);
+        CUI_TrashCanForm cForm = Open(UIHandle.TrashCanForm, () => { });
+        m_cServer = GameHost.ConnectToLocalServer();
+        // a stack asks for the number (the whole stack offered); one taken, then recycled: 155/1 [bag slot][number][furniture]
+        Assert.True(Click(cForm, "background/parent_Items/parent_Item3"));
+        Assert.Equal("30", Find(cForm, "Form_ThrowOrDropNum/Bg_ThrowOrDropNum/Input_Quant/Label").GetComponent<UILabel>().text);
+        Assert.True(Click(cForm, "Form_ThrowOrDropNum/Bg_ThrowOrDropNum/Go_ChangeQuant/Btn_Decrease"));
+        Assert.True(Click(cForm, "Form_ThrowOrDropNum/Bg_ThrowOrDropNum/Btn_Confirm"));
+        Assert.True(Click(cForm, "Btn_Recycle"));
+        Assert.True(Click(UIHandle.WarningMsgForm, "Btn_Confirm"));
+        Assert.Equal(B(155) + B(1) + B(3) + B(29) + W(1), GameHost.ReadPacket(m_cServer));
+        Rev(155, 1, B(3) + B(29));
+        Assert.Equal((1, "1"), (cPlayer.Thing[3].Quant, Find(cForm, "background/parent_Items/parent_Item3").transform.GetChild(3).GetComponent<UILabel>().text));
+        Resources.Register("Prefabs/Form_WarningMsg", null);
+    }
+
+    [Fact]
+    public void ExpBox_TheWaistBagsUseOpensIt_AnExpPotionIsPutInAndTakenOut_OtherItemsAreRefused()
+    {
+        Cplayer cPlayer = Boot(Rec(2, C_ExpBag, 1) + Rec(3, C_ExpPotion, 4) + Rec(4, C_Bread, 2));
+        CUI_HotKeyForm cHot = Preload(UIHandle.UI_HotKeyForm);
+        cHot.Appear();
+        Assert.True(cHot.SetHotKey(E_HotKeyKind.HotKey_Item, C_ExpBag, 1));
+        Assert.True(Click(cHot, "HotKey1"));
+        cPlayer.OnClickPlayer();
+        Game.Show.UI.CUI_StorageForm cForm = Open(UIHandle.UI_StorageForm, () => { });
+        m_cServer = GameHost.ConnectToLocalServer();
+        // 91/1 [1 put in][bag slot][box slot][0][the waist bag's bag slot]; the bread is not an exp potion
+        Assert.True(Click(cForm, "Items/4"));
+        Assert.True(Click(cForm, "Items/3"));
+        Assert.True(Click(cForm, "Btn_ToStorage"));
+        Assert.Equal(B(91) + B(1) + B(1) + B(3) + B(1) + B(0) + B(2), GameHost.ReadPacket(m_cServer));
+        Rev(91, 1, B(1) + W(C_ExpPotion) + B(4) + B(1));
+        Rev(156, 7, B(3) + B(4));
+        Assert.Equal("4", Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text);
+        // 91/1 [2 take out][box slot][0][the waist bag's bag slot]; the server's clear (91/2) empties the cell
+        Assert.True(Click(cForm, "StorageItems/Grid10/Items/1"));
+        Assert.True(Click(cForm, "Btn_ToBody"));
+        Assert.Equal(B(91) + B(1) + B(2) + B(1) + B(0) + B(2), GameHost.ReadPacket(m_cServer));
+        Rev(91, 2, B(1));
+        Assert.Equal((0, ""), (cPlayer.ExpBoxSpace[1].ID, Find(cForm, "StorageItems/Grid10/Items/1/quant").GetComponent<UILabel>().text));
+    }
+    #endregion
 }
