@@ -161,4 +161,43 @@ public class MapWorldTests
             cGame.FConnect.DoDisconnect();
         }
     }
+
+    [Fact]
+    public void Transportation_ClickingYourRoleWhileRidingTheSubmarine_OpensItsDestinations_142SendsTheChoiceAndItsAnswerMoves()
+    {
+        const ushort C_Submarine = 48017;   // a transmit tool (gGameRuleFunc.IsTransmiTool) and a sea vehicle
+        string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
+        // on the field's shore, one step from its pond; 156/242 puts the submarine in bag slot 5
+        CGame cGame = GameHost.EnterScene(2, 139, 130);
+        Transform tMap = cGame.MapManage.transform;
+        cGame.FConnect.RevPacket(GameHost.Packet(156, 242, (byte)5, C_Submarine, (byte)1, (byte)0, (byte)0, (byte)0, 0, (ushort)0, (ushort)0, 0, 0,
+            (byte)0, (byte)0, (ushort)0, (ushort)0, (byte)0, (byte)0, (byte)0));
+        using (TcpClient cServer = GameHost.ConnectToLocalServer())
+        {
+            // a click on the sea throws it (156/12 [slot][item]); the server's 156/12 [slot][player][item][x][y] has it used
+            // (156/14 [slot][item]); its 156/14 [slot][player][item] puts the player on it
+            Assert.True(UICamera.Click(tMap.Find("Ground/0101").gameObject, new Vector3(155, -130)));
+            Assert.Equal("\u009c\u000c\u0005" + W(C_Submarine), GameHost.ReadPacket(cServer));
+            cGame.FConnect.RevPacket(GameHost.Packet(156, 12, (byte)5, 4711, C_Submarine, 0, 0));
+            Assert.Equal("\u009c\u000e\u0005" + W(C_Submarine), GameHost.ReadPacket(cServer));
+            cGame.FConnect.RevPacket(GameHost.Packet(156, 14, (byte)5, 4711, C_Submarine));
+            Assert.Equal(C_Submarine, WL.InGamePlayer.TrafficID);
+
+            Click(tMap, "Role");
+            GameHost.StepUntil(() => UIHandle.UI_TransportationForm.Visible, 2);
+            Transform tForm = UIHandle.UI_TransportationForm.FShowObj.transform;
+            Assert.Equal("Submarine", tForm.Find("Label_title").GetComponent<UILabel>().text);
+            // on land the submarine's first destination (the sea bottom) is refused; the second sends 142 [destination]
+            Assert.True(UICamera.Click(tForm.Find("List/Grid_Info/1").gameObject));
+            Assert.True(UICamera.Click(tForm.Find("Btn_TransTo").gameObject));
+            Assert.True(UICamera.Click(tForm.Find("List/Grid_Info/2").gameObject));
+            Assert.True(UICamera.Click(tForm.Find("Btn_TransTo").gameObject));
+            Assert.Equal("\u008e\u0002", GameHost.ReadPacket(cServer));
+            // 142 [scene][x][y]: the move
+            cGame.FConnect.RevPacket("\u008e" + W(1) + W(100) + W(200));
+            GameHost.StepUntil(() => cGame.MapManage && cGame.MapManage.CurrentGround != null && cGame.MapManage.CurrentGround.uNewID == 1, 3);
+            Assert.Equal(((ushort)1, (ushort)1), (WL.InGamePlayer.SceneNum, cGame.MapManage.CurrentGround.uNewID));
+            cGame.FConnect.DoDisconnect();
+        }
+    }
 }
