@@ -1337,15 +1337,15 @@ public class CThingManage : MonoBehaviour
             UIHandle.PetvaryForm.Appear();
             return;
         }
+        else if (wItemID == 34022)
+        {
+            UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, (byte)1);
+            return;
+        }
         else if (wItemID == Game.Const.gSpecialIDConst.ExpBoxID)
         {
             // 经验腰包: 打开它的经验药水栏
             WL.GameManager.StorageManager.OpenExpBox(byThingIdx);
-            return;
-        }
-        else if (wItemID == 34022)
-        {
-            UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, (byte)1);
             return;
         }
         else if (wItemID == 34160)
