@@ -89,7 +89,8 @@ public class LoginTests
         ClearLoginPrefs();
         // the login saved by an earlier session: version 1; DB 1 (the local list's "1[Local]1"); account; password; side
         PlayerPrefs.SetString(CUI_Login.C_AutoLoginKey, "1;1;tester01;pw1234;Left");
-        TcpListener cServer = new TcpListener(IPAddress.Loopback, C_GSPort);
+        // DB 1 lists two game servers (127.0.0.1, 127.0.0.2) and the login picks one of them
+        TcpListener cServer = new TcpListener(IPAddress.Any, C_GSPort);
         cServer.Start();
         try
         {
@@ -102,7 +103,7 @@ public class LoginTests
             Assert.Equal(1, aryBody[1]);
             string strBody = Encoding.Latin1.GetString(aryBody);
             Assert.EndsWith("\u0008tester01\u0006pw1234", strBody);
-            Assert.Equal("127.0.0.1", PlayerPrefs.GetString(CUI_Login.C_LastLoginIPKey));
+            Assert.Contains(PlayerPrefs.GetString(CUI_Login.C_LastLoginIPKey), new[] { "127.0.0.1", "127.0.0.2" });
         }
         finally
         {
