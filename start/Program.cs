@@ -126,10 +126,10 @@ public static class Program
     // 每個場景的 UI 根: "UI Root" (含攝影機) 與表單用的 "UI Root_Form"
     static void MakeUIRoots()
     {
-        Make("UI Root", typeof(UIRoot));
-        // NGUI 的根縮放 UI, 使攝影機的螢幕高正好是根的 activeHeight 像素; 這裡的根不縮放, 攝影機便跨這些像素 (搖桿換算螢幕點)
-        Make("UI Root/Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographicSize = GameObject.Find("UI Root").GetComponent<UIRoot>().activeHeight / 2f;
-        Make("UI Root_Form", typeof(UIRoot));
+        // 根的檢視器值: 高 450 像素 (16:9 的螢幕上攝影機看到 CCameraManager 的地圖視野 800x450)
+        Make("UI Root", typeof(UIRoot)).GetComponent<UIRoot>().manualHeight = 450;
+        Make("UI Root/Camera", typeof(Camera), typeof(UICamera));
+        Make("UI Root_Form", typeof(UIRoot)).GetComponent<UIRoot>().manualHeight = 450;
     }
 
     // 依路徑建立 (或找到) 物件, 再加上元件

@@ -30,7 +30,7 @@ public class WorldTests
 
     static Vector3 RolePos() { return WL.InGamePlayer.Role.transform.localPosition; }
 
-    // Frames of a second until the role stops; checks it went from block (14, 1) around the field's wall (column 16,
+    // Frames (1/30 s) until the role stops; checks it went from block (14, 1) around the field's wall (column 16,
     // rows 1 to 3) below its end, on the map and never on the wall, to block (18, 1). Returns the frames taken.
     static int WalkAroundTheWall(CRoleAction cRole)
     {
@@ -39,7 +39,7 @@ public class WorldTests
         int iFrames = 0;
         for (; iFrames < 600 && cRole.IsWalking; iFrames++)
         {
-            Engine.Step(1f);
+            GameHost.Step(1);
             Vector3 v3 = Game.Utility.gGameRuleFunc.MapToBlockPos(RolePos());
             if (tBlocks.Count == 0 || tBlocks[tBlocks.Count - 1] != v3) tBlocks.Add(v3);
         }
@@ -74,9 +74,10 @@ public class WorldTests
     {
         InMap(C_Field, 270, 10, (cGame, cMap) =>
         {
-            // a click on the ground at block (18, 1), behind the wall: walked frame by frame, not at once
+            // a click on the ground at block (18, 1), behind the wall: walked frame by frame, not at once, at the role's
+            // 0.7 world units (157.5 pixels of the 450-high UI root) a second: about 200 pixels in 1.3 s
             Assert.True(UICamera.Click(cMap.transform.Find("Ground/0101").gameObject, cMap.transform.TransformVector(new Vector3(350, -10))));
-            Assert.InRange(WalkAroundTheWall(WL.InGamePlayer.Role), 100, 599);
+            Assert.InRange(WalkAroundTheWall(WL.InGamePlayer.Role), 30, 50);
         });
     }
 
@@ -100,10 +101,10 @@ public class WorldTests
                 GameHost.Step(1);
                 // the first patrol point: 3 right of the anchor, in block (3, 1), walked to its centre
                 Assert.True(cRole.IsWalking);
-                Assert.Equal(new Vector3(50, -10), cRole.SprTweenPos.to);
+                Assert.Equal(cMap.transform.TransformVector(new Vector3(50, -10)), cRole.SprTweenPos.to);
                 // a click on the ground doesn't move the role while the patrol walks
-                Assert.True(UICamera.Click(cMap.transform.Find("Ground/0101").gameObject, new Vector3(110, -90)));
-                Assert.Equal(new Vector3(50, -10), cRole.SprTweenPos.to);
+                Assert.True(UICamera.Click(cMap.transform.Find("Ground/0101").gameObject, cMap.transform.TransformVector(new Vector3(110, -90))));
+                Assert.Equal(cMap.transform.TransformVector(new Vector3(50, -10)), cRole.SprTweenPos.to);
 
                 // the second death: head back (5, 8) once, and the patrol stops
                 cAuto.PlayerDieCnt = 2;
@@ -156,22 +157,23 @@ public class WorldTests
             Cplayer cPlayer = WL.InGamePlayer;
             cPlayer.Thing[5].ID = C_Raft;
             GameObject oTile = cMap.transform.Find("Ground/0101").gameObject;
+            Vector3 v3Sea = cMap.transform.TransformVector(new Vector3(155, -130));   // the pond's block (8, 7)
             string strThrow = B((byte)E_Connect.CM_PlayerThing) + B((byte)E_SubThingMsg.Traffic_ThrowAndUse) + B(5) + CBaseConnect.WordToChar(C_Raft);
             using (TcpClient cServer = GameHost.ConnectToLocalServer())
             {
                 // refused: the auto-play remote is on; the special scene 10085
                 Game.Logic.Flags.AutoPlay.IsWorking = true;
-                UICamera.Click(oTile, new Vector3(155, -130));
+                UICamera.Click(oTile, v3Sea);
                 Game.Logic.Flags.AutoPlay.IsWorking = false;
                 cPlayer.SceneNum = 10085;
-                UICamera.Click(oTile, new Vector3(155, -130));
+                UICamera.Click(oTile, v3Sea);
                 cPlayer.SceneNum = C_Field;
                 Assert.False(cPlayer.Role.IsWalking);
                 WL.GameManager.HangingNetManager.C_GSSendReleaseHangingNet();
                 Assert.Equal(B(105) + B(3), GameHost.ReadPacket(cServer));   // the first packet: nothing was thrown
 
                 // allowed: the throw-and-use request for bag grid 5 goes out
-                UICamera.Click(oTile, new Vector3(155, -130));
+                UICamera.Click(oTile, v3Sea);
                 Assert.Equal(strThrow, GameHost.ReadPacket(cServer));
                 Assert.Equal((5, C_Raft), (WL.GameManager.TrafficMgr.ThrowIdx, WL.GameManager.TrafficMgr.ThrowID));
             }

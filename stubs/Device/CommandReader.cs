@@ -90,7 +90,10 @@ public class CommandReader
                     if (goTarget == null) continue;
                     Input.Press(KeyCode.Mouse0, true);
                     Input.Press(KeyCode.Mouse0, false);
-                    Vector3 v3Delta = goTarget.transform.position - go.transform.position;
+                    // 拖曳量是螢幕像素 (NGUI), 經 UI 攝影機換算
+                    Camera cCam = UICamera.currentCamera;
+                    Vector3 v3Delta = cCam != null ? cCam.WorldToScreenPoint(goTarget.transform.position) - cCam.WorldToScreenPoint(go.transform.position)
+                        : goTarget.transform.position - go.transform.position;
                     if (!UICamera.DragAndDrop(go, new Vector2(v3Delta.x, v3Delta.y), goTarget)) return "not hittable (its collider is off)";
                     return "dragged and dropped on " + goTarget.name;
                 }

@@ -325,6 +325,10 @@ public class UIRoot : MonoBehaviour
     public bool fitWidth;
     public bool fitHeight = true;
     public int activeHeight { get { return manualHeight; } }
+
+    // NGUI 的根縮放自己為 2 / activeHeight: UI 的一像素是這麼多世界單位, orthographicSize 1 的 UI 攝影機的螢幕高正好是 activeHeight 像素
+    void Awake() { Update(); }
+    void Update() { float f = activeHeight > 0 ? 2f / activeHeight : 1f; transform.localScale = new Vector3(f, f, f); }
 }
 
 /// <summary>Text helpers: alignment values and removal of the [..] symbols.</summary>

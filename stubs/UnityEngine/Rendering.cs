@@ -111,7 +111,8 @@ namespace UnityEngine
     {
     }
 
-    // An orthographic camera: the screen's height spans 2 x orthographicSize world units around the camera.
+    // An orthographic camera: the screen's height spans 2 x orthographicSize world units around the camera (its
+    // position and rotation; as in the engine, the scale of its transform doesn't change what it sees).
     public class Camera : Behaviour
     {
         public float orthographicSize = 1f;
@@ -121,7 +122,15 @@ namespace UnityEngine
             float fAspect = Screen.width / (float)Screen.height;
             float x = (position.x / Screen.width * 2f - 1f) * orthographicSize * fAspect;
             float y = (position.y / Screen.height * 2f - 1f) * orthographicSize;
-            return transform.TransformPoint(new Vector3(x, y, position.z));
+            return transform.position + transform.WorldRot * new Vector3(x, y, position.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Quaternion q = transform.WorldRot;
+            Vector3 v = new Quaternion(-q.x, -q.y, -q.z, q.w) * (position - transform.position);
+            float fAspect = Screen.width / (float)Screen.height;
+            return new Vector3((v.x / (orthographicSize * fAspect) + 1f) / 2f * Screen.width, (v.y / orthographicSize + 1f) / 2f * Screen.height, v.z);
         }
     }
 }
