@@ -236,7 +236,7 @@ public class MapWorldTests
         {
             // a click on the sea throws it (156/12 [slot][item]); the server's 156/12 [slot][player][item][x][y] has it used
             // (156/14 [slot][item]); its 156/14 [slot][player][item] puts the player on it
-            Assert.True(UICamera.Click(tMap.Find("Ground/0101").gameObject, new Vector3(155, -130)));
+            Assert.True(UICamera.Click(tMap.Find("Ground/0101").gameObject, tMap.TransformVector(new Vector3(155, -130))));
             Assert.Equal("\u009c\u000c\u0005" + W(C_Submarine), GameHost.ReadPacket(cServer));
             cGame.FConnect.RevPacket(GameHost.Packet(156, 12, (byte)5, 4711, C_Submarine, 0, 0));
             Assert.Equal("\u009c\u000e\u0005" + W(C_Submarine), GameHost.ReadPacket(cServer));
