@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// NPC talk, doors and the event forms in the shipped town: the client's requests, the server's answers through CConnect, the shipped views.
 /// </summary>
-public class EventTests : IDisposable
+public class EventTests
 {
     static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
     static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
@@ -20,29 +20,10 @@ public class EventTests : IDisposable
 
     CGame m_cGame;
     TcpClient m_cServer;
-    List<string> m_listLent = new List<string>();
-
-    // views that other areas ship in src/Resources/Prefabs (the map's NPCs and roles, the item grid): lent here until they land there
-    static readonly string[,] s_aryLentViews = {
-        { "Npc", "#view\nNpc CRoleTriggerCtrl UIEventTrigger\nBody UISprite\nLabel UILabel" },
-        { "Role", "#view\nRole CRoleAction\nBody UISprite\nLabel UILabel" },
-        { "ItemGrid", "#view\nItemGrid UISprite BoxCollider UIToggle UIEventTrigger\nItemPic UISprite\nquant UILabel" } };
-
-    public void Dispose()
-    {
-        foreach (string str in m_listLent) Resources.Register("Prefabs/" + str, null);
-    }
-
     // the shipped town entered as the start does; the download address stays on content/ (the downloaded DOWNLOADURLPATH.txt names 127.0.0.1:8080)
     void EnterTown()
     {
         m_cGame = GameHost.Boot();
-        for (int i = 0; i < s_aryLentViews.GetLength(0); i++)
-        {
-            if (File.Exists(Path.Combine(Resources.RootFolder, "Prefabs", s_aryLentViews[i, 0] + ".view"))) continue;
-            Resources.Register("Prefabs/" + s_aryLentViews[i, 0], ViewText.Parse(s_aryLentViews[i, 1], s_aryLentViews[i, 0]));
-            m_listLent.Add(s_aryLentViews[i, 0]);
-        }
         foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SceneData, DataMgrs.EveData, DataMgrs.TalkData, DataMgrs.NpcData, DataMgrs.ItemData })
             Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
         m_cGame.HumManage.LoginCallCreatePlayer();

@@ -57,28 +57,6 @@ public class SocialTests
 
     static void AssertNothingMoreSent(TcpClient cServer) { System.Threading.Thread.Sleep(50); Assert.Equal(0, cServer.Available); }
 
-    /// <summary>A form's object as test data (Prefabs/strName): each path is made under it, ending in a UIButton ("Btn_..."),
-    /// a bare object ("...-") or a UILabel.</summary>
-    static GameObject Prefab(string strName, params string[] aryPaths)
-    {
-        GameObject oRoot = Engine.CreatePrefab(strName);
-        oRoot.AddComponent<UIPanel>();
-        foreach (string strPath in aryPaths)
-        {
-            GameObject go = oRoot;
-            foreach (string strPart in strPath.TrimEnd('-').Split('/'))
-            {
-                Transform t = go.transform.Find(strPart);
-                go = t != null ? t.gameObject : GameHost.Child(go, strPart);
-            }
-            if (strPath.EndsWith("-")) continue;
-            else if (go.name.StartsWith("Btn_")) go.AddComponent<UIButton>();
-            else go.AddComponent<UILabel>();
-        }
-        Resources.Register("Prefabs/" + strName, oRoot);
-        return oRoot;
-    }
-
     static GameObject Find(GameObject oRoot, string strPath) => oRoot.transform.Find(strPath).gameObject;
     static string Label(GameObject oRoot, string strPath) => Find(oRoot, strPath).GetComponent<UILabel>().text;
     static bool Active(GameObject oRoot, string strPath) => Find(oRoot, strPath).activeSelf;
@@ -215,9 +193,8 @@ public class SocialTests
 
     static GameObject PkForm()
     {
-        Prefab("Form_Pk", "Lab_MyRank", "Rank/Lab_Page", "Btn_Match", "Btn_CancelMatch", "Rank/Btn_Next4", "Rank/Btn_Pre4", "Matching-", "LostLink-",
-            "EnergyShortage-", "RegainEnergy-", "NoTreasureSpace-", "Rank/Grid/Row1/Lab_Rank", "Rank/Grid/Row2/Lab_Rank",
-            "Rank/Grid/Row3/Lab_Rank", "Rank/Grid/Row4/Lab_Rank", "Rank/Grid/Row5/Lab_Rank");
+        // the shipped view, as the game takes it from the download or Resources (WL.InstanceGameObject)
+        Resources.Register("Prefabs/Form_Pk", GameHost.ShippedView("Form/Form_Pk"));
         UIHandle.UI_PkForm.Appear();
         return UIHandle.UI_PkForm.FShowObj;
     }
