@@ -98,13 +98,6 @@ public static class GameHost
         return (GameObject)Fetch(ContentUrl() + "PC/" + strPath + ".unity3d").assetBundle.mainAsset;
     }
 
-    public static GameObject Child(GameObject oParent, string strName)
-    {
-        GameObject go = new GameObject(strName);
-        go.transform.SetParent(oParent.transform);
-        return go;
-    }
-
     /// <summary>Points the game's connection at a listener on 127.0.0.1 that stands for the game server; returns the server's side.</summary>
     public static TcpClient ConnectToLocalServer()
     {
