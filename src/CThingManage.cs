@@ -1381,6 +1381,23 @@ public class CThingManage : MonoBehaviour
             WL.GameManager.StorageManager.OpenExpBox(byThingIdx);
             return;
         }
+        else if (wItemID == Game.Const.gSpecialIDConst.PicnicBoxID)
+        {
+            // 野炊箱子: 记下此格 (战斗中的野餐盒用它) 再打开野餐盒
+            mCPlayer.PicnicBoxItemIdx = byThingIdx;
+            UIHandle.PicnicBoxForm.Appear();
+            return;
+        }
+        else if (ItemData.IsTrafficTool(wItemID))
+        {
+            CTrafficManage.CheckAndUseThingTraffic(byThingIdx);
+            return;
+        }
+        else if (ItemData.IsTrafficOrgTool(wItemID))
+        {
+            CTrafficManage.CheckAndUseThingTrafficOrg(byThingIdx);
+            return;
+        }
         else if (wItemID == 34160)
         {
             UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, 2);

@@ -36,9 +36,10 @@ public class FightTests
     }
 
     // 11/1 the event fight: 30 s a round, the player at (1, 2), the Slime (NPC 301) at (3, 2); waits for the Fight scene.
-    static CGame InFight(out TcpClient cServer)
+    static CGame InFight(out TcpClient cServer, Action<CGame> actInTown = null)
     {
         CGame cGame = InTown(out cServer);
+        actInTown?.Invoke(cGame);
         string strFighter(int iCol, E_HumKind eKind, int iPID, int iNpc) => B(iCol) + B(2) + B((int)eKind) + I(iPID) + W(iNpc) + I(iPID) + I(100) + I(60) + W(10) + W(10) + B(1);
         cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(1) + B(30) + B(2)
             + strFighter(1, E_HumKind.Player, WL.InGamePlayer.ID, 0) + strFighter(3, E_HumKind.MapNpc, 0, 301));
@@ -72,6 +73,7 @@ public class FightTests
     }
 
     const string C_Choose = "UI Root_Form/FightStatusUI/Panel_FightChoose/";
+    const int C_RiceBall = 20004;
     const string C_Slime = "Fight/RolePanel/FightNPC301/RoleContainer/FightRole";
 
     [Fact]
@@ -97,19 +99,26 @@ public class FightTests
     [Fact]
     public void FightItemAndSkill_ThePicnicBoxShowsItsFood_TheBattleSkillFormListsTheLearnedSkill()
     {
-        CGame cGame = InFight(out TcpClient cServer);
-        // Btn_Item opens the picnic box for the fight with its food (Bread x2 in box slot 1; the box item 34376 in bag slot 5)
-        WL.InGamePlayer.Thing[5].ID = 34376;
-        WL.InGamePlayer.PicnicBoxItemIdx = 5;
-        WL.InGamePlayer.PicnicBoxSpace[1].ID = 20001;
-        WL.InGamePlayer.PicnicBoxSpace[1].Quant = 2;
+        // in the town the bag gets the picnic box (34376, bag slot 5), used from a hot key: the box opens with that slot;
+        // the server's 23/131 [1 put in][box slot][item][quant][no message] keeps Rice Ball x2 in box slot 1
+        CGame cGame = InFight(out TcpClient cServer, cTown =>
+        {
+            cTown.FConnect.RevPacket(B(156) + B(Game.Connect.CConnect.C_Kind_ItemUnused) + B(5) + W(34376) + B(1) + new string('\0', 28));
+            CUI_HotKeyForm cHot = UIHandle.UI_HotKeyForm;
+            cHot.Appear();
+            Assert.True(cHot.SetHotKey(E_HotKeyKind.HotKey_Item, 34376, 1));
+            Click("Form_HotKey/HotKey1");
+            WL.InGamePlayer.OnClickPlayer();
+            cTown.FConnect.RevPacket(B(23) + B(131) + B(1) + B(1) + W(C_RiceBall) + B(2) + B(0));
+        });
+        // Btn_Item opens the picnic box for the fight with its food
         Click(C_Choose + "Btn_Item");
         Click("PicnicBoxFormForFight/parent_Storages/1");
         Assert.Equal("2", Obj("PicnicBoxFormForFight/parent_Storages/1/quant").GetComponent<UILabel>().text);
-        // the pop-up's Btn_Use, then the player as target: 41/2 (1, 2) -> (1, 2), box slot 1, Bread, from the box
+        // the pop-up's Btn_Use, then the player as target: 41/2 (1, 2) -> (1, 2), box slot 1, Rice Ball, from the box
         Click("UI Root/Camera/Form_Main/PopItemInfo/Btn_Use");
         Click("Fight/RolePanel/FightNPC4711/RoleContainer/FightRole");
-        Assert.Equal(B(41) + B(2) + B(1) + B(2) + B(1) + B(2) + B(1) + W(20001) + B(1), Sent(cServer, 41));
+        Assert.Equal(B(41) + B(2) + B(1) + B(2) + B(1) + B(2) + B(1) + W(C_RiceBall) + B(1), Sent(cServer, 41));
 
         // 41/10 the learned Strike (11001, level 1); 41/5 the next round; Btn_Skill's battle skill form lists it (5 SP)
         cGame.FConnect.RevPacket(B(41) + B(10) + W(11001) + B(1));

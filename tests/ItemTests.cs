@@ -370,35 +370,13 @@ public class ItemTests : IDisposable
     #endregion
 
     #region 打造, 剪縫, 強化, 噬魂石, 擺攤, 商城與儲值 (h-area16e)
-    // Item.Dat records these jobs need that the shipped data doesn't hold yet (asked of the data's owner), coded as
-    // COneItemData reads them ((v + 9) ^ key, strings reversed) and added to the loaded items: id, name, fit type, attribute
-    static void AddItems(params (int iId, string strName, int iFit, int iAttr)[] aryItems)
-    {
-        var l = new System.Collections.Generic.List<byte>();
-        Action<int, int> Bt = (v, n) => { for (int i = 0; i < n; i++) l.Add((byte)((v + 9) ^ 0x9A)); };
-        Action<int, int> Wd = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((ushort)((v + 9) ^ 0xEFC3))); };
-        Action<int, int> In = (v, n) => { for (int i = 0; i < n; i++) l.AddRange(BitConverter.GetBytes((v + 9) ^ 0xB80FE34)); };
-        foreach (var r in aryItems)
-        {
-            Wd(r.iId, 1);
-            foreach (int n in new[] { 21, 101 }) { byte[] a = new byte[n]; System.Text.Encoding.ASCII.GetBytes(n == 21 ? r.strName : "").CopyTo(a, 0); Array.Reverse(a); l.AddRange(a); }
-            Bt(0, 1); Bt(2, 1); Bt(r.iFit, 1); Bt(0, 1); Bt(1, 1); Bt(0, 3); Bt(1, 2); Bt(0, 4);
-            In(10, 1); In(5, 1); In(0, 1); Wd(0, 7); Wd(1, 2); Wd(0, 2); Wd(1, 2); Wd(0, 2);
-            Wd(r.iAttr, 1); Wd(0, 3); In(0, 21);
-        }
-        string strFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ItemTests.Item.Dat." + Environment.ProcessId);
-        System.IO.File.WriteAllBytes(strFile, l.ToArray());
-        Assert.True(DataMgrs.ItemData.LoadBundleData("Item.Dat", GameHost.Fetch(strFile).assetBundle));
-        System.IO.File.Delete(strFile);
-    }
-    const ushort C_Tool = 34238, C_Kit = 34167, C_Scroll = 34481, C_Crystal = 61062, C_Glove = 10004, C_Mitten = 10005;
+    // tools and equipment of the shipped Item.Dat: forge stone, sewing kit, glove scroll, whetstone, a glove (level 2, hand)
+    const ushort C_Tool = 34238, C_Kit = 34167, C_Scroll = 34481, C_Crystal = 61062, C_Glove = 10004;
 
-    // boots with the bag, the records above added, and the game server listening
+    // boots with the bag and the game server listening
     Cplayer BootCraft(string strBag)
     {
         Cplayer cPlayer = Boot(strBag);
-        AddItems((C_Tool, "Hammer", 8, 0), (C_Kit, "Sewing Kit", 8, 0), (C_Scroll, "Glove Scroll", 8, 0), (C_Crystal, "Whetstone", 8, 0),
-            (C_Glove, "Glove", 4, 1), (C_Mitten, "Mitten", 4, 1));
         OpenBag();                                      // where the player takes the item to the hot key bar
         Resources.Register("Prefabs/Form_WarningMsg", GameHost.ShippedView("Form/Form_WarningMsg"));
         m_cServer = GameHost.ConnectToLocalServer();
@@ -437,7 +415,7 @@ public class ItemTests : IDisposable
     [Fact]
     public void SewingKit_TheKitOpensTheForm_TwoEquipmentsDroppedOnItsSlotsAreSewn()
     {
-        Cplayer cPlayer = BootCraft(Rec(6, C_Kit, 1) + Rec(7, C_Glove, 1) + Rec(8, C_Mitten, 1));
+        Cplayer cPlayer = BootCraft(Rec(6, C_Kit, 1) + Rec(7, C_Glove, 1) + Rec(8, C_Glove, 1));
         CUI_SewingKitForm cForm = Use(cPlayer, C_Kit, UIHandle.SewingKitForm);
         Assert.True(UICamera.DragAndDrop(Find(cForm, "Go_SetActive/Items/7"), new Vector2(30, 30), Find(cForm, "Go_SetActive/1")));
         Confirm();                                      // the look's equipment goes
