@@ -4,6 +4,7 @@ using Game.Connect;
 using Game.Const;
 using Game.Logic;
 using Game.PacketType;
+using Game.Type.Role;
 using Game.Utility;
 
 /// <summary>
@@ -136,6 +137,7 @@ public class CCooperateFightManager : CBaseManage
     /// <summary>
     /// 收 186 封包 (iPos 指向 kind)。各 kind 的內容:
     /// Msg: 長度(byte)+文字; MemberInfo: 隊伍序號(word), 人數(byte), 每人 PID(int) 狀態(byte) HP MaxHP SP MaxSP(int);
+    /// JoinOne: 玩家(int) 隊伍序號(word); LeaveOne: 玩家(int);
     /// AskFreshMemberInfo: 隊伍序號(word); SetStatus: 邀請(byte); GetList: 本頁(word) 總頁(word) 等待數(word) 筆數(byte),
     /// 每筆 序號(word) 隊長(int) 種類 Npc序號 人數 上限(byte); GetReward: 道具(word) 數量(byte);
     /// RewardStatus: 勝場 上限 寶箱(byte); AskFreshListInfo: 頁(word); LeaveTeam: 無;
@@ -174,6 +176,24 @@ public class CCooperateFightManager : CBaseManage
                     mbyCooperatePeopleCount = byCount < gCooperateFight.C_MinCooperatePeopleCount ? gCooperateFight.C_MinCooperatePeopleCount : byCount;
                     if (cForm != null && iAryIdx == miCurrentWatchListIdx)
                         cForm.ShowMember();
+                }
+                break;
+            case PacketTypes.C_Type_186_JoinOne:
+            case PacketTypes.C_Type_186_LeaveOne:
+                {
+                    // 建立 (186/1) 或加入 (186/4) 後編入隊伍, 離開 (186/5) 後離隊: 玩家(int), 加入時再有隊伍序號(word)
+                    CBasePlayer cPlayer = WL.GameManager.HumManage.FindPlayer(CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0));
+                    int iAryIdx = byKind == PacketTypes.C_Type_186_JoinOne ? CBaseConnect.PacketReadOne<UInt16>(strPacket, ref iPos, 0) : 0;
+                    if (cPlayer == null)
+                        break;
+                    cPlayer.ClearCooperateInfo();
+                    cPlayer.miCooperateFightIdx = iAryIdx;
+                    if (cPlayer == WL.InGamePlayer)
+                    {
+                        miCurrentWatchListIdx = iAryIdx;
+                        if (cForm != null)
+                            cForm.ShowTeamList();
+                    }
                 }
                 break;
             case PacketTypes.C_Type_186_AskFreshMemberInfo:
