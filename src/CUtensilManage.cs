@@ -388,7 +388,7 @@ public class CUtensilManage : MonoBehaviour
         AddAllUtensil();
     }
 
-    /// <summary>製作佇列: 每筆 位置 (byte 1 ~ 10), 道具 ID (word), 數量 (byte), 一個的秒數 (int), 製作中 (byte); 沒有的位置清空</summary>
+    /// <summary>製作佇列: 每筆 位置 (byte 1 ~ 10), 道具 ID (word), 數量 (byte), 一個的秒數 (int), 製作中 (byte); 沒有的位置清空; 玩家的製作狀態隨之更新</summary>
     public void RevMakingList(string strPacket, ref int iPos)
     {
         bWaitRespond = false;
@@ -405,6 +405,42 @@ public class CUtensilManage : MonoBehaviour
             {
                 MakingThingAry[byIdx] = rMake;
             }
+        }
+        // 玩家的製作狀態 (電腦介面與家園介面讀取): 佇列中的位置, 製作中的位置與預計完成時間
+        Cplayer player = WL.InGamePlayer;
+        if (player == null)
+        {
+            return;
+        }
+        player.MakingIdxList.Clear();
+        player.MakingThingIdx = 0;
+        player.MakeEndTime = DateTime.MinValue;
+        for (byte i = 1; i < MakingThingAry.Length; i++)
+        {
+            if (MakingThingAry[i].Id == 0)
+            {
+                continue;
+            }
+            player.MakingIdxList.Add(i);
+            if (MakingThingAry[i].bMaking && player.MakingThingIdx == 0)
+            {
+                player.MakingThingIdx = i;
+                player.MakeRequireTime = GetMakeRequireTime(MakingThingAry[i].Id, MakingThingAry[i].Quant);
+                player.MakeEndTime = DateTime.Now.AddSeconds(player.MakeRequireTime);
+            }
+        }
+        if (CHouseForm.Instance)
+        {
+            CHouseForm.Instance.RefreshBtnComputer();
+        }
+        // 製作中: 電腦只能暫停, 中止, 立即完成, 佇列不可拖動 (同電腦介面開啟時的設定)
+        if (CComputerForm.Instance && player.MakingThingIdx != 0)
+        {
+            CComputerForm.Instance.BtnMakeUp.isEnabled = false;
+            CComputerForm.Instance.BtnPause.isEnabled = true;
+            CComputerForm.Instance.BtnAbortMaking.isEnabled = true;
+            CComputerForm.Instance.BtnCompleteMake.isEnabled = true;
+            CComputerForm.Instance.SetBtnDrag(false);
         }
     }
 

@@ -167,3 +167,106 @@ public class EventTests : IDisposable
         Assert.Equal(B(105) + B(10) + B(1), Sent(105));
     }
 }
+
+#region 合作戰鬥, 活動列表, 猜謎, 家園電腦 (area 18e)
+public class EventTests18e : IDisposable
+{
+    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
+    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
+    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
+    static string S(string s) => B(s.Length) + s;
+
+    CGame m_cGame;
+    TcpClient m_cServer;
+
+    public void Dispose() { if (m_cServer != null) m_cServer.Close(); }
+
+    // the town entered from the shipped content with the server's entry 63/6, the server's side connected
+    void Enter()
+    {
+        m_cGame = GameHost.EnterScene(1, 100, 200);
+        GameHost.StepUntil(() => UI("Form_Main") != null);
+        m_cServer = GameHost.ConnectToLocalServer();
+    }
+
+    static GameObject UI(string strPath) => GameObject.Find("UI Root/Camera/" + strPath);
+    static string Text(string strPath) => UI(strPath).GetComponent<UILabel>().text;
+    void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
+    void Click(string strPath) => Assert.True(UICamera.Click(GameObject.Find(strPath.StartsWith("UI Root") ? strPath : "UI Root/Camera/" + strPath)), strPath);
+
+    string Sent(int iType)
+    {
+        string s;
+        while ((s = GameHost.ReadPacket(m_cServer))[0] != iType) { }
+        return s;
+    }
+
+    [Fact]
+    public void CoopPage_OpensOnTheServersSwitch_ListsJoinsAndReadies()
+    {
+        Enter();
+        Rev(B(63) + B(8) + B(2) + B(1));                    // function switch: co-op open
+        Click("Form_Main/Btn_Dup");
+        GameHost.StepUntil(() => UI("Form_Activity") != null, 2);
+        Click("Form_Activity/Base/List_Button/Btn_TeamFight");
+        Assert.Equal(B(186) + B(14), Sent(186));
+        Assert.Equal(B(186) + B(9) + W(1), Sent(186));
+        // one team of mine (4711) on page 1/1, then the join (186/4), the server puts me in it and lists its members
+        Rev(B(186) + B(9) + W(1) + W(1) + W(0) + B(1) + W(7) + I(4711) + B(1) + B(0) + B(1) + B(2));
+        Assert.Equal("协力对战(1/2人)", Text("Form_Activity/Base/TeamFight/ListParent/List/ListInfo/Label_Team"));
+        Click("Form_Activity/Base/TeamFight/ListParent/List/ListInfo/Btn_jointeam");
+        Assert.Equal(B(186) + B(4) + W(7), Sent(186));
+        Rev(B(186) + B(4) + I(4711) + W(7));
+        Rev(B(186) + B(3) + W(7) + B(2) + I(4711) + B(0) + I(480) + I(500) + I(90) + I(100));
+        Click("Form_Activity/Base/TeamFight/NewTeam/PlayerList/PlayerList/PlayerInfo/Btn_confirm");
+        Assert.Equal(B(186) + B(7) + W(7) + B(1), Sent(186));
+    }
+
+    [Fact]
+    public void ActivityListPage_ShowsTheServersSchedule_AndTeleportsToTheChosenOne()
+    {
+        Enter();
+        // 188/2: one activity every day 00:00-23:59 in the field (2) at 30,150, no level limit
+        Rev(B(188) + B(2) + B(1) + B(1) + S("Fishing") + B(254) + B(0) + B(0) + B(23) + B(59) + W(2) + W(30) + W(150) + B(0) + S("Catch"));
+        Click("Form_Main/Btn_Dup");
+        GameHost.StepUntil(() => UI("Form_Activity") != null, 2);
+        Click("Form_Activity/Base/List_Button/Btn_Activity");
+        Assert.Equal("Fishing", Text("Form_Activity/Base/List/Grid_Info/OneInfo(Clone)/Label_activityName"));
+        Click("Form_Activity/Base/List/Grid_Info/OneInfo(Clone)");
+        Click("Form_Activity/Base/Btn_TransTo");
+        Assert.Equal(B(188) + B(3) + B(1), Sent(188));
+    }
+
+    [Fact]
+    public void Quiz_TheServerOpensItAndAsks_TheChosenAnswerIsSent_TheResultMarksIt()
+    {
+        Enter();
+        Rev(B(108) + B(1) + B(3));                          // ConundrunGameCode.EnterGame
+        GameHost.StepUntil(() => UI("Form_Conundrum") != null, 2);
+        Rev(B(108) + B(1) + B(1) + W(7) + S("1+1=?") + S("1") + S("2") + S("3") + S("4"));
+        Assert.Equal("1+1=?", Text("Form_Conundrum/Question_parent/Question"));
+        Click("Form_Conundrum/Choose/Choose_2/Label");
+        Assert.Equal(B(108) + B(1) + B(1) + B(2) + W(7), Sent(108));
+        Rev(B(108) + B(1) + B(5) + B(2) + B(3) + B(1));     // AnswerResult: answer 2, 3 lives, right
+        Assert.True(UI("Form_Conundrum/Choose/Choose_2/Icon_correct").activeSelf);
+    }
+
+    [Fact]
+    public void HouseComputer_OpensOnTheQueue_ContinuesMaking_AndTheAnswerStartsIt()
+    {
+        Enter();
+        Rev(B(62) + B(80) + I(4711) + B(1) + W(0) + W(0) + W(0));
+        Rev(B(23) + B(89) + W(63501) + W(100) + W(100));
+        GameHost.StepUntil(() => CHouseForm.Instance != null, 3);
+        Rev(B(64) + B(1) + B(1) + W(20003) + B(2) + I(30) + B(0));     // the queue: planks, not making yet
+        Click("UI Root_Form/Form_House/Btn_OpenComputerForm");
+        Assert.Equal(DataMgrs.ItemData.GetName(20003), GameObject.Find("UI Root_Form/Form_House/Form_Computer/Container/Grid/1/Label").GetComponent<UILabel>().text);
+        GameHost.Step(2);
+        Click("UI Root_Form/Form_House/Form_Computer/Container/Btn_MakeUp");
+        Assert.Equal(B(62) + B(6) + B(1) + B(0) + B(0) + B(0) + B(0), Sent(62));
+        Rev(B(64) + B(1) + B(1) + W(20003) + B(2) + I(30) + B(1));
+        Assert.True(CComputerForm.Instance.BtnCompleteMake.isEnabled);
+        Assert.Equal(1, WL.InGamePlayer.MakingThingIdx);
+    }
+}
+#endregion

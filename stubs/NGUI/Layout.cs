@@ -15,15 +15,15 @@ public class UIGrid : MonoBehaviour
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool hideInactive = true;
-    public bool repositionNow;
+    // 如 NGUI: 排列後停用自己; 再啟用 (enabled = true) 或 repositionNow 即在下一幀重新排列
+    public bool repositionNow { get { return enabled; } set { if (value) enabled = true; } }
 
-    void Start() { Reposition(); }
+    void Start() { Reposition(); enabled = false; }
 
     void Update()
     {
-        if (!repositionNow) return;
-        repositionNow = false;
         Reposition();
+        enabled = false;
     }
 
     public List<Transform> GetChildList()
