@@ -67,6 +67,7 @@ public static class Program
             Make("Map/Element", typeof(UIPanel));
             Make("Map/Ground/0000", typeof(UISprite));
             Make("Map/Role/Body", typeof(UISprite));
+            Make("Map/Role/Shadow", typeof(UISprite));
             Make("Map/Role/Label", typeof(UILabel));
             // 主角; 點選主角 (快捷物品的對象, 傳送道具) 經 CBasePlayer.SetClickEvent 接上的 UIEventTrigger
             Make("Map/Role", typeof(CRoleAction), typeof(UIEventTrigger), typeof(BoxCollider));
