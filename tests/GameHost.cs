@@ -64,8 +64,9 @@ public static class GameHost
         Assert.True(UH_CBeforeGameStartDownloadsHandler.IsComplete);
         cGame.HumManage.LoginCallCreatePlayer();
         cGame.FConnect.RevPacket(Packet(63, 6, 4711, wScene, wX, wY));
-        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
-        Assert.Equal(("Map", wScene), (Application.loadedLevelName, cGame.MapManage.CurrentGround.uNewID));
+        // in and shown: the map, and the main form that shows on arrival (its view is downloaded)
+        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage && CMainForm.Instance != null && CMainForm.Instance.Visible, 3);
+        Assert.Equal(("Map", wScene, true), (Application.loadedLevelName, cGame.MapManage.CurrentGround.uNewID, CMainForm.Instance.Visible));
         return cGame;
     }
 
