@@ -759,7 +759,8 @@ public class CFightUI : MonoBehaviour
         {
             m_Btn_Choose.normalSprite = m_Btn_Item.normalSprite;
         }
-        // 戰鬥中的道具: 野餐盒 (CUI_PicnicBoxFormForFight 選格後以 SetCurrentUseItem 下令)
+        // 戰鬥中的道具: 野餐盒 (CUI_PicnicBoxFormForFight 選格後以 SetCurrentUseItem 下令); 如地圖中使用時, 先記下野餐盒在背包的格子
+        WL.InGamePlayer.PicnicBoxItemIdx = WL.InGamePlayer.FindItem((ushort)Game.Const.gSpecialIDConst.PicnicBoxID);
         UIHandle.PicnicBoxFormForFight.Appear();
     }
     /// <summary>

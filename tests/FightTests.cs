@@ -100,8 +100,8 @@ public class FightTests
     public void FightItemAndSkill_ThePicnicBoxShowsItsFood_TheBattleSkillFormListsTheLearnedSkill()
     {
         // in the town the bag gets the picnic box (34376, bag slot 5), used from a hot key: the box opens with that slot;
-        // the server's 23/131 [1 put in][box slot][item][quant][no message] keeps Rice Ball x2 in box slot 1 (the fight
-        // starts before the box's view comes in: a box shown, then closed by the change of scene, clears its slot)
+        // the server's 23/131 [1 put in][box slot][item][quant][no message] keeps Rice Ball x2 in box slot 1; the fight
+        // closes the box (and its close forgets the slot)
         CGame cGame = InFight(out TcpClient cServer, cTown =>
         {
             cTown.FConnect.RevPacket(B(156) + B(Game.Connect.CConnect.C_Kind_ItemUnused) + B(5) + W(34376) + B(1) + new string('\0', 28));
@@ -110,6 +110,7 @@ public class FightTests
             Assert.True(cHot.SetHotKey(E_HotKeyKind.HotKey_Item, 34376, 1));
             Click("Form_HotKey/HotKey1");
             WL.InGamePlayer.OnClickPlayer();
+            GameHost.StepUntil(() => UIHandle.PicnicBoxForm.GetVisible());
             cTown.FConnect.RevPacket(B(23) + B(131) + B(1) + B(1) + W(C_RiceBall) + B(2) + B(0));
         });
         // Btn_Item opens the picnic box for the fight with its food
