@@ -369,6 +369,8 @@ public class CComputerForm : MonoBehaviour
         // costs 3.
         NowTime = Mathf.CeilToInt((float)((TimeSpan)(WL.InGamePlayer.MakeEndTime - DateTime.Now)).TotalSeconds / (60f * 3));
         Action yesDo = () => { SedCompleteMake(); };
+        // 立即完成的是製作中的那一格 (訊息與花費都依它), SedCompleteMake 送出 MsgIdx2
+        CUtensilManage.Instance.MsgIdx2 = (ushort)WL.InGamePlayer.MakingThingIdx;
 
         Game.Logic.UIHandle.AC_shortMsgForm.showMsg(yesDo, Game.Utility.g_Func.DoNothing()
                         , "[FF0000FF]" + Game.Data.DataMgrs.ItemData.GetName(CUtensilManage.Instance.MakingThingAry[WL.InGamePlayer.MakingThingIdx].Id) + "[FFFFFFFF]制作立即完成需消耗[FF0000FF]" + NowTime.ToString() + "绿钻[FFFFFFFF]\n是否确定?"

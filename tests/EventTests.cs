@@ -233,7 +233,7 @@ public class EventTests18e : IDisposable
     }
 
     [Fact]
-    public void HouseComputer_OpensOnTheQueue_ContinuesMaking_AndTheAnswerStartsIt()
+    public void HouseComputer_OpensOnTheQueue_ContinuesMaking_TheAnswerStartsIt_CompleteNowAsksAndSends()
     {
         Enter();
         Rev(B(62) + B(80) + I(4711) + B(1) + W(0) + W(0) + W(0));
@@ -248,6 +248,11 @@ public class EventTests18e : IDisposable
         Rev(B(64) + B(1) + B(1) + W(20003) + B(2) + I(30) + B(1));
         Assert.True(CComputerForm.Instance.BtnCompleteMake.isEnabled);
         Assert.Equal(1, WL.InGamePlayer.MakingThingIdx);
+        // complete now: the short-message form asks, its OK sends 64/5 [the queue's slot being made]
+        Click("UI Root_Form/Form_House/Form_Computer/Container/Btn_CompleteMake");
+        GameHost.StepUntil(() => UIHandle.AC_shortMsgForm.Visible, 2);
+        Assert.True(UICamera.Click(UIHandle.AC_shortMsgForm.FShowObj.transform.Find("btn_ok_1").gameObject));
+        Assert.Equal(B(64) + B(5) + B(1), Sent(64));
     }
 }
 #endregion

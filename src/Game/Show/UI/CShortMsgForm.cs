@@ -92,6 +92,8 @@ namespace Game.Show.UI {
           FCollider.enabled = true;
         }
       }
+      // 显示物件到了就先做第一次计时讯息更新 (NowShowMsgNum 由 -1 起), 免得第一帧把刚显示的是否讯息关掉
+      DoTimerMsgUpdate(false);
     }
 
     /// <summary>
