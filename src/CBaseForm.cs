@@ -21,6 +21,7 @@ public abstract class CBaseForm : MonoBehaviour
     private bool m_bLoading = false;                // 下載中
     private GameObject m_oCreatedFor = null;        // 已執行 OnCreateDo 的顯示物件
     private bool m_bInStateChange = false;          // OnShowStateChange 執行中
+    private bool m_bShownInCreate = false;          // OnCreateDo 中要求了顯示
 
     /// <summary>
     /// 顯示物件(prefab)名稱, 也是下載檔名
@@ -64,6 +65,7 @@ public abstract class CBaseForm : MonoBehaviour
             }
             m_bWaitAppear = false;
             if (m_oShow == null) return;
+            m_bShownInCreate = value;
             if (!value && !m_oShow.activeSelf) return;
             if (m_bInStateChange && m_oShow.activeSelf == value) return;   // 狀態變更中再次要求相同狀態
 
@@ -169,8 +171,10 @@ public abstract class CBaseForm : MonoBehaviour
         m_oShow = oShow;
         m_oCreatedFor = oShow;
         m_oShow.name = MyObjName;
-        m_oShow.SetActive(false);
+        // OnCreateDo 時顯示物件如產生時啟用 (其中建立的角色等元件才會 Awake), 之後隱藏, 除非 OnCreateDo 要求了顯示
+        m_bShownInCreate = false;
         OnCreateDo();
+        if (m_oShow != null && !m_bShownInCreate) m_oShow.SetActive(false);
         if (m_bWaitAppear && m_oShow != null)
         {
             m_bWaitAppear = false;
