@@ -92,6 +92,8 @@ namespace Game.Connect
             On(CUtensilManage.C_MT_House, CUtensilManage.C_Kind_ItemToFloor, (string s, ref int iPos) => { if (WL.GameManager.UtensilManage) WL.GameManager.UtensilManage.RevFurniture(s, ref iPos); });
             On(CUtensilManage.C_MT_House, CUtensilManage.C_Kind_ItemToUtensil, (string s, ref int iPos) => { if (WL.GameManager.UtensilManage) WL.GameManager.UtensilManage.RevFurniture(s, ref iPos); });
             On(CUtensilManage.C_MT_House, CUtensilManage.C_Kind_UtensilToUtensil, (string s, ref int iPos) => { if (WL.GameManager.UtensilManage) WL.GameManager.UtensilManage.RevFurniture(s, ref iPos); });
+            // 62/3 移動家具 (TGdUtensil.MoveFurniture 送出的同一子類型) 的回應即家具
+            On(CUtensilManage.C_MT_House, 3, (string s, ref int iPos) => { if (WL.GameManager.UtensilManage) WL.GameManager.UtensilManage.RevFurniture(s, ref iPos); });
             On(CUtensilManage.C_MT_House, 61, (string s, ref int iPos) => { if (WL.InGamePlayer) WL.InGamePlayer.RevMusicCenterInfo(s, ref iPos); });
             On(CUtensilManage.C_MT_House, Game.PacketType.PacketTypes.C_Type_062_52, (string s, ref int iPos) => { if (WL.GameManager.StorageManager) WL.GameManager.StorageManager.RevMutiBoxResult(s, ref iPos); });
             // 64 製作 (CUtensilManage.C_MT_Making): 製作 1, 暫停 3, 中止 4, 立即完成 5 的回應都是製作佇列
