@@ -64,8 +64,9 @@ public static class GameHost
         Assert.True(UH_CBeforeGameStartDownloadsHandler.IsComplete);
         cGame.HumManage.LoginCallCreatePlayer();
         cGame.FConnect.RevPacket(Packet(63, 6, 4711, wScene, wX, wY));
-        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage, 3);
-        Assert.Equal(("Map", wScene), (Application.loadedLevelName, cGame.MapManage.CurrentGround.uNewID));
+        // in and shown: the map, and the main form that shows on arrival (its view is downloaded)
+        StepUntil(() => cGame.InGame && Game.Logic.NowScene.CurrMap == cGame.MapManage && CMainForm.Instance != null && CMainForm.Instance.Visible, 3);
+        Assert.Equal(("Map", wScene, true), (Application.loadedLevelName, cGame.MapManage.CurrentGround.uNewID, CMainForm.Instance.Visible));
         return cGame;
     }
 
@@ -96,13 +97,6 @@ public static class GameHost
     public static GameObject ShippedView(string strPath)
     {
         return (GameObject)Fetch(ContentUrl() + "PC/" + strPath + ".unity3d").assetBundle.mainAsset;
-    }
-
-    public static GameObject Child(GameObject oParent, string strName)
-    {
-        GameObject go = new GameObject(strName);
-        go.transform.SetParent(oParent.transform);
-        return go;
     }
 
     /// <summary>Points the game's connection at a listener on 127.0.0.1 that stands for the game server; returns the server's side.</summary>
