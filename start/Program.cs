@@ -69,8 +69,8 @@ public static class Program
             Make("Map/Role/Body", typeof(UISprite));
             Make("Map/Role/Shadow", typeof(UISprite));
             Make("Map/Role/Label", typeof(UILabel));
-            // 主角; 點選主角 (快捷物品的對象, 傳送道具) 經 CBasePlayer.SetClickEvent 接上的 UIEventTrigger
-            Make("Map/Role", typeof(CRoleAction), typeof(UIEventTrigger), typeof(BoxCollider));
+            // 主角 (UIPanel: PanelThisObj 的透明度, 如入隊); 點選主角 (快捷物品的對象, 傳送道具) 經 CBasePlayer.SetClickEvent 接上的 UIEventTrigger
+            Make("Map/Role", typeof(UIPanel), typeof(CRoleAction), typeof(UIEventTrigger), typeof(BoxCollider));
             // 地上物品的範本 (CGroundGoodManager 在 "Goods" 下找 UIPanel 複製, 圖為其下的 UISprite)
             Make("Map/Goods/Good/Sprite", typeof(UISprite));
             Make("Map/Goods/Good", typeof(UIPanel));

@@ -19,7 +19,7 @@ namespace Game.Type.Role
         public ushort DestY;
         public byte Direction;
         public byte Element;
-        public TEquip[] Equip;
+        public TEquip[] Equip = NewEquips();
         public int Exp;
         public byte Face;
         public int Gold;
@@ -92,17 +92,17 @@ namespace Game.Type.Role
         }
 
         /// <summary>
-        /// 每一格裝備都先建立並以格號初始化
+        /// 每一格裝備都先建立並以格號初始化 (建構時: 以 new 建立的也有, 如結婚介面複製的玩家)
         /// </summary>
-        protected override void OnEnable()
+        static TEquip[] NewEquips()
         {
-            base.OnEnable();
-            Equip = new TEquip[C_EquipNum];
+            TEquip[] aryEquip = new TEquip[C_EquipNum];
             for (int i = 0; i < C_EquipNum; i++)
             {
-                Equip[i] = ScriptableObject.CreateInstance<TEquip>();
-                Equip[i].DoEquipInit(i);
+                aryEquip[i] = ScriptableObject.CreateInstance<TEquip>();
+                aryEquip[i].DoEquipInit(i);
             }
+            return aryEquip;
         }
 
         protected override void OnDestroy()
