@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Game.Connect;
@@ -595,4 +596,135 @@ public class SocialTests
             Assert.Equal(B(15) + B(21) + I(5001) + B(1), GameHost.ReadPacket(cServer));
         });
     }
+
+    #region Pet vary, pillars, the house's own furniture and drag, the guild chest, wedding and gadget views (17d)
+    static string Bag(int iSlot, int iItem, int iQuant) => B(156) + B(240) + B(iSlot) + W(iItem) + B(iQuant) + new string('\0', 28);
+    static GameObject Click(GameObject oRoot, string strPath) { Assert.True(UICamera.Click(Find(oRoot, strPath)), strPath); GameHost.Step(1); return oRoot; }
+
+    static bool Drag(GameObject go, GameObject goTarget)     // as the start's drag: the screen distance between the two
+    {
+        Camera cCam = UICamera.currentCamera;
+        Vector3 v3Delta = cCam != null ? cCam.WorldToScreenPoint(goTarget.transform.position) - cCam.WorldToScreenPoint(go.transform.position)
+            : goTarget.transform.position - go.transform.position;
+        return UICamera.DragAndDrop(go, new Vector2(v3Delta.x, v3Delta.y), goTarget);
+    }
+
+    static Transform EnterHouse()      // the house's owner (me) and size (62/80), then the home map (23/89)
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Rev(B(62) + B(80) + I(C_Me) + B(1) + W(0) + W(0) + W(0));
+        Rev(B(23) + B(89) + W(63501) + W(100) + W(100));
+        GameHost.StepUntil(() => CHouseForm.Instance != null && CUtensilManage.Instance.isOwner(), 3);
+        return CHouseManager.Instance.transform;
+    }
+
+    static GameObject UseFurniture(int iItem, CBaseForm cForm)      // a gadget placed (62/81), clicked, Form_Furniture's Btn_Use
+    {
+        Rev(B(62) + B(81) + W(1) + W(iItem) + I(31) + I(40) + I(1) + B(0) + B(0));
+        GameHost.Step(1);
+        Assert.True(UICamera.Click(CUtensilManage.Instance.UtensilAry[1].gameObject));
+        Click(CFurnitureForm.Instance.gameObject, "Btn_Use");
+        GameHost.StepUntil(() => cForm.Visible, 1);
+        Rev(B(62) + B(81) + W(1) + W(0) + I(0) + I(0) + I(0) + B(0) + B(0));
+        return cForm.FShowObj;
+    }
+
+    [Fact]
+    public void PetVary_TheItemOnTheRoleOpensTheForm_TwoLockedPetsSend188_1_TheAnswerChangesTheLook()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Cplayer cPlayer = WL.InGamePlayer;
+        // the form takes beast pets (NPC kind 1); the shipped Puppy is kind 0
+        var cMap = (System.Collections.IDictionary)typeof(CDataBehaviour).GetProperty("DataMap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DataMgrs.NpcData);
+        COneNpcData cPuppy = DataMgrs.NpcData.FindOne(401); cPuppy.NpcKind = 1; cMap[(ushort)401] = cPuppy;
+        Rev(B(63) + B(18) + OwnPet(1, 401, "Rex") + OwnPet(2, 401, "Max"));
+        Rev(Bag(5, 34496, 1));
+        WithServer(cServer =>
+        {
+            Assert.True(UIHandle.UI_HotKeyForm.SetHotKey(E_HotKeyKind.HotKey_Item, 34496, 1));
+            Click(UIHandle.UI_HotKeyForm.FShowObj, "HotKey1");
+            Click(WL.GameManager.MapManage.gameObject, "Role");
+            GameObject oVary = Open(UIHandle.PetvaryForm);
+            Click(Click(oVary, "Pet1/Btn_Change/Btn_RightArrow"), "Pet1/Btn_Change/btn_lock");
+            Click(Click(oVary, "Pet2/Btn_Change/Btn_RightArrow"), "Pet2/Btn_Change/btn_lock");
+            Assert.Equal("Max", Label(oVary, "Pet2/Label_Name"));
+            Click(oVary, "btn_vary");
+            Click(UIHandle.WarningMsgForm.FShowObj, "Btn_Confirm");
+            Assert.Equal(B(188) + B(1) + B(5) + B(1) + B(2), GameHost.ReadPacket(cServer));
+            Rev(B(188) + B(1) + W(401) + W(102));      // the pet of NPC 401 takes NPC 102's look
+            Assert.Equal(102, cPlayer.Npc[1].ModelingID);
+        });
+        PlayerPrefs.DeleteKey("HotKey_4711_0");
+    }
+
+    [Fact]
+    public void House_PillarsArriveOnTheFurnitureTemplate_AnAdjustmentRemovesOne()
+    {
+        Transform tHouse = EnterHouse();
+        // 65/12: floor 0, in part, one byte: byte 19 = 3 (cells (1,10) and (2,10)); 65/11: byte 19 = 1
+        Rev(B(65) + B(12) + B(0) + B(2) + B(1) + B(19) + B(3));
+        Func<int> fPillars = () => tHouse.GetComponentsInChildren<CPillarUtensil>().Count(c => c.name == "Pillar");
+        Assert.Equal(2, fPillars());
+        Rev(B(65) + B(11) + B(0) + B(2) + B(19) + B(1));
+        Assert.Equal(1, fPillars());
+    }
+
+    [Fact]
+    public void House_OwnFurnitureListsTheBagsChair_DraggedToTheFloorSends62_70_AMovedStoveSends62_3_TheAnswerPlacesIt()
+    {
+        Transform tHouse = EnterHouse();
+        Rev(Bag(6, 36001, 1));
+        Rev(B(62) + B(81) + W(1) + W(36002) + I(31) + I(40) + I(1) + B(0) + B(0));
+        GameHost.Step(2);
+        WithServer(cServer =>
+        {
+            GameObject oOwn = Click(CHouseForm.Instance.gameObject, "Btn_OwnFur").transform.Find("Form_OwnFur").gameObject;
+            Assert.True(oOwn.activeSelf);
+            GameObject oFloor = Find(tHouse.gameObject, "Floor/Floor_33,40");
+            Assert.True(Drag(Find(oOwn, "Items/1"), oFloor));
+            Assert.Equal(B(62) + B(70) + B(6) + B(33) + B(40), GameHost.ReadPacket(cServer));
+            Rev(B(62) + B(70) + W(2) + W(36001) + I(33) + I(40) + I(1) + B(0) + B(0));
+            Assert.Equal(36001, CUtensilManage.Instance.UtensilAry[2].ID);
+            Assert.True(Drag(CUtensilManage.Instance.UtensilAry[1].gameObject, Find(tHouse.gameObject, "Floor/Floor_35,42")));
+            Assert.StartsWith(B(62) + B(3) + W(1), GameHost.ReadPacket(cServer));    // the stove's index, x, y, layer, facing
+            Rev(B(62) + B(3) + W(1) + W(36002) + I(35) + I(42) + I(1) + B(0) + B(0));
+            Assert.Equal(35, CUtensilManage.Instance.UtensilAry[1].rdFur.X);
+        });
+    }
+
+    [Fact]
+    public void Views_GuildChestFromTheGuildForm_WeddingAskWithMyLeader_MarriageCardFromTheFriendsLove()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        // the chest's levels (87/148: 3 levels, 12 wins, me 12) then the guild (87/101): Btn_GuildChest
+        Rev(B(87) + B(148) + B(3) + W(10) + W(30) + W(60) + I(12) + B(1) + I(C_Me) + W(12) + B(0) + B(0) + B(3) + B(20));
+        Rev(GuildInfo("Owls", 0, 1, Member(C_Me, "Hero", 1), ""));
+        Click(Open(UIHandle.UI_GuildForm), "Btn_GuildChest");
+        Assert.Equal("Lv 1", Label(Open(UIHandle.UI_GuildChest), "Background/Label_Lv"));
+        // Amy leads my team (15/7), then asks to marry me (45/1)
+        RevOther(5000, "Amy");
+        Rev(B(15) + B(7) + I(5000) + I(C_Me));
+        Rev(B(45) + B(1) + I(5000));
+        Assert.Equal("Amy", Label(Open(UIHandle.UI_WeddingForm), "BG/Label_PlayerName2"));
+        // the spouse (45/3) and the friend list (14/6): her row's Btn_Love opens the marriage card
+        Rev(B(45) + B(3) + I(5000) + B(2) + B(0) + B(0) + B(0) + B(1) + new string('\0', 12) + I(0) + I(0) + I(100) + W(50) + W(1) + W(1) + W(1) + W(1) + W(1)
+            + B(10) + I(0) + B(0) + B(1) + W(1) + I(3) + "Amy" + I(0) + I(0) + B(0));
+        Rev(B(14) + B(6) + Friend(5000, "Amy"));
+        Click(Open(UIHandle.UI_FriendForm), "List_Button/Btn_FriendList_unselect");
+        Click(UIHandle.UI_FriendForm.FShowObj, "Panel_FriendList/Grid_Friend/OneFriendInfo(Clone)/Btn_Love");
+        Assert.Equal("Amy", Label(Open(UIHandle.UI_MarryCardForm), "Label_PlayerName2"));
+    }
+
+    [Fact]
+    public void House_GadgetsOpenFromTheFurnituresUse_ThePledgeBoxShowsItsTwentyFiveCells()
+    {
+        EnterHouse();
+        Assert.NotNull(UseFurniture(39056, UIHandle.UI_DoorplateForm).transform.Find("DoorplateWords"));
+        Assert.NotNull(UseFurniture(39073, UIHandle.UI_BlackBoardForm).transform.Find("MessageContent/MessageLattice1"));
+        Assert.NotNull(UseFurniture(39110, UIHandle.UI_PianoForm).transform.Find("Go_SetActive/Bg_WholeKeyBoard/Btn_do"));
+        GameObject oPledge = UseFurniture(39015, UIHandle.PledgeBoxForm);
+        Assert.True(Active(oPledge, "Storage_25"));
+        Assert.Equal(25, Find(oPledge, "parent_Storages").transform.childCount);
+    }
+    #endregion
 }
