@@ -22,6 +22,7 @@ public abstract class CBaseForm : MonoBehaviour
     private GameObject m_oCreatedFor = null;        // 已執行 OnCreateDo 的顯示物件
     private bool m_bInStateChange = false;          // OnShowStateChange 執行中
     private bool m_bShownInCreate = false;          // OnCreateDo 中要求了顯示
+    private bool m_bInCreate = false;               // OnCreateDo 執行中 (顯示物件啟用, 但還不算顯示)
 
     /// <summary>
     /// 顯示物件(prefab)名稱, 也是下載檔名
@@ -54,9 +55,14 @@ public abstract class CBaseForm : MonoBehaviour
     /// </summary>
     public bool Visible
     {
-        get { return m_oShow != null && m_oShow.activeSelf; }
+        get { return m_oShow != null && !m_bInCreate && m_oShow.activeSelf; }
         set
         {
+            if (m_bInCreate && !value)
+            {
+                m_bShownInCreate = false;   // OnCreateDo 中的隱藏: 建立後本就隱藏, 等待中的顯示照舊
+                return;
+            }
             if (value && m_oShow == null)
             {
                 m_bWaitAppear = true;
@@ -173,7 +179,15 @@ public abstract class CBaseForm : MonoBehaviour
         m_oShow.name = MyObjName;
         // OnCreateDo 時顯示物件如產生時啟用 (其中建立的角色等元件才會 Awake), 之後隱藏, 除非 OnCreateDo 要求了顯示
         m_bShownInCreate = false;
-        OnCreateDo();
+        m_bInCreate = true;
+        try
+        {
+            OnCreateDo();
+        }
+        finally
+        {
+            m_bInCreate = false;
+        }
         if (m_oShow != null && !m_bShownInCreate) m_oShow.SetActive(false);
         if (m_bWaitAppear && m_oShow != null)
         {
