@@ -634,9 +634,7 @@ public class SocialTests
     {
         GameHost.EnterScene(1, 100, 100);
         Cplayer cPlayer = WL.InGamePlayer;
-        // the form takes beast pets (NPC kind 1); the shipped Puppy is kind 0
-        var cMap = (System.Collections.IDictionary)typeof(CDataBehaviour).GetProperty("DataMap", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(DataMgrs.NpcData);
-        COneNpcData cPuppy = DataMgrs.NpcData.FindOne(401); cPuppy.NpcKind = 1; cMap[(ushort)401] = cPuppy;
+        // the form takes beast pets (NPC kind 1): the shipped Puppy 401
         Rev(B(63) + B(18) + OwnPet(1, 401, "Rex") + OwnPet(2, 401, "Max"));
         Rev(Bag(5, 34496, 1));
         WithServer(cServer =>
