@@ -9,6 +9,7 @@ using Game.Logic;
 using Game.Utility;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// Chat and messages: lines the game or the server adds reach the chat form's list, the send button frames the
@@ -16,8 +17,6 @@ using Xunit;
 /// </summary>
 public class ChatTests
 {
-    static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
-    static string I(int i) { return CBaseConnect.IntToChar(i); }
     static string U(string str) { return GTransWordsFunc.Unicode_StrToChar(str); }
 
     // Boots, creates the player as login does; the chat and message forms come from the shipped views (content/).

@@ -7,16 +7,13 @@ using Game.Logic;
 using Game.Type;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// NPC talk, doors and the event forms in the shipped town: the client's requests, the server's answers through CConnect, the shipped views.
 /// </summary>
 public class EventTests
 {
-    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
-    static string S(string s) => B(s.Length) + s;
 
     CGame m_cGame;
     TcpClient m_cServer;
@@ -152,10 +149,6 @@ public class EventTests
 #region 合作戰鬥, 活動列表, 猜謎, 家園電腦 (area 18e)
 public class EventTests18e : IDisposable
 {
-    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
-    static string S(string s) => B(s.Length) + s;
 
     CGame m_cGame;
     TcpClient m_cServer;

@@ -6,6 +6,7 @@ using Game.Type;
 using Game.Type.Role;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The fight and what belongs to it, in the shipped town with the shipped data and views (content/): the server's
@@ -13,9 +14,6 @@ using Xunit;
 /// </summary>
 public class FightTests
 {
-    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
 
     // In the town (scene 1) with the shipped data, downloads from content/, a game server link on 127.0.0.1.
     static CGame InTown(out TcpClient cServer)

@@ -134,15 +134,19 @@ public static class GameHost
         return Path.Combine(d.FullName, "content");
     }
 
+    // A packet's fields as CBaseConnect codes them: byte, word, int, and a string after its length byte.
+    public static string B(int i) { return Game.Connect.CBaseConnect.ByteToChar((byte)i); }
+    public static string W(int i) { return Game.Connect.CBaseConnect.WordToChar((ushort)i); }
+    public static string I(int i) { return Game.Connect.CBaseConnect.IntToChar(i); }
+    public static string S(string str) { return B(str.Length) + str; }
+
     /// <summary>A packet as the game server sends it: main type, sub type, then the fields (byte, ushort, int or string) coded as CBaseConnect reads them.</summary>
     public static string Packet(byte byType, byte byKind, params object[] aryFields)
     {
-        StringBuilder sb = new StringBuilder();
-        sb.Append((char)byType).Append((char)byKind);
+        StringBuilder sb = new StringBuilder(B(byType) + B(byKind));
         foreach (object o in aryFields)
         {
-            byte[] ary = o is byte by ? new[] { by } : o is ushort w ? BitConverter.GetBytes(w) : o is int i ? BitConverter.GetBytes(i) : Encoding.Latin1.GetBytes((string)o);
-            foreach (byte b in ary) sb.Append((char)b);
+            sb.Append(o is byte by ? B(by) : o is ushort w ? W(w) : o is int i ? I(i) : Encoding.Latin1.GetString(Encoding.Latin1.GetBytes((string)o)));
         }
         return sb.ToString();
     }

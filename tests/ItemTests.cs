@@ -6,6 +6,7 @@ using Game.Logic;
 using Game.Type;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The item jobs: the bag, using an item, dropping or moving a number of an item, the shop and the storage.
@@ -15,9 +16,6 @@ public class ItemTests : IDisposable
 {
     // items of the shipped Item.Dat (content/PC/Data): equipment, food, material
     const ushort C_Cap = 10001, C_Coat = 10002, C_Bread = 20001, C_Potion = 34107, C_Wood = 20002, C_Plank = 20003;
-    static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
-    static string W(int i) { return CBaseConnect.WordToChar((ushort)i); }
-    static string I(int i) { return CBaseConnect.IntToChar(i); }
     // a server packet through the game's dispatch: main type, sub type, data
     static void Rev(int iType, int iKind, string strData) { WL.GameManager.FConnect.RevPacket(B(iType) + B(iKind) + strData); }
     const int C_Unused = CConnect.C_Kind_ItemUnused;

@@ -8,6 +8,7 @@ using Game.Data;
 using Game.Type;
 using Game.Type.Role;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The in-game managers that CGame creates: server packets reach them through CConnect.RevPacket,
@@ -15,9 +16,6 @@ using Xunit;
 /// </summary>
 public class ManagerTests
 {
-    private static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
-    private static string W(int i) { return CBaseConnect.WordToChar((ushort)i); }
-    private static string I(int i) { return CBaseConnect.IntToChar(i); }
 
     /// <summary>Boots the game and creates the player the way login does.</summary>
     private static Cplayer BootWithPlayer(int iID)

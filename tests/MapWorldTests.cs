@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using Game.Logic;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// Login answers and the map's world through CConnect's dispatch, with the views and data shipped in content/.
@@ -226,7 +227,6 @@ public class MapWorldTests
     public void Transportation_ClickingYourRoleWhileRidingTheSubmarine_OpensItsDestinations_142SendsTheChoiceAndItsAnswerMoves()
     {
         const ushort C_Submarine = 48017;   // a transmit tool (gGameRuleFunc.IsTransmiTool) and a sea vehicle
-        string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
         // on the field's shore, one step from its pond; 156/242 puts the submarine in bag slot 5
         CGame cGame = GameHost.EnterScene(2, 139, 130);
         Transform tMap = cGame.MapManage.transform;

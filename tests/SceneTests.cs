@@ -2,6 +2,7 @@ using Game.Type;
 using Game.Type.Role;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The game's own scene changes from a booted game with the shipped content: login → map, map → house, map → fight.
@@ -12,9 +13,6 @@ public class SceneTests
     // a home (furniture system) scene number: 63501 ~ 65500
     const ushort C_Home = 63501;
 
-    static string B(int i) => Game.Connect.CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => Game.Connect.CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => Game.Connect.CBaseConnect.IntToChar(i);
 
     [Fact]
     public void ChangePlayerGameScene_AfterLogin_WaitsForTheGroundThenLoadsTheMap()

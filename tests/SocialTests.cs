@@ -10,16 +10,13 @@ using Game.Type;
 using Game.Type.Role;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>The social jobs: guild (main type 87), PK arena (183), wedding (45): packets through CConnect.RevPacket,
 /// forms opened and clicked as the game does, requests read from a local listener.</summary>
 public class SocialTests
 {
     const int C_Me = 4711;
-    static string B(int i) => CBaseConnect.ByteToChar((byte)i);
-    static string W(int i) => CBaseConnect.WordToChar((ushort)i);
-    static string I(int i) => CBaseConnect.IntToChar(i);
-    static string S(string str) => B(str.Length) + str;
     static Cplayer BootWithPlayer() { GameHost.Boot().HumManage.LoginCallCreatePlayer(); WL.InGamePlayer.ID = C_Me; return WL.InGamePlayer; }
 
     static COtherPlayer AddOther(int iID)      // a player the scene holds

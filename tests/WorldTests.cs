@@ -6,6 +6,7 @@ using Game.Data;
 using Game.Type;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 /// <summary>
 /// The jobs inside the Map scene: walking by a click on the ground and by the path search (the mini map's click),
@@ -16,7 +17,6 @@ public class WorldTests
 {
     const ushort C_Town = 1, C_Field = 2;
 
-    static string B(int i) { return CBaseConnect.ByteToChar((byte)i); }
 
     /// <summary>Enters the scene with the player at (x, y) and runs fAct; nothing may reach the error log.</summary>
     static void InMap(ushort wScene, int iX, int iY, Action<CGame, CMap> fAct)
