@@ -55,6 +55,8 @@ namespace Game.Connect
             On(C_Type_Login, 17, (string s, ref int i) => WL.GameManager.SystemFlagManager.RevServerFlag(s, ref i));
             On(C_Type_Login, 18, (string s, ref int i) => WL.GameManager.FNpcManage.RevInitFNpc(s, ref i));
             On(C_Type_Login, 19, (string s, ref int i) => WL.GameManager.FNpcManage.RevLoginInitGoFightFNpc(s, ref i));
+            // 上線時間足夠 (交易與擺攤的 Cplayer.isEnoughPlayTime): 沒有請求, 用 63 之下未用的 16: [byte 1 足夠, 0 不足]
+            On(C_Type_Login, 16, (string s, ref int i) => WL.InGamePlayer.isEnoughPlayTime = CBaseConnect.PacketReadOne<byte>(s, ref i) != 0);
 
             // 12 地圖: 子類型 1 為進入場景時 CMap 送出的 12/1 的回覆 (場景 NPC 狀態, 每筆 14 bytes);
             // 105 ~ 115 為 NowScene 各處理者註解中的封包編號 (AC105 ...)

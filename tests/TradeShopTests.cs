@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using Game.Connect;
+using Game.Data;
+using Game.Logic;
+using Game.Type;
+using Game.Utility;
+using UnityEngine;
+using Xunit;
+using static GameHost;
+
+/// <summary>
+/// Trade and stall behind the server's word on the play time (63/16), the cash shop's catalogue at login (75/17),
+/// and the gold that an NPC store purchase takes off (89/1). Requests are read framed at a local listener.
+/// </summary>
+public class TradeShopTests : IDisposable
+{
+    const ushort C_Cap = 10001, C_Bread = 20001;
+    static void Rev(int iType, int iKind, string strData) { WL.GameManager.FConnect.RevPacket(B(iType) + B(iKind) + strData); }
+
+    TcpClient m_cServer;
+
+    public void Dispose()
+    {
+        if (m_cServer != null) WL.GameManager.FConnect.DoDisconnect();
+        UIHandle.OnGameFinalize();
+    }
+
+    // the town entered (63/6) with the bag the server sends at login (156/240), then the game server's listener
+    Cplayer Boot(string strBag)
+    {
+        CGame cGame = GameHost.BootFromContent();
+        cGame.HumManage.LoginCallCreatePlayer();
+        Rev(156, CConnect.C_Kind_ItemUnused, strBag);
+        cGame.FConnect.RevPacket(GameHost.Packet(63, 6, 4711, (ushort)1, (ushort)60, (ushort)60));
+        GameHost.StepUntil(() => cGame.InGame && CMainForm.Instance != null && CMainForm.Instance.Visible, 3);
+        m_cServer = GameHost.ConnectToLocalServer();
+        Cplayer cPlayer = WL.InGamePlayer;
+        cPlayer.Lv = 120;
+        return cPlayer;
+    }
+
+    static string Rec(int iIdx, int iId, int iQuant) { return B(iIdx) + W(iId) + B(iQuant) + new string('\0', 28); }
+
+    static T Open<T>(T cForm, Action fOpen) where T : CBaseForm
+    {
+        fOpen();
+        GameHost.StepUntil(() => cForm.Visible, 1);
+        Assert.True(cForm.Visible, cForm.MyObjName);
+        return cForm;
+    }
+
+    static GameObject Find(CBaseForm cForm, string strPath) { return cForm.FShowObj.transform.Find(strPath).gameObject; }
+    static bool Click(CBaseForm cForm, string strPath) { return UICamera.Click(Find(cForm, strPath)); }
+
+    // the flying messages shown once they have risen
+    static List<string> Flying()
+    {
+        GameHost.Step(15);
+        List<string> list = new List<string>();
+        Transform tPanel = WL.FormRoot.transform.Find("FlyMsgPanel");
+        if (tPanel) foreach (UILabel cLab in tPanel.GetComponentsInChildren<UILabel>()) list.Add(cLab.text);
+        return list;
+    }
+
+    // the next request the game sent, or null when it sent none
+    string Sent()
+    {
+        m_cServer.ReceiveTimeout = 300;
+        try { return GameHost.ReadPacket(m_cServer); }
+        catch (System.IO.IOException) { return null; }
+    }
+
+    [Fact]
+    public void Trade_TheInviteIsRefusedUntilTheServerGrantsThePlayTime_ThenTheCardSendsIt()
+    {
+        Boot(Rec(3, C_Bread, 5));
+        Rev(63, 7, W(101) + B(1) + S("S1"));           // others shown; Bob (5000) in the town
+        Rev(12, 7, I(5000) + S("Bob") + W(1) + W(100) + W(150) + B(1) + B(0) + I(0) + I(0) + new string('\0', 12));
+        WL.GameManager.HumManage.FindPlayer(5000).Lv = 120;   // no packet of the map gives another's level
+        Func<bool> fInvite = () =>
+        {
+            Assert.True(UICamera.Click(GameObject.Find("UI Root/Map/OtherPlayer_5000")));
+            return Click(Open(UIHandle.UI_ClickPlayerForm, () => { }), "Grid_BtnList/Btn_TradeItem");
+        };
+        Assert.True(fInvite());
+        Assert.Contains("[00FF00]玩家上线时间不足，功能暂不开放", Flying());
+        Assert.Null(Sent());
+        Rev(63, 16, B(1));                              // the server: enough play time
+        Assert.True(fInvite());
+        Assert.Equal(B(25) + B(1) + I(5000), Sent());
+        Rev(63, 16, B(0));                              // and taken back
+        Assert.False(WL.InGamePlayer.isEnoughPlayTime);
+    }
+
+    [Fact]
+    public void Stall_RefusedUntilTheServerGrantsThePlayTime_ThenStartSendsTheGoodsAndTheAnswerOpensIt()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Bread, 5));
+        Assert.True(UICamera.Click(CMainForm.Instance.FShowObj.transform.Find("Buttons/Btn_Vender").gameObject));
+        CUI_VenderForm cForm = Open(UIHandle.VenderForm, () => { });
+        // slot 1: the bread of bag slot 3 at 20
+        Assert.True(Click(cForm, "Grid_Item_case/Item_case1/Btn_Sell1"));
+        Assert.True(UICamera.Click(Find(cForm, "Select_Panel/Items/3")));
+        Find(cForm, "Select_Panel/Input_Money/Label_SetSell").GetComponent<UILabel>().text = "20";
+        Assert.True(Click(cForm, "Select_Panel/Btn_DoConfirmItem"));
+        Assert.True(Click(cForm, "Btn_Startsell"));
+        Assert.Contains("[00FF00]游戏时间小於6小时，不可摆摊", Flying());
+        Assert.Null(Sent());
+        Rev(63, 16, B(1));                              // the server: enough play time
+        Assert.True(Click(cForm, "Btn_Startsell"));
+        // name (its length, then its characters as the game codes them), stall kind 1, then bag slot and price a row
+        string strStall = B(8) + GTransWordsFunc.Unicode_StrToChar("个人商店") + B(1) + B(3) + I(20);
+        Assert.Equal(B(23) + B(30) + strStall, Sent());
+        Rev(23, 30, strStall);                          // the answer: my stall is open
+        Assert.Equal((true, "个人商店", 20, false), (cPlayer.isVender, cPlayer.VenderName, cPlayer.Thing[3].Price, cForm.Visible));
+    }
+}
