@@ -116,4 +116,22 @@ public class TradeShopTests : IDisposable
         Rev(23, 30, strStall);                          // the answer: my stall is open
         Assert.Equal((true, "个人商店", 20, false), (cPlayer.isVender, cPlayer.VenderName, cPlayer.Thing[3].Price, cForm.Visible));
     }
+    // one catalogue record: id, quant, price, rebate, log kind, kind (1: the third menu), shop index
+    static string Ware(int iId, int iSIdx) { return W(iId) + B(1) + W(250) + B(0) + B(0) + B(1) + W(iSIdx); }
+
+    [Fact]
+    public void CashShop_TheServersCatalogueAtLoginFillsTheShop_ARowsBuySendsThePurchase()
+    {
+        Boot(Rec(3, C_Bread, 5));
+        Rev(75, 17, W(2) + Ware(C_Bread, 11) + Ware(C_Cap, 12));
+        Rev(75, 18, W(1) + Ware(C_Cap, 21));              // the bonus catalogue
+        Assert.Equal((ushort)21, WL.GameManager.ShoppingManager.ItemMenuB3[0].SIdx);
+        Rev(150, 24, B(7) + I(4711) + S("Hero"));        // entered the game: the ad, whose Btn_Buy opens the shop
+        Assert.True(Click(Open(UIHandle.AdvertisementForm, () => { }), "Btn_Buy"));
+        CUI_Shop cForm = Open(UIHandle.UI_ShopForm, () => { });
+        Assert.True(Click(cForm, "Menus/Btn_Menu3"));
+        Assert.Equal(("Bread", "Cap"), (Find(cForm, "Items/Item1/Lab_Name").GetComponent<UILabel>().text, Find(cForm, "Items/Item2/Lab_Name").GetComponent<UILabel>().text));
+        Assert.True(Click(cForm, "Items/Item2/Btn_Buy"));
+        Assert.Equal(B(75) + B(1) + B(1) + W(C_Cap) + B(1) + B(1) + W(12), Sent());
+    }
 }

@@ -111,6 +111,9 @@ namespace Game.Connect
             On(S, 14, (string s, ref int i) => WL.GameManager.ShoppingManager.RevDBLimitItemInfo(s, ref i));
             On(S, 15, (string s, ref int i) => WL.GameManager.ShoppingManager.RevPurpleBuyInfo(s, ref i));
             On(S, 16, (string s, ref int i) => WL.GameManager.ShoppingManager.RevPurpleShopInfo(s, ref i));
+            // 登入時的商城目錄 (一般, 紅利): 沒有請求, 用未用的 17, 18
+            On(S, 17, (string s, ref int i) => WL.GameManager.ShoppingManager.DoGetMenuInLogin(s, ref i));
+            On(S, 18, (string s, ref int i) => WL.GameManager.ShoppingManager.DoGetMenuInLogin2(s, ref i));
 
             // --- 89 NPC 商店購買 (M_PRO.B_C_IT_PLAYER / M_SubA.SO_NPCDOSell): 買到的物品
             On((byte)M_PRO.B_C_IT_PLAYER, (byte)M_SubA.SO_NPCDOSell, (string s, ref int i) => WL.GameManager.ThingManage.RevGetItem(s, ref i));
