@@ -134,4 +134,21 @@ public class TradeShopTests : IDisposable
         Assert.True(Click(cForm, "Items/Item2/Btn_Buy"));
         Assert.Equal(B(75) + B(1) + B(1) + W(C_Cap) + B(1) + B(1) + W(12), Sent());
     }
+    [Fact]
+    public void NpcStore_ThePurchasesAnswerPutsTheItemInTheBagAndTakesItsPriceOffTheGold()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Cap, 1));
+        cPlayer.Gold = 30;
+        // the Shopkeeper's tap (150/4), the server's menu result: the store (interact 2) of the town's Event.emg
+        Assert.True(UICamera.Click(GameObject.Find("UI Root/Map/MapNPC_1_101")));
+        Rev(150, 4, B(0) + W(1) + B(1) + B((int)Game.Type.Events.E_RunResultType.MenuSelect) + B(2) + W(1) + B(2) + I(0) + W(2) + B(0));
+        CUI_NpcStoreForm cForm = Open(UIHandle.NpcStoreForm, () => { });
+        Assert.True(Click(cForm, "Go_SetActive/Container_Sale/SaleThingGrid_1"));
+        Assert.True(Click(cForm, "Go_SetActive/Btn_Buy"));
+        string s;
+        while ((s = Sent())[0] != 89) { }
+        Assert.Equal(B(89) + B(1) + B(1) + B(1) + B(1), s);  // one row: sale index, quantity
+        Rev(89, 1, W(C_Bread) + W(1) + new string('\0', 27));   // bought: item, quantity, its state
+        Assert.Equal((C_Bread, 25, "25"), (cPlayer.Thing[1].ID, cPlayer.Gold, CMainForm.Instance.FShowObj.transform.Find("Money/Lab_Gold").GetComponent<UILabel>().text));
+    }
 }

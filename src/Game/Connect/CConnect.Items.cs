@@ -116,7 +116,16 @@ namespace Game.Connect
             On(S, 18, (string s, ref int i) => WL.GameManager.ShoppingManager.DoGetMenuInLogin2(s, ref i));
 
             // --- 89 NPC 商店購買 (M_PRO.B_C_IT_PLAYER / M_SubA.SO_NPCDOSell): 買到的物品
-            On((byte)M_PRO.B_C_IT_PLAYER, (byte)M_SubA.SO_NPCDOSell, (string s, ref int i) => WL.GameManager.ThingManage.RevGetItem(s, ref i));
+            // 回覆不帶金額: 依物品資料的售價 (同 CUI_NpcStoreForm 算的總價, 亮出半價卡時半價) 自身上的錢扣除
+            On((byte)M_PRO.B_C_IT_PLAYER, (byte)M_SubA.SO_NPCDOSell, delegate (string s, ref int i)
+            {
+                int iAt = i;
+                ushort wItem = CBaseConnect.PacketReadOne<ushort>(s, ref iAt);
+                int iGold = Game.Data.DataMgrs.ItemData.GetOneItem(wItem).Price * CBaseConnect.PacketReadOne<ushort>(s, ref iAt);
+                WL.GameManager.ThingManage.RevGetItem(s, ref i);
+                if (Game.Data.DataMgrs.ItemData.IsHalfStorePriceItem(WL.InGamePlayer.Equip[6].ID)) iGold /= 2;
+                WL.InGamePlayer.DelGold(iGold);
+            });
             // --- 27/2 賣給 NPC (CUI_SaleToNpcForm 的 C_TradeKindByte / C_TradeCommandByte): 收據
             On(27, 2, (string s, ref int i) => WL.GameManager.ThingManage.RevSellItemMsg(s, ref i));
             // --- 155/1 垃圾桶回收 (EMsgCmd.TRASHCAN_CMD / ETRAHSCAN_CMD_Kind.ET_TRASHCAN_RECYCLE_CMD): 回收掉的格與數量
