@@ -77,6 +77,8 @@ public class CFurnitureForm : MonoBehaviour
         switch (cFur.rdFur.ID)
         {
             case Game.Const.gSpecialIDConst.PledgeBoxID:
+                // 信物柜: 存入/取出時送出的家具索引
+                Game.Logic.UIHandle.PledgeBoxForm.mwFurIdx = cFur.FurIdx;
                 Game.Logic.UIHandle.PledgeBoxForm.Appear();
                 return;
             case Game.Const.gSpecialIDConst.BookDeskID:

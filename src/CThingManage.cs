@@ -1370,7 +1370,7 @@ public class CThingManage : MonoBehaviour
             UIHandle.UI_AutoPlayForm.Appear();
             return;
         }
-        else if (wItemID == 34022)
+        else if (wItemID == 34022 && byKind == 0)
         {
             UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, (byte)1);
             return;
@@ -1398,12 +1398,12 @@ public class CThingManage : MonoBehaviour
             CTrafficManage.CheckAndUseThingTrafficOrg(byThingIdx);
             return;
         }
-        else if (wItemID == 34160)
+        else if (wItemID == 34160 && byKind == 0)
         {
             UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, 2);
             return;
         }
-        else if (wItemID == 34455)
+        else if (wItemID == 34455 && byKind == 0)
         {
             UIHandle.UI_ChangeHouseForm.UseChangeItem(byThingIdx, 3);
             return;

@@ -9,10 +9,16 @@ namespace Game.Const
     public static class gGameSysConst
     {
         /// <summary>
-        /// 宠物转生表 [成长键 GrowKey, 栏]: 栏 2 为转生所需的星数.
-        /// 这里没有转生表资料, 全为 0.
+        /// 宠物转生表 [成长键 GrowKey, 栏]: 栏 2 为转生所需的星数 (星星 30025); 没有列出的成长键为 0 (不能转生).
         /// </summary>
-        public static readonly int[,] GrowNpcRebornVal = new int[256, 3];
+        public static readonly int[,] GrowNpcRebornVal = NewGrowNpcRebornVal();
+
+        static int[,] NewGrowNpcRebornVal()
+        {
+            int[,] aryVal = new int[256, 3];
+            aryVal[1, 2] = 1;   // 成长键 1 (Npc.dat 的 Kitty 402)
+            return aryVal;
+        }
 
         /// <summary>
         /// 开放世界中属於 PK 的战斗种类.
