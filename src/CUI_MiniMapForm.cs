@@ -422,6 +422,8 @@ public class CUI_MiniMapForm : CBaseForm
     /// </summary>
     public void LoadMiniMap()
     {
+        // 顯示物件 (場景中的 Form_MiniMap) 在第一次載入地圖時取得, 物件與按鈕才設定好
+        if (FShowObj == null) LoadShowObj(null);
         //預設不開啟小地圖
         IsShow = false;
         ShowState();
