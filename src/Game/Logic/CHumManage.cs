@@ -287,8 +287,7 @@ namespace Game.Logic
             {
                 return false;
             }
-            return WL.GameManager == null || WL.GameManager.deveShowAllOtherPlayers || WL.GameManager.DBShowAllOtherPlayers
-                || IsTeamMate(cOther.ID);
+            return WL.GameManager == null || WL.GameManager.deveShowAllOtherPlayers || IsTeamMate(cOther.ID);
         }
 
         bool IsTeamMate(int iID)
@@ -349,6 +348,7 @@ namespace Game.Logic
                 cRole.SetMaterialChangeColor(cOther.Pallet);
                 cOther.Role = cRole;
                 cRole.SetRoleName(cOther.Name, cOther.Hum_Kind);
+                cRole.SetNameShow(CSystemFlagManager.ShowOthersName);
             }
         }
 
