@@ -641,7 +641,7 @@ public class CRoleAction : CBaseRoleAction
         {
             g_Func.SetGOActive(FShowContainer.gameObject, bShow);
         }
-        SetNameShow(bShow);
+        SetNameShow(bShow && CSystemFlagManager.ShowOthersName);
     }
 
     #endregion

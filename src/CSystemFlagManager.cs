@@ -259,6 +259,19 @@ public class CSystemFlagManager : MonoBehaviour
         SwitchFlag((int)EFlags.OthersName);
 
         PlayerPrefs.SetInt(C_OthersNameFlagSaveKey, SwitchFlagAry[(int)EFlags.OthersName]);
+
+        foreach (COtherPlayer cOther in WL.GameManager.HumManage.OtherPlayers.Values)
+        {
+            if (cOther && cOther.Role) cOther.Role.SetNameShow(ShowOthersName);
+        }
+    }
+
+    /// <summary>
+    /// 其它玩家名字是否显示 (2: 屏蔽, 同 COtherPlayer 的浮动名字)
+    /// </summary>
+    public static bool ShowOthersName
+    {
+        get { return Flags.Systems == null || Flags.Systems.SwitchFlagAry[(int)EFlags.OthersName] != 2; }
     }
 
     public void SwitchOthersPlayerFlag()
