@@ -2177,7 +2177,8 @@ public class CUI_Login : MonoBehaviour {
         if (!m_bHumShowUpdate)
             return;
         
-        if(!Form_CharacterSelect)
+        // 表單下載後先隱藏, 進入選角狀態 (其他表單也下載完) 才顯示; 顯示前角色還沒 Awake
+        if(!Form_CharacterSelect || !Form_CharacterSelect.activeInHierarchy)
             return;
 
         m_bHumShowUpdate = false;
