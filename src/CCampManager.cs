@@ -508,9 +508,22 @@ public class CCampManager : MonoBehaviour
 
             if (CampAry[i].uiUponLabel)
             {
-                // Reads OtherPlayers by aID even when aID is the local player.
-                CampAry[i].uiUponLabel.text = WL.GameManager.HumManage.OtherPlayers[aID].doorplateString;
+                CampAry[i].uiUponLabel.text = WL.GameManager.HumManage.FindPlayer(aID).doorplateString;
             }
         }
+    }
+
+    //收到门牌: [长度][文字] (没有文字即清除), 设给该玩家并刷新他帐篷的门牌
+    public void RevDoorplate(int aID, string Data, ref int iPos)
+    {
+        CBasePlayer i_Player = WL.GameManager.HumManage.FindPlayer(aID);
+        if (i_Player == null)
+        {
+            return;
+        }
+
+        byte byLen = (iPos < Data.Length) ? (byte)CBaseConnect.PacketReadOne(Data, E_PacketReadType.eByte, ref iPos) : (byte)0;
+        i_Player.doorplateString = GTransWordsFunc.GetString((byte[])CBaseConnect.PacketReadOne(Data, E_PacketReadType.eCharArray, ref iPos, byLen));
+        ChangeDoorplateDo(aID);
     }
 }

@@ -140,6 +140,8 @@ public class CUI_Doorplate : CBaseForm
 		{
 			WL.GameManager.FConnect.SedMessage(62 , (byte)46 ,strWords );
 		}
+		// 记下送出的门牌 (再开时的起始文字); 帐篷的门牌等伺服器的回应 (62/45, 62/46)
+		WL.InGamePlayer.doorplateString = inputwords.value ;
 
 		Disappear();
     }

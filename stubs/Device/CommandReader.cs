@@ -107,6 +107,7 @@ public class CommandReader
                     string strText = string.Join(" ", aryWords, i, aryWords.Length - i);
                     // 選取輸入框, 逐字輸入 (每字一次 onChange), 再按 Enter (onSubmit)
                     UICamera.Select(go);
+                    if (strText.Length == 0) cInput.value = "";     // 沒有文字: 刪去原有的字
                     for (int iLen = 1; iLen <= strText.Length; iLen++) cInput.value = strText.Substring(0, iLen);
                     cInput.Submit();
                     return "typed, value \"" + cInput.value + "\"";

@@ -95,6 +95,10 @@ namespace Game.Connect
             // 62/3 移動家具 (TGdUtensil.MoveFurniture 送出的同一子類型) 的回應即家具
             On(CUtensilManage.C_MT_House, 3, (string s, ref int iPos) => { if (WL.GameManager.UtensilManage) WL.GameManager.UtensilManage.RevFurniture(s, ref iPos); });
             On(CUtensilManage.C_MT_House, 61, (string s, ref int iPos) => { if (WL.InGamePlayer) WL.InGamePlayer.RevMusicCenterInfo(s, ref iPos); });
+            // 62/46 門牌, 62/45 清除門牌 (CUI_Doorplate 送出的同一子類型): 自己的 [長度][文字]; 別人的門牌沒有要求, 用未用的 82 [玩家 ID][長度][文字]
+            On(CUtensilManage.C_MT_House, 46, (string s, ref int iPos) => { if (WL.GameManager.CampManager && WL.InGamePlayer) WL.GameManager.CampManager.RevDoorplate(WL.InGamePlayer.ID, s, ref iPos); });
+            On(CUtensilManage.C_MT_House, 45, (string s, ref int iPos) => { if (WL.GameManager.CampManager && WL.InGamePlayer) WL.GameManager.CampManager.RevDoorplate(WL.InGamePlayer.ID, s, ref iPos); });
+            On(CUtensilManage.C_MT_House, 82, (string s, ref int iPos) => { if (WL.GameManager.CampManager) WL.GameManager.CampManager.RevDoorplate(CBaseConnect.PacketReadOne<int>(s, ref iPos), s, ref iPos); });
             On(CUtensilManage.C_MT_House, Game.PacketType.PacketTypes.C_Type_062_52, (string s, ref int iPos) => { if (WL.GameManager.StorageManager) WL.GameManager.StorageManager.RevMutiBoxResult(s, ref iPos); });
             // 64 製作 (CUtensilManage.C_MT_Making): 製作 1, 暫停 3, 中止 4, 立即完成 5 的回應都是製作佇列
             foreach (byte byKind in new byte[] { 1, CUtensilManage.C_Kind_PauseMaking, CUtensilManage.C_Kind_AbortMaking, 5 })
