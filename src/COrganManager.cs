@@ -264,14 +264,11 @@ public class COrganManager : MonoBehaviour
             // next member's data.
             iPos = iPos + 5;
           
-            // Each listed member starts the chest period with 0 wins, including members already
-            // known.
-            if (iPID > 0)
+            // A listed member not yet in the chest's list starts with 0 wins; wins already received
+            // (87/148) stay, only the chest's own reset (87/150) clears them.
+            if (iPID > 0 && MemberOrganBoxWinNum.ContainsKey(iPID) == false)
             {
-                if (MemberOrganBoxWinNum.ContainsKey(iPID) == false)
-                    MemberOrganBoxWinNum.Add(iPID, 0);
-                else
-                    MemberOrganBoxWinNum[iPID] = 0;
+                MemberOrganBoxWinNum.Add(iPID, 0);
             }
         }
 

@@ -515,6 +515,7 @@ public class CUI_GuildChest : CBaseForm
             {
                 // Time left until the end of day 5. For example, day 3 at hour 10 gives 6-3 = 3,
                 // then 2 days and 24-10 = 14 hours. At hour 0 the hour part stays 0.
+                Game.Utility.g_Func.SetGOActive(m_Label_Times, true);
                 day = 6 - WL.GameManager.OrganManager.CurrentDay;
                 if (WL.GameManager.OrganManager.CurrentHour > 0 )
                 {
@@ -540,9 +541,8 @@ public class CUI_GuildChest : CBaseForm
             }
             else
             {
-                // The labels are only ever deactivated here and nothing in this class turns them
-                // back on. Once a branch hides its label, it stays hidden for the life of this
-                // form.
+                // Each label shows in its own phase only (the claim buttons below read the
+                // next-time label's state).
                 Game.Utility.g_Func.SetGOActive(m_Label_Times, false);
             }
         }
@@ -554,6 +554,7 @@ public class CUI_GuildChest : CBaseForm
             {
                 // Countdown to the next start, counted from the end of day 7. For example, day 6
                 // at hour 20 gives 8-6 = 2, then 1 day and 4 hours.
+                Game.Utility.g_Func.SetGOActive(m_Label_NextTimes, true);
                 day = 8 - WL.GameManager.OrganManager.CurrentDay;
                 if (WL.GameManager.OrganManager.CurrentHour > 0)
                 {

@@ -73,4 +73,26 @@ public class HouseGuildPetTests
         Rev(B(62) + B(82) + I(5000) + S("Hi"));
         Assert.Equal(("Hi", ""), (Label(oMap, "Camp_2/Label2"), Label(oMap, "Camp_1/Label2")));
     }
+
+    [Fact]
+    public void GuildChest_DuringTheEventJoinShows_ItsEndWhileOpenShowsReceive_WhichSends87_15()
+    {
+        EnterScene(1, 100, 100);
+        // 87/148: 3 levels, 12 wins, me 12, day 3 hour 20 (the event runs); then the guild (87/101) keeps my wins
+        Rev(B(87) + B(148) + B(3) + W(10) + W(30) + W(60) + I(12) + B(1) + I(C_Me) + W(12) + B(0) + B(0) + B(3) + B(20));
+        Rev(B(87) + B(101) + S("Owls") + B(0) + B(1) + I(C_Me) + S("Hero") + B(30) + B(1) + B(2) + B(3) + B(1) + B(4)
+            + I(0) + I(0) + S("") + I(0) + B(0) + B(1) + B(0) + B(0) + B(0) + "\0\0\0\0\0" + S("") + Game.Connect.CBaseConnect.FloatToChar(0f)
+            + Game.Connect.CBaseConnect.FloatToChar(0f) + B(0));
+        Click(Open(UIHandle.UI_GuildForm), "Btn_GuildChest");
+        GameObject oChest = Open(UIHandle.UI_GuildChest);
+        Assert.Equal("12", Label(oChest, "Panel_Member/Grid_Member/001/Label_Wins"));
+        Assert.Equal((false, false, true), (Find(oChest, "Btn_Receive").activeSelf, Find(oChest, "Btn_Receive_Gray").activeSelf, Find(oChest, "Btn_Join").activeSelf));
+        WithServer(cServer =>
+        {
+            Rev(B(87) + B(151) + B(6) + B(0));      // the event ends (day 6) while the chest is open
+            Assert.True(Find(oChest, "Background/Label_NextTime").activeSelf);
+            Click(oChest, "Btn_Receive");
+            Assert.Equal(B(87) + B(15) + I(C_Me), ReadPacket(cServer));
+        });
+    }
 }
