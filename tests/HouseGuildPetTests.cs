@@ -95,4 +95,44 @@ public class HouseGuildPetTests
             Assert.Equal(B(87) + B(15) + I(C_Me), ReadPacket(cServer));
         });
     }
+
+    // one own pet (63/18) of level byLv: slot, NPC, exp, lv, hp, sp, 5 attributes, died, faith, grow kind, skill points,
+    // name, 3 skills, 6 equips (22 bytes each), sublime, sport exp, degree, potential, modeling
+    static string OwnPet(int iNpc, int iLv) => B(1) + W(iNpc) + I(0) + B(iLv) + I(80) + W(20) + W(1) + W(1) + W(1) + W(1) + W(1)
+        + B(0) + B(50) + B(0) + W(0) + S("Rex") + B(0) + I(0) + B(0) + I(0) + B(0) + I(0) + new string('\0', 6 * 22) + B(0) + B(0) + B(0) + B(0) + W(0);
+
+    [Fact]
+    public void PetCareer_TheServersEventOpensTheFormForALevel100Pet_ItsChoiceSends1_1_ALowerPetClosesIt()
+    {
+        EnterScene(1, 100, 100);
+        // the Puppy's grown form (gRoleConst.PetArray: 401 → 402) isn't in the shipped Npc.dat yet: the Puppy's record
+        // as NPC 402 "Dog" after 401, read through the game's loader
+        byte[] aryRec = File.ReadAllBytes(Path.Combine(ContentDir(), "PC/Data/Npc.dat.unity3d"))[^108..];
+        BitConverter.GetBytes((ushort)402).CopyTo(aryRec, 0);
+        Array.Clear(aryRec, 2, 21);
+        "goD"u8.ToArray().CopyTo(aryRec, 20);
+        BitConverter.GetBytes((ushort)401).CopyTo(aryRec, 58);
+        string strFile = Path.Combine(Path.GetTempPath(), "HouseGuildPet-Npc.dat.unity3d");
+        File.WriteAllBytes(strFile, aryRec);
+        Assert.True(DataMgrs.NpcData.LoadBundleData(DataMgrs.NpcData.DataFileName, Fetch("file://" + strFile).assetBundle));
+        Assert.Equal(402, DataMgrs.NpcData.OldNpcToNewNpc(401));
+
+        CUI_PetCareerForm cForm = UIHandle.PetCareerForm;
+        WithServer(cServer =>
+        {
+            Rev(B(63) + B(18) + OwnPet(401, 99));
+            Rev(B(41) + B(7) + I(401));          // Rex fights
+            Rev(B(1) + B(2) + B(1));             // the career event (1/2 Info): level 99 is refused
+            StepUntil(() => cForm.FShowObj != null, 2);
+            Assert.False(cForm.Visible);
+            Rev(B(63) + B(18) + OwnPet(401, 100));
+            Rev(B(1) + B(2) + B(1));
+            StepUntil(() => cForm.Visible, 1);
+            GameObject oForm = cForm.FShowObj;
+            Assert.Equal(("Puppy", "100", "Dog", "1"), (Label(oForm, "LPet/Label_Name"), Label(oForm, "LPet/Label_Lv"), Label(oForm, "RPet/Label_Name"), Label(oForm, "RPet/Label_Lv")));
+            Assert.Equal(B(1) + B(1) + B(1), ReadPacket(cServer));       // the bonuses asked on opening
+            Click(oForm, "Btn_determine");
+            Assert.Equal(B(1) + B(1) + B(2), ReadPacket(cServer));
+        });
+    }
 }

@@ -33,5 +33,12 @@ namespace Game.Const
         public static readonly int[,] PublicEquipToFNpc = new int[2, 3];
         // 損壞後不能修理的裝備 ID
         public static readonly List<int> CBrokenEquipIDList = new List<int>();
+
+        static gRoleConst()
+        {
+            // 內容附的可轉職寵物: 小狗 401 轉職為 402 (Npc.dat 中舊 Npc 為 401 者), 無動畫
+            PetArray[(int)Game.Type.E_GrowPetKind.GrowPet_1, (int)Game.Type.E_PetArray.OldID] = 401;
+            PetArray[(int)Game.Type.E_GrowPetKind.GrowPet_1, (int)Game.Type.E_PetArray.NewID] = 402;
+        }
     }
 }
