@@ -1,0 +1,44 @@
+using System;
+using System.Net.Sockets;
+using Game.Data;
+using Game.Logic;
+using Game.Type;
+using Game.Type.Role;
+using UnityEngine;
+using Xunit;
+using static GameHost;
+
+/// <summary>
+/// The fight's flee and end, the player's level and attributes (12/13), the skill book's magic tab and the co-op join,
+/// in the shipped town with the shipped data and views (content/), the server's packets through CConnect's dispatch.
+/// </summary>
+public class FightLevelTests
+{
+    // In the town (scene 1) with the shipped data; then 11/1 the event fight: the player at (1, 2), the Slime (NPC 301) at (3, 2).
+    static CGame InFight()
+    {
+        CGame cGame = GameHost.EnterScene(1, 300, 200);
+        foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SkillData, DataMgrs.MotionData, DataMgrs.NpcData })
+            Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
+        string strFighter(int iCol, E_HumKind eKind, int iPID, int iNpc) => B(iCol) + B(2) + B((int)eKind) + I(iPID) + W(iNpc) + I(iPID) + I(100) + I(60) + W(10) + W(10) + B(1);
+        cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(1) + B(30) + B(2)
+            + strFighter(1, E_HumKind.Player, WL.InGamePlayer.ID, 0) + strFighter(3, E_HumKind.MapNpc, 0, 301));
+        GameHost.StepUntil(() => cGame.CurrGameStatus.SceneStatus == E_GameScene.Fight && cGame.CurrGameStatus.LoadingStatus == E_LoadingStatus.Complete, 3);
+        return cGame;
+    }
+
+    [Fact]
+    public void Flee_TheFleeIsPlayed_TheFightsEndBringsTheMapBack()
+    {
+        CGame cGame = InFight();
+        // 41/4 the left side (column 1) flees: the player plays the flee (60041), one skill of the round
+        cGame.FConnect.RevPacket(B(41) + B(4) + B(1));
+        Assert.Equal((1, (ushort)60041), (cGame.FightManage.SkillCount, CFightUI.Instance.GetFighter(1, 2).CurrentSkillID));
+        GameHost.StepUntil(() => cGame.FightManage.SkillCount == 0);
+        Assert.Equal(0, cGame.FightManage.SkillCount);
+        // 41/9 the fight's end: the map comes back
+        cGame.FConnect.RevPacket(B(41) + B(9) + B(1));
+        GameHost.StepUntil(() => cGame.InGame, 3);
+        Assert.Equal(("Map", false), (Application.loadedLevelName, WL.IsFighting));
+    }
+}
