@@ -135,6 +135,14 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			byte b3 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 			int num = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
 			int num2 = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+			int num3 = (b3 != 2) ? num : (-num);
+			Game.Type.E_AttrKind kind = (Game.Type.E_AttrKind)b2;
+			// 種類 1 (E_HumKind.Player) 是主角自己的屬性
+			if (b == (byte)Game.Type.Role.E_HumKind.Player && (UnityEngine.Object)MainPPL != (UnityEngine.Object)null)
+			{
+				MainPPL.SetAttr(kind, num3, num2);
+				return;
+			}
 			if (b != 4 || (UnityEngine.Object)MainPPL == (UnityEngine.Object)null)
 			{
 				return;
@@ -142,8 +150,6 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			CFollowNpc fNpc = MainPPL.GetFollowNpc((byte)iNpcId);
 			if ((bool)(UnityEngine.Object)fNpc)
 			{
-				int num3 = (b3 != 2) ? num : (-num);
-				Game.Type.E_AttrKind kind = (Game.Type.E_AttrKind)b2;
 				fNpc.SetAttr(kind, num3, num2);
 				Game.Logic.UIHandle.UI_ItemForm.RenewPlayerInfo();
 			}

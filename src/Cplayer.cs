@@ -2045,6 +2045,10 @@ public class Cplayer : CBasePlayer
                     Lv = Convert.ToByte(Num);
                     MaxHp = gGameRuleFunc.CalcMaxHp(Level, Con, EMHpEx, SpringHp, RideMHpEx);
                     MaxSp = gGameRuleFunc.CalcMaxSp(Level, Wis, EMSpEx, SpringSp, 0);
+                    if (CMainForm.Instance != null && ID == WL.InGamePlayer.ID)
+                    {
+                        CMainForm.Instance.RefreshAllPlayerInfo();
+                    }
                     // Check Mission
                     if (null != WL.GameManager && null != WL.GameManager.MissionGuide)
                         WL.GameManager.MissionGuide.OnPlayerInfoChangeCheck();

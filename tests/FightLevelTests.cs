@@ -41,4 +41,24 @@ public class FightLevelTests
         GameHost.StepUntil(() => cGame.InGame, 3);
         Assert.Equal(("Map", false), (Application.loadedLevelName, WL.IsFighting));
     }
+
+    [Fact]
+    public void PlayerAttr_12_13ForThePlayer_TheMainFormShowsTheLevelHpSpAndExp()
+    {
+        CGame cGame = GameHost.EnterScene(1, 300, 200);
+        const string C_Player = "UI Root/Camera/Form_Main/Player/";
+        // 12/13 [kind 1: the player][slot 0][attribute][sign 1: +][value][param]: level 13 plays the level-up effect
+        cGame.FConnect.RevPacket(Packet(12, 13, (byte)1, (ushort)0, (byte)E_AttrKind.Lv, (byte)1, 13, 0));
+        GameHost.StepUntil(() => UIHandle.LevelUPAni.Visible);
+        Assert.Equal(("13", true), (GameObject.Find(C_Player + "Lab_Lv").GetComponent<UILabel>().text, UIHandle.LevelUPAni.Visible));
+        foreach (E_AttrKind eKind in new[] { E_AttrKind.MaxHp, E_AttrKind.MaxSp })
+            cGame.FConnect.RevPacket(Packet(12, 13, (byte)1, (ushort)0, (byte)eKind, (byte)1, 200, 0));
+        foreach (E_AttrKind eKind in new[] { E_AttrKind.Hp, E_AttrKind.Sp, E_AttrKind.Exp })
+            cGame.FConnect.RevPacket(Packet(12, 13, (byte)1, (ushort)0, (byte)eKind, (byte)1, 50, 0));
+        Assert.Equal(("50/200", "50/200", 50), (GameObject.Find(C_Player + "Bar_HP/Label").GetComponent<UILabel>().text,
+            GameObject.Find(C_Player + "Bar_SP/Label").GetComponent<UILabel>().text, WL.InGamePlayer.Exp));
+        // kind 4 (a follower) doesn't touch the player
+        cGame.FConnect.RevPacket(Packet(12, 13, (byte)4, (ushort)1, (byte)E_AttrKind.Lv, (byte)1, 30, 0));
+        Assert.Equal((byte)13, WL.InGamePlayer.Lv);
+    }
 }
