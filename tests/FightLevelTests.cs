@@ -15,11 +15,17 @@ using static GameHost;
 public class FightLevelTests
 {
     // In the town (scene 1) with the shipped data; then 11/1 the event fight: the player at (1, 2), the Slime (NPC 301) at (3, 2).
-    static CGame InFight()
+    static CGame InTown()
     {
         CGame cGame = GameHost.EnterScene(1, 300, 200);
         foreach (CDataBehaviour cMgr in new CDataBehaviour[] { DataMgrs.SkillData, DataMgrs.MotionData, DataMgrs.NpcData })
             Assert.True(cMgr.LoadBundleData(cMgr.DataFileName, GameHost.Fetch(GameHost.ContentUrl() + "PC/Data/" + cMgr.DataFileName + ".unity3d").assetBundle));
+        return cGame;
+    }
+
+    static CGame InFight()
+    {
+        CGame cGame = InTown();
         string strFighter(int iCol, E_HumKind eKind, int iPID, int iNpc) => B(iCol) + B(2) + B((int)eKind) + I(iPID) + W(iNpc) + I(iPID) + I(100) + I(60) + W(10) + W(10) + B(1);
         cGame.FConnect.RevPacket(B(11) + B(1) + B((int)E_WarType.War_Event) + B((int)E_FWSType.FWS_Normal) + W(1) + B(30) + B(2)
             + strFighter(1, E_HumKind.Player, WL.InGamePlayer.ID, 0) + strFighter(3, E_HumKind.MapNpc, 0, 301));
@@ -60,5 +66,30 @@ public class FightLevelTests
         // kind 4 (a follower) doesn't touch the player
         cGame.FConnect.RevPacket(Packet(12, 13, (byte)4, (ushort)1, (byte)E_AttrKind.Lv, (byte)1, 30, 0));
         Assert.Equal((byte)13, WL.InGamePlayer.Lv);
+    }
+
+    // A touch on the object at the path, once it is there and shown (downloaded views come in a few frames).
+    static void Click(string strPath)
+    {
+        GameHost.StepUntil(() => GameObject.Find(strPath) != null && GameObject.Find(strPath).activeInHierarchy);
+        Assert.True(UICamera.Click(GameObject.Find(strPath)), strPath);
+        GameHost.Step(1);
+    }
+
+    [Fact]
+    public void SkillBook_TheTaughtSkillsAreListedUnderTheirTabs_HealUnderAssist()
+    {
+        CGame cGame = InTown();
+        // 41/10 teaches Strike (11001, fight way 1: physical) and Heal (13001, fight way 7: restores HP, an assist skill)
+        cGame.FConnect.RevPacket(B(41) + B(10) + W(11001) + B(1));
+        cGame.FConnect.RevPacket(B(41) + B(10) + W(13001) + B(1));
+        const string C_Book = "UI Root/Camera/Form_Skills/Go_SetActive/";
+        Click("UI Root/Camera/Form_Main/Buttons/Btn_Skill");
+        GameHost.StepUntil(() => GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/11001") != null);
+        Assert.Null(GameObject.Find(C_Book + "PhysicalPart/Scroll View/Grid/13001"));
+        Click(C_Book + "TabMag");
+        Assert.Equal(0, GameObject.Find(C_Book + "MagicalPart/Scroll View/Grid").transform.childCount);
+        Click(C_Book + "TabAssis");
+        Assert.Equal("Heal", GameObject.Find(C_Book + "AssistantPart/Scroll View/Grid/13001/Name").GetComponent<UILabel>().text);
     }
 }
