@@ -9,12 +9,12 @@ using Xunit;
 using static GameHost;
 
 /// <summary>
-/// The fight's flee and end, the player's level and attributes (12/13), the skill book's magic tab and the co-op join,
+/// The fight's flee and end, the player's level and attributes (12/13), the skill book's tabs and the co-op join,
 /// in the shipped town with the shipped data and views (content/), the server's packets through CConnect's dispatch.
 /// </summary>
 public class FightLevelTests
 {
-    // In the town (scene 1) with the shipped data; then 11/1 the event fight: the player at (1, 2), the Slime (NPC 301) at (3, 2).
+    // In the town (scene 1) on the Slime (its event waits for 150/8) with the shipped skills, motions and NPCs.
     static CGame InTown()
     {
         CGame cGame = GameHost.EnterScene(1, 300, 200);
@@ -23,6 +23,7 @@ public class FightLevelTests
         return cGame;
     }
 
+    // 11/1 the event fight: the player at (1, 2), the Slime (NPC 301) at (3, 2).
     static CGame InFight()
     {
         CGame cGame = InTown();
@@ -71,7 +72,7 @@ public class FightLevelTests
     // A touch on the object at the path, once it is there and shown (downloaded views come in a few frames).
     static void Click(string strPath)
     {
-        GameHost.StepUntil(() => GameObject.Find(strPath) != null && GameObject.Find(strPath).activeInHierarchy);
+        GameHost.StepUntil(() => GameObject.Find(strPath) != null && GameObject.Find(strPath).activeInHierarchy, 2);
         Assert.True(UICamera.Click(GameObject.Find(strPath)), strPath);
         GameHost.Step(1);
     }
@@ -91,5 +92,31 @@ public class FightLevelTests
         Assert.Equal(0, GameObject.Find(C_Book + "MagicalPart/Scroll View/Grid").transform.childCount);
         Click(C_Book + "TabAssis");
         Assert.Equal("Heal", GameObject.Find(C_Book + "AssistantPart/Scroll View/Grid/13001/Name").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void CoopJoin_DuringTheSlimesEventItTellsWhy_AfterItsEndBtn_jointeamSends186_4()
+    {
+        // entered on the Slime (300, 200): its event (150/5) runs until the server's 150/8
+        CGame cGame = GameHost.EnterScene(1, 300, 200);
+        TcpClient cServer = GameHost.ConnectToLocalServer();
+        string Sent(int iKind) { string s; do s = GameHost.ReadPacket(cServer); while (s[0] != 186 || s[1] != iKind); return s; }
+        // 63/8 the co-op switch open; the hub's tab asks the list, 186/9 one team (7) of mine (4711), kind 1, 1 of 2
+        cGame.FConnect.RevPacket(B(63) + B(8) + B(2) + B(1));
+        Click("UI Root/Camera/Form_Main/Btn_Dup");
+        Click("UI Root/Camera/Form_Activity/Base/List_Button/Btn_TeamFight");
+        Assert.Equal(B(186) + B(9) + W(1), Sent(9));
+        cGame.FConnect.RevPacket(B(186) + B(9) + W(1) + W(1) + W(0) + B(1) + W(7) + I(4711) + B(1) + B(0) + B(1) + B(2));
+        const string C_Join = "UI Root/Camera/Form_Activity/Base/TeamFight/ListParent/List/ListInfo/Btn_jointeam";
+        // the join during the event: refused (nothing sent), a flying message tells why
+        Click(C_Join);
+        Func<bool> fTold = () => WL.FormRoot.transform.Find("FlyMsgPanel") is Transform t && Array.Exists(t.GetComponentsInChildren<UILabel>(), cLab => cLab.text.Contains("事件中不可创立"));
+        GameHost.StepUntil(fTold);
+        Assert.True(fTold());
+        while (cServer.Available > 0) Assert.NotEqual(B(186) + B(4), GameHost.ReadPacket(cServer).Substring(0, 2));
+        // 150/8 ends the event: the join sends 186/4 [team]
+        cGame.FConnect.RevPacket(B(150) + B(8));
+        Click(C_Join);
+        Assert.Equal(B(186) + B(4) + W(7), Sent(4));
     }
 }
