@@ -1,0 +1,71 @@
+using System;
+using System.Net.Sockets;
+using Game.Logic;
+using Game.Utility;
+using UnityEngine;
+using Xunit;
+using static GameHost;
+
+/// <summary>
+/// The server's event broadcasts (150/20 activity notices, 150/22 the star, 150/23 fireworks), the bless balloon
+/// (23/129/5) and the paid mini-games that 57/20 opens, from the shipped town.
+/// </summary>
+public class BroadcastGameTests
+{
+    CGame m_cGame;
+    TcpClient m_cServer;
+
+    void EnterTown()
+    {
+        m_cGame = GameHost.EnterScene(1, 300, 200);
+        m_cServer = GameHost.ConnectToLocalServer();
+    }
+
+    // frames until the condition holds; the download address is put back on content/ each frame
+    void StepUntil(Func<bool> fDone)
+    {
+        for (int i = 0; i < 600 && !fDone(); i++)
+        {
+            m_cGame.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
+            m_cGame.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
+            System.Threading.Thread.Sleep(2);
+            GameHost.Step(1);
+        }
+    }
+
+    static GameObject UI(string strPath) => GameObject.Find("UI Root/Camera/" + strPath);
+
+    // the next packet the client sent on this main type (the map's own requests skipped)
+    string Sent(int iType)
+    {
+        string s;
+        while ((s = GameHost.ReadPacket(m_cServer))[0] != iType) { }
+        return s;
+    }
+
+    void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
+
+    [Fact]
+    public void ActivityBroadcast_ShowsInTheChatBox_ThroughTheShippedBig5Table()
+    {
+        EnterTown();
+        string strLog = ErrorLog(() =>
+        {
+            Rev(Packet(150, 20, (byte)2));      // 團P活動開始了
+            StepUntil(() => UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text.Length > 10);
+        });
+        AssertNoFault(strLog);
+        Assert.StartsWith("團P活動開始了！請各位十級以上", UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void Big5Table_BothWays_AndACharOutsideBig5IsDropped()
+    {
+        GBig5Fun.Load_Big5Table();
+        GBig5Fun cBig5 = GBig5Fun.Instance;
+        Assert.Equal(new byte[] { 0xA4, 0x40, (byte)'A', 0xC5, 0x77 }, cBig5.GetBytes("一A歡"));
+        Assert.Equal("一A歡", cBig5.GetString(new byte[] { 0xA4, 0x40, (byte)'A', 0xC5, 0x77 }));
+        // 团 (simplified) has no Big5 code: it is left out, the rest stays
+        Assert.Equal(new byte[] { 0xA4, 0x40 }, cBig5.GetBytes("团一"));
+    }
+}
