@@ -139,10 +139,11 @@ public class CStarSystemManager : UnityEngine.MonoBehaviour
         else
         {
             Star_Kind = byStarKind;
-            StarToSkyManager.TriggerAppear();
             ShowPlayer = false;
             WL.GameManager.EventManage.C_Effect_Kind = 1;
         }
+        // 自己的星座 (byWho 0) 也放直上天效果
+        StarToSkyManager.TriggerAppear();
         ShowPos.x = BeginPos.x;
         ShowPos.y = BeginPos.y;
         SkyBaistPos.x = 0;

@@ -68,4 +68,16 @@ public class BroadcastGameTests
         // 团 (simplified) has no Big5 code: it is left out, the rest stays
         Assert.Equal(new byte[] { 0xA4, 0x40 }, cBig5.GetBytes("团一"));
     }
+
+    [Fact]
+    public void OwnStar_RisesOnThePanel_ThenTheStarSystemFormShows()
+    {
+        EnterTown();
+        Rev(Packet(150, 22, (byte)1, (byte)0));     // Aries, the player's own
+        StepUntil(() => UI("Panel_StarToSky") != null);
+        Assert.NotNull(UI("Panel_StarToSky"));
+        StepUntil(() => UI("Form_StarSystem") != null);
+        Assert.Equal("Star_Aries-01", UI("Form_StarSystem/Star").GetComponent<UISprite>().spriteName);
+        Assert.Null(UI("Panel_StarToSky"));
+    }
 }
