@@ -3,5 +3,5 @@
 /// </summary>
 public enum enumAB_Game
 {
-    Particle = 40,      //粒子特效 (CUI_RouteHappyForm 亦以 40 下载 Particle/)
+    Particle = 37,      //粒子特效: 烟火与祝福气球 (E_PrefabUseType.FireWorks, 下载完成交给 CFireWorksManager)
 }

@@ -80,4 +80,16 @@ public class BroadcastGameTests
         Assert.Equal("Star_Aries-01", UI("Form_StarSystem/Star").GetComponent<UISprite>().spriteName);
         Assert.Null(UI("Panel_StarToSky"));
     }
+
+    [Fact]
+    public void Fireworks_AndTheBlessBalloon_ShowOverTheirPlayer_OnceTheirParticleIsDownloaded()
+    {
+        EnterTown();
+        Rev(Packet(150, 23, 4711, (byte)3, (byte)1));           // the heart over the player
+        StepUntil(() => GameObject.Find("UI Root/FireWorks_Heart4711") != null);
+        Assert.NotNull(GameObject.Find("UI Root/FireWorks_Heart4711"));
+        Rev(Packet(23, 129, (byte)5, 4711));                    // a balloon for him
+        StepUntil(() => GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711") != null);
+        Assert.NotNull(GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711"));
+    }
 }
