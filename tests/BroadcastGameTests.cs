@@ -92,4 +92,45 @@ public class BroadcastGameTests
         StepUntil(() => GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711") != null);
         Assert.NotNull(GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711"));
     }
+
+    // the flying short messages now on screen
+    static string Flying()
+    {
+        string str = "";
+        Transform tPanel = WL.FormRoot.transform.Find("FlyMsgPanel");
+        if (tPanel) foreach (UILabel cLab in tPanel.GetComponentsInChildren<UILabel>()) str += cLab.text + "\n";
+        return str;
+    }
+
+    [Fact]
+    public void SlotMachine1_TheRodAsksForThePaymentFirst_APaidPullSends71_8_AndClosingMidSpinTellsThePrize()
+    {
+        EnterTown();
+        Rev(Packet(71, 8, (byte)3, (byte)3, (ushort)20001, (ushort)20001, (ushort)20004));  // the prize table
+        Rev(Packet(57, 20, (byte)3, (ushort)0, (byte)0));
+        StepUntil(() => UI("Form_Slotmach") != null);
+        // no price list, no diamonds: the pull asks for green diamonds and the confirm refuses
+        Assert.True(UICamera.Click(UI("Form_Slotmach/Rod")));
+        StepUntil(() => UIHandle.WarningMsgForm.Visible);
+        Assert.True(UICamera.Click(UI("Form_WarningMsg/Btn_Confirm")));
+        Step(15);     // short messages fly up 0.4 s apart
+        Assert.Contains("绿钻不足", Flying());
+        // 100 diamonds (75/1), machine 8 open at 10 a pull (57/21): confirmed, the next pull goes out [green diamonds][lucky star]
+        Rev(Packet(75, 1, 100, (byte)0));
+        Rev(Packet(57, 21, (byte)19, (byte)1, (byte)8, (byte)1, (ushort)10, (ushort)0));
+        Step(2);
+        Assert.True(UICamera.Click(UI("Form_Slotmach/Rod")));
+        StepUntil(() => UIHandle.WarningMsgForm.Visible);
+        Assert.Contains("[FFFF00]10[FFFFFF]绿钻", UI("Form_WarningMsg/Lab_Msg").GetComponent<UILabel>().text);
+        Assert.True(UICamera.Click(UI("Form_WarningMsg/Btn_Confirm")));
+        Assert.True(UICamera.Click(UI("Form_Slotmach/Rod")));
+        Assert.Equal(B(71) + B(8) + B(1) + B(0), Sent(71));
+        // the result (prize 2, reels 1 1 1, one piece); closing while the reels turn tells the prize and ends the game (57/1)
+        Rev(Packet(71, 8, (byte)1, (byte)2, (byte)1, (byte)1, (byte)1, (byte)1));
+        Step(2);
+        Assert.True(UICamera.Click(UI("Form_Slotmach/Btn_Close_s")));
+        Step(15);
+        Assert.Contains("得到 1 个 " + Game.Data.DataMgrs.ItemData.GetName(20004), Flying());
+        Assert.Equal(B(57) + B(1) + B(0), Sent(57));
+    }
 }
