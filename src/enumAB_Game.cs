@@ -3,5 +3,5 @@
 /// </summary>
 public enum enumAB_Game
 {
-    Particle = 37,      //粒子特效: 烟火与祝福气球 (E_PrefabUseType.FireWorks, 下载完成交给 CFireWorksManager)
+    Particle = (int)Game.Type.E_PrefabUseType.FireWorks,      //粒子特效: 烟火与祝福气球 (下载完成交给 CFireWorksManager)
 }
