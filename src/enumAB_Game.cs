@@ -3,5 +3,5 @@
 /// </summary>
 public enum enumAB_Game
 {
-    Particle = 40,      //粒子特效 (CUI_RouteHappyForm 亦以 40 下载 Particle/)
+    Particle = (int)Game.Type.E_PrefabUseType.FireWorks,      //粒子特效: 烟火与祝福气球 (下载完成交给 CFireWorksManager)
 }
