@@ -329,7 +329,6 @@ public class UICamera : MonoBehaviour
     public static bool DragAndDrop(GameObject go, Vector2 delta, GameObject target)
     {
         if (!IsHittable(go)) return false;
-        if (!IsHittable(target)) target = null;
         Press(go, true);
         MouseOrTouch t = currentTouch;
         t.dragged = go;
@@ -337,6 +336,7 @@ public class UICamera : MonoBehaviour
         Notify(go, "OnDragStart", null);
         // A drag-drop item that clones itself hands the drag over to its clone.
         GameObject dragged = t.dragged != null ? t.dragged : go;
+        if (!IsHittable(target)) target = null;     // what is under the pointer at the drop (the drag start may turn colliders on)
         t.delta = delta;
         t.totalDelta += delta;
         t.pos = lastEventPosition = lastEventPosition + delta;

@@ -187,8 +187,7 @@ public class UIDragDropItem : MonoBehaviour
             GameObject clone = NGUITools.AddChild(transform.parent.gameObject, gameObject);
             clone.transform.localPosition = transform.localPosition;
             UIDragDropItem item = clone.GetComponent<UIDragDropItem>();
-            item.cloneOnDrag = false;
-            item.enabled = true;
+            item.enabled = true;        // the clone keeps cloneOnDrag: it is destroyed on release
             item.StartDragging();
             if (UICamera.currentTouch != null) UICamera.currentTouch.dragged = clone;
             return;
