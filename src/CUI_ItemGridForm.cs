@@ -285,13 +285,15 @@ public abstract class CUI_ItemGridForm : CBaseForm
 	protected void onDragStart (GameObject go)
 	{
 		int Index;	
-		// A name that does not parse leaves Index at 0, which points at the unused slot 0.
+		// 格子的名稱是序號; 拖曳元件記著它的圖 (名稱不是序號的裝備格 "Equip1" 也是), 有就以它為準
 		int.TryParse(go.name, out Index);
+		CustomDragDropItem cDrag = go.GetComponent<CustomDragDropItem>();
+		CTCY_EquipImage cImg = cDrag != null && cDrag.EquipImage != null ? cDrag.EquipImage : ItemImage[Index];
 
-		if (ItemImage[Index].CtrlDragDrop)
+		if (cImg.CtrlDragDrop)
 		{
-			ItemImage[Index].CtrlDragDrop.StartDragging();
-			OriItem = ItemImage[Index].CtrlDragDrop;
+			cImg.CtrlDragDrop.StartDragging();
+			OriItem = cImg.CtrlDragDrop;
 		}
 
 		//#2.設置拖曳時的圖片屬性。
@@ -329,9 +331,9 @@ public abstract class CUI_ItemGridForm : CBaseForm
 
         
         //#2.2 Disable Collider
-        if (ItemImage[Index].CtrlDragDrop)
+        if (cImg.CtrlDragDrop)
 		{
-			ItemImage[Index].CtrlDragDrop.EnableUIColl();
+			cImg.CtrlDragDrop.EnableUIColl();
 		}
 	}
 

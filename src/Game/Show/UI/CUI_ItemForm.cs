@@ -74,7 +74,9 @@ namespace Game.Show.UI
                 GameObject oEquip = null;
                 Transform tf = oActive.transform.Find("Equips/Equip" + ii);
                 if (tf) oEquip = tf.gameObject;
-                if (oEquip) BodyEquipImg[ii].DoLinkObj(E_FormType.Equip, oEquip, false, true);
+                if (!oEquip) continue;
+                BodyEquipImg[ii].DoLinkObj(E_FormType.Equip, oEquip, false, true);
+                UIEventListener.Get(oEquip).onDragStart = onDragStart;     // 拖回背包格: 卸下
             }
             Transform tfRedHint = oActive.transform.Find("Btn_Attr/RedHint");
             m_RedHint = tfRedHint ? tfRedHint.gameObject : null;
