@@ -37,6 +37,7 @@ public class CMainForm : CBaseForm
     private UILabel m_LabPopItem, m_LabPopMake, m_LabDupEnemyName;
     private UIToggle m_PopToggle = null;
     private E_PopInfoShowkind m_ePopKind = E_PopInfoShowkind.None;   // 彈窗的用途 (使用鈕依此)
+    private CTCY_EquipImage m_PopImage = null;                       // 彈窗顯示的格子
     private int m_iLotteryAnimTimes = 0;
 
     public static CMainForm Instance
@@ -305,6 +306,7 @@ public class CMainForm : CBaseForm
         }
         m_PopToggle = bToggle && UIToggle.current != null ? UIToggle.current : null;
         m_ePopKind = eKind;
+        m_PopImage = cImage;
         g_Func.SetGOActive(m_PopMakeThing, false);
         g_Func.SetGOActive(m_PopItemInfo, true);
         if (m_PopItemInfo)
@@ -316,12 +318,15 @@ public class CMainForm : CBaseForm
         if (m_LabPopItem) m_LabPopItem.text = cImage.ID > 0 ? Game.Data.DataMgrs.ItemData.GetName(cImage.ID) : string.Empty;
     }
 
-    /// <summary>彈窗的使用鈕: 戰鬥用野餐盒的食物交給戰鬥 (CUI_PicnicBoxFormForFight.DoUseFood)</summary>
+    /// <summary>彈窗的使用鈕: 戰鬥用野餐盒的食物交給戰鬥 (CUI_PicnicBoxFormForFight.DoUseFood); 背包格的物品對查看中的角色使用 (同快捷鍵)</summary>
     private void OnClickPopUse()
     {
         E_PopInfoShowkind eKind = m_ePopKind;
+        CTCY_EquipImage cImage = m_PopImage;
         PopInfoClose();
         if (eKind == E_PopInfoShowkind.PicnicBoxForFight) UIHandle.PicnicBoxFormForFight.DoUseFood();
+        else if (eKind == E_PopInfoShowkind.Body && cImage != null && cImage.ID > 0 && UIHandle.UI_ItemForm.CheckCanUse())
+            WL.GameManager.ThingManage.SedUseItem((byte)cImage.Index, 1, UIHandle.UI_ItemForm.currentPlayer);
     }
 
     public void ShowPopMakeThingInfo(bool bShow, ushort wItemID, Vector3 v3Pos)

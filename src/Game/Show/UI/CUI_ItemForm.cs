@@ -67,7 +67,7 @@ namespace Game.Show.UI
             Transform tfActive = m_oShow.transform.Find("Go_SetActive");
             GameObject oActive = tfActive ? tfActive.gameObject : m_oShow;
             g_Func.UIBtnAddClickMethod(oActive, "Btn_Close", this, "Disappear", true, false);
-            DoCreateGrids(oActive, null, E_FormType.Equip, E_Itemkind.Body, 0, 0, 10, 5, false, true, 1, 1);
+            DoCreateGrids(oActive, FirstGridInitDelg, E_FormType.Equip, E_Itemkind.Body, 0, 0, 10, 5, false, true, 1, 1);
 
             for (int ii = 0; ii < BodyEquipImg.Length; ii++)
             {
@@ -84,6 +84,26 @@ namespace Game.Show.UI
             m_TogQuant = g_Func.GetChildComponent<UIToggle>(oActive, "Tog_Quant");
             if (m_TogQuant) EventDelegate.Add(m_TogQuant.onChange, DoCheck);
             RedHintShow = m_bRedHintShow;
+        }
+
+        // 格子建好後: 點一格選它並顯示物品資訊 (同 CUI_KeepPetForm)
+        private void FirstGridInitDelg()
+        {
+            UIEventTrigger trigger = go_ItemGrid != null ? go_ItemGrid.GetComponent<UIEventTrigger>() : null;
+            if (trigger == null) return;
+            EventDelegate cDelg = new EventDelegate(this, "DoSelectOne");
+            cDelg.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
+            trigger.onClick.Add(cDelg);
+        }
+
+        // 選了一格 (物件名稱為格子序號): 記為操作格, 彈出該物品的資訊
+        private void DoSelectOne(GameObject oSele)
+        {
+            int iPos = 0;
+            if (!FShowObj || oSele == null || !int.TryParse(oSele.name, out iPos)) return;
+            if (iPos <= 0 || iPos >= ItemImage.Length || ItemImage[iPos] == null || ItemImage[iPos].ID <= 0) return;
+            m_byUseNo = (byte)iPos;
+            CMainForm.Instance.ShowPopItemInfo(true, ItemImage[iPos], E_PopInfoShowkind.Body);
         }
 
         public override void OnShowStateChange()
