@@ -23,6 +23,7 @@ namespace Game.Show.UI
         public RItemSelectKind ItemSelectKind = new RItemSelectKind();
 
         public CTCY_EquipImage[] BodyEquipImg = null;   // 裝備格 0..6
+        public CTCY_EquipImage[] HotKeyImg = new CTCY_EquipImage[CUI_HotKeyForm.C_HotKeyNum + 1];   // 快捷格 1..6 (拖入物品設定, 拖到垃圾桶清除)
         public byte m_byUseNo = 0;                      // 目前操作的背包格
         public byte mbyPortableWarehouseIdx = 0;        // 使用中的隨身倉庫所在背包格
         public byte currentPlayer = 0;                  // 查看中的角色: 0 主角, >0 寵物排序
@@ -77,6 +78,13 @@ namespace Game.Show.UI
                 if (!oEquip) continue;
                 BodyEquipImg[ii].DoLinkObj(E_FormType.Equip, oEquip, false, true);
                 UIEventListener.Get(oEquip).onDragStart = onDragStart;     // 拖回背包格: 卸下
+            }
+            for (int ii = 1; ii < HotKeyImg.Length; ii++)
+            {
+                Transform tf = oActive.transform.Find("HotKeys/HotKey" + ii);
+                if (!tf) continue;
+                CTCY_EquipImage.HandleCreate(ref HotKeyImg[ii], E_FormType.Equip, tf.gameObject, ii, E_Itemkind.HotKey, false, true);
+                UIEventListener.Get(tf.gameObject).onDragStart = onDragStart;
             }
             Transform tfRedHint = oActive.transform.Find("Btn_Attr/RedHint");
             m_RedHint = tfRedHint ? tfRedHint.gameObject : null;
