@@ -23,6 +23,7 @@ namespace Game.Show.UI
         public RItemSelectKind ItemSelectKind = new RItemSelectKind();
 
         public CTCY_EquipImage[] BodyEquipImg = null;   // 裝備格 0..6
+        public CTCY_EquipImage[] HotKeyImg = new CTCY_EquipImage[CUI_HotKeyForm.C_HotKeyNum + 1];   // 快捷格 1..6 (拖入物品設定, 拖到垃圾桶清除)
         public byte m_byUseNo = 0;                      // 目前操作的背包格
         public byte mbyPortableWarehouseIdx = 0;        // 使用中的隨身倉庫所在背包格
         public byte currentPlayer = 0;                  // 查看中的角色: 0 主角, >0 寵物排序
@@ -67,14 +68,23 @@ namespace Game.Show.UI
             Transform tfActive = m_oShow.transform.Find("Go_SetActive");
             GameObject oActive = tfActive ? tfActive.gameObject : m_oShow;
             g_Func.UIBtnAddClickMethod(oActive, "Btn_Close", this, "Disappear", true, false);
-            DoCreateGrids(oActive, null, E_FormType.Equip, E_Itemkind.Body, 0, 0, 10, 5, false, true, 1, 1);
+            DoCreateGrids(oActive, FirstGridInitDelg, E_FormType.Equip, E_Itemkind.Body, 0, 0, 10, 5, false, true, 1, 1);
 
             for (int ii = 0; ii < BodyEquipImg.Length; ii++)
             {
                 GameObject oEquip = null;
                 Transform tf = oActive.transform.Find("Equips/Equip" + ii);
                 if (tf) oEquip = tf.gameObject;
-                if (oEquip) BodyEquipImg[ii].DoLinkObj(E_FormType.Equip, oEquip, false, true);
+                if (!oEquip) continue;
+                BodyEquipImg[ii].DoLinkObj(E_FormType.Equip, oEquip, false, true);
+                UIEventListener.Get(oEquip).onDragStart = onDragStart;     // 拖回背包格: 卸下
+            }
+            for (int ii = 1; ii < HotKeyImg.Length; ii++)
+            {
+                Transform tf = oActive.transform.Find("HotKeys/HotKey" + ii);
+                if (!tf) continue;
+                CTCY_EquipImage.HandleCreate(ref HotKeyImg[ii], E_FormType.Equip, tf.gameObject, ii, E_Itemkind.HotKey, false, true);
+                UIEventListener.Get(tf.gameObject).onDragStart = onDragStart;
             }
             Transform tfRedHint = oActive.transform.Find("Btn_Attr/RedHint");
             m_RedHint = tfRedHint ? tfRedHint.gameObject : null;
@@ -82,6 +92,26 @@ namespace Game.Show.UI
             m_TogQuant = g_Func.GetChildComponent<UIToggle>(oActive, "Tog_Quant");
             if (m_TogQuant) EventDelegate.Add(m_TogQuant.onChange, DoCheck);
             RedHintShow = m_bRedHintShow;
+        }
+
+        // 格子建好後: 點一格選它並顯示物品資訊 (同 CUI_KeepPetForm)
+        private void FirstGridInitDelg()
+        {
+            UIEventTrigger trigger = go_ItemGrid != null ? go_ItemGrid.GetComponent<UIEventTrigger>() : null;
+            if (trigger == null) return;
+            EventDelegate cDelg = new EventDelegate(this, "DoSelectOne");
+            cDelg.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
+            trigger.onClick.Add(cDelg);
+        }
+
+        // 選了一格 (物件名稱為格子序號): 記為操作格, 彈出該物品的資訊
+        private void DoSelectOne(GameObject oSele)
+        {
+            int iPos = 0;
+            if (!FShowObj || oSele == null || !int.TryParse(oSele.name, out iPos)) return;
+            if (iPos <= 0 || iPos >= ItemImage.Length || ItemImage[iPos] == null || ItemImage[iPos].ID <= 0) return;
+            m_byUseNo = (byte)iPos;
+            CMainForm.Instance.ShowPopItemInfo(true, ItemImage[iPos], E_PopInfoShowkind.Body);
         }
 
         public override void OnShowStateChange()
