@@ -105,16 +105,6 @@ public class HouseGuildPetTests
     public void PetCareer_TheServersEventOpensTheFormForALevel100Pet_ItsChoiceSends1_1_ALowerPetClosesIt()
     {
         EnterScene(1, 100, 100);
-        // the Puppy's grown form (gRoleConst.PetArray: 401 → 402) isn't in the shipped Npc.dat yet: the Puppy's record
-        // as NPC 402 "Dog" after 401, read through the game's loader
-        byte[] aryRec = File.ReadAllBytes(Path.Combine(ContentDir(), "PC/Data/Npc.dat.unity3d"))[^108..];
-        BitConverter.GetBytes((ushort)402).CopyTo(aryRec, 0);
-        Array.Clear(aryRec, 2, 21);
-        "goD"u8.ToArray().CopyTo(aryRec, 20);
-        BitConverter.GetBytes((ushort)401).CopyTo(aryRec, 58);
-        string strFile = Path.Combine(Path.GetTempPath(), "HouseGuildPet-Npc.dat.unity3d");
-        File.WriteAllBytes(strFile, aryRec);
-        Assert.True(DataMgrs.NpcData.LoadBundleData(DataMgrs.NpcData.DataFileName, Fetch("file://" + strFile).assetBundle));
         Assert.Equal(402, DataMgrs.NpcData.OldNpcToNewNpc(401));
 
         CUI_PetCareerForm cForm = UIHandle.PetCareerForm;
@@ -129,7 +119,7 @@ public class HouseGuildPetTests
             Rev(B(1) + B(2) + B(1));
             StepUntil(() => cForm.Visible, 1);
             GameObject oForm = cForm.FShowObj;
-            Assert.Equal(("Puppy", "100", "Dog", "1"), (Label(oForm, "LPet/Label_Name"), Label(oForm, "LPet/Label_Lv"), Label(oForm, "RPet/Label_Name"), Label(oForm, "RPet/Label_Lv")));
+            Assert.Equal(("Puppy", "100", "Kitty", "1"), (Label(oForm, "LPet/Label_Name"), Label(oForm, "LPet/Label_Lv"), Label(oForm, "RPet/Label_Name"), Label(oForm, "RPet/Label_Lv")));
             Assert.Equal(B(1) + B(1) + B(1), ReadPacket(cServer));       // the bonuses asked on opening
             Click(oForm, "Btn_determine");
             Assert.Equal(B(1) + B(1) + B(2), ReadPacket(cServer));

@@ -36,7 +36,7 @@ namespace Game.Const
 
         static gRoleConst()
         {
-            // 內容附的可轉職寵物: 小狗 401 轉職為 402 (Npc.dat 中舊 Npc 為 401 者), 無動畫
+            // 內容附的可轉職寵物: 小狗 401 轉職為小貓 402 (Npc.dat 中舊 Npc 為 401 者), 無動畫
             PetArray[(int)Game.Type.E_GrowPetKind.GrowPet_1, (int)Game.Type.E_PetArray.OldID] = 401;
             PetArray[(int)Game.Type.E_GrowPetKind.GrowPet_1, (int)Game.Type.E_PetArray.NewID] = 402;
         }
