@@ -77,8 +77,7 @@ public class TradeShopTests : IDisposable
     {
         Boot(Rec(3, C_Bread, 5));
         Rev(63, 7, W(101) + B(1) + S("S1"));           // others shown; Bob (5000) in the town
-        Rev(12, 7, I(5000) + S("Bob") + W(1) + W(100) + W(150) + B(1) + B(0) + I(0) + I(0) + new string('\0', 12));
-        WL.GameManager.HumManage.FindPlayer(5000).Lv = 120;   // no packet of the map gives another's level
+        Rev(12, 7, I(5000) + S("Bob") + W(1) + W(100) + W(150) + B(1) + B(0) + I(0) + I(0) + new string('\0', 12) + B(120) + B(0));
         Func<bool> fInvite = () =>
         {
             Assert.True(UICamera.Click(GameObject.Find("UI Root/Map/OtherPlayer_5000")));

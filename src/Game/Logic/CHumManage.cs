@@ -382,6 +382,12 @@ namespace Game.Logic
             {
                 cOther.Equip[i].ID = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
             }
+            // 之後可帶等級與轉生次數 (交易等的 100 等限制看它)
+            if (iPos + 2 <= strPacket.Length)
+            {
+                cOther.Lv = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+                cOther.Degree = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+            }
             cOther.mbIaValid = true;
             AddOtherPlayersAllToScene();
         }
