@@ -21,18 +21,6 @@ public class BroadcastGameTests
         m_cServer = GameHost.ConnectToLocalServer();
     }
 
-    // frames until the condition holds; the download address is put back on content/ each frame
-    void StepUntil(Func<bool> fDone)
-    {
-        for (int i = 0; i < 600 && !fDone(); i++)
-        {
-            m_cGame.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
-            m_cGame.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
-            System.Threading.Thread.Sleep(2);
-            GameHost.Step(1);
-        }
-    }
-
     static GameObject UI(string strPath) => GameObject.Find("UI Root/Camera/" + strPath);
 
     // the next packet the client sent on this main type (the map's own requests skipped)
@@ -52,7 +40,7 @@ public class BroadcastGameTests
         string strLog = ErrorLog(() =>
         {
             Rev(Packet(150, 20, (byte)2));      // 團P活動開始了
-            StepUntil(() => UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text.Length > 10);
+            StepOnContent(() => UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text.Length > 10);
         });
         AssertNoFault(strLog);
         Assert.StartsWith("團P活動開始了！請各位十級以上", UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text);
@@ -74,9 +62,9 @@ public class BroadcastGameTests
     {
         EnterTown();
         Rev(Packet(150, 22, (byte)1, (byte)0));     // Aries, the player's own
-        StepUntil(() => UI("Panel_StarToSky") != null);
+        StepOnContent(() => UI("Panel_StarToSky") != null);
         Assert.NotNull(UI("Panel_StarToSky"));
-        StepUntil(() => UI("Form_StarSystem") != null);
+        StepOnContent(() => UI("Form_StarSystem") != null);
         Assert.Equal("Star_Aries-01", UI("Form_StarSystem/Star").GetComponent<UISprite>().spriteName);
         Assert.Null(UI("Panel_StarToSky"));
     }
@@ -86,10 +74,10 @@ public class BroadcastGameTests
     {
         EnterTown();
         Rev(Packet(150, 23, 4711, (byte)3, (byte)1));           // the heart over the player
-        StepUntil(() => GameObject.Find("UI Root/FireWorks_Heart4711") != null);
+        StepOnContent(() => GameObject.Find("UI Root/FireWorks_Heart4711") != null);
         Assert.NotNull(GameObject.Find("UI Root/FireWorks_Heart4711"));
         Rev(Packet(23, 129, (byte)5, 4711));                    // a balloon for him
-        StepUntil(() => GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711") != null);
+        StepOnContent(() => GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711") != null);
         Assert.NotNull(GameObject.Find("UI Root/Panel_BlessBallon/BlessBallon4711"));
     }
 
@@ -108,10 +96,10 @@ public class BroadcastGameTests
         EnterTown();
         Rev(Packet(71, 8, (byte)3, (byte)3, (ushort)20001, (ushort)20001, (ushort)20004));  // the prize table
         Rev(Packet(57, 20, (byte)3, (ushort)0, (byte)0));
-        StepUntil(() => UI("Form_Slotmach") != null);
+        StepOnContent(() => UI("Form_Slotmach") != null);
         // no price list, no diamonds: the pull asks for green diamonds and the confirm refuses
         Assert.True(UICamera.Click(UI("Form_Slotmach/Rod")));
-        StepUntil(() => UIHandle.WarningMsgForm.Visible);
+        StepOnContent(() => UIHandle.WarningMsgForm.Visible);
         Assert.True(UICamera.Click(UI("Form_WarningMsg/Btn_Confirm")));
         Step(15);     // short messages fly up 0.4 s apart
         Assert.Contains("绿钻不足", Flying());
@@ -120,7 +108,7 @@ public class BroadcastGameTests
         Rev(Packet(57, 21, (byte)19, (byte)1, (byte)8, (byte)1, (ushort)10, (ushort)0));
         Step(2);
         Assert.True(UICamera.Click(UI("Form_Slotmach/Rod")));
-        StepUntil(() => UIHandle.WarningMsgForm.Visible);
+        StepOnContent(() => UIHandle.WarningMsgForm.Visible);
         Assert.Contains("[FFFF00]10[FFFFFF]绿钻", UI("Form_WarningMsg/Lab_Msg").GetComponent<UILabel>().text);
         Assert.True(UICamera.Click(UI("Form_WarningMsg/Btn_Confirm")));
         Assert.True(UICamera.Click(UI("Form_Slotmach/Rod")));

@@ -27,19 +27,8 @@ public class EventTests
         WL.InGamePlayer.ID = 1001;
         WL.InGamePlayer.SceneNum = 1;
         m_cGame.StartChangePlayerGameScene(E_ChangePlrSceneNeed.MapData);
-        StepUntil(() => m_cGame.InGame && NowScene.CurrMap == m_cGame.MapManage && UI("Form_Main") != null);
+        StepOnContent(() => m_cGame.InGame && NowScene.CurrMap == m_cGame.MapManage && UI("Form_Main") != null);
         m_cServer = GameHost.ConnectToLocalServer();
-    }
-
-    void StepUntil(Func<bool> fDone)
-    {
-        for (int i = 0; i < 600 && !fDone(); i++)
-        {
-            m_cGame.DownloadManager.SetInUseUrlPath(true, GameHost.ContentUrl());
-            m_cGame.DownloadManager.SetInUseUrlPath(false, GameHost.ContentUrl());
-            System.Threading.Thread.Sleep(2);
-            GameHost.Step(1);
-        }
     }
 
     static GameObject UI(string strPath) => GameObject.Find("UI Root/Camera/" + strPath);
@@ -64,11 +53,11 @@ public class EventTests
         Assert.Equal(B(150) + B(4) + W(1), Sent(150));
         // 150/4 the result: the NPC (parameter 1) says talk 1 (result type RoleTalk, class 3)
         Rev(B(150) + B(4) + B(0) + W(1) + B(1) + B((int)Game.Type.Events.E_RunResultType.RoleTalk) + B(3) + W(1) + B(0) + I(0) + W(1) + B(0));
-        StepUntil(() => UI("se_TalkMsgFormPlus") != null);
+        StepOnContent(() => UI("se_TalkMsgFormPlus") != null);
         Assert.Equal(("Welcome to Town, traveller!", "Shopkeeper"), (Text("se_TalkMsgFormPlus/MsgText"), Text("se_TalkMsgFormPlus/Face_NpcName_Panel/Face_NPCName")));
         // a tap on the talk goes on with the event (150/2), the server ends it (150/8)
         Assert.True(UICamera.Click(UI("se_TalkMsgFormPlus")));
-        StepUntil(() => m_cGame.EventManage.IsCanAskServerEvent == false);
+        StepOnContent(() => m_cGame.EventManage.IsCanAskServerEvent == false);
         Assert.Equal(B(150) + B(2), Sent(150));
         Rev(B(150) + B(8));
         Assert.False(m_cGame.EventManage.DoingEvent);
@@ -85,7 +74,7 @@ public class EventTests
 
         // the player steps into door 1 (cells (20,7)-(20,8)): 150/3 with the door; the server's change of scene holds the scan (150/7)
         WL.InGamePlayer.Role.transform.localPosition = new Vector3(390, -140);
-        StepUntil(() => m_cGame.EventManage.C_SSessioning);
+        StepOnContent(() => m_cGame.EventManage.C_SSessioning);
         Assert.Equal(B(150) + B(3) + W(1), Sent(150));
         Rev(B(150) + B(7));
         Assert.True(m_cGame.EventManage.C_MeetedDoor);
@@ -97,25 +86,25 @@ public class EventTests
         EnterTown();
         Assert.True(UICamera.Click(UI("Form_Main/Buttons/Btn_Task")));
         Assert.True(UICamera.Click(UI("Form_Main/Btn_MissionGuide")));
-        StepUntil(() => UI("Form_TaskView") != null && UIHandle.MissionGuideForm.FShowObj != null);
+        StepOnContent(() => UI("Form_TaskView") != null && UIHandle.MissionGuideForm.FShowObj != null);
         Assert.Equal("1/1", Text("Form_TaskView/Go_SetActive/Bg_TaskView/Label_Page"));
 
         // PK: the form asks for its state (183); the energy (183/11, DC_ENERGY / DC_GIE) shows
         Assert.True(UICamera.Click(UI("Form_Main/Btn_PK")));
-        StepUntil(() => UI("Form_Pk") != null);
+        StepOnContent(() => UI("Form_Pk") != null);
         Assert.Equal(183, Sent(183)[0]);
         Rev(B(183) + B(11) + B(1) + B(80));
         Assert.Equal("80", Text("Form_Pk/Lab_Energy"));
 
         // lottery: two draws left (122/1) light two flags
         Assert.True(UICamera.Click(UI("Form_Main/Btn_Lottery")));
-        StepUntil(() => UI("Form_loginreward") != null);
+        StepOnContent(() => UI("Form_loginreward") != null);
         Rev(B(122) + B(1) + B(2) + W(60) + W(10));
         Assert.Equal(("Flag_Light_04", "Flag_Dark_04"), (UI("Form_loginreward/flag_02").GetComponent<UISprite>().spriteName, UI("Form_loginreward/flag_03").GetComponent<UISprite>().spriteName));
 
         // dungeons: the activity hub asks for the dungeon list (1/1, E_ActivitiesCType.DunList)
         Assert.True(UICamera.Click(UI("Form_Main/Btn_Dup")));
-        StepUntil(() => UI("Form_Activity") != null);
+        StepOnContent(() => UI("Form_Activity") != null);
         Assert.Equal(B(1) + B(1), Sent(1));
     }
 
@@ -126,16 +115,16 @@ public class EventTests
         Rev(B(79) + B(2));
         Rev(B(150) + B(24) + B(10) + S("Back at noon"));
         Rev(B(57) + B(20) + B(3) + W(0) + B(0));                // slot machine 1 (E_PayMiniGameCode.SlotMach1)
-        StepUntil(() => UI("Form_Job") != null && UI("Form_maintain") != null && UI("Form_Slotmach") != null);
+        StepOnContent(() => UI("Form_Job") != null && UI("Form_maintain") != null && UI("Form_Slotmach") != null);
         Assert.Equal(("Back at noon", true, true), (Text("Form_maintain/Label_Msg"), UI("Form_Job/Select_1/Btn_Sliced") != null, UI("Form_Slotmach/Rod") != null));
 
         // offline exercise info (105/1): kind 1, an hour, 100 exp for the player
         Rev(B(105) + B(1) + B(1) + B(5) + W(60) + B(1) + I(100) + B(1) + I(50) + I(0) + W(30) + W(10));
-        StepUntil(() => UI("Form_OutLineExercise") != null);
+        StepOnContent(() => UI("Form_OutLineExercise") != null);
         Assert.Contains("100 Exp", Text("Form_OutLineExercise/Label_Desc"));
         // the advertisement shows after a character creation that names the player (150/24 kind 6)
         Rev(B(150) + B(24) + B(6) + I(1001) + S("Hero"));
-        StepUntil(() => UI("Form_Advertisement") != null);
+        StepOnContent(() => UI("Form_Advertisement") != null);
         Assert.NotNull(UI("Form_Advertisement"));
 
         // the kung-fu doll (item 34442) used from bag slot 1 asks for idle training: 105/10 with the slot

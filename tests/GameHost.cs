@@ -170,6 +170,19 @@ public static class GameHost
         Step(iThen);
     }
 
+    // Runs frames until the condition holds (at most 600) with the download address kept on content/: the downloaded
+    // DOWNLOADURLPATH.txt names the download server (127.0.0.1:8080).
+    public static void StepOnContent(Func<bool> fDone)
+    {
+        for (int i = 0; i < 600 && !fDone(); i++)
+        {
+            WL.GameManager.DownloadManager.SetInUseUrlPath(true, ContentUrl());
+            WL.GameManager.DownloadManager.SetInUseUrlPath(false, ContentUrl());
+            System.Threading.Thread.Sleep(2);
+            Step(1);
+        }
+    }
+
     // A WWW of the path, waited for (at most about five seconds).
     public static WWW Fetch(string strPath)
     {
