@@ -9,7 +9,7 @@ using Xunit;
 using static GameHost;
 
 /// <summary>
-/// The fight's flee and end, the player's level and attributes (12/13), the skill book's tabs and the co-op join,
+/// The fight's flee, guard, grab and end, the player's level and attributes (12/13), the skill book's tabs and the co-op join,
 /// in the shipped town with the shipped data and views (content/), the server's packets through CConnect's dispatch.
 /// </summary>
 public class FightLevelTests
@@ -44,6 +44,21 @@ public class FightLevelTests
         GameHost.StepUntil(() => cGame.FightManage.SkillCount == 0);
         Assert.Equal(0, cGame.FightManage.SkillCount);
         // 41/9 the fight's end: the map comes back
+        cGame.FConnect.RevPacket(B(41) + B(9) + B(1));
+        GameHost.StepUntil(() => cGame.InGame, 3);
+        Assert.Equal(("Map", false), (Application.loadedLevelName, WL.IsFighting));
+    }
+
+    [Theory]
+    [InlineData(60021, 0)]                     // Btn_Gurd: the guard, no target
+    [InlineData((int)ENormalAttackID.Grab, 1)] // Btn_Grab on the Slime
+    public void GuardAndGrab_TheRoundIsPlayed_TheFightsEndBringsTheMapBack(int iSkill, int iTargets)
+    {
+        CGame cGame = InFight();
+        // 41/1 the player (1, 2) plays the act (the target: the Slime (3, 2), result 1, no attributes); the round ends once its motion is played
+        cGame.FConnect.RevPacket(B(41) + B(1) + B(1) + B(2) + W(iSkill) + B(iTargets) + (iTargets > 0 ? B(3) + B(2) + B(1) + B(0) + B(0) : ""));
+        Assert.Equal((1, (ushort)iSkill), (cGame.FightManage.SkillCount, CFightUI.Instance.GetFighter(1, 2).CurrentSkillID));
+        GameHost.StepUntil(() => cGame.FightManage.SkillCount == 0);
         cGame.FConnect.RevPacket(B(41) + B(9) + B(1));
         GameHost.StepUntil(() => cGame.InGame, 3);
         Assert.Equal(("Map", false), (Application.loadedLevelName, WL.IsFighting));
