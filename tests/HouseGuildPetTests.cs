@@ -96,6 +96,20 @@ public class HouseGuildPetTests
         });
     }
 
+    [Fact]
+    public void GuildChest_TheReward87_15PumpsTheBreadsIconOncePerUnit()
+    {
+        EnterScene(1, 100, 100);
+        GameObject oChest = Open(UIHandle.UI_GuildChest);
+        Rev(B(87) + B(15) + B(1) + W(20001) + B(2));     // one entry: the Bread (20001) twice
+        string strIcon = DataMgrs.ItemData.GetOneItem(20001).BoySGID.ToString();
+        Transform tParent = Find(oChest, "Background/pumpItemParent").transform;
+        int iPumped = 0;
+        for (int i = 0; i < tParent.childCount; i++)
+            if (tParent.GetChild(i).gameObject.activeSelf && tParent.GetChild(i).GetComponent<UISprite>().spriteName == strIcon) iPumped++;
+        Assert.Equal(2, iPumped);
+    }
+
     // one own pet (63/18) of level byLv: slot, NPC, exp, lv, hp, sp, 5 attributes, died, faith, grow kind, skill points,
     // name, 3 skills, 6 equips (22 bytes each), sublime, sport exp, degree, potential, modeling
     static string OwnPet(int iNpc, int iLv) => B(1) + W(iNpc) + I(0) + B(iLv) + I(80) + W(20) + W(1) + W(1) + W(1) + W(1) + W(1)
