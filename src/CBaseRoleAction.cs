@@ -270,10 +270,9 @@ public class CBaseRoleAction : MonoBehaviour
             sFileName = cDown.DownloadFileName;
 
             m_iPicNum = 0;
-            // Takes the 4-character picture number right after the 11-character "Atlas_Role_"
-            // prefix added in DoAtlasDownload. A name shorter than 15 characters throws here; the
-            // catch below logs it and nothing is applied.
-            m_strPicNum = sFileName.Substring(11, 4);
+            // Takes the picture number right after the 11-character "Atlas_Role_" prefix added in
+            // DoAtlasDownload, up to the "_" before the colour table (1, 2000, 48001 ...).
+            m_strPicNum = sFileName.Substring(11).Split('_')[0];
             int.TryParse(m_strPicNum, out m_iPicNum);
 
             // The colour table is the last 36 characters of the file name. When the name is no

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Game.Data;
 using Game.Type;
 using UnityEngine;
@@ -48,6 +50,40 @@ public class ContentTests
             cGround.LoadGround(ary, ary.Length);
             Assert.True(cGround.IsCompleteLoaded && cGround.uNewID == wScene);
         }
+    }
+
+    [Fact]
+    public void MissingArt_ShipsAsBlankPlaceholders_ThatTheirLoadersTake()
+    {
+        CGame cGame = GameHost.BootFromContent();
+        string strZeros = new string('0', 36);
+        string[] aryRoles = { "1_" + strZeros, "2_" + strZeros, "3_" + strZeros, "4_" + strZeros, "5_" + strZeros, "1", "2", "2000", "2100", "3000", "3100" };
+        List<UISprite> listSp = new List<UISprite>();
+        string strLog = GameHost.ErrorLog(() =>
+        {
+            // item icons through the atlas manager, the roles' (number[_palette]) through the role loader, the music through the audio manager
+            for (ushort w = 0; w < 2; w++) cGame.AtlasManager.GetAtlas_Item(Sprite(listSp), w);
+            foreach (string strRole in aryRoles)
+            {
+                string[] ary = strRole.Split('_');
+                CBaseRoleAction.DoAtlasDownload(Sprite(listSp), ushort.Parse(ary[0]), ary.Length > 1 ? ary[1] : "", ary.Length > 1 ? E_PrefabUseType.NpcAtlas : E_PrefabUseType.RoleAtlas, false);
+            }
+            WL.PlayBGM("BGM0019");
+            GameHost.StepOnContent(() => listSp.TrueForAll(cSp => cSp.atlas != null) && cGame.StreamManager.CheckIsContainStream("BGM0019"));
+        });
+        GameHost.AssertNoFault(strLog);
+        Assert.Equal(new[] { "Atlas_Item_0", "Atlas_Item_1" }.Concat(aryRoles.Select(str => "Atlas_Role_" + str)), listSp.Select(cSp => cSp.atlas?.name));
+        Assert.True(cGame.StreamManager.CheckIsContainStream("BGM0019"));
+    }
+
+    // a sprite two levels under a role, as a role's part sprites are
+    static UISprite Sprite(List<UISprite> list)
+    {
+        GameObject go = new GameObject("Body");
+        go.transform.parent = new GameObject("Show").transform;
+        go.transform.parent.parent = new GameObject("Role").transform;
+        list.Add(go.AddComponent<UISprite>());
+        return list[list.Count - 1];
     }
 
     static bool LoadShipped(CDataBehaviour cMgr)
