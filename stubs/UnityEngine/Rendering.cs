@@ -83,6 +83,7 @@ namespace UnityEngine
 
         public Shader shader;
 
+        public Material() { }
         public Material(Shader oShader) { shader = oShader; }
         public Material(Material source)
         {
