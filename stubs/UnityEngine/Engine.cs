@@ -28,7 +28,7 @@ namespace UnityEngine
         internal static int s_iSuspend;     // 複製物件樹時暫停生命週期
 
         // ---- 主迴圈 ----
-        // 每幀以實際經過時間跑一幀, 約每秒 30 幀, 直到 Application.Quit (或跑完 iMaxFrames 幀);
+        // 每幀以實際經過時間跑一幀, 每秒 Application.targetFrameRate 幀 (未設時約 30 幀), 直到 Application.Quit (或跑完 iMaxFrames 幀);
         // fnBetweenFrames (裝置的輸入) 在每幀之前呼叫
         public static void Run(int iMaxFrames = -1, Action fnBetweenFrames = null)
         {
@@ -40,7 +40,7 @@ namespace UnityEngine
                 double dNow = sw.Elapsed.TotalSeconds;
                 Step((float)(dNow - dLast));
                 dLast = dNow;
-                int iWait = (int)((1.0 / 30 - (sw.Elapsed.TotalSeconds - dNow)) * 1000);
+                int iWait = (int)((1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30) - (sw.Elapsed.TotalSeconds - dNow)) * 1000);
                 if (iWait > 0) Thread.Sleep(iWait);
             }
             if (Application.s_bQuit)
