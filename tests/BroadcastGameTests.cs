@@ -24,12 +24,7 @@ public class BroadcastGameTests
     static GameObject UI(string strPath) => GameObject.Find("UI Root/Camera/" + strPath);
 
     // the next packet the client sent on this main type (the map's own requests skipped)
-    string Sent(int iType)
-    {
-        string s;
-        while ((s = GameHost.ReadPacket(m_cServer))[0] != iType) { }
-        return s;
-    }
+    string Sent(int iType) => GameHost.ReadPacket(m_cServer, iType);
 
     void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
 

@@ -35,12 +35,7 @@ public class EventTests
     static string Text(string strPath) => UI(strPath).GetComponent<UILabel>().text;
 
     // the server's side: the next packet the client sent on this main type (the map's own requests skipped)
-    string Sent(int iType)
-    {
-        string s;
-        while ((s = GameHost.ReadPacket(m_cServer))[0] != iType) { }
-        return s;
-    }
+    string Sent(int iType) => GameHost.ReadPacket(m_cServer, iType);
 
     void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
 
@@ -157,12 +152,7 @@ public class EventTests18e : IDisposable
     void Rev(string strPacket) => m_cGame.FConnect.RevPacket(strPacket);
     void Click(string strPath) => Assert.True(UICamera.Click(GameObject.Find(strPath.StartsWith("UI Root") ? strPath : "UI Root/Camera/" + strPath)), strPath);
 
-    string Sent(int iType)
-    {
-        string s;
-        while ((s = GameHost.ReadPacket(m_cServer))[0] != iType) { }
-        return s;
-    }
+    string Sent(int iType) => GameHost.ReadPacket(m_cServer, iType);
 
     [Fact]
     public void CoopPage_OpensOnTheServersSwitch_ListsJoinsAndReadies()

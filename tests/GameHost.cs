@@ -126,6 +126,14 @@ public static class GameHost
         return sb.ToString();
     }
 
+    /// <summary>The next packet that the game sent on this main type (the map's own requests before it skipped).</summary>
+    public static string ReadPacket(TcpClient cServer, int iType)
+    {
+        string s;
+        while ((s = ReadPacket(cServer))[0] != iType) { }
+        return s;
+    }
+
     /// <summary>The shipped content folder (content/ beside Game.sln), which the download server serves.</summary>
     public static string ContentDir()
     {

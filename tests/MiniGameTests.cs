@@ -29,9 +29,7 @@ public class MiniGameTests
             Assert.True(UICamera.Click(UI("Form_RouteHappy/btn_Start")));
             StepOnContent(() => UIHandle.WarningMsgForm.Visible);
             Assert.True(UICamera.Click(UI("Form_WarningMsg/Btn_Confirm")));
-            string strSent;
-            while ((strSent = ReadPacket(cServer))[0] != 57) { }
-            Assert.Equal(B(57) + B(12) + B(3), strSent);
+            Assert.Equal(B(57) + B(12) + B(3), ReadPacket(cServer, 57));
             // the prize table (57/12/3): 20 rows [slot][item][count]
             string strTable = "";
             for (int i = 1; i <= 20; i++) strTable += B(i) + W(i % 2 == 1 ? 20001 : 10001) + B(1);
