@@ -70,4 +70,31 @@ public class SceneTests
             Assert.False(cGame.HouseManager.HasGrid(new Vector3(-80, -182)));
         }));
     }
+
+    [Fact]
+    public void MapMusic_PlayedAgain_LeavesNoLoadingBar_SoAPressInTheHouseWalks()
+    {
+        GameHost.AssertNoFault(GameHost.ErrorLog(() =>
+        {
+            CGame cGame = GameHost.EnterScene(C_Town, 100, 100);
+            GameHost.StepOnContent(() => cGame.AudioManage.CurrentBGM != "" && !cGame.NowLoadingPicMgr.IsShowing);
+            // the town's music again, as on the return from a fight: its downloaded clip plays, nothing waits on it
+            string strBGM = cGame.AudioManage.CurrentBGM;
+            cGame.MapManage.PlaySceneBGM();
+            GameHost.Step(5);
+            Assert.Equal((strBGM, false), (cGame.AudioManage.CurrentBGM, cGame.NowLoadingPicMgr.IsShowing));
+
+            // into the house (no music there): a press on its floor walks the role
+            cGame.FConnect.RevPacket(B(62) + B(80) + I(4711) + B(1) + W(0) + W(0) + W(0));
+            cGame.FConnect.RevPacket(GameHost.Packet(23, 89, C_Home, (ushort)580, (ushort)632));
+            GameHost.StepUntil(() => CHouseForm.Instance != null && cGame.InGame, 3);
+            Vector3 v3From = WL.InGamePlayer.Role.transform.localPosition;
+            GameObject goGround = cGame.MapManage.transform.Find("Ground/0101").gameObject;
+            UICamera.SetPosition(goGround.transform.TransformPoint(new Vector3(640, -650)));
+            UICamera.Press(goGround, true);
+            UICamera.Press(goGround, false);
+            GameHost.Step(120);
+            Assert.NotEqual(v3From, WL.InGamePlayer.Role.transform.localPosition);
+        }));
+    }
 }

@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine (UnityEngine.AssetBundle): written for this project's headless build, not the engine itself.
 // There is no real bundle format here: a bundle made from bytes holds those bytes as one TextAsset, which is its
 // mainAsset and what Load of any name returns (when the asked type fits); bytes that hold a text view (ViewText)
-// give that view's GameObject tree instead.
+// give that view's GameObject tree instead, or a blank asset when the view's root names an asset type (ViewText.ParseAsset).
 using System;
 
 namespace UnityEngine
@@ -17,7 +17,7 @@ namespace UnityEngine
             AssetBundle b = new AssetBundle();
             if (ViewText.IsView(binary))
             {
-                b.m_MainAsset = ViewText.Parse(System.Text.Encoding.UTF8.GetString(binary), strName);
+                b.m_MainAsset = ViewText.ParseAsset(System.Text.Encoding.UTF8.GetString(binary), strName);
             }
             else
             {

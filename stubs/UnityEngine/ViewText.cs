@@ -1,7 +1,8 @@
 // Stand-in of the Unity engine's prefab assets: written for this project's headless build, not the engine itself.
 // The engine keeps a form's view (a prefab) in a binary asset; here a view is a plain text that becomes the same
 // GameObject tree. Such a text is read where the engine would read the prefab: a downloaded bundle whose bytes
-// start with "#view" (AssetBundle), and "<path>.view" under the Resources folder (Resources.Load).
+// start with "#view" (AssetBundle), and "<path>.view" under the Resources folder (Resources.Load). In a bundle, a root
+// line that names only an asset type that isn't a component ("BGM0001 AudioClip") makes the bundle's asset a blank one.
 //
 // Format: the first line is "#view"; then one object a line, "#" starts a comment line:
 //   <path> [Component ...] [member=value ...]
@@ -30,6 +31,25 @@ namespace UnityEngine
             int iStart = aryBytes != null && aryBytes.Length >= 3 && aryBytes[0] == 0xEF && aryBytes[1] == 0xBB && aryBytes[2] == 0xBF ? 3 : 0;
             if (aryBytes == null || aryBytes.Length < iStart + C_Head.Length) return false;
             return Encoding.ASCII.GetString(aryBytes, iStart, C_Head.Length) == C_Head;
+        }
+
+        // 包 (bundle) 的主資產: 根一行只寫一個不是元件的資產類別 (如 "BGM0001 AudioClip") 時, 是該名稱的空白資產
+        // (沒有的美術或聲音); 否則是物件樹 (Parse)
+        public static Object ParseAsset(string strText, string strSource)
+        {
+            string[] aryLines = strText.Replace("\r", "").Split('\n');
+            for (int iLine = 1; iLine < aryLines.Length; iLine++)
+            {
+                string strLine = aryLines[iLine].Trim();
+                if (strLine.Length == 0 || strLine[0] == '#') continue;
+                List<string> listTok = Split(strLine);
+                Type tp = listTok.Count == 2 ? typeof(Object).Assembly.GetType("UnityEngine." + listTok[1]) : null;
+                if (tp == null || !typeof(Object).IsAssignableFrom(tp) || typeof(Component).IsAssignableFrom(tp) || tp == typeof(GameObject)) break;
+                Object oBlank = (Object)Activator.CreateInstance(tp);
+                oBlank.name = listTok[0];
+                return oBlank;
+            }
+            return Parse(strText, strSource);
         }
 
         // 讀入文字檢視, 傳回 prefab 的根 (不在場景中, 由 Object.Instantiate 複製)
