@@ -90,9 +90,7 @@ public class SceneTests
             GameHost.StepUntil(() => CHouseForm.Instance != null && cGame.InGame, 3);
             Vector3 v3From = WL.InGamePlayer.Role.transform.localPosition;
             GameObject goGround = cGame.MapManage.transform.Find("Ground/0101").gameObject;
-            UICamera.SetPosition(goGround.transform.TransformPoint(new Vector3(640, -650)));
-            UICamera.Press(goGround, true);
-            UICamera.Press(goGround, false);
+            Assert.True(UICamera.Click(goGround, goGround.transform.TransformPoint(new Vector3(640, -650))));
             GameHost.Step(120);
             Assert.NotEqual(v3From, WL.InGamePlayer.Role.transform.localPosition);
         }));
