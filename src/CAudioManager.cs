@@ -47,6 +47,10 @@ public class CAudioManager : MonoBehaviour
             m_BGMSource = m_AudioSourceObj.AddComponent<AudioSource>();
             m_BGMSource.loop = true;
         }
+        else
+        {
+            m_BGMSource = m_AudioSourceObj.GetComponent<AudioSource>();
+        }
 
         if (PlayerPrefs.HasKey(C_AudioBGMVolSavekey))
         {
