@@ -72,8 +72,14 @@ using Game.Download;
 
         // mbDownloading is cleared after loading, even if the parse fails, so the file can be
         // requested again.
-        DoLoadFromDownload(cDnl);
-        mbDownloading = false;
+        try
+        {
+          DoLoadFromDownload(cDnl);
+        }
+        finally
+        {
+          mbDownloading = false;
+        }
 
         CMW.OutLogMem(MyDownloadFileName + ".CompleteDownloadDo", 2);
       }
