@@ -1619,10 +1619,12 @@ public class CBaseRoleAction : MonoBehaviour
     /// <param name="StrName"></param>
     public virtual void SetRoleName(string StrName, E_HumKind eKind)
     {
-        if (LabelName)
+        if (!LabelName)
         {
-            LabelName.text = StrName;
+            return;
         }
+
+        LabelName.text = StrName;
 
         if (eKind == E_HumKind.Player)
         {
