@@ -318,12 +318,12 @@ public class CBedStorageNpcForm : MonoBehaviour
 
             maxhp = gGameRuleFunc.CalcMaxHp(gGameRuleFunc.CalcTrueLv(saveFNpc.Lv, saveFNpc.Degree),
                     saveFNpc.Con, 0, 0, 0);
-            // Both operands are integers here, so the bar is 0 unless HP reaches maxhp. For
-            // example, 50/100 gives 0 and 100/100 gives 1.
-            LeftHPBar[index].barSize = saveFNpc.HP / maxhp;
+            // The division is done in float, so the bar shows the fraction of maxhp. For
+            // example, 50/100 gives 0.5 and 100/100 gives 1.
+            LeftHPBar[index].barSize = (float)saveFNpc.HP / maxhp;
             maxsp = gGameRuleFunc.CalcMaxSp(gGameRuleFunc.CalcTrueLv(saveFNpc.Lv, saveFNpc.Degree),
                     saveFNpc.Wis, 0, 0, 0);
-            LeftSPBar[index].barSize = saveFNpc.SP / maxsp;
+            LeftSPBar[index].barSize = (float)saveFNpc.SP / maxsp;
 
             head = DataMgrs.NpcData.GetSmallHeadPicNum(saveFNpc.ModelingID);
             ctable = DataMgrs.NpcData.GetColorTable(saveFNpc.ModelingID);
@@ -356,9 +356,9 @@ public class CBedStorageNpcForm : MonoBehaviour
             RightLV[NpcIdxList.Count].text = Npc.Lv.ToString();
             RightElement[NpcIdxList.Count].spriteName = "Icon_Element_" +
                 DataMgrs.NpcData.GetElement(Npc.ID).ToString() + "_1";
-            // This is also integer division, so the bar is empty until HP is full.
-            RightHPBar[NpcIdxList.Count].barSize = Npc.HP / Npc.MaxHp;
-            RightSPBar[NpcIdxList.Count].barSize = Npc.SP / Npc.MaxSp;
+            // This is also float division, so the bar shows the fraction of the maximum.
+            RightHPBar[NpcIdxList.Count].barSize = (float)Npc.HP / Npc.MaxHp;
+            RightSPBar[NpcIdxList.Count].barSize = (float)Npc.SP / Npc.MaxSp;
 
             head = DataMgrs.NpcData.GetSmallHeadPicNum(Npc.ModelingID);
             ctable = DataMgrs.NpcData.GetColorTable(Npc.ModelingID);
