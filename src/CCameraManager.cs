@@ -112,7 +112,7 @@ public class CCameraManager : MonoBehaviour
         {
             // WL.isInScreen tests against this rectangle. It is the view grown by fSpace, with the
             // rectangle's y as its lower edge.
-            WL.MainCamRC = new Rect(pos.x - (HalfAdjW + fSpace), pos.y + (HalfAdjH + fSpace) - AdjH, AdjW + fSpace, AdjH + fSpace);
+            WL.MainCamRC = new Rect(pos.x - (HalfAdjW + fSpace), pos.y - (HalfAdjH + fSpace), AdjW + fSpace * 2, AdjH + fSpace * 2);
 
             m_fLastUpdX = pos.x;
             m_fLastUpdY = pos.y;
