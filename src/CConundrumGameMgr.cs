@@ -275,8 +275,8 @@ public class CConundrumGameMgr : CBaseManage
         {
             iTempID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
            // Players not found locally are skipped. After any skip, QNameList indexes no longer
-           // line up with the loop index i, so QNameList[i] below depends on every player being
-           // found.
+           // line up with the loop index i, so the check below compares the found player's name
+           // directly.
            Target = WL.GameManager.HumManage.FindPlayer(iTempID);
            if (Target != null)
            {
@@ -285,7 +285,7 @@ public class CConundrumGameMgr : CBaseManage
            if (IsEnd)
            {
                IsLastResult = true;
-               if (IsMissEnd && QNameList[i] == mPlayer.Name)
+               if (IsMissEnd && Target != null && Target.Name == mPlayer.Name)
                {
                    IsMissEnd = false;
                }
