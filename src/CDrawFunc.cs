@@ -102,9 +102,8 @@ public class CDrawFunc : MonoBehaviour
 		// look here.
 		Color tempColor = new Color( 0.5f,0.5f,0.5f, fAlpha);
 
-		// The left and right borders use the full texture width, and the bottom border uses the
-		// source height cast to int.
-		Graphics.DrawTexture(DestRC, cTexture, SrcRC,0,cTexture.width,0,(int)SrcRC.height,tempColor);
+		// The four zero borders mean the source region is stretched to DestRC with no fixed edges.
+		Graphics.DrawTexture(DestRC, cTexture, SrcRC,0,0,0,0,tempColor);
 	}
 	
 	//-------------------------------------------------------------
