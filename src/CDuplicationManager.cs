@@ -14,7 +14,7 @@ public class CDuplicationManager : CBaseManage
 	/// <summary>
 	/// Detail of the dungeon the player belongs to (DupDetail) or is previewing
 	/// (DupDetailFromInfo). KillNum and DupMark are sized in Awake. ClearDetail replaces DupDetail
-	/// with a fresh value, which sets both arrays to null until a leave status sizes them again.
+	/// with a fresh value and sizes both arrays again.
 	/// </summary>
 	public struct rDupDetail
 	{
@@ -262,10 +262,12 @@ public class CDuplicationManager : CBaseManage
 		{
 			return;
 		}
-		// The struct is replaced as a whole, so KillNum and DupMark become null. RevDupKillNum
-		// types 3 and 4 check for null, but types 1 and 2 do not.
+		// The struct is replaced as a whole, so KillNum and DupMark are sized again here with the
+		// same sizes as in Awake.
 		gamer.DupStatus = new Cplayer.rDupStatus();
 		this.DupDetail = new rDupDetail();
+		this.DupDetail.KillNum = new ushort[12, 4];
+		this.DupDetail.DupMark = new ushort[4];
 		this.DupDetail2.wSceneNo = 0;
 		// MemberList is cleared rather than replaced, because the fresh DupDetail above does not
 		// touch DupDetail2.
