@@ -195,7 +195,7 @@ public class CEffectManager : MonoBehaviour
         }
         // Panel depths are stacked upward from the mask: the bed is one above it, and the
         // character is one above the bed.
-        panel_Bed.depth = panel_Black.depth + 1;
+        if (panel_Black != null) panel_Bed.depth = panel_Black.depth + 1;
         
         gObj_Bedsprite = new GameObject();
         gObj_Bedsprite.transform.parent = gObj_Bed.transform;
@@ -274,7 +274,7 @@ public class CEffectManager : MonoBehaviour
         {
             panel_ZZZ = gObj_ZZZ.AddComponent<UIPanel>();
         }
-        panel_ZZZ.depth = panel_Black.depth + 1;
+        if (panel_Black != null) panel_ZZZ.depth = panel_Black.depth + 1;
 
         gObj_ZZZsprite = new GameObject();
         gObj_ZZZsprite.transform.parent = gObj_ZZZ.transform;
