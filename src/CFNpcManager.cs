@@ -687,7 +687,7 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 		byte b = 0;
 		int iPlayerId = 0;
 		ushort num = 0;
-		int num2 = (strPacket.Length - 1) / 7;
+		int num2 = (strPacket.Length - 1) / 9;
 		for (int i = 0; i <= num2 - 1; i++)
 		{
 			b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
