@@ -148,6 +148,7 @@ public class CFightLight : CBaseClientObj {
     public static bool OnFailDownloadDo(COneDownloadRec cDown) {
         if (WL.IsDeveLogDownload)
             WL.DebugLog.AddWarningLog(cDown.DownloadFileName + " 光影檔下載失敗!");
+        FDownloadDoMap.Remove(cDown.DownloadFileName);
         return true;
     }
 
