@@ -166,7 +166,7 @@ public class CFightMotionManagr : MonoBehaviour, iTweenVector3ToInterface
 			else
 			{
 				COneFighterInfo fighterInfo = GameManager.FightManage.GetFighterInfo(this.Parent.Col, this.Parent.Row);
-				CBasePlayer player = GameManager.HumManage.FindPlayer(fighterInfo.PID);
+				CBasePlayer player = (fighterInfo != null) ? GameManager.HumManage.FindPlayer(fighterInfo.PID) : null;
 				if (player != null && player.BodyOffId > 0)
 				{
 					COneNpcData bodyOffNpc = DataMgrs.NpcData.FindOne(player.BodyOffId);
@@ -422,7 +422,7 @@ public class CFightMotionManagr : MonoBehaviour, iTweenVector3ToInterface
 			}
 			this.RoundAction.AddStatusMotionProgress();
 			this.m_fStatusMotionIntervalTime = 0f;
-			if (base.gameObject.transform.localPosition != this.m_StatusMovePath[(int)this.RoundAction.StatusMotionProgress])
+			if ((int)this.RoundAction.StatusMotionProgress < this.m_StatusMovePath.Length && base.gameObject.transform.localPosition != this.m_StatusMovePath[(int)this.RoundAction.StatusMotionProgress])
 			{
 				this.StartStatusiTweenMove();
 			}
