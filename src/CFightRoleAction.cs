@@ -286,7 +286,7 @@ public class CFightRoleAction : CRoleAction
         for (int i = (int)Game.Type.Role.E_HumPartKind.BODY; i <= (int)Game.Type.Role.E_HumPartKind.ELE; ++i)
         {
             string strSpriteName = CBaseRoleAction.GetActionPicName(CurrPose, Direction) + "-" + iStep;
-            if (null == RoleSprite[i].atlas || null == RoleSprite[i].atlas.GetSprite(strSpriteName))
+            if (null == RoleSprite[i] || null == RoleSprite[i].atlas || null == RoleSprite[i].atlas.GetSprite(strSpriteName))
             {
                 continue;
             }
