@@ -537,6 +537,8 @@ public class CFightStatusUI : MonoBehaviour
         // that state for the new fighter.
         GameObject obj = NGUITools.AddChild(m_Grid_Status.gameObject, m_FightStatus_Player);
         if (obj == null) { return; }
+        ClearClonedIcons(obj.transform.FindChild("StatusIcon"));
+        ClearClonedIcons(obj.transform.FindChild("FNpcStatus/StatusIcon"));
         // Each added card gets a name made of the template name plus an increasing number. The
         // grid sorts alphabetically, so the template card (the local player) stays first. Past
         // nine additions, though, names like "...10" sort before "...2".
@@ -550,6 +552,19 @@ public class CFightStatusUI : MonoBehaviour
         // present throws on Dictionary.Add.
         SetUpFightStatus(obj, iPID);
         m_Grid_Status.Reposition();
+    }
+    // 移除复制来的状态图示,只保留原始图示"0"
+    private void ClearClonedIcons(Transform grid)
+    {
+        if (grid == null) { return; }
+        for (int i = grid.childCount - 1; i >= 0; --i)
+        {
+            Transform child = grid.GetChild(i);
+            if (child.name != "0")
+            {
+                g_Func.DestroyAndGC(child.gameObject, false, false);
+            }
+        }
     }
     // 增加一个替身NPC
     public void AddFNPC(byte byCol, byte byRow)
