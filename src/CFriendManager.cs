@@ -76,8 +76,8 @@ public class CFriendManager : MonoBehaviour
 			if (m_fWaitTime >= 10f)
 			{
 				DoTimeUp();
-				// The timer resets only on timeout. A request answered by button keeps its partly
-				// used time, and the next request starts counting from there.
+				// The timer resets on timeout and whenever a new request is stored, so each
+				// request gets the full wait time.
 				m_fWaitTime = 0f;
 			}
 		}
@@ -103,6 +103,7 @@ public class CFriendManager : MonoBehaviour
 		if (!(cBasePlayer == null))
 		{
 			iNewFriendID = num;
+			m_fWaitTime = 0f;
 			Game.Logic.UIHandle.Se_TalkMsgFormPlus.SetTalkingHuman(cBasePlayer, true);
 			Game.Logic.UIHandle.Se_TalkMsgFormPlus.showMsg(DoYesButtonDown, DoNOButtonDown, "我有这个荣幸,可以与你结交好友吗?", true);
 		}
@@ -392,7 +393,7 @@ public class CFriendManager : MonoBehaviour
 
 	/// <summary>
 	/// Puts the spouse in slot 1 and moves earlier entries down one slot. Example: with the spouse
-	/// found at slot 3, old slots 1 to 3 move to 2 to 4, and slot 4 onward stays as it was.
+	/// found at slot 3, old slots 1 and 2 move to 2 and 3, and slot 4 onward stays as it was.
 	/// </summary>
 	public void AddMarryToTop(Game.Type.Role.CBasePlayer cMHum)
 	{
@@ -412,15 +413,20 @@ public class CFriendManager : MonoBehaviour
 			array[i] = FriendList[i];
 		}
 		int friendIdx = GetFriendIdx(cMHum.ID);
+		bool flag = friendIdx > 0;
 		// When the spouse is not in the list, the shift covers slots 1 to 50 into 2 to 51, so the
 		// old slot 51 entry is dropped.
 		if (friendIdx == -1 || friendIdx > 50)
 		{
 			friendIdx = 50;
 		}
-		// The count grows only while there is room. At 51 it stays 51 even though an entry was
-		// inserted.
-		if (m_iCurrentFriendNum < FriendList.Length - 1)
+		else
+		{
+			friendIdx--;
+		}
+		// The count grows only for a spouse not yet listed, and only while there is room. At 51
+		// it stays 51 even though an entry was inserted.
+		if (!flag && m_iCurrentFriendNum < FriendList.Length - 1)
 		{
 			m_iCurrentFriendNum++;
 		}
