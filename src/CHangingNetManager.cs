@@ -820,6 +820,8 @@ public class CHangingNetManager : CBaseManage
     /// <param name="iPID"></param>
     public void ReleaseHangingNetPose(int iPID)
     {
+        // The entry is dropped first so the once-per-second pass cannot put the training pose back.
+        mUseHangingNetPIDList2.Remove(iPID);
         int iOldPKStatus = 0;
         CBasePlayer cplayer;
         Cplayer myPlayer = WL.InGamePlayer;
