@@ -1709,7 +1709,7 @@ public class CHouseForm : MonoBehaviour
             return;
         }
 
-        TGdUtensil utensil = ObjTemp.GetComponent<TGdUtensil>();
+        TGdUtensil utensil = ObjTemp != null ? ObjTemp.GetComponent<TGdUtensil>() : null;
         if (utensil != null && OriItem != null)
         {
             CUtensilManage.Instance.DropItemToUtensil(OriItem, utensil.Index);  //目标地板拖放目标有家具
