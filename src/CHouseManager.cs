@@ -155,13 +155,16 @@ public class CHouseManager : MonoBehaviour
 
                 this.Floor[wJ, wK].name = "Floor_" + wJ.ToString() + "," + wK.ToString();
 
-                // A new UIEventTrigger is added on every call, including calls that reuse a tile
-                // made earlier. Repeat calls therefore stack more press and release handlers on
-                // the same tile.
-                UIEventTrigger eventTrigger = this.Floor[wJ, wK].gameObject.AddComponent<UIEventTrigger>();
+                // A UIEventTrigger is added only once per tile, so tiles reused by later calls
+                // keep their existing press and release handlers.
+                UIEventTrigger eventTrigger = this.Floor[wJ, wK].gameObject.GetComponent<UIEventTrigger>();
+                if (eventTrigger == null)
+                {
+                    eventTrigger = this.Floor[wJ, wK].gameObject.AddComponent<UIEventTrigger>();
 
-                eventTrigger.onPress.Add(new EventDelegate(WL.GameManager.MapManage, "InHousePressDo"));
-                eventTrigger.onRelease.Add(new EventDelegate(WL.GameManager.MapManage, "ReleaseDo"));
+                    eventTrigger.onPress.Add(new EventDelegate(WL.GameManager.MapManage, "InHousePressDo"));
+                    eventTrigger.onRelease.Add(new EventDelegate(WL.GameManager.MapManage, "ReleaseDo"));
+                }
             }
         }
     }
