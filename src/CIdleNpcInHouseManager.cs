@@ -258,8 +258,12 @@ public class CIdleNpcInHouseManager : CBaseManage
                 g_Func.SetGOActive(t, true);
                 m_NpcActions[iIdx].CurrentShowObj.HideBubbleMsg();
 
-                // A new AI component is added on every spawn. ClearOne and ResetOnLogout destroy
-                // the old one.
+                // A new AI component is added on every spawn. Any old one is destroyed first.
+                if (m_IdleFNpcAIInHouses[iIdx] != null)
+                {
+                    g_Func.DestroyAndGC(m_IdleFNpcAIInHouses[iIdx] as Component, false, false, false);
+                    m_IdleFNpcAIInHouses[iIdx] = null;
+                }
                 m_IdleFNpcAIInHouses[iIdx] = m_NpcActions[iIdx].CurrentShowObj.gameObject.AddComponent<CIdleFNpcAIInHouse>();
                 m_IdleFNpcAIInHouses[iIdx].mwID = wFNpcId;
                 m_IdleFNpcAIInHouses[iIdx].mbyAryIdx = (byte)iIdx;
