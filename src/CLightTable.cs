@@ -72,7 +72,7 @@ public class CLightTable : MonoBehaviour
 					{
 						lightInfo.Height = num3;
 					}
-					this.m_Dic_LightTable.Add(array[0], lightInfo);
+					this.m_Dic_LightTable[array[0]] = lightInfo;
 				}
 			}
 		}
