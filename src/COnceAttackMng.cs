@@ -1355,9 +1355,9 @@ public class COnceAttackMng : MonoBehaviour
                     }
                 }
 
-                // This return ends the whole method, so targets after this one in the list are not
-                // processed.
-                return;//強化和狸藻清空後就離開
+                // This continue skips adding states for this target and moves on to the next one in
+                // the list.
+                continue;//強化和狸藻清空後就離開
             }
             for (int j = 0; j < Me.CurrTargetList[i].AttrInfo.Length; j++)
             {
