@@ -677,6 +677,8 @@ public class COrganManager : MonoBehaviour
                     if (WL.InGamePlayer != null)
                     {
                         WL.InGamePlayer.GeneralID   = 0;
+                        WL.InGamePlayer.ArmyGroupName   = string.Empty;
+                        WL.InGamePlayer.FHaveArmyGroup  = false;
                     }
 
                     Reset();
@@ -920,7 +922,7 @@ public class COrganManager : MonoBehaviour
                 }
 
                 //將元先副組織長清掉
-                for (int j = 2; j < 5; j++)
+                for (int j = 2; j <= 5; j++)
                 {
                     if (m_GeneralID[j] == iNewChiefID)
                     {
@@ -1347,8 +1349,8 @@ public class COrganManager : MonoBehaviour
                     }
         
                 }
-                // Assumes the guild form exists whenever the local player's own rights change.
-                if (WL.InGamePlayer != null && WL.InGamePlayer.ID == iPID)
+                // When the local player's own rights change, the guild form is refreshed if it exists.
+                if (WL.InGamePlayer != null && WL.InGamePlayer.ID == iPID && UIHandle.UI_GuildForm != null)
                 {
                     UIHandle.UI_GuildForm.RefreshPlayerAuthority();
                 }
@@ -1660,11 +1662,10 @@ public class COrganManager : MonoBehaviour
             byHeadStyle = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
             iPall1      = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
             iPall5      = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-            // A PID already in the list stops the whole packet, so entries after it are neither
-            // read nor added.
+            // A PID already in the list is skipped; entries after it are still read and added.
             if (dic_NJ_ApplyJoinOrgInfo.ContainsKey(iPID))
             {
-                return; 
+                continue; 
             }
             _nj_AJOInof.ID = iPID;
             _nj_AJOInof.Name = strPlayerName;
@@ -1717,7 +1718,10 @@ public class COrganManager : MonoBehaviour
     {
         dic_NJ_ApplyJoinOrgInfo.Clear();
                
-        UIHandle.UI_GuildForm.DelAllApplyInfo();
+        if (UIHandle.UI_GuildForm != null)
+        {
+            UIHandle.UI_GuildForm.DelAllApplyInfo();
+        }
     }
 	
 	// 使用dwSerialNo	機數　順番　遡ってして　index　を　見つけ获ます
@@ -2465,7 +2469,7 @@ public class COrganManager : MonoBehaviour
         }
 
         if (_wintmp >= BoxLvInfo[MaxBoxLv])//最大等級，直接給最大，不扣前一級
-            _wintmp =  BoxLvInfo[MaxBoxLv] - BoxLvInfo[(byte)(MaxBoxLv - 1)];                
+            _wintmp =  BoxLvInfo[MaxBoxLv] - (MaxBoxLv > 1 ? (int)BoxLvInfo[(byte)(MaxBoxLv - 1)] : 0);                
         else if(_idx >0)
             _wintmp = _wintmp - BoxLvInfo[(byte)_idx];
 
@@ -2473,8 +2477,8 @@ public class COrganManager : MonoBehaviour
     }
 
     /// <summary>
-    /// For byLv above 1 the loop subtracts the thresholds of the levels below byLv from 0. Example
-    /// with {10, 30, 60} and byLv 3: 0 - 10 - 30 = -40.
+    /// For byLv above 1 the loop adds the step sizes of levels 1 to byLv, giving the threshold of
+    /// byLv. Example with {10, 30, 60} and byLv 3: 10 + 20 + 30 = 60.
     /// </summary>
     public int GetAccumMaxOrganChestProgress(byte byLv)
     {
@@ -2485,9 +2489,9 @@ public class COrganManager : MonoBehaviour
 
         if (byLv > 1)
         {
-            for ( int l = 1; l < byLv; l++)
+            for ( int l = 1; l <= byLv; l++)
             {
-                _wintmp = _wintmp - BoxLvInfo[(byte)l];
+                _wintmp = _wintmp + GetMaxOrganChestProgress((byte)l);
             }
         }
         else if (byLv == 1)

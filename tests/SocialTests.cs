@@ -164,10 +164,10 @@ public class SocialTests
         Assert.False(cOrgan.IsOnline(5007));
         Rev(B(87) + B(44) + I(6060) + B(0) + I(5007) + B(0));
         Assert.True(cOrgan.IsOnline(5007));
-        // NewOrg 70: a request already listed stops the packet; 74 clears them all
+        // NewOrg 70: a request already listed is skipped, the later ones are added; 74 clears them all
         Rev(B(87) + B(70) + B(1) + Apply(9001, "Bob"));
         Rev(B(87) + B(70) + B(2) + Apply(9001, "Bob") + Apply(9002, "Cat"));
-        Assert.False(cOrgan.dic_NJ_ApplyJoinOrgInfo.ContainsKey(9002));
+        Assert.True(cOrgan.dic_NJ_ApplyJoinOrgInfo.ContainsKey(9002));
         Rev(B(87) + B(74));
         Assert.Empty(cOrgan.dic_NJ_ApplyJoinOrgInfo);
         // NewOrg 110: another leaving changes nothing; I leave: the guild is gone
