@@ -207,7 +207,7 @@ public class COtherPlayer : CBasePlayer {
             FollowNamePos[0] = FollowNameObj.transform.localPosition;
 
             // Converted through the map transform because the tween works in world space.
-            v3DestNamePos = WL.GameManager.MapManage.transform.TransformVector(v3FollowPos);
+            v3DestNamePos = WL.GameManager.MapManage.transform.TransformPoint(v3FollowPos);
             NameLabelTo(v3DestNamePos);
         }
         catch (System.Exception ex) {
