@@ -230,7 +230,7 @@ public class CPetCareerManager : CBaseManage
 
         // The slot recorded is the active battle pet's slot. It is read before the event byte and
         // does not depend on the payload.
-        FNpcIdx = (byte)Player.GoFightNpc.Index;
+        FNpcIdx = WL.IsObject(Player.GoFightNpc) ? (byte)Player.GoFightNpc.Index : (byte)0;
         byte byEveKind = CBaseConnect.PacketReadOne<byte>(Packet, ref iPos);
 
         switch (byEveKind)
