@@ -83,7 +83,10 @@ public class CPillarManage : CBaseManage
             {
                 for (int k = 0; k <= 24; k++)
                 {
-                    UnityEngine.Object.Destroy(PillarAry[i, j, k].GdUtensil);
+                    if (PillarAry[i, j, k].GdUtensil != null)
+                    {
+                        UnityEngine.Object.Destroy(PillarAry[i, j, k].GdUtensil.gameObject);
+                    }
                 }
             }
         }
@@ -91,7 +94,10 @@ public class CPillarManage : CBaseManage
 
         for (int m = 0; m < mRecyclePillarPoll.Count; m++)
         {
-            UnityEngine.Object.Destroy(mRecyclePillarPoll[m]);
+            if (mRecyclePillarPoll[m] != null)
+            {
+                UnityEngine.Object.Destroy(mRecyclePillarPoll[m].gameObject);
+            }
         }
         mRecyclePillarPoll.Clear();
 
@@ -1110,12 +1116,15 @@ public class CPillarManage : CBaseManage
         SetPillarBlock(byFloorIdx, ix, iy, 0);
         // Reads the position from the pillar object before Clear(), because it decides which map
         // cells to unblock.
-        Vector3 v3Block = gGameRuleFunc.MapToBlockPos(-720 + 40 + tHomePillar.GdUtensil.rdFur.X * 30 + (50 - tHomePillar.GdUtensil.rdFur.Y) * 30, -182 + (50 - tHomePillar.GdUtensil.rdFur.Y) * 15 - tHomePillar.GdUtensil.rdFur.X * 15);
-        NowScene.CurrMap.CurrentGround.arybyTempBlock[(int)v3Block.x, (int)v3Block.y] = 0;
-        NowScene.CurrMap.CurrentGround.arybyTempBlock[(int)v3Block.x + 1, (int)v3Block.y] = 0;
-        if ((tHomePillar.GdUtensil.rdFur.X + tHomePillar.GdUtensil.rdFur.Y) % 2 != 0)
+        if (tHomePillar.GdUtensil != null)
         {
-            NowScene.CurrMap.CurrentGround.arybyTempBlock[(int)v3Block.x - 1, (int)v3Block.y] = 0;
+            Vector3 v3Block = gGameRuleFunc.MapToBlockPos(-720 + 40 + tHomePillar.GdUtensil.rdFur.X * 30 + (50 - tHomePillar.GdUtensil.rdFur.Y) * 30, -182 + (50 - tHomePillar.GdUtensil.rdFur.Y) * 15 - tHomePillar.GdUtensil.rdFur.X * 15);
+            NowScene.CurrMap.CurrentGround.arybyTempBlock[(int)v3Block.x, (int)v3Block.y] = 0;
+            NowScene.CurrMap.CurrentGround.arybyTempBlock[(int)v3Block.x + 1, (int)v3Block.y] = 0;
+            if ((tHomePillar.GdUtensil.rdFur.X + tHomePillar.GdUtensil.rdFur.Y) % 2 != 0)
+            {
+                NowScene.CurrMap.CurrentGround.arybyTempBlock[(int)v3Block.x - 1, (int)v3Block.y] = 0;
+            }
         }
 
         tHomePillar.Clear();
@@ -1535,7 +1544,10 @@ public class CPillarManage : CBaseManage
                 }
                 tGdUtensil.bHangOnPillar = true;
                 // Written for each supporting cell, so the last pillar visited decides the depth.
-                tGdUtensil.iHangOnPillarDepth = -(int)tHomePillar.GdUtensil.transform.localPosition.y + (int)tHomePillar.GdUtensil.uiSprite.transform.localPosition.y + 1;
+                if (tHomePillar.GdUtensil != null)
+                {
+                    tGdUtensil.iHangOnPillarDepth = -(int)tHomePillar.GdUtensil.transform.localPosition.y + (int)tHomePillar.GdUtensil.uiSprite.transform.localPosition.y + 1;
+                }
             }
         }
     }
