@@ -217,11 +217,12 @@ public class CShoppingManager : MonoBehaviour
         byte[] tempCarCount = new byte[6];
         int tempNum = 0;
         THL_rdImgShopItemInfo oneItem;
-        // Only ItemMenu2 to ItemMenu5 are searched. A basket item whose catalogue entry is found
-        // in more than one of these lists is copied once per match.
+        // Only ItemMenu2 to ItemMenu5 are searched. A basket item is copied once, from the first
+        // of these lists that has its catalogue entry.
         for (int i = 1; i <= InCarNum; i++)
         {
-            for (int j = 0; j < ItemMenu3.Count; j++)
+            bool bFound = false;
+            for (int j = 0; j < ItemMenu3.Count && !bFound; j++)
             {
                 oneItem = ItemMenu3[j];
                 if (oneItem.Id == CarList[i].Id && oneItem.Item_Kind == CarList[i].Item_Kind && oneItem.Money == CarList[i].Money && oneItem.Rebate == CarList[i].Rebate)
@@ -229,9 +230,10 @@ public class CShoppingManager : MonoBehaviour
                     tempNum += 1;
                     tempCarList[tempNum] = oneItem;
                     tempCarCount[tempNum] = ItemCount[i];
+                    bFound = true;
                 }
             }
-            for (int j = 0; j < ItemMenu2.Count; j++)
+            for (int j = 0; j < ItemMenu2.Count && !bFound; j++)
             {
                 oneItem = ItemMenu2[j];
                 if (oneItem.Id == CarList[i].Id && oneItem.Item_Kind == CarList[i].Item_Kind && oneItem.Money == CarList[i].Money && oneItem.Rebate == CarList[i].Rebate)
@@ -239,9 +241,10 @@ public class CShoppingManager : MonoBehaviour
                     tempNum += 1;
                     tempCarList[tempNum] = oneItem;
                     tempCarCount[tempNum] = ItemCount[i];
+                    bFound = true;
                 }
             }
-            for (int j = 0; j < ItemMenu4.Count; j++)
+            for (int j = 0; j < ItemMenu4.Count && !bFound; j++)
             {
                 oneItem = ItemMenu4[j];
                 if (oneItem.Id == CarList[i].Id && oneItem.Item_Kind == CarList[i].Item_Kind && oneItem.Money == CarList[i].Money && oneItem.Rebate == CarList[i].Rebate)
@@ -249,9 +252,10 @@ public class CShoppingManager : MonoBehaviour
                     tempNum += 1;
                     tempCarList[tempNum] = oneItem;
                     tempCarCount[tempNum] = ItemCount[i];
+                    bFound = true;
                 }
             }
-            for (int j = 0; j < ItemMenu5.Count; j++)
+            for (int j = 0; j < ItemMenu5.Count && !bFound; j++)
             {
                 oneItem = ItemMenu5[j];
                 if (oneItem.Id == CarList[i].Id && oneItem.Item_Kind == CarList[i].Item_Kind && oneItem.Money == CarList[i].Money && oneItem.Rebate == CarList[i].Rebate)
@@ -259,11 +263,11 @@ public class CShoppingManager : MonoBehaviour
                     tempNum += 1;
                     tempCarList[tempNum] = oneItem;
                     tempCarCount[tempNum] = ItemCount[i];
+                    bFound = true;
                 }
             }
         }
-        // The basket changes size when an item was dropped or duplicated; the player is told only
-        // in that case.
+        // The basket changes size when an item was dropped; the player is told only in that case.
         if (InCarNum != tempNum)
         {
             UIHandle.AC_shortMsgForm.showMsg("购物车已经重新整理了", 1.5f);
@@ -1377,7 +1381,7 @@ public class CShoppingManager : MonoBehaviour
         {
             return 1;
         }
-        if (iBuyIdx > m_PurpleShopBuyInfo.Length * 8)
+        if (iBuyIdx > (m_PurpleShopBuyInfo.Length - 1) * 8)
         {
             return 1;
         }
