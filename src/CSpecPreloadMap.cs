@@ -64,6 +64,11 @@ public class CSpecPreloadMap : MonoBehaviour
                     ++m_iTotalAtlasNum;
                 }
             }
+
+            if (m_iTotalAtlasNum == 0)
+            {
+                m_eWorkingStep = E_HndStep.Done;
+            }
         }
         catch (Exception ex)
         {
