@@ -81,6 +81,11 @@ public class CSpecPreloadUI : CBaseBeforeGameStartDownloadObj
         HndOneLine( cStr.ReadLine());
       }
 
+      // 没有任何UI需要预载入时, 直接视为完成
+      if( FDataList.Count == 0) {
+        IsComplete = true;
+      }
+
       bSuccess = true;
 		}
 		catch( Exception cErr) {
