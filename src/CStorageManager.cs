@@ -250,6 +250,8 @@ public class CStorageManager : MonoBehaviour
             else
             {
                 // ClearEmptyCBoardItem needs CupBoardItem[i] to exist already.
+                if (CupBoardItem[i] == null)
+                    CupBoardItem[i] = ScriptableObject.CreateInstance<CThing>();
                 ClearEmptyCBoardItem(i);
             }
         }
@@ -749,6 +751,7 @@ public class CStorageManager : MonoBehaviour
         {
             if (SelectedVal[ii] == true)
             {
+                iSaveIdx = 0;
                 for (int jj = iChecNoStart; jj <= iCheckNum; jj++)
                 {
                     if (ZeroIdx[jj] == false)
@@ -757,6 +760,8 @@ public class CStorageManager : MonoBehaviour
                         break;
                     }
                 }
+                if (iSaveIdx == 0)
+                    return;
                 // The batch stops at the first item that is refused. Requests already sent are not
                 // undone.
                 if (DoSaveItem(ii, iSaveIdx) == false)
