@@ -43,7 +43,7 @@ public class CTeamManager : MonoBehaviour
         if ( iAskFollowID != 0 || iInviteID != 0 )
         {
             // Accumulates across frames only while something is pending. The timer is reset to 0
-            // only after it fires, so it starts from 0 for the next request.
+            // after it fires and when a new request is stored, so it starts from 0 for each request.
             m_fWaitResponeTime += Time.deltaTime;
 
             if ( m_fWaitResponeTime >= C_AutoResonseTime )
@@ -92,6 +92,7 @@ public class CTeamManager : MonoBehaviour
                     // The ID is stored before the player lookup, so even if the player is not
                     // found and no prompt is shown, the Update timer will still auto-decline it.
                     iAskFollowID = iAskID;
+                    m_fWaitResponeTime = 0;
                     CBasePlayer player = WL.GameManager.HumManage.FindPlayer( iAskFollowID );
                     if ( player == null ) { return; }
                     Se_TalkMsgFormPlus.SetTalkingHuman( player, true );
@@ -771,6 +772,7 @@ public class CTeamManager : MonoBehaviour
         }
 
         iInviteID = iPID;
+        m_fWaitResponeTime = 0;
         CBasePlayer player = WL.GameManager.HumManage.FindPlayer( iInviteID );
         Se_TalkMsgFormPlus.SetTalkingHuman( player, false );
 
@@ -809,15 +811,15 @@ public class CTeamManager : MonoBehaviour
                 {
                     if ( player.isTrafficTool == E_TrafficUse.Use )
                     {
-                        AC_shortMsgForm.showMsg( "变身不能搭乘交通工具", 2 );
+                        AC_shortMsgForm.showMsg( "变身不能搭乘交通工具", 2 ); return;
                     }
                     if ( player.isDoBathSpring )
                     {
-                        AC_shortMsgForm.showMsg( "变身不能泡澡", 2 );
+                        AC_shortMsgForm.showMsg( "变身不能泡澡", 2 ); return;
                     }
                     if ( player.isDoBathinHome )
                     {
-                        AC_shortMsgForm.showMsg( "变身不能泡澡", 2 );
+                        AC_shortMsgForm.showMsg( "变身不能泡澡", 2 ); return;
                     }
                 }
             }
@@ -1112,12 +1114,12 @@ public class CTeamManager : MonoBehaviour
             AC_shortMsgForm.showMsg( "摆摊中,不可组队", 1.5f );
             return;
         }
+        if ( wantFollowPlayer == null ) return;
         if ( wantFollowPlayer.isVender || wantFollowPlayer.isStallPet || wantFollowPlayer.isStallUtensil )
         {
             AC_shortMsgForm.showMsg( "对方摆摊中，取消动作", 1.5f );
             return;
         }
-        if ( wantFollowPlayer == null ) return;
         if ( wantFollowPlayer.isTrafficTool == E_TrafficUse.Use &&
             wantFollowPlayer.Traffic != null && wantFollowPlayer.Traffic.Capacity <= wantFollowPlayer.Team.PartnerNum + 1 )
         {
