@@ -609,6 +609,10 @@ public class CThingManage : MonoBehaviour
             // ExtInfo word, so the same 321-character packet would give (321 - 1) / 30 = 10
             // records, and ExtInfo is stored as 0.
             iMaxCount = (strPacket.Length - 1) / 30;
+            for (int i = 0; i < mCPlayer.Thing.Length; ++i)
+            {
+                mCPlayer.Thing[i].Clear();
+            }
             int pos = 1;
             for (int i = 0; i < iMaxCount; i++)
             {
