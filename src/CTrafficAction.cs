@@ -769,10 +769,6 @@ public class CTrafficAction : CBaseRoleAction
                 }
             }
         }
-        else
-        {
-            SyncLeaderSpeed();
-        }
     }
 
     // 當有人進入交通工具時
