@@ -164,7 +164,10 @@ public class CTrafficOrgManager : CBaseManage {
                 break;
             case Game.Type.E_TrafficOrgProgCode.eMsg_TrafficNotWork: {
                     ushort shItemID = (ushort)CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-                    string strTrafficName = DataMgrs.ItemData.GetName(shItemID);
+                    string strTrafficName = string.Empty;
+                    if (DataMgrs.ItemData != null) {
+                        strTrafficName = DataMgrs.ItemData.GetName(shItemID);
+                    }
                     string strMsg = string.Format("{0:S}目前无法使用", strTrafficName);
                     Game.Logic.UIHandle.AC_shortMsgForm.showMsg(strMsg, 2f);
                 }
@@ -229,7 +232,7 @@ public class CTrafficOrgManager : CBaseManage {
                     // still refreshed.
                     for (int i = 1; i <= 20; ++i) {
                         if (TraOrgInfo[(int)byTraOrgIdx].CrewInfo[i].iCrewID == 0) {
-                            if (iv_TrafficCrewPlayer.Role != null) {
+                            if ((iv_TrafficCrewPlayer.Role != null) && (iv_TrafficMasterPlayer.Role != null)) {
                                 iv_TrafficCrewPlayer.Role.transform.localPosition = iv_TrafficMasterPlayer.Role.transform.localPosition;
                             }
                             TraOrgInfo[(int)byTraOrgIdx].CrewInfo[i].iCrewID = iID;
