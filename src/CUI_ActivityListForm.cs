@@ -547,7 +547,7 @@ public class CUI_ActivityListForm : CBaseForm
 
         // Rows are hidden only when more exist than there are activities now; otherwise ShowList
         // reactivates them all anyway.
-        if (DicObj_ActList.Count <= ActListShow.Length - 1)
+        if (ActListShow != null && DicObj_ActList.Count <= ActListShow.Length - 1)
         {
             return;
         }
