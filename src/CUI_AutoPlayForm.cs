@@ -2508,6 +2508,10 @@ public class CUI_AutoPlayForm : CBaseForm
                         break;
                     case E_TargetType.OnlyPartner:
                         this.m_TmpSkillInfo.EToWho = E_ToWho.FollowNpc;
+                        if (mECurAdvSettingKind == E_AdvSettingKind.Pet)
+                        {
+                            this.m_TmpSkillInfo.EToWho = E_ToWho.Player;
+                        }
                         break;
                 }
                 this.DoChooseToTarget(this.m_TmpSkillInfo.EToWho, this.m_Btn_UseTargetList_CurChoose, null);
