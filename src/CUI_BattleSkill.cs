@@ -437,7 +437,7 @@ public class CUI_BattleSkill : CBaseForm
         {
             ewID = WL.InGamePlayer.Equip[(byte)E_Place.weapon].ID;            
         }
-        else {
+        else if (WL.InGamePlayer.GoFightNpc != null) {
             ewID = WL.InGamePlayer.GoFightNpc.Equips[(byte)E_Place.weapon].ID;            
         }
         COneItemData pEquip = DataMgrs.ItemData.GetOneItem(ewID);
