@@ -362,6 +362,7 @@ public class CUI_BlackBoard : CBaseForm
         g_Func.SetGOActive(Btn_Cancel, true);
         g_Func.SetGOActive(Btn_Confirm, true);
         m_iEditing = _iOrder;
+        str_SafeZone = BoardObjs[m_iEditing].Input_Content.value;
         g_Func.SetGOActive(BoardObjs[m_iEditing].Tf_IsEditingBg, true);
         SetInfoObjsActive(m_iEditing, true);
         // The method name is built from the slot number and must match one of UpdateObj1Time to
@@ -569,8 +570,8 @@ public class CUI_BlackBoard : CBaseForm
     }
 
     /// <summary>
-    /// Rebuilds every slot from Info. The delete button is shown only to the note's author or to
-    /// the board owner.
+    /// Rebuilds every slot from Info, but keeps the text of the slot being edited. The delete
+    /// button is shown only to the note's author or to the board owner.
     /// </summary>
     private void ShowInfos()
     {
@@ -578,12 +579,18 @@ public class CUI_BlackBoard : CBaseForm
         {
             return;
         }
-        Selecting = 0;
+        if (m_iEditing == 0)
+        {
+            Selecting = 0;
+        }
         for (int i = 1; i < Info.Length; i++)
         {
             if (Info[i].SaveName == string.Empty)
             {
-                SetInfoObjsActive(i, false);
+                if (i != m_iEditing)
+                {
+                    SetInfoObjsActive(i, false);
+                }
                 g_Func.SetGOActive(BoardObjs[i].Btn_Delete, false);
             }
             else
@@ -606,7 +613,10 @@ public class CUI_BlackBoard : CBaseForm
                         g_Func.SetGOActive(BoardObjs[i].Btn_Delete, false);
                     }
                 }
-                SetTimeInfos(i);
+                if (i != m_iEditing)
+                {
+                    SetTimeInfos(i);
+                }
             }
         }
     }
