@@ -468,8 +468,9 @@ public class CUI_ClickPlayer : CBaseForm
 
         if (this.m_CloneAtlas != null)
         {
-            // The clone is destroyed, but the field still holds its reference afterwards.
+            // The clone is destroyed and the field is cleared afterwards.
             Game.Utility.g_Func.DestroyAndGC(this.m_CloneAtlas.gameObject, false, false, false);
+            this.m_CloneAtlas = null;
         }
 
         base.Disappear();
@@ -500,7 +501,6 @@ public class CUI_ClickPlayer : CBaseForm
             }
 
             UIAtlas tmpAtlas = CRoleAction.GetHeadPic(byTmpSex, this.m_ClickPlayer.HeadStyle);
-            if (this.m_Icon_PlayerPic.atlas != tmpAtlas)
             {
                 this.m_Icon_PlayerPic.atlas = tmpAtlas;
                 this.m_Icon_PlayerPic.spriteName = "01-1";
