@@ -614,16 +614,6 @@ public class CUI_ConfuseStoneForm : CBaseForm
     int tarLv = 0;
     #endregion
 
-    // This runs before the validation below and indexes ItemImage with enhanceItemIdx even when
-    // that index is 0. The last argument is true for slots above 25.
-    CMainForm.Instance.ShowPopItemInfo
-    (
-        true,
-        Game.Logic.UIHandle.UI_ItemForm.ItemImage[enhanceItemIdx],
-        Game.Type.E_PopInfoShowkind.Enhance,
-        (enhanceItemIdx > 25)
-    );
-
     #region Error Check Zone
     if (crystalIdx == 0)
     {
@@ -637,6 +627,25 @@ public class CUI_ConfuseStoneForm : CBaseForm
       return;
     }
     #endregion
+
+    CTCY_EquipImage popEquipImg = null;
+    if (enhanceItemIdx > 0)
+    {
+      popEquipImg = Game.Logic.UIHandle.UI_ItemForm.ItemImage[enhanceItemIdx];
+    }
+    else
+    {
+      popEquipImg = Game.Logic.UIHandle.UI_ItemForm.BodyEquipImg[enhanceEquipIdx];
+    }
+
+    // The last argument is true for slots above 25.
+    CMainForm.Instance.ShowPopItemInfo
+    (
+        true,
+        popEquipImg,
+        Game.Type.E_PopInfoShowkind.Enhance,
+        (enhanceItemIdx > 25)
+    );
 
     #region Param Set
     // Exactly one of the two indices is nonzero. Body gear is either the player's own (FNpc kind
