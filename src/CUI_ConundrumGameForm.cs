@@ -213,12 +213,21 @@ public class CUI_ConundrumGameForm : CBaseForm
     }
 
     /// <summary>
-    /// Only the row records are cleared; the row objects already made are left in place.
+    /// The row records are cleared; the template row is hidden and the copied rows are destroyed.
     /// </summary>
     public void DoReset()
     {
         if (m_PlayerRankList != null)
         {
+            for (int i = 0; i < m_PlayerRankList.Count; ++i)
+            {
+                Transform t = m_PlayerRankList[i].m_Parent;
+                g_Func.SetGOActive(t, false);
+                if (i > 0 && t != null)
+                {
+                    UnityEngine.Object.Destroy(t.gameObject);
+                }
+            }
             m_PlayerRankList.Clear();
         }
     }
