@@ -411,6 +411,7 @@ public class CUI_DismantleForm : CBaseForm
             SetSpriteObjActive(m_EquipPic, false);//隐藏拆除物体的预览
 
             SetGridFocusActive(byOldSolutionIdx, false);//关闭选中即将拆除物体的Focus标记
+            mDismantleManager.mbyDismantleIdx = 0;
 
             if (null != CMainForm.Instance)
             {
@@ -452,6 +453,7 @@ public class CUI_DismantleForm : CBaseForm
         // selected.
         SetSpriteObjActive(m_EquipPic, false);//隐藏拆除物体的预览
         SetGridFocusActive(byOldSolutionIdx, false);//关闭选中即将拆除物体的Focus标记
+        mDismantleManager.mbyDismantleIdx = 0;
 
         if (mPlayer.War_Style != 0)
         {
