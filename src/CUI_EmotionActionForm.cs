@@ -390,13 +390,14 @@ public class CUI_EmotionActionForm : CBaseForm
 
         if (player.GoFightNpc != null && player.GoFightNpc.CurrentShowObj != null)
         {//抓標駒同步更改
-            // The companion is checked on its own; if it cannot take the pose, ePose becomes
-            // Stand, and that Stand is also what is sent below.
-            if (!player.GoFightNpc.CurrentShowObj.CheckCanChangePose(ePose, 0))
+            // The companion is checked on its own; if it cannot take the pose, it shows Stand,
+            // while the player's pose is still what is sent below.
+            E_Pose eNpcPose = ePose;
+            if (!player.GoFightNpc.CurrentShowObj.CheckCanChangePose(eNpcPose, 0))
             {
-                ePose = E_Pose.Stand;
+                eNpcPose = E_Pose.Stand;
             }
-            player.GoFightNpc.CurrentShowObj.SetPose(ePose);
+            player.GoFightNpc.CurrentShowObj.SetPose(eNpcPose);
             // The companion faces the player's direction, not its own.
             player.GoFightNpc.CurrentShowObj.SetShowDirection(player.Role.Direction);
         }
