@@ -80,7 +80,7 @@ public abstract class CUI_ItemGridForm : CBaseForm
 	float xFix=0, float yFix=0, int iMaxItemGridRow=10, int iMaxItemGridCol=5,
 	bool bSpec = false, bool bCanDrag=true, float fScaleGridX=1, float fScaleGridY=1)
 	{
-		OnBeforeAwake(eItmKind, iMaxItemGridRow * iMaxItemGridCol);
+		OnBeforeAwake(eItmKind, iMaxItemGridRow * iMaxItemGridCol + (bSpec ? 10 : 0));
 		
 		var tr = Go_Active.transform.Find("Items");
 		if (!tr) return;
@@ -100,15 +100,15 @@ public abstract class CUI_ItemGridForm : CBaseForm
 				int iSort = (j-1)*iMaxItemGridCol + i;
 				if (bSpec)
 				{
-					// bSpec shifts numbering by 10 so no slot is numbered 1; the first clone is
-					// then made from a null source and ItemImage needs room for index Num+10.
+					// bSpec shifts numbering by 10 so no slot is numbered 1; ItemImage is then
+					// built with room for index Num+10.
 					iSort += 10;
 				}
 				
 				//#2.Create ItemGrids
-				if (iSort == 1)
+				if (go_ItemGrid_Temp == null)
 				{
-					// Slot 1 reuses the prefab instance itself; every later slot clones the
+					// The first slot reuses the prefab instance itself; every later slot clones the
 					// previous one.
 					go_ItemGrid_Temp = go_ItemGrid;
 				}
@@ -211,7 +211,7 @@ public abstract class CUI_ItemGridForm : CBaseForm
 	{
 		GameObject CaptureObj = UICamera.hoveredObject;
             
-		if (TargetItem == null)
+		if (TargetItem == null && CaptureObj != null)
 		{
 			TargetItem = CaptureObj.GetComponent<CustomDragDropItem>();
 		}
@@ -220,7 +220,7 @@ public abstract class CUI_ItemGridForm : CBaseForm
 		{
 			CalCuDropItem(OriItem, TargetItem, go);
 		}
-		else if (OriItem != null)
+		else if (OriItem != null && CaptureObj != null)
 		{
 			// Without a slot under the pointer, a drop is only acted on when it lands on the trash
 			// or sale button by object name.
