@@ -2636,6 +2636,9 @@ public class CUI_Login : MonoBehaviour {
             WL.GameManager.FConnect.SedMessage((byte)9, (byte)1, Pkt);
         }
 
+        if (bIsOldPlayer == 0 && string.IsNullOrEmpty(m_rCreateRoleLoginInfo.Password))
+            return;
+
         if (!string.IsNullOrEmpty(m_rCreateRoleLoginInfo.Account))
             m_rManualLoginInfo.Account = m_rCreateRoleLoginInfo.Account;
         if (!string.IsNullOrEmpty(m_rCreateRoleLoginInfo.Password))
