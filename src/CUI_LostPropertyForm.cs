@@ -320,6 +320,7 @@ public class CUI_LostPropertyForm : CBaseForm {
 
         miCurrentPage = 1;
         miMaxPage = 1;
+        m_SelectIdxList.Clear();
 
         if (mLostPropertyManager != null && mLostPropertyManager.mLostEquipInfoList.Count > 0)
         {
