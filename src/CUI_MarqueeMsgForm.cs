@@ -140,6 +140,7 @@ public class CUI_MarqueeMsgForm : MonoBehaviour
                     // The label is centred on the clip region, half the width and height from its
                     // origin.
                     this.mMarqueeMsg.transform.localPosition = new Vector3(finalClipRegion.x + finalClipRegion.z / 2f, finalClipRegion.y + finalClipRegion.w / 2f, 0f);
+                    this.m_v3To = this.mMarqueeMsg.transform.localPosition;
                     this.SetMsg(string.Empty);
                 }
                 //set panel active  true
