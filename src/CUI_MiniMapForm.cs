@@ -574,8 +574,11 @@ public class CUI_MiniMapForm : CBaseForm
                 }
             }
 
-            // When npc is null the hide check above is skipped and this line still reads
-            // npc.SignIcon.
+            // When npc is null there is no icon to place, so this index is skipped.
+            if (!npc)
+            {
+                continue;
+            }
             uisprite_Door.spriteName = C_SpriteDoor_Title + npc.SignIcon;
             uisprite_Door.MakePixelPerfect();
             //NPC
