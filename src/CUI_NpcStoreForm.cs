@@ -177,7 +177,7 @@ public class CUI_NpcStoreForm : CBaseForm
                         // FindCanPutGrid can return 0, which points at the dummy entry whose Quant
                         // is 0.
                         byte byCanPutGrid = FindCanPutGrid((byte)m_iLastClickIdx, out iCanBuyNum);
-                        UIHandle.UI_ThrowOrDropNumForm.LinkAppearBlackOne(E_ThrowOrDropType.NpcStore, rItemData, FSelectedList[byCanPutGrid].Quant);
+                        UIHandle.UI_ThrowOrDropNumForm.LinkAppearBlackOne(E_ThrowOrDropType.NpcStore, rItemData, byCanPutGrid < FSelectedList.Count ? FSelectedList[byCanPutGrid].Quant : (byte)0);
                     }
 
                     m_iClickCount = 0;// Reset click count!
