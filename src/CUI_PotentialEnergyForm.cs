@@ -70,6 +70,7 @@ public class CUI_PotentialEnergyForm : CBaseForm
     /// </summary>
     private rFireObjs[] m_rFireObjList = new rFireObjs[13];
     private byte m_byPrePotentialEnergy = 0;
+    private UIAtlas m_PlayerHeadAtlasCopy = null;   // 自身头像克隆的 atlas
 
     private readonly string[] C_Label_Attr = {
         "Potential_excitation/Label_STR",
@@ -631,17 +632,17 @@ public class CUI_PotentialEnergyForm : CBaseForm
         UIAtlas atlas = CRoleAction.GetHeadPic(tPlayer.Sex, tPlayer.HeadStyle);
         if (tHeadPic.atlas != atlas)
         {
-            // The old head atlas is destroyed before the shared one is assigned, so this sprite
-            // must not share that atlas with other objects.
-            if (bUseShare && tHeadPic.atlas != null)
+            // Only the copy made here for this sprite is destroyed before the shared atlas is
+            // assigned; an atlas the sprite shares with other objects is left alone.
+            if (bUseShare && m_PlayerHeadAtlasCopy != null)
             {
-                Game.Utility.g_Func.DestroyAndGC(tHeadPic.atlas.gameObject, false, false, false);
+                Game.Utility.g_Func.DestroyAndGC(m_PlayerHeadAtlasCopy.gameObject, false, false, false);
             }
             tHeadPic.atlas = atlas;
             // The sprite name is set before the palette is applied and before MakePixelPerfect,
             // which sizes from it; the result is then scaled to 0.4.
             tHeadPic.spriteName = "01-1";
-            Game.Utility.gGameRuleFunc.SetShowInfoHeadPic(tHeadPic, tPlayer.PlayerPallet, bUseShare);
+            m_PlayerHeadAtlasCopy = Game.Utility.gGameRuleFunc.SetShowInfoHeadPic(tHeadPic, tPlayer.PlayerPallet, bUseShare);
             tHeadPic.MakePixelPerfect();
             tHeadPic.transform.localScale = Vector3.one * 0.4f;
         }
@@ -717,9 +718,9 @@ public class CUI_PotentialEnergyForm : CBaseForm
             }
         }
         // Only the flames that changed are redrawn: the flame above the previous level is cleared,
-        // then the new top flame turns big and the next one shows small. If the energy has not
-        // changed since the last request, nothing is redrawn.
-        if (m_byPrePotentialEnergy == byPotentialEnergy)
+        // then the new top flame turns big and the next one shows small. On a step update, if the
+        // energy has not changed since the last request, nothing is redrawn.
+        if (!bInitSet && m_byPrePotentialEnergy == byPotentialEnergy)
         {
             return;
         }
