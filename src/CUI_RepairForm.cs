@@ -477,13 +477,14 @@ public class CUI_RepairForm : CBaseForm
         }
 
 
-        // An empty slot clears the current repair highlight and the popup. mbyRepairItemIdx itself
-        // keeps its value.
+        // An empty slot clears the current repair highlight, the popup and mbyRepairItemIdx, so no
+        // hidden item stays selected.
         if (wItemID == 0)
         {
             SetSpriteObjActive(m_EquipPic, false);
 
             SetGridFocusActive(byRepairItemIdx, false);
+            mRepairManager.mbyRepairItemIdx = 0;
 
             if (CMainForm.Instance != null)
             {
@@ -513,6 +514,8 @@ public class CUI_RepairForm : CBaseForm
 
         SetSpriteObjActive(m_EquipPic, false);
         SetGridFocusActive(byRepairItemIdx, false);
+        mRepairManager.mbyRepairItemIdx = 0;
+        mRepairManager.mwRepairID = 0;
 
         // Each check runs only if the previous ones passed. The first failure decides the result
         // and the later lookups are skipped.
