@@ -145,6 +145,9 @@ public class CUI_RouteHappyForm : CBaseForm
 
     private List<string> PayChooseMsg = new List<string>();
 
+    //已送出抽獎要求，等待伺服器回應
+    private bool m_bWaitStartReply;
+
     public override string MyObjName
     {
         get { return "Form_RouteHappy"; }
@@ -389,6 +392,7 @@ public class CUI_RouteHappyForm : CBaseForm
         //一開始為沒要抽
         m_byChoose = (byte)C_PayKind.NotCheck;
         StartRun = C_RunDoNothing;
+        m_bWaitStartReply = false;
         Game.Utility.g_Func.SetGOActive(RedFramePic, false);
         for (int i = 1; i <= C_MaxPrizeNum; i++)
         {
@@ -1007,7 +1011,7 @@ public class CUI_RouteHappyForm : CBaseForm
     {
         // A Start press during a running spin is ignored, so only one draw request is ever sent
         // per spin.
-        if (StartRun == C_RunBegin)
+        if (StartRun == C_RunBegin || m_bWaitStartReply)
         {
             return;
         }
@@ -1032,6 +1036,7 @@ public class CUI_RouteHappyForm : CBaseForm
             return;
         }
 
+        m_bWaitStartReply = true;
         WL.GameManager.FConnect.SedMessage(C_StartMsgCategory,
             C_StartMsgHeader,
             Game.Connect.CBaseConnect.ByteToChar(m_byChoose));
@@ -1802,6 +1807,7 @@ public class CUI_RouteHappyForm : CBaseForm
     //輪扣
     public void RevSubPoint(string strPacket,byte byKind)
     {
+        m_bWaitStartReply = false;
         switch (byKind)
         {
             case (byte)C_DoubleNotEnough:
@@ -1831,6 +1837,7 @@ public class CUI_RouteHappyForm : CBaseForm
 
     public void RevChangeItem(string strPacket,ref int iPos)
     {
+        m_bWaitStartReply = false;
         try
         {
             // This is a 1-based slot index into ItemImages. It is used unchecked both in the loop
