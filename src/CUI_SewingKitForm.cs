@@ -483,8 +483,7 @@ public class CUI_SewingKitForm : CUI_ItemGridForm
                 return;
             }
 
-            if ((DataMgrs.ItemData.IsEquipBag(Player.Thing[m_iModelingItemIdx].ID)) ||
-               (DataMgrs.ItemData.IsEquipBag(Player.Thing[m_iNumericalItemIdx].ID)))
+            if (DataMgrs.ItemData.IsEquipBag(ItemData.ID))
             {
                 UIHandle.AC_shortMsgForm.showMsg("此物品无法使用");
                 return;
@@ -644,7 +643,7 @@ public class CUI_SewingKitForm : CUI_ItemGridForm
 
         // Only the modeling slot (slot 1) asks first, because its forge values and attachments are
         // lost after use. On OK the method runs again with bAskSetOrNot false and does the real
-        // fill. On cancel only the pending index is dropped.
+        // fill. On cancel the pending index is dropped and the slot is emptied.
         if (bAskSetOrNot)
         {
             string strMsg = string.Format("[FFFF00FF]{0}{1}", "作为造型的装备,及锻造值与附加物,将在#R使用后消失/#R", "确定吗?");
@@ -764,6 +763,7 @@ public class CUI_SewingKitForm : CUI_ItemGridForm
     void DoCancleSettingSewing(int iSewingIdx)
     {
         m_iaTempIdx[iSewingIdx] = 0;
+        ClearSewingItem(iSewingIdx);
         return;
     }
     #endregion
