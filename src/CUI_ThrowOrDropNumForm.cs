@@ -729,7 +729,7 @@ public class CUI_ThrowOrDropNumForm : CBaseForm
                     byQuant--;
                 }
 
-                SetInputQuantAndMoveNum(byQuant);
+                Input_Quant.value = byQuant.ToString();
             }
         }
     }
@@ -757,7 +757,7 @@ public class CUI_ThrowOrDropNumForm : CBaseForm
                     byQuant = 50;
                 }
 
-                SetInputQuantAndMoveNum(byQuant);
+                Input_Quant.value = byQuant.ToString();
             }
         }
     }
