@@ -315,13 +315,6 @@ public class CUI_TrafficOrgForm : CBaseForm
 
     private void CheckMessage()
     {
-        // This returns whenever the selection is 0 or 1, so nothing below runs, even the leave
-        // request of an ordinary member, until a slot of 2 or above has been selected.
-        if (m_bySelectCrew <= 1 && m_bySelectCrew <= 20)
-        {
-            return;
-        }
-
         if (Player.byTraOrgIdx == 0)
         {
             return;
@@ -336,6 +329,12 @@ public class CUI_TrafficOrgForm : CBaseForm
         if (TraOrgMgr.TraOrgInfo[Player.byTraOrgIdx].iMasterID != Player.ID)
         {
             SendLeaveTraOrg();
+            return;
+        }
+
+        // The leader must have selected a slot from 2 to 20 before anyone can be removed.
+        if (m_bySelectCrew <= 1 || m_bySelectCrew > 20)
+        {
             return;
         }
 
@@ -354,11 +353,11 @@ public class CUI_TrafficOrgForm : CBaseForm
         }
 
         string strMessage = string.Format("是否让{0:S}离开",cCrewInfo.Name);
-        // The callback reads the field m_iCrewID when OK is pressed, not when the prompt opens, so
-        // anything that rewrites that field before confirmation changes which member is removed.
+        // The callback uses the member ID taken when the prompt opens.
+        int iSelectedCrewID = m_iCrewID;
         System.Action actionOK = () =>
             {
-                SendLetMemLeaveTraOrg(m_iCrewID);
+                SendLetMemLeaveTraOrg(iSelectedCrewID);
             };
         Se_TalkMsgFormPlus.showMsg(actionOK, g_Func.DoNothing(), strMessage, true);
 
