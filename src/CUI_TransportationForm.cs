@@ -509,21 +509,21 @@ public class CUI_TransportationForm : CBaseForm
             return;
         }
 
-        // Only the submarine depends on the current scene. Index 1 is refused on land and index 2
+        // Only the submarine depends on the current scene. Index 2 is refused on land and index 1
         // under water, and in both cases no message is shown.
         if(TransmiKind == E_TransmiKind.Submarine)
         {
             //地上
             if (!Game.Utility.gGameRuleFunc.IsInWaterScene())
             {
-                if(bySelectIdx == 1)//传送到海底
+                if(bySelectIdx == 2)//传送到地上
                 {
                     return;
                 }
             }
             else//海底
             {
-                if (bySelectIdx == 2)//传送到地上
+                if (bySelectIdx == 1)//传送到海底
                 {
                     return;
                 }

@@ -247,12 +247,12 @@ public class MapWorldTests
             GameHost.StepUntil(() => UIHandle.UI_TransportationForm.Visible, 2);
             Transform tForm = UIHandle.UI_TransportationForm.FShowObj.transform;
             Assert.Equal("Submarine", tForm.Find("Label_title").GetComponent<UILabel>().text);
-            // on land the submarine's first destination (the sea bottom) is refused; the second sends 142 [destination]
-            Assert.True(UICamera.Click(tForm.Find("List/Grid_Info/1").gameObject));
-            Assert.True(UICamera.Click(tForm.Find("Btn_TransTo").gameObject));
+            // on land the submarine's second destination (the land) is refused; the first (the sea bottom) sends 142 [destination]
             Assert.True(UICamera.Click(tForm.Find("List/Grid_Info/2").gameObject));
             Assert.True(UICamera.Click(tForm.Find("Btn_TransTo").gameObject));
-            Assert.Equal("\u008e\u0002", GameHost.ReadPacket(cServer));
+            Assert.True(UICamera.Click(tForm.Find("List/Grid_Info/1").gameObject));
+            Assert.True(UICamera.Click(tForm.Find("Btn_TransTo").gameObject));
+            Assert.Equal("\u008e\u0001", GameHost.ReadPacket(cServer));
             // 142 [scene][x][y]: the move
             cGame.FConnect.RevPacket("\u008e" + W(1) + W(100) + W(200));
             GameHost.StepUntil(() => cGame.MapManage && cGame.MapManage.CurrentGround != null && cGame.MapManage.CurrentGround.uNewID == 1, 3);
