@@ -703,6 +703,8 @@ public class CUI_TrashCanForm : CBaseForm
 			Game.Utility.g_Func.SetGOActive(m_RecyclePic, false);
 			m_Lab_RecycleQuant.SetLabelShow( string.Empty);
 			SetGridFocusActive(mbyPreChooseItemIdx, false);
+			m_byRecycleThingIdx = 0;
+			m_byRecycleThingQuant = 0;
 			if (CMainForm.Instance != null)
 			{
 				CMainForm.Instance.PopInfoClose();
@@ -717,6 +719,8 @@ public class CUI_TrashCanForm : CBaseForm
 		Game.Utility.g_Func.SetGOActive(m_RecyclePic, false);
 		m_Lab_RecycleQuant.SetLabelShow( string.Empty);
 		SetGridFocusActive(mbyPreChooseItemIdx, false);
+		m_byRecycleThingIdx = 0;
+		m_byRecycleThingQuant = 0;
 
 		//无法回收的物品：
 		//锁定物品
