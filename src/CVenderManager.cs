@@ -319,11 +319,11 @@ public class CVenderManager : CBaseManage
         int iPrice = 0;
 
         int iNum = 0;
-        // At most four grid/price pairs are read even if more bytes remain.
+        // At most five grid/price pairs are read even if more bytes remain.
         while (iPos < strPacket.Length)
         {
             iNum++;
-            if (iNum > 4)
+            if (iNum > 5)
             {
                 break;
             }
