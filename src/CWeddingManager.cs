@@ -383,7 +383,7 @@ public class CWeddingManager : MonoBehaviour
                 str4 = GTransWordsFunc.GetString(bytes3, true);
                 iProcessID1 = num2;
                 iProcessID2 = num3;
-                UIHandle.AC_shortMsgForm.showMsg(str + "结婚申请等级必须30级以上", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(str + "与" + name + "在" + str4 + "的结婚典礼开始罗，请朋友们前去祝贺", 2f);
                 UIHandle.ChatMsgFormAdd(10, str + "与" + name + "在" + str4 + "的结婚典礼开始罗，请朋友们前去祝贺", 0);
                 break;
 
