@@ -1547,6 +1547,7 @@ public class Cplayer : CBasePlayer
             else
             {
                 UIHandle.AC_shortMsgForm.showMsg("钱庄物品己达上限,无法再新增", 2);
+                break;
             }
         }
     }
@@ -1585,10 +1586,12 @@ public class Cplayer : CBasePlayer
                     }
                 }
                 quant -= t_Quant;
+                idx = 0;
             }
             else
             {
                 UIHandle.AC_shortMsgForm.showMsg("钱庄物品己达上限,无法再新增", 2);
+                break;
             }
         }
     }
@@ -1950,8 +1953,8 @@ public class Cplayer : CBasePlayer
         // above 255. Fields assigned before the throw keep their new values.
         try
         {
-            // The level is read once before the switch. Every MaxHp and MaxSp recalculation below,
-            // the Lv case included, uses the true level as it stood when the call began.
+            // The level is read once before the switch. Every MaxHp and MaxSp recalculation below
+            // uses that true level, except the Lv case, which reads it again after the change.
             int Level = GetAttr(Game.Type.E_AttrKind.TrueLv);
             COneSkillData OneSkillTemp;
             int iSkillKey;
@@ -2043,6 +2046,7 @@ public class Cplayer : CBasePlayer
                     }
                     byte oldLvRec = Lv;
                     Lv = Convert.ToByte(Num);
+                    Level = GetAttr(Game.Type.E_AttrKind.TrueLv);
                     MaxHp = gGameRuleFunc.CalcMaxHp(Level, Con, EMHpEx, SpringHp, RideMHpEx);
                     MaxSp = gGameRuleFunc.CalcMaxSp(Level, Wis, EMSpEx, SpringSp, 0);
                     if (CMainForm.Instance != null && ID == WL.InGamePlayer.ID)
@@ -2512,11 +2516,11 @@ public class Cplayer : CBasePlayer
             byte blcK = DataMgrs.ItemData.isCoolAirTool(CUtensilManage.Instance.FurnitureAry[i].ID);
             if (blcK != 0)
             {
-                // A value equal to the running total is not added again. Two type-1 coolers give
-                // 1, while a type-1 and a type-2 give 3.
+                // Types are combined as flags. Two type-1 coolers give 1, while a type-1 and a
+                // type-2 give 3.
                 if (Total != blcK)
                 {
-                    Total = (byte)(Total + blcK);
+                    Total = (byte)(Total | blcK);
                 }
             }
         }
