@@ -275,7 +275,7 @@ namespace Game.Data
 
 		public string GetMarkName(ushort wMarkID)
 		{
-			return this.FindOne(wMarkID).Name.ToString();
+			return this.FindOne(wMarkID).Name ?? string.Empty;
 		}
 
 		public ushort GetBitID(ushort wMarkID)
