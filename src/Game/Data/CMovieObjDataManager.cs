@@ -824,6 +824,10 @@ namespace Game.Data
                 {
                     gDataFunc.Log("下載檔" + strSty + "內容資料無效", true);
                     FMovieState = E_MovieState.None;
+                    if (WL.GameManager.NowLoadingPicMgr)
+                    {
+                        WL.GameManager.NowLoadingPicMgr.NeedShowLoadRemove(this);
+                    }
                     return;
                 }
 
@@ -832,6 +836,10 @@ namespace Game.Data
                 {
                     gDataFunc.Log("下載檔" + strSty + "內容資料無效", true);
                     FMovieState = E_MovieState.None;
+                    if (WL.GameManager.NowLoadingPicMgr)
+                    {
+                        WL.GameManager.NowLoadingPicMgr.NeedShowLoadRemove(this);
+                    }
                     return;
                 }
 
@@ -848,6 +856,11 @@ namespace Game.Data
             catch (Exception ex)
             {
                 WL.DebugLog.AddErrLog( this , ex );
+                FMovieState = E_MovieState.None;
+                if (WL.GameManager.NowLoadingPicMgr)
+                {
+                    WL.GameManager.NowLoadingPicMgr.NeedShowLoadRemove(this);
+                }
             }
         }
 
