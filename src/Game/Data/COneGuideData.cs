@@ -64,7 +64,8 @@ namespace Game.Data
 
         ~COneGuideData()
         {
-            LargeMemoryClear();
+            FGrpCdnMap.Clear();
+            FGrpRsuMap.Clear();
             FGrpCdnMap = null;
             FGrpRsuMap = null;
             m_tResultList = null;
