@@ -118,7 +118,7 @@ namespace Game.Data
 
         public bool Equals(IGameDataStruct dataA, IGameDataStruct dataB)
         {
-            return Equals(dataA, dataB);
+            return object.Equals(dataA, dataB);
         }
 
         public int GetHashCode(IGameDataStruct data)
@@ -251,6 +251,8 @@ namespace Game.Data
                             for (int i2 = 1; i2 <= 10; i2++)
                             {
                                 cNew.ID = WL.GameManager.DuplicationManager.OwnDmScene[i1].RealSceneNum[i2];                              
+                                cNew.MarkAry = (UInt16[])cNew.MarkAry.Clone();
+                                cNew.ToSceneAry = (UInt16[])cNew.ToSceneAry.Clone();
                                 cNew.MarkAry[1] = cNew.ID;
                                 cNew.ToSceneAry[1] = cNew.ID;
                                 // Copies are added without bRecordDupInfo, so they are not
@@ -322,7 +324,7 @@ namespace Game.Data
 
         public String GetName(int iSceneID)
         {
-            return this.FindOne(Convert.ToUInt16(iSceneID)).Name.ToString();
+            return this.FindOne(Convert.ToUInt16(iSceneID)).Name ?? string.Empty;
         }
 
         public bool IsNoCamp(int iSceneID)
