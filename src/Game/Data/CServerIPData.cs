@@ -259,9 +259,9 @@ namespace Game.Data
       String strGSIp = null;
       COneDBInfo DBInfo = null;
 
-      // Only the map is cleared. The list keeps entries from earlier parses, because Contains
-      // compares references and every header creates a new object.
+      // Both the map and the list are cleared, so entries from earlier parses do not remain.
       pDBGSMap.Clear();
+      pDBList.Clear();
 
       int iLine = 0;
       while (strReader.Peek() != -1)
