@@ -282,7 +282,16 @@ namespace Game.Data
                     }
                 }
             }
-            catch (System.Exception err) { WL.DebugLog.AddErrLog(this, err); }
+            catch (System.Exception err)
+            {
+                WL.DebugLog.AddErrLog(this, err);
+                if (!bSuccess)
+                {
+                    if (WL.GameManager != null && WL.GameManager.StreamManager != null)
+                        WL.GameManager.StreamManager.FreeDownloadedStream(cDnl.DownloadFileName);
+                    OnFailedOneDownload(cDnl);
+                }
+            }
             return bSuccess;
         }
         /// <summary>下載某檔案不成功時附從掛上記錄 (其實下載者記錄會是紀錄傳回來的下載描述結構)</summary>
@@ -616,7 +625,10 @@ namespace Game.Data
                 {
                     if (cMono.LoadBundleData(
                         cMono.DataFileName, www.assetBundle))
+                    {
+                        OnOneDataCompleteLoadDo(cMono);
                         return true;
+                    }
 
                     //讀取失敗則釋放舊的下載串流
                     WL.GameManager.StreamManager.FreeDownloadedStream(cMono.DataFileName);
