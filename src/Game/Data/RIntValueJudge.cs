@@ -52,12 +52,12 @@ namespace Game.Data
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return unchecked(((((int)this.m_eCompType * 397) ^ this.FDefault) * 397 ^ this.FTargetChk) * 397 ^ this.FMin * 31 ^ this.FMax);
 		}
 
 		public override bool Equals(object obj)
 		{
-			return obj is RIntValueJudge && this.m_eCompType == ((RIntValueJudge)obj).m_eCompType && this.FDefault == ((RIntValueJudge)obj).FDefault && this.FTargetChk == ((RIntValueJudge)obj).FTargetChk;
+			return obj is RIntValueJudge && this.m_eCompType == ((RIntValueJudge)obj).m_eCompType && this.FDefault == ((RIntValueJudge)obj).FDefault && this.FTargetChk == ((RIntValueJudge)obj).FTargetChk && this.FMin == ((RIntValueJudge)obj).FMin && this.FMax == ((RIntValueJudge)obj).FMax;
 		}
 
 		public override string ToString()
