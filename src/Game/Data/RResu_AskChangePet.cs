@@ -49,7 +49,7 @@ namespace Game.Data
 			this.m_strConfirmMsg = string.Empty;
 			for (int i = 1; i < array.Length; i++)
 			{
-				this.m_strConfirmMsg = array[i];
+				this.m_strConfirmMsg += (i > 1 ? " " : string.Empty) + array[i];
 			}
 			return true;
 		}
