@@ -844,13 +844,12 @@ namespace Game.Download
                     break;
 
                 // Entries are always taken from the head of the wait queue. An entry is removed
-                // only when DoDownloadOne returns a record, so one that fails to start stays
-                // queued.
+                // after its start attempt, so one that fails to start does not hold the head.
                 CDownloadWaitingObj cWaiting = NowWaitingManager.GetZeroWait();
                 if (cWaiting == null)
                     continue;
-                if (DoDownloadOne(cWaiting.MainFileName, cWaiting.UrlSubDirName, cWaiting.DownType, cWaiting.IsDownPacked, cWaiting.OutsideUseType, cWaiting.IsUseCacheSave, cWaiting.IsFullPath) != null)
-                    NowWaitingManager.DoRemove(cWaiting.MainFileName);
+                DoDownloadOne(cWaiting.MainFileName, cWaiting.UrlSubDirName, cWaiting.DownType, cWaiting.IsDownPacked, cWaiting.OutsideUseType, cWaiting.IsUseCacheSave, cWaiting.IsFullPath);
+                NowWaitingManager.DoRemove(cWaiting.MainFileName);
             }
         }
         #endregion
