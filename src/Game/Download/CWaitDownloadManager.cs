@@ -80,7 +80,7 @@ namespace Game.Download
       if (!cFind)
       {
         cFind = CDownloadWaitingObj.Create(strFileName, strSubDir, eDType, bPacked, iUseType, bUseCache, bIsFullPath);
-        m_tWaitingListMap.Add(strFileName, cFind);
+        m_tWaitingListMap[strFileName] = cFind;
       }
 
       return cFind;
