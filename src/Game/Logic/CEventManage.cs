@@ -1187,7 +1187,7 @@ namespace Game.Logic
 
 			//判斷被碰到的傳送點
 			bool	bMeedEve	= false;
-			for( ushort iTempDoorNo = 1; iTempDoorNo <= DoorCount; iTempDoorNo++ )
+			for( ushort iTempDoorNo = 1; DoorCount > 0 && iTempDoorNo < DoorArray.Length; iTempDoorNo++ )
 			{
 				if( DoorArray[iTempDoorNo]==null)
 				{
@@ -1315,7 +1315,7 @@ namespace Game.Logic
 							C_SSessioning  = true;
 
 							bClearNpcTrigEveIdx	= false;
-							break;
+							return;
 						}
 					}
 				}
@@ -1337,7 +1337,7 @@ namespace Game.Logic
 			if( DoorArray.Length <=0 )
 				return iTempDoorNo;
 			//判斷被碰到的傳送點
-			for( ushort i = 1; i <= DoorCount; i++ )
+			for( ushort i = 1; DoorCount > 0 && i < DoorArray.Length; i++ )
 			{
 				if( DoorArray[i]==null)
 				{
