@@ -269,14 +269,14 @@ namespace Game.Logic
                 m_fCheckTime += Time.deltaTime;
                 if (m_fCheckTime >= C_CheckCDTime)
                 {
-                    if (Pn_Good != null)
+                    if (Pn_Good != null && WL.IsInGame)
                     {
                         this.CreateAllGroundGood();
                     }
                     else
                     {
-                        // The timer restarts while the panel is missing, so creation is retried
-                        // every second.
+                        // The timer restarts while the panel is missing or the player is not in
+                        // game, so creation is retried every second.
                         m_fCheckTime = 0;
                     }
                 }
@@ -398,11 +398,14 @@ namespace Game.Logic
                 this.wOtherSpecDoorItemY = this.PositionY[bFloorIdx, bCell];
             }
 
-            // The returned slot is not recorded here, so the Clear methods cannot remove this
-            // sprite.
+            // The returned slot is recorded here, so the Clear methods can remove this sprite.
             if (WL.InGamePlayer.NowFloorIdx == 2 || WL.InGamePlayer.NowFloorIdx == 3)
             {
-                AddItem(wDoorItod, this.PositionX[bFloorIdx, bCell], this.PositionY[bFloorIdx, bCell], 0);
+                ushort wAddIdx = AddItem(wDoorItod, this.PositionX[bFloorIdx, bCell], this.PositionY[bFloorIdx, bCell], 0);
+                if (iPlayerID == WL.InGamePlayer.ID)
+                    this.wSpecDoorItemIdx = wAddIdx;
+                else
+                    this.wOtherSpecDoorItemIdx = wAddIdx;
             }
         }
 
@@ -440,12 +443,14 @@ namespace Game.Logic
             if (WL.GameManager.UtensilManage.OwnerId == WL.InGamePlayer.ID)
             {
                 if (this.wSpecDoorItem == 0) return;
+                if (this.wSpecDoorItemIdx != 0 && this.GdThing[this.wSpecDoorItemIdx] != null && this.GdThing[this.wSpecDoorItemIdx].ID == this.wSpecDoorItem) return;
 
                 this.wSpecDoorItemIdx = AddItem(wSpecDoorItem, this.wSpecDoorItemX, this.wSpecDoorItemY, 0);
             }
             else
             {
                 if (this.wOtherSpecDoorItem == 0) return;
+                if (this.wOtherSpecDoorItemIdx != 0 && this.GdThing[this.wOtherSpecDoorItemIdx] != null && this.GdThing[this.wOtherSpecDoorItemIdx].ID == this.wOtherSpecDoorItem) return;
 
                 this.wOtherSpecDoorItemIdx = AddItem(wOtherSpecDoorItem, this.wOtherSpecDoorItemX, this.wOtherSpecDoorItemY, 0);
             }
