@@ -280,6 +280,12 @@ namespace Game.Logic
                 else if (WL.IsDeveLogGuidePath)
                     WL.DebugLog.AddWarningLog("尚未進遊戲或還在換場景中");
             }
+            else if (wNowMapSceneNo == (int)m_tGuideNodes[m_tGuideNodes.Count - 1].z)
+            {
+                // 已直接到達最後一個圖層
+                m_iCurrGuideNodeIdx = m_tGuideNodes.Count - 1;
+                DoPlayerNowSceneWalkTo(m_tGuideNodes[m_iCurrGuideNodeIdx]);
+            }
             else
             {
                 // 跑到不知道那裡去的圖層?
