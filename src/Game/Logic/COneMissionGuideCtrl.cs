@@ -201,6 +201,9 @@ namespace Game.Logic
         {
             // Several results can share a group index. Each group gets one entry, and every group
             // starts hidden.
+            if (!this.HasData)
+                return;
+
             for (int i = 0; i < this.Data.ResultList.Count; ++i)
             {
                 if (!this.FGrpResult.ContainsKey(this.Data.ResultList[i].GrpIdx))
@@ -274,9 +277,8 @@ namespace Game.Logic
             if (!this.FGrpResult.ContainsKey(rResu.GrpIdx))
                 return;
 
-            // The new group is marked visible first. If it is the same group as the previous
-            // description, the reset below would hide it again.
-            this.FGrpResult[rResu.GrpIdx] = true;
+            // The new group is marked visible after the previous description's group is cleared,
+            // so a result in the same group stays visible.
 
             //當此結果不是之前的時候...代表資訊更新了...重置
             if (!this.FrdDescFrom.Equals(rResu))
@@ -288,6 +290,7 @@ namespace Game.Logic
                 }
                 this.FrdDescFrom = rResu;
             }
+            this.FGrpResult[rResu.GrpIdx] = true;
         }
 
         internal void ClearVisible()
