@@ -248,11 +248,11 @@ namespace Game.Logic
                 FMapNpcList[wIndex].SetMapXY(wMapX, wMapY);
                 FMapNpcList[wIndex].ShowStatus = (E_ShowState)bySwitchOffOn;
 
-                // This time is passed as it arrives, while packets AC113 and AC114 multiply their
-                // seconds by 1000.
+                // This time arrives in seconds and is multiplied by 1000, as in packets AC113 and
+                // AC114.
                 if (dwVisibleTime != 0)
                 {
-                    FMapNpcList[wIndex].OnHide(dwVisibleTime);
+                    FMapNpcList[wIndex].OnHide(dwVisibleTime * 1000);
                 }
             }
         }
@@ -479,8 +479,11 @@ namespace Game.Logic
                 MiniMapInfoSave.Add(iMapid, byIconId);
             }
 
-            // This is called without a null check, unlike the other minimap calls.
-            UIHandle.UI_MiniMapForm.UpdateIconSign = true;
+            // The flag is set only while the minimap form exists; the saved icons stay for later.
+            if (UIHandle.UI_MiniMapForm != null)
+            {
+                UIHandle.UI_MiniMapForm.UpdateIconSign = true;
+            }
         }
 
         #endregion
