@@ -1620,6 +1620,11 @@ namespace Game.Logic
                 FCurrentAppearFormList.Insert(0, tobj);
                 AddPanelFromObj(tobj);
             }
+            else
+            {
+                FCurrentAppearFormList.Remove(tobj);
+                FCurrentAppearFormList.Insert(0, tobj);
+            }
             SetFormOnTop(tobj);
         }
         public static void DelOneDisappearForm(GameObject tobj)                    //刪除在正在打開介面的清單
