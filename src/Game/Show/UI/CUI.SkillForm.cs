@@ -786,7 +786,7 @@ namespace Game.Show.UI{
 		void ChangeToPreRole(){
 			// Steps back through companion slots 4..1, skipping empty ones, down to the player at
 			// 0, which is always stopped on.
-			for(int i = 1;i <= 4;i++){
+			for(int i = 1;i <= 5;i++){
 				if(m_byNowHumIdx == 0){
 					m_byNowHumIdx = 4;
 				}else{
@@ -842,7 +842,7 @@ namespace Game.Show.UI{
 		}
 		void ChangeToNextRole(){
 			// Steps forward through slots 1..4. Past 4 it wraps to the player.
-			for(int i = 1;i <= 4;i++){
+			for(int i = 1;i <= 5;i++){
 				m_byNowHumIdx++;
 				if(m_byNowHumIdx > 4){
 					m_byNowHumIdx = 0;
