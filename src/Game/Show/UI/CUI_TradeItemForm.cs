@@ -884,7 +884,7 @@ namespace Game.Show.UI
 		}
         public void CloseChoseItem()
         {
-            if (this.m_byUseNo > 0 || this.m_byUseNo <= 50)
+            if (this.m_byUseNo > 0 && this.m_byUseNo <= 50)
             {
                 this.ItemImage[this.m_byUseNo].DoSwitchSelectionShow(false);
             }
