@@ -276,6 +276,7 @@ namespace Game.Type.Events
         public byte ConditionArrayNum = 0;
         protected override void OnEnable()
         {
+            base.OnEnable();
             /*
              * 以陣列的Length作為可用上限，邏輯判斷是否到達勿超過200之類的常數。
              */
