@@ -128,11 +128,14 @@ namespace Game.Type.Role
                 }
                 this.FNpcShow.SetBaseOffSetY(cEveRole.BaseOffSetY);
             }
-            // These lines run even when no show object was created.
-            this.FNpcShow.PathMedIndex = 0;
-            this.FNpcShow.MotionType = cEveRole.MotionType;
-            this.FNpcShow.MotionBack = cEveRole.MotionBack;
-            this.FNpcShow.MotionSuspendMs = cEveRole.MotionSuspendMs;
+            // These lines run only when a show object was created.
+            if (this.FNpcShow != null)
+            {
+                this.FNpcShow.PathMedIndex = 0;
+                this.FNpcShow.MotionType = cEveRole.MotionType;
+                this.FNpcShow.MotionBack = cEveRole.MotionBack;
+                this.FNpcShow.MotionSuspendMs = cEveRole.MotionSuspendMs;
+            }
             this.TraceRadiusW = cEveRole.SVerTraceInfo.NPCTraceRadiusW;
             this.TraceRadiusH = cEveRole.SVerTraceInfo.NPCTraceRadiusH;
             if (cEveRole.RoleStatus.ToHide)
@@ -142,6 +145,10 @@ namespace Game.Type.Role
             else if (cEveRole.RoleStatus.ToVisible)
             {
                 this.ShowStatus = E_ShowState.Visible;
+            }
+            if (this.FNpcShow == null)
+            {
+                return;
             }
             switch (this.FNpcShow.MotionType)
             {
@@ -225,7 +232,10 @@ namespace Game.Type.Role
 
         public void SetEmotion(int iEmotionKind)
         {
-            this.FNpcShow.SetEmotion(iEmotionKind);
+            if (this.FNpcShow)
+            {
+                this.FNpcShow.SetEmotion(iEmotionKind);
+            }
         }
 
         /// <summary>
