@@ -172,6 +172,8 @@ namespace Game.Type.Thing
 			Quant			= cFrom.Quant;
 			ID				= cFrom.ID;
             ItemIdx         = cFrom.ItemIdx;
+			m_wOrgID		= cFrom.m_wOrgID;
+			SerialNo		= cFrom.SerialNo;
         }
 
 		/// <summary>
