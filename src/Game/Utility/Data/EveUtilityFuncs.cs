@@ -1263,7 +1263,7 @@ namespace Game.Utility.Data
                                     case 5: // 標旗檢查 : 目的值 1 為 On, 2 為 Off	cls[2] para0[旗號] para1[狀態 Generic:1 BATTLE:2]
                                         bool bIsPersonMark = false;
                                         if (DataMgrs.MarkData != null)
-                                            bIsPersonMark = DataMgrs.MarkData.GetBitID(uSrcCdn.Data.ParaKind) != 0;
+                                            bIsPersonMark = DataMgrs.MarkData.GetBitID(uSrcResult.Data.ParaKind) != 0;
                                         // For a personal mark every style is written as style 1
                                         // with the source value. For other flags, style 1, 2 or 3
                                         // choose styles 1, 3 or 6/7.
@@ -2781,6 +2781,7 @@ namespace Game.Utility.Data
             {
                 // Called once, before the scene head is read.
                 gDataFunc.InitReadDecrypt();
+                Array.Clear(aIntAry, 0, aIntAry.Length);
                 //---------------讀取場景Head
                 sErrorMark = "Read SceneHead.";
                 uSceneHead = new rdSceneHead(aryDataBytes, ref iReadPos);
