@@ -441,15 +441,16 @@ namespace Game.Utility
                 {
                     RemoveCount = StrLong - RemoveStartIndex;
                 }
-                // The copy starts from byte RemoveCount, not from RemoveStartIndex, and stops at
-                // the first zero byte. The result is the byte tail after RemoveCount.
+                // The copy keeps the bytes before RemoveStartIndex, then goes on from
+                // RemoveStartIndex + RemoveCount, and stops at the first zero byte.
                 for (int iRemoveCounter = 0; iRemoveCounter < tempbyte2.Length; iRemoveCounter++)
                 {
-                    if (RemoveCount + iRemoveCounter >= 0
-                        && RemoveCount + iRemoveCounter < tempbyte2.Length
-                        && tempbyte2[RemoveCount + iRemoveCounter] != 0x00)
+                    int iSrc = (iRemoveCounter < RemoveStartIndex) ? iRemoveCounter : RemoveCount + iRemoveCounter;
+                    if (iSrc >= 0
+                        && iSrc < tempbyte2.Length
+                        && tempbyte2[iSrc] != 0x00)
                     {
-                        tempbyte3[iRemoveCounter] = tempbyte2[RemoveCount + iRemoveCounter];
+                        tempbyte3[iRemoveCounter] = tempbyte2[iSrc];
                         Longcnt++;
                     }
                     else
