@@ -156,7 +156,7 @@ namespace Game.Utility
 		}
 		public static double SpeedLevelToReal(byte aSpeedLevel, double aBaseSpeed)
 		{
-			return aBaseSpeed * (aSpeedLevel / 8);
+			return aBaseSpeed * (aSpeedLevel / 8.0);
 		}
 		/// <summary>
 		/// A colour table must be exactly 36 characters. Otherwise it is dropped, with a warning
@@ -587,6 +587,7 @@ namespace Game.Utility
 		public static System.Collections.ArrayList GetBlockPassList(E_TrafficWay eTrafWay)
 		{
 			System.Collections.ArrayList ret = null;
+			if(FCheckBlockMap == null) CheckBlockPass(E_TrafficWay.None, E_Block.None);
 			if(!FCheckBlockMap.TryGetValue(eTrafWay, out ret)) return ret;
 
 			return ret;
@@ -1717,7 +1718,7 @@ namespace Game.Utility
 
 			while (i < str.Length)
 			{
-				if (System.Text.Encoding.Unicode.GetBytes(chars, i, 1).Length == 1)
+				if (System.Text.Encoding.UTF8.GetBytes(chars, i, 1).Length == 1)
 				{
 					iFind += 1;
 					strOut += str[i];
