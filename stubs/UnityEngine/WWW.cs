@@ -23,6 +23,9 @@ namespace UnityEngine
         Texture2D m_Texture;
         AssetBundle m_Bundle;
 
+        // A form value with "&", "=" or non-ASCII characters, escaped as UTF-8 for an url or a form body.
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)

@@ -631,7 +631,7 @@ namespace Game.Utility
 				if (iOrgLen >= 1) {
 					iCutPosIdx = 0;
 					for (; iCutPosIdx < iOrgLen; iCutPosIdx++) {
-						if ((byMaxGetLen == 0) || (iSelLength <= byMaxGetLen)) {
+						if ((byMaxGetLen == 0) || (iSelLength < byMaxGetLen)) {
 							if (CheckChar(eKind, tmpString[iCutPosIdx])) {
 								iSelLength++;
 							}
@@ -646,7 +646,7 @@ namespace Game.Utility
 					if (eKind == E_ReadStringVarType.vIsNum) {
 						
 						if (MySimDelphiVal(strcopy, ref ResultVal)) {
-							if (bSub) {
+							if (bSub && !strcopy.StartsWith("-")) {
 								ResultVal = -ResultVal;
 							}
 							bRetVal = true;
@@ -1043,6 +1043,7 @@ namespace Game.Utility
 			do {
 				cRecParentObj = cRecParentObj.parent; //先抓出來
 				if (!cRecParentObj) {
+					iLv = -1;
 					break; //跑到頭了
 				}
 				iLv++; //戶上一層
@@ -1052,7 +1053,10 @@ namespace Game.Utility
 				}
 
 				//iLv是保護防止無窮巡回套件
-				if (iLv > 50) break;
+				if (iLv > 50) {
+					iLv = -1;
+					break;
+				}
 			} while (cRecParentObj != null);
 			return iLv;
 		}
@@ -1080,7 +1084,7 @@ namespace Game.Utility
 			int iRunling = 1;
 			UnityEngine.GameObject cRetObj = null;
 
-			while (cRecParentObj.parent != null) {
+			while (cRecParentObj != null) {
 				iRunling++;
 				if (iRunling > 50) {
 					break;
@@ -1847,7 +1851,7 @@ namespace Game.Utility
 			IPAddr = IPAddr.Substring((IPAddr.IndexOf(".") + 1));
 			int d = int.Parse(IPAddr);
 
-			int iR = a << 24 | b << 16 | c << 8 | d;
+			long iR = (long)a << 24 | (long)(b << 16 | c << 8 | d);
 			return iR;
 		}
 
@@ -2436,7 +2440,7 @@ namespace Game.Utility
 				{
 					strPostParam += "&";
 				}
-				strPostParam = strPostParam + (kvp.Key + "=" + kvp.Value);
+				strPostParam = strPostParam + (WWW.EscapeURL(kvp.Key) + "=" + WWW.EscapeURL(kvp.Value));
 			}
 
 			WWW loWWW = new WWW(strUrl, System.Text.Encoding.Default.GetBytes(strPostParam));
