@@ -578,16 +578,16 @@ public class GameProfile : MonoBehaviour
 	ObjectMemoryInfo[] GetObjectsInfo(Type type, ref int Count, ref long Size)
 	{
 		UnityEngine.Object[] objs = Resources.FindObjectsOfTypeAll(type);
-		// The GetTopCostObject result has one entry per found object, in the same order as objs,
-		// so objs[i] matches MemoryInfos[i] only while both searches return the same set.
+		// The GetTopCostObject result has one entry per found object, in the current sort order,
+		// so each entry's own Object is used rather than objs[i].
 		ObjectMemoryInfo[] MemoryInfos  = GetTopCostObject(type, objs.Length);
 		for (int i = 0; i < MemoryInfos.Length; i++) {
 			string Path = string.Empty;
 			if (Path == string.Empty) {
 				Path = MemoryInfos[i].Object.name;
 			}
-			if ((type == typeof(AssetBundle)) && Path == string.Empty && objs[i] is AssetBundle) {
-				AssetBundle Bundle = objs[i] as AssetBundle;
+			if ((type == typeof(AssetBundle)) && Path == string.Empty && MemoryInfos[i].Object is AssetBundle) {
+				AssetBundle Bundle = MemoryInfos[i].Object as AssetBundle;
 				if (Bundle.mainAsset) {
 					Path = Bundle.mainAsset.name;
 				}
@@ -754,6 +754,7 @@ public class GameProfile : MonoBehaviour
 		}
 		ShowBackground();
 		ShowMemInfo();
+		ShowButton();
 		ShowToggle();
 	}
 #endregion
@@ -806,8 +807,10 @@ public class GameProfile : MonoBehaviour
 		}
 		switch (_SortKind) {
 		case SortKind.SortbyName:
+			Array.Sort(Datas, (a, b) => CompareNameMore(a, b) ? 1 : (CompareNameMore(b, a) ? -1 : 0));
 			break;
 		case SortKind.SortbySize:
+			Array.Sort(Datas, (a, b) => CompareSizeMore(a, b) ? -1 : (CompareSizeMore(b, a) ? 1 : 0));
 			break;
 		}
 		// Clamped so a request larger than the found set returns every object; zero objects give
