@@ -173,11 +173,11 @@ namespace Hotfix
                 for (int i = 1; i < m_CurrentSceneData.LayerId.Length; ++i)
                 {
 
-                    // A zero layer ID hides the layer but still goes on to fetch an atlas for ID
-                    // 0.
+                    // A zero layer ID hides the layer and fetches no atlas for it.
                     if (m_CurrentSceneData.LayerId[i] == 0)
                     {
                         m_LayerObjList[i].SetActive(false);
+                        continue;
                     }
                     UIAtlas atlas = WL.GameManager.AtlasManager.GetFightBackground(m_CurrentSceneData.LayerId[i], i);
                     if (atlas != null)
@@ -295,7 +295,7 @@ namespace Hotfix
 
         private void SetBGLayer(int iLayer, UIAtlas atlas)
         {
-            var uiSprite = m_LayerObjList[iLayer].GetComponent<UISprite>();
+            var uiSprite = m_LayerObjList[iLayer] != null ? m_LayerObjList[iLayer].GetComponent<UISprite>() : null;
             if (atlas != null && uiSprite != null)
             {
                 uiSprite.pivot = UIWidget.Pivot.Top;
