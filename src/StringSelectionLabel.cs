@@ -264,7 +264,7 @@ public class StringSelectionLabel : MonoBehaviour {
 				{
 					for (int j=0; j<type.Length; j++)
 					{
-						if ((type[j] >= '0' && type[j] <= '9') || ( type[j] >= 'a' && type[j] <= 'z' ) )
+						if ((type[j] >= '0' && type[j] <= '9') || ( type[j] >= 'a' && type[j] <= 'z' ) || ( type[j] >= 'A' && type[j] <= 'F' ) )
 						{
 							if (j == 5)
 							{
