@@ -477,6 +477,7 @@ public class TGdUtensil : MonoBehaviour
             uiSprite.transform.localScale = new Vector3(spriteIconScaleParamX, uiSprite.transform.localScale.y, uiSprite.transform.localScale.z);
             cBoxCollider.center = new Vector3(boxColliderCenterParamX, cBoxCollider.center.y, cBoxCollider.center.z);
             rdFur.Direction = PreDirection;
+            m_TargetFloor.Clear();
         }
         else if (m_TargetFloor.Count != 0)
         {
@@ -753,6 +754,8 @@ public class TGdUtensil : MonoBehaviour
         // Direction is toggled 0 and 1. The server is told only if the new facing fits.
         if (SetDirection((byte)(1 - rdFur.Direction), true))
             MoveFurniture(rdFur);
+        else
+            SetIdxToFloor(Index);
     }
 
     public bool SetDirection(byte byDirection = 0, bool bCheck = true)
@@ -825,10 +828,10 @@ public class TGdUtensil : MonoBehaviour
 
         // Facing 1 swaps width and height on the grid.
         Vector2 vSize = iFurDir == 1 ? new Vector2(OneItem.SizeH, OneItem.SizeW) : new Vector2(OneItem.SizeW, OneItem.SizeH);
-        // The loops use byte counters, so grid coordinates must stay below 256.
-        for (byte m = (byte)vGrid.x; m <= (byte)vGrid.x + vSize.x - 1; m++)
+        // The loops use int counters; cells outside the valid rect are rejected before indexing.
+        for (int m = (int)vGrid.x; m <= (int)vGrid.x + vSize.x - 1; m++)
         {
-            for (byte n = (byte)vGrid.y; n <= (byte)vGrid.y + vSize.y - 1; n++)
+            for (int n = (int)vGrid.y; n <= (int)vGrid.y + vSize.y - 1; n++)
             {
                 iFloorUtensilIdx = 0;
                 i = 1;
