@@ -181,6 +181,7 @@ public class UH_CBeforeGameStartDownloadsHandler : MonoBehaviour
       }
       else
       {
+        DownloadStep = E_CheckingStep.FailedUI;
         WarningMsgForm.showMsg(OnClickQuestionConfirm, null, "游戏资料载入失败" + '\n' + "建议您确认在网路环境良好后进行重试");
       }
     }
