@@ -527,6 +527,18 @@ public class SocialTests
             Assert.Null(cPlayer.Npc[1]);
         });
     }
+
+    [Fact]
+    public void RidePets_AMapPacketWithFourRiders_IsReadRecordByRecordToTheEnd()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Cplayer cPlayer = WL.InGamePlayer;
+        Rev(B(63) + B(18) + OwnPet(1, 401, "Rex"));
+        // 12/14: records of slot, player, pet, pet model (9 bytes); three riders elsewhere, then the player on Rex
+        Rev(B(12) + B(14) + B(1) + I(5000) + W(402) + W(0) + B(1) + I(5001) + W(403) + W(0) + B(1) + I(5002) + W(404) + W(0)
+            + B(1) + I(cPlayer.ID) + W(401) + W(0));
+        Assert.Same(cPlayer.Npc[1], cPlayer.FHorse);
+    }
     // another player in the town (12/7): ID, name, scene, x, y, sex, hair, palettes, 6 equipment words
     static void RevOther(int iID, string strName) => Rev(B(12) + B(7) + I(iID) + S(strName) + W(1) + W(100) + W(150) + B(1) + B(0) + I(0) + I(0) + W(10002) + W(0) + W(0) + W(0) + W(0) + W(0));
 
