@@ -104,6 +104,19 @@ public class ManagerTests
     }
 
     [Fact]
+    public void Duplication_AfterLeavingADungeon_TheNextKillCountsAreTaken()
+    {
+        BootWithPlayer(4711);
+        CDuplicationManager cDup = WL.GameManager.DuplicationManager;
+
+        // 153/5/2: left the dungeon; then 10/3 a target (row, goal, npc) and 10/1 its kills (row, killed, name)
+        Assert.Equal("", Rev(B(153) + B(5) + B(2)));
+        Assert.Equal("", Rev(B(153) + B(10) + B(3) + B(1) + B(5) + W(401)));
+        Assert.Equal("", Rev(B(153) + B(10) + B(1) + B(1) + B(2) + S("Ann")));
+        Assert.Equal((401, 5, 2), (cDup.DupDetail.KillNum[1, 1], cDup.DupDetail.KillNum[1, 2], cDup.DupDetail.KillNum[1, 3]));
+    }
+
+    [Fact]
     public void UpgradeAbility_KeepsTheValuesOfValidKindsOnly()
     {
         GameHost.Boot();
