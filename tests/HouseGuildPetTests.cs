@@ -139,4 +139,13 @@ public class HouseGuildPetTests
             Assert.Equal(B(1) + B(1) + B(2), ReadPacket(cServer));
         });
     }
+
+    [Fact]
+    public void PetCareer_TheServersEventWithNoPetFighting_IsHandledWithoutAFault()
+    {
+        EnterScene(1, 100, 100);
+        Assert.Null(WL.InGamePlayer.GoFightNpc);
+        Rev(B(1) + B(2) + B(1));                 // the career event (1/2 Info), no pet fights
+        Assert.Equal(0, WL.GameManager.PetCareerManager.FNpcIdx);
+    }
 }

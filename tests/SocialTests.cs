@@ -180,6 +180,17 @@ public class SocialTests
         Assert.False(cOrgan.IsGeneral(5001));
     }
 
+    [Fact]
+    public void Guild_DismissedByTheServer_ThePlayerNoLongerShowsTheGuild()
+    {
+        Cplayer cPlayer = BootWithPlayer();
+        Rev(GuildInfo("Owls", 0, 1, Member(C_Me, "Me", 0), ""));
+        Assert.Equal(("Owls", true), (cPlayer.ArmyGroupName, cPlayer.FHaveArmyGroup));
+        // NewOrg 114 [0]: the guild is dismissed
+        Rev(B(87) + B(114) + B(0));
+        Assert.Equal(("", false, 0), (cPlayer.ArmyGroupName, cPlayer.FHaveArmyGroup, cPlayer.GeneralID));
+    }
+
     static string Pk(E_DC_PkTcpType eKind) => B(183) + B((byte)eKind);
     static string PkReq(E_CL_PkTcpType eKind) => B(183) + B((byte)eKind);
     // the queue info: offline flag, my wins, my victories, 3 chests (level, kind), then queued ids until the end
