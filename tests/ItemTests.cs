@@ -424,6 +424,19 @@ public class ItemTests : IDisposable
     }
 
     [Fact]
+    public void SewingKit_TheLooksQuestionCancelled_LeavesTheLookSlotEmpty_SoTheRequestNamesNoLook()
+    {
+        Cplayer cPlayer = BootCraft(Rec(6, C_Kit, 1) + Rec(7, C_Glove, 1) + Rec(8, C_Glove, 1));
+        CUI_SewingKitForm cForm = Use(cPlayer, C_Kit, UIHandle.SewingKitForm);
+        Assert.True(UICamera.DragAndDrop(Find(cForm, "Go_SetActive/Items/7"), new Vector2(30, 30), Find(cForm, "Go_SetActive/1")));
+        Assert.True(Click(UIHandle.WarningMsgForm, "Btn_Cancel"));  // the look's equipment stays
+        Assert.True(UICamera.DragAndDrop(Find(cForm, "Go_SetActive/Items/8"), new Vector2(30, 30), Find(cForm, "Go_SetActive/2")));
+        Assert.True(Click(cForm, "Go_SetActive/Btn_Confirm"));
+        Confirm();
+        Assert.Equal(B(23) + B(105) + B(1) + B(6) + B(8) + B(0), GameHost.ReadPacket(m_cServer));
+    }
+
+    [Fact]
     public void EquipStrong_TheScrollOpensTheForm_ItsUseSendsTheChosenEquipment()
     {
         Cplayer cPlayer = BootCraft(Rec(5, C_Glove, 1) + Rec(9, C_Scroll, 2));
