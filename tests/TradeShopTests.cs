@@ -115,6 +115,15 @@ public class TradeShopTests : IDisposable
         Rev(23, 30, strStall);                          // the answer: my stall is open
         Assert.Equal((true, "个人商店", 20, false), (cPlayer.isVender, cPlayer.VenderName, cPlayer.Thing[3].Price, cForm.Visible));
     }
+
+    [Fact]
+    public void Stall_TheServersAnswerWithFiveGoods_SetsThePriceOfEachOfThemInTheBag()
+    {
+        Cplayer cPlayer = Boot(Rec(3, C_Bread, 5) + Rec(4, C_Bread, 5) + Rec(5, C_Bread, 5) + Rec(6, C_Bread, 5) + Rec(7, C_Bread, 5));
+        // 23/30: name, stall kind, then bag slot and price for the five stall slots
+        Rev(23, 30, B(8) + GTransWordsFunc.Unicode_StrToChar("个人商店") + B(1) + B(3) + I(10) + B(4) + I(20) + B(5) + I(30) + B(6) + I(40) + B(7) + I(50));
+        Assert.Equal((true, 40, 50), (cPlayer.isVender, cPlayer.Thing[6].Price, cPlayer.Thing[7].Price));
+    }
     // one catalogue record: id, quant, price, rebate, log kind, kind (1: the third menu), shop index
     static string Ware(int iId, int iSIdx) { return W(iId) + B(1) + W(250) + B(0) + B(0) + B(1) + W(iSIdx); }
 
