@@ -110,6 +110,19 @@ public class FightLevelTests
     }
 
     [Fact]
+    public void SkillBook_WithNoCompanion_ThePreviousAndNextRoleButtonsStayOnThePlayer()
+    {
+        InTown();
+        const string C_Bg = "UI Root/Camera/Form_Skills/Go_SetActive/Bg_SkillForm/";
+        Click("UI Root/Camera/Form_Main/Buttons/Btn_Skill");
+        // companion slots 1..4 are empty: both buttons go round them back to the player (slot 0)
+        Click(C_Bg + "Btn_PreRole");
+        Assert.Equal(WL.InGamePlayer.Name, GameObject.Find(C_Bg + "Lab_RoleName").GetComponent<UILabel>().text);
+        Click(C_Bg + "Btn_NextRole");
+        Assert.Equal(WL.InGamePlayer.Name, GameObject.Find(C_Bg + "Lab_RoleName").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void CoopJoin_DuringTheSlimesEventItTellsWhy_AfterItsEndBtn_jointeamSends186_4()
     {
         // entered on the Slime (300, 200): its event (150/5) runs until the server's 150/8
