@@ -1709,9 +1709,10 @@ public class CUI_DuplicationForm : CBaseForm
         //-------------
         if (cCreateDupData.DupMark > 0)
         {
-            // A bit index of 0 skips the daily check. A result of 1 or more means the dungeon was
-            // already cleared today, and creation is refused.
-            wBitIdx = Game.Data.DataMgrs.MarkData.FindOne(cCreateDupData.DupMark).BitID;
+            // DupMark is stored one above the mark ID, as for the description. A bit index of 0
+            // skips the daily check. A result of 1 or more means the dungeon was already cleared
+            // today, and creation is refused.
+            wBitIdx = Game.Data.DataMgrs.MarkData.FindOne((UInt16)(cCreateDupData.DupMark - 1)).BitID;
             if(wBitIdx > 0)
             {
                 byMissionNumber = (byte)(WL.GameManager.HumManage.DetectBitMission(wBitIdx));
