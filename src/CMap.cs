@@ -2739,13 +2739,19 @@ public partial class CMap : MonoBehaviour
         // a load pass of the map refresh. Any failure is logged and skips the remaining steps.
         try
         {
-            m_DoorCount = WL.GameManager.EventManage.DoorCount;
+            // Doors keep their source index, so the slots up to the last one are walked and the
+            // empty ones skipped.
+            m_DoorCount = WL.GameManager.EventManage.DoorCount > 0 ? WL.GameManager.EventManage.DoorArray.Length - 1 : 0;
             m_Door = new UISprite[m_DoorCount + 1];
 
             int iImgKind;
 
             for (int i = 1; i <= m_DoorCount; i++)
             {
+                if (WL.GameManager.EventManage.DoorArray[i] == null)
+                {
+                    continue;
+                }
                 iImgKind = WL.GameManager.EventManage.DoorArray[i].DoorImg.ImgKind;
 
                 // 此門為動態隱藏
