@@ -413,7 +413,7 @@ public class CFriendManager : MonoBehaviour
 			array[i] = FriendList[i];
 		}
 		int friendIdx = GetFriendIdx(cMHum.ID);
-		bool flag = friendIdx > 0;
+		bool bSpouseListed = friendIdx > 0;
 		// When the spouse is not in the list, the shift covers slots 1 to 50 into 2 to 51, so the
 		// old slot 51 entry is dropped.
 		if (friendIdx == -1 || friendIdx > 50)
@@ -426,7 +426,7 @@ public class CFriendManager : MonoBehaviour
 		}
 		// The count grows only for a spouse not yet listed, and only while there is room. At 51
 		// it stays 51 even though an entry was inserted.
-		if (!flag && m_iCurrentFriendNum < FriendList.Length - 1)
+		if (!bSpouseListed && m_iCurrentFriendNum < FriendList.Length - 1)
 		{
 			m_iCurrentFriendNum++;
 		}
