@@ -56,7 +56,7 @@ namespace Game.Connect
             On(150, 24, (string s, ref int iPos) => { if (WL.InGamePlayer != null) WL.InGamePlayer.RevMsg(s, ref iPos); });
             On(150, 25, (string s, ref int iPos) => { if (WL.GameManager.StarSystemManager) WL.GameManager.StarSystemManager.SetStarinSky(s, ref iPos); });
             // 旅店費用: 同住宿要求 31/1 (CEventManage.INNAskAns_YES)
-            On(31, 1, (string s, ref int iPos) => WL.GameManager.EventManage.RevPlayerRestINN(s, ref iPos));
+            On(C_Type_INN, 1, (string s, ref int iPos) => WL.GameManager.EventManage.RevPlayerRestINN(s, ref iPos));
             // 燈謎: 同答題 16/1 (CEventManage.QuestionSelectItem), 其後一個 byte: 1 出題, 2 答題結果 (E_HeroLightAnswer)
             On(16, 1, (string s, ref int iPos) =>
             {
