@@ -674,7 +674,7 @@ namespace Game.Data
         /// <param name="iID"></param>
         public String GetName(int iID)
         {
-            return GetOneItem(iID).Name.ToString();
+            return GetOneItem(iID).Name ?? string.Empty;
         }
 
         /// <summary>
