@@ -104,11 +104,13 @@ public class MapSystemTests
     [Fact]
     public void CharacterList_WhileItsSecondViewIsStillComing_WaitsAndThenShowsTheRole()
     {
-        // the content with the password view (Form_InputPw_2) not there yet: the character select view comes in alone
+        // the content with the password view (Form_InputPw_2) still coming: its file is a pipe that gives the view only
+        // once the character select view is in, so the download neither fails nor is retried meanwhile
         string strDir = Path.Combine(Path.GetTempPath(), "mapsys-" + System.Guid.NewGuid().ToString("N"));
         CopyDir(ContentDir(), strDir);
         string strPw2 = Path.Combine(strDir, "PC/Form/Login/Form_InputPw_2.unity3d");
         File.Delete(strPw2);
+        Assert.Equal(0, mkfifo(strPw2, 0x180));
         try
         {
             CGame cGame = BootFromContent("file://" + strDir + "/");
@@ -119,7 +121,7 @@ public class MapSystemTests
                     (byte)1, (byte)1, (byte)0, (byte)0, 0, 0, (byte)0, (byte)1, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
                 StepUntil(() => tLogin.Find("Form_CharacterSelect"), 5);
                 Assert.False(tLogin.Find("Form_CharacterSelect").gameObject.activeSelf);
-                File.Copy(Path.Combine(ContentDir(), "PC/Form/Login/Form_InputPw_2.unity3d"), strPw2);
+                System.Threading.Tasks.Task.Run(() => File.WriteAllBytes(strPw2, File.ReadAllBytes(Path.Combine(ContentDir(), "PC/Form/Login/Form_InputPw_2.unity3d"))));
                 StepUntil(() => tLogin.Find("Form_CharacterSelect").gameObject.activeSelf, 2);
             });
             AssertNoFault(strLog);
@@ -131,6 +133,9 @@ public class MapSystemTests
             Directory.Delete(strDir, true);
         }
     }
+
+    [System.Runtime.InteropServices.DllImport("libc")]
+    static extern int mkfifo(string strPath, uint uMode);
 
     static void CopyDir(string strFrom, string strTo)
     {
