@@ -228,10 +228,10 @@ namespace Game.Type.Role
 				// points at furniture the player has left.
 				if (mSitHomeIdx > 0)
 				{
-					int num = CUtensilManage.Instance.FindUtensilIdx(mSitHomeIdx);
-					if (CUtensilManage.Instance.UtensilAry[num].ID == 39100 || CUtensilManage.Instance.UtensilAry[num].ID == 39105)
+					int iUtensilIdx = CUtensilManage.Instance.FindUtensilIdx(mSitHomeIdx);
+					if (CUtensilManage.Instance.UtensilAry[iUtensilIdx].ID == 39100 || CUtensilManage.Instance.UtensilAry[iUtensilIdx].ID == 39105)
 					{
-						wSportFurID = CUtensilManage.Instance.UtensilAry[num].ID;
+						wSportFurID = CUtensilManage.Instance.UtensilAry[iUtensilIdx].ID;
 					}
 				}
 			}
@@ -387,23 +387,23 @@ namespace Game.Type.Role
 						// kind 1, poses 36/38/40 fall back to 32 and 46/54/64 fall back to 8. Any
 						// other kind only remaps 54 to 8. The raw number is substituted before
 						// casting back, so the remap must stay in this order.
-						int num = (int)value;
+						int iPose = (int)value;
 						if (Game.Data.DataMgrs.NpcData.GetNpcKind(BodyOffId) == 1)
 						{
-							if (num == 36 || num == 38 || num == 40)
+							if (iPose == 36 || iPose == 38 || iPose == 40)
 							{
-								num = 32;
+								iPose = 32;
 							}
-							if (num == 46 || num == 54 || num == 64)
+							if (iPose == 46 || iPose == 54 || iPose == 64)
 							{
-								num = 8;
+								iPose = 8;
 							}
 						}
-						else if (num == 54)
+						else if (iPose == 54)
 						{
-							num = 8;
+							iPose = 8;
 						}
-						value = (E_Pose)num;
+						value = (E_Pose)iPose;
 					}
 					Role.SetPose(value);
 				}
@@ -963,8 +963,8 @@ namespace Game.Type.Role
 			{
 				return;
 			}
-			E_Pose pose_Kind = E_Pose.Bath;
-			Vector2 zero = Vector2.zero;
+			E_Pose eBathPose = E_Pose.Bath;
+			Vector2 v2PetPos = Vector2.zero;
 			// The tile is sampled at the floored local position, and y is used as stored without
 			// undoing the flip.
 			E_Block mapBlock = CMap.GetMapBlock(Mathf.FloorToInt(((Component)Role).transform.localPosition.x), Mathf.FloorToInt(((Component)Role).transform.localPosition.y));
@@ -998,7 +998,7 @@ namespace Game.Type.Role
 					{
 						WL.GameManager.FConnect.SedMessage(23, 51, string.Empty);
 					}
-					C_GSSendChangePose(CBaseRoleAction.GetRj(pose_Kind, Role.Direction));
+					C_GSSendChangePose(CBaseRoleAction.GetRj(eBathPose, Role.Direction));
 				}
 			}
 			else if (isDoBathSpring)
@@ -1007,8 +1007,8 @@ namespace Game.Type.Role
 			}
 			if (GoFightNpc != null)
 			{
-				zero = GoFightNpc.GetFNpcPos();
-				mapBlock = CMap.GetMapBlock(Mathf.FloorToInt(zero.x), Mathf.FloorToInt(zero.y));
+				v2PetPos = GoFightNpc.GetFNpcPos();
+				mapBlock = CMap.GetMapBlock(Mathf.FloorToInt(v2PetPos.x), Mathf.FloorToInt(v2PetPos.y));
 				// The fighting pet is hidden while its own tile is water, whatever the master's
 				// state.
 				if (mapBlock == E_Block.Water)
@@ -1024,13 +1024,13 @@ namespace Game.Type.Role
 
 		public void UnDobathSpring()
 		{
-			E_Pose e_Pose = E_Pose.Walk;
+			E_Pose eNewPose = E_Pose.Walk;
 			isDoBathSpring = false;
 			if (WL.InGamePlayer.IsMe(ID))
 			{
 				WL.GameManager.FConnect.SedMessage(23, 52, string.Empty);
 			}
-			Role.ChangeToNormalPic(e_Pose);
+			Role.ChangeToNormalPic(eNewPose);
 			if (miRideIDOnSpring > 0)
 			{
 				// The stored ride is remounted unless that same slot is now the fighting pet,
@@ -1040,14 +1040,14 @@ namespace Game.Type.Role
 				{
 					MountHorse(miRideIDOnSpring, mbyRideIndexOnSpring, false, mwPetModelingID);
 					Role.NowForcePose = E_Pose.Riding;
-					e_Pose = E_Pose.Riding;
+					eNewPose = E_Pose.Riding;
 				}
 				miRideIDOnSpring = 0;
 				mwPetModelingID = 0;
 				mbyRideIndexOnSpring = 0;
 			}
 			// The pose sent is Riding if a remount happened, otherwise Walk.
-			C_GSSendChangePose(CBaseRoleAction.GetRj(e_Pose, Role.Direction));
+			C_GSSendChangePose(CBaseRoleAction.GetRj(eNewPose, Role.Direction));
 		}
 
 		public void C_GSSendChangePose(byte byRj)
@@ -1240,17 +1240,17 @@ namespace Game.Type.Role
 			{
 				return null;
 			}
-			byte b = FindEmptyFNpc();
+			byte byEmptyIdx = FindEmptyFNpc();
 			// Only a Player-kind human may use slots beyond 1. Other kinds may only fill slot 1.
-			if (b != 1 && Hum_Kind != E_HumKind.Player)
+			if (byEmptyIdx != 1 && Hum_Kind != E_HumKind.Player)
 			{
 				return null;
 			}
-			if (b <= 0)
+			if (byEmptyIdx <= 0)
 			{
 				return null;
 			}
-			CFollowNpc cFollowNpc = AddFollowNpcFIdx(b, wNpcID);
+			CFollowNpc cFollowNpc = AddFollowNpcFIdx(byEmptyIdx, wNpcID);
 			// A pet added through here starts hidden. Showing it is left to the SetGoFightNpc or
 			// mount paths.
 			cFollowNpc.Visible = false;
@@ -1367,16 +1367,16 @@ namespace Game.Type.Role
 			{
 				return;
 			}
-			bool flag = false;
+			bool bLabelRemoved = false;
 			UILabel labelOnHead = cBaseRoleAction.GetLabelOnHead("Lab_OrgOccupiedBattle");
 			if (labelOnHead != null)
 			{
 				g_Func.DestroyAndGC(((Component)labelOnHead).gameObject);
 				cBaseRoleAction.DelOneTextOnHead("Lab_OrgOccupiedBattle");
-				flag = true;
+				bLabelRemoved = true;
 			}
 			// The head labels are only re-laid out when a label was actually removed.
-			if (flag)
+			if (bLabelRemoved)
 			{
 				cBaseRoleAction.ModifyLabelPosOnHead();
 			}
@@ -1676,14 +1676,14 @@ namespace Game.Type.Role
 
 		private void SetClickEvent()
 		{
-			UIEventTrigger component = ((Component)Role).GetComponent<UIEventTrigger>();
-			if (component == null)
+			UIEventTrigger cTrigger = ((Component)Role).GetComponent<UIEventTrigger>();
+			if (cTrigger == null)
 			{
 				return;
 			}
 			// EventDelegate.Set replaces earlier click handlers, so reassigning Role does not
 			// stack handlers.
-			EventDelegate.Set(component.onClick, delegate
+			EventDelegate.Set(cTrigger.onClick, delegate
 			{
 				OnClickPlayer();
 			});
@@ -1694,15 +1694,15 @@ namespace Game.Type.Role
 			if (UIHandle.UI_HotKeyForm != null)
 			{
 				E_HotKeyState hotKeyState = UIHandle.UI_HotKeyForm.HotKeyState;
-				int hotKey_Kind = UIHandle.UI_HotKeyForm.HotKey_Kind;
-				if (hotKeyState == E_HotKeyState.Choosing && hotKey_Kind > 0)
+				int iHotKeyKind = UIHandle.UI_HotKeyForm.HotKey_Kind;
+				if (hotKeyState == E_HotKeyState.Choosing && iHotKeyKind > 0)
 				{
 					UIHandle.UI_HotKeyForm.ClickPlayer();
 				}
 			}
 			if (WL.GameManager.JoinFightMnager != null)
 			{
-				int value = 0;
+				int iTargetID = 0;
 				Cplayer inGamePlayer = WL.InGamePlayer;
 				if (inGamePlayer == null)
 				{
@@ -1739,15 +1739,15 @@ namespace Game.Type.Role
 					}
 					if (TeamStatus == E_TeamStatus.None)
 					{
-						value = ID;
+						iTargetID = ID;
 					}
 					else
 					{
-						value = Team.LeaderID;
+						iTargetID = Team.LeaderID;
 					}
-					if (value != 0)
+					if (iTargetID != 0)
 					{
-						WL.GameManager.FConnect.SedMessage(11, 2, '\u0004' + CBaseConnect.IntToChar(value) + CBaseConnect.WordToChar(0));
+						WL.GameManager.FConnect.SedMessage(11, 2, '\u0004' + CBaseConnect.IntToChar(iTargetID) + CBaseConnect.WordToChar(0));
 					}
 					return;
 				}
@@ -1788,15 +1788,15 @@ namespace Game.Type.Role
 						}
 						if (TeamStatus == E_TeamStatus.None)
 						{
-							value = ID;
+							iTargetID = ID;
 						}
 						else
 						{
-							value = Team.LeaderID;
+							iTargetID = Team.LeaderID;
 						}
-						if (value != 0)
+						if (iTargetID != 0)
 						{
-							WL.GameManager.FConnect.SedMessage(11, 2, '\u0005' + CBaseConnect.IntToChar(value) + CBaseConnect.WordToChar(0));
+							WL.GameManager.FConnect.SedMessage(11, 2, '\u0005' + CBaseConnect.IntToChar(iTargetID) + CBaseConnect.WordToChar(0));
 						}
 					}
 					return;
@@ -1857,13 +1857,13 @@ namespace Game.Type.Role
 									UIHandle.AC_shortMsgForm.showMsg("不能pk自己的队员", 1f);
 									return;
 								}
-								value = Team.LeaderID;
+								iTargetID = Team.LeaderID;
 							}
 							else
 							{
-								value = ID;
+								iTargetID = ID;
 							}
-							WL.GameManager.FConnect.SedMessage(11, 2, '\u0002' + CBaseConnect.IntToChar(value) + CBaseConnect.WordToChar(0));
+							WL.GameManager.FConnect.SedMessage(11, 2, '\u0002' + CBaseConnect.IntToChar(iTargetID) + CBaseConnect.WordToChar(0));
 							if (CMainForm.Instance != null)
 							{
 								CMainForm.Instance.SetPKBtnStatus(UIButtonColor.State.Normal);
@@ -1874,11 +1874,11 @@ namespace Game.Type.Role
 				}
 				else if (WL.GameManager.JoinFightMnager.JoinType == E_WarType.War_None && War_Style != E_WarType.War_Guest && War_Style != E_WarType.War_None && War_Style != E_WarType.War_SerPKFakePlayer)
 				{
-					List<string> list = new List<string>();
-					list.Add("观战");
-					list.Add("参战");
+					List<string> strActionList = new List<string>();
+					strActionList.Add("观战");
+					strActionList.Add("参战");
 					WL.GameManager.JoinFightMnager.SetClickPlayer(this);
-					UIHandle.Se_TalkMsgFormPlus.showMsg(WL.GameManager.JoinFightMnager.ClickPlayerDo, WL.GameManager.JoinFightMnager.ClearSelectPlayer, "请选择要执行的动作", list);
+					UIHandle.Se_TalkMsgFormPlus.showMsg(WL.GameManager.JoinFightMnager.ClickPlayerDo, WL.GameManager.JoinFightMnager.ClearSelectPlayer, "请选择要执行的动作", strActionList);
 					return;
 				}
 				else
@@ -1904,105 +1904,105 @@ namespace Game.Type.Role
 				{
 					return;
 				}
-				string text = DataMgrs.ItemData.GetName(TrafficID);
+				string strTrafficName = DataMgrs.ItemData.GetName(TrafficID);
 				E_TransmiKind eTransmiKind = gGameRuleFunc.IsTransmiTool(TrafficID);
-				UIHandle.UI_TransportationForm.ShowTransmi(text, eTransmiKind);
+				UIHandle.UI_TransportationForm.ShowTransmi(strTrafficName, eTransmiKind);
 			}
 		}
 
 		public void ShowFitEquipInfo(ushort uItemId, E_EquipState State = E_EquipState.Equip)
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
-			rAttr item = default(rAttr);
+			string strMsg = string.Empty;
+			string strState = string.Empty;
+			rAttr rAttrDelta = default(rAttr);
 			COneItemData oneItem = DataMgrs.ItemData.GetOneItem(uItemId);
 			switch (State)
 			{
 			case E_EquipState.None:
 				return;
 			case E_EquipState.Equip:
-				text2 = "已装备";
+				strState = "已装备";
 				break;
 			case E_EquipState.TakeOff:
-				text2 = "已卸下";
+				strState = "已卸下";
 				break;
 			}
 			// Items with fit type 0 are not equipment, so no message is shown.
 			if (oneItem.FitType > 0)
 			{
-				text = "[ " + oneItem.Name + " ] " + text2;
+				strMsg = "[ " + oneItem.Name + " ] " + strState;
 				// The shown deltas are the current bonuses minus the stored bonus snapshot. For
 				// example, an attack of 30 against a snapshot of 25 shows as "up 5". A zero delta
 				// adds no line.
-				item.EMAtkEx = EMAtkEx - WL.GameManager.HumManage.TempAttr.EMAtkEx;
-				item.EMDefEx = EMDefEx - WL.GameManager.HumManage.TempAttr.EMDefEx;
-				item.EAtkEx = EAtkEx - WL.GameManager.HumManage.TempAttr.EAtkEx;
-				item.EDefEx = EDefEx - WL.GameManager.HumManage.TempAttr.EDefEx;
-				item.ESpdEx = ESpdEx - WL.GameManager.HumManage.TempAttr.ESpdEx;
-				item.EMHpEx = EMHpEx - WL.GameManager.HumManage.TempAttr.EMHpEx;
-				item.EMSpEx = EMSpEx - WL.GameManager.HumManage.TempAttr.EMSpEx;
-				if (item.EAtkEx > 0)
+				rAttrDelta.EMAtkEx = EMAtkEx - WL.GameManager.HumManage.TempAttr.EMAtkEx;
+				rAttrDelta.EMDefEx = EMDefEx - WL.GameManager.HumManage.TempAttr.EMDefEx;
+				rAttrDelta.EAtkEx = EAtkEx - WL.GameManager.HumManage.TempAttr.EAtkEx;
+				rAttrDelta.EDefEx = EDefEx - WL.GameManager.HumManage.TempAttr.EDefEx;
+				rAttrDelta.ESpdEx = ESpdEx - WL.GameManager.HumManage.TempAttr.ESpdEx;
+				rAttrDelta.EMHpEx = EMHpEx - WL.GameManager.HumManage.TempAttr.EMHpEx;
+				rAttrDelta.EMSpEx = EMSpEx - WL.GameManager.HumManage.TempAttr.EMSpEx;
+				if (rAttrDelta.EAtkEx > 0)
 				{
-					text = text + '\n' + "攻击力上升 " + item.EAtkEx.ToString();
+					strMsg = strMsg + '\n' + "攻击力上升 " + rAttrDelta.EAtkEx.ToString();
 				}
-				else if (item.EAtkEx < 0)
+				else if (rAttrDelta.EAtkEx < 0)
 				{
-					text = text + '\n' + "攻击力下降 " + Mathf.Abs(item.EAtkEx);
+					strMsg = strMsg + '\n' + "攻击力下降 " + Mathf.Abs(rAttrDelta.EAtkEx);
 				}
-				if (item.EDefEx > 0)
+				if (rAttrDelta.EDefEx > 0)
 				{
-					text = text + '\n' + "防御力上升 " + item.EDefEx.ToString();
+					strMsg = strMsg + '\n' + "防御力上升 " + rAttrDelta.EDefEx.ToString();
 				}
-				else if (item.EDefEx < 0)
+				else if (rAttrDelta.EDefEx < 0)
 				{
-					text = text + '\n' + "防御力下降 " + Mathf.Abs(item.EDefEx);
+					strMsg = strMsg + '\n' + "防御力下降 " + Mathf.Abs(rAttrDelta.EDefEx);
 				}
-				if (item.ESpdEx > 0)
+				if (rAttrDelta.ESpdEx > 0)
 				{
-					text = text + '\n' + "灵巧上升 " + item.ESpdEx.ToString();
+					strMsg = strMsg + '\n' + "灵巧上升 " + rAttrDelta.ESpdEx.ToString();
 				}
-				else if (item.ESpdEx < 0)
+				else if (rAttrDelta.ESpdEx < 0)
 				{
-					text = text + '\n' + "灵巧下降 " + Mathf.Abs(item.ESpdEx);
+					strMsg = strMsg + '\n' + "灵巧下降 " + Mathf.Abs(rAttrDelta.ESpdEx);
 				}
-				if (item.EMAtkEx > 0)
+				if (rAttrDelta.EMAtkEx > 0)
 				{
-					text = text + '\n' + "魔法攻击力上升 " + item.EMAtkEx.ToString();
+					strMsg = strMsg + '\n' + "魔法攻击力上升 " + rAttrDelta.EMAtkEx.ToString();
 				}
-				else if (item.EMAtkEx < 0)
+				else if (rAttrDelta.EMAtkEx < 0)
 				{
-					text = text + '\n' + "魔法攻击力下降 " + Mathf.Abs(item.EMAtkEx);
+					strMsg = strMsg + '\n' + "魔法攻击力下降 " + Mathf.Abs(rAttrDelta.EMAtkEx);
 				}
-				if (item.EMDefEx > 0)
+				if (rAttrDelta.EMDefEx > 0)
 				{
-					text = text + '\n' + "魔法防御力上升 " + item.EMDefEx.ToString();
+					strMsg = strMsg + '\n' + "魔法防御力上升 " + rAttrDelta.EMDefEx.ToString();
 				}
-				else if (item.EMDefEx < 0)
+				else if (rAttrDelta.EMDefEx < 0)
 				{
-					text = text + '\n' + "魔法防御力下降 " + Mathf.Abs(item.EMDefEx);
+					strMsg = strMsg + '\n' + "魔法防御力下降 " + Mathf.Abs(rAttrDelta.EMDefEx);
 				}
-				if (item.EMHpEx > 0)
+				if (rAttrDelta.EMHpEx > 0)
 				{
-					text = text + '\n' + "最大Hp 上升" + item.EMHpEx.ToString();
+					strMsg = strMsg + '\n' + "最大Hp 上升" + rAttrDelta.EMHpEx.ToString();
 				}
-				else if (item.EMHpEx < 0)
+				else if (rAttrDelta.EMHpEx < 0)
 				{
-					text = text + '\n' + "最大Hp 下降" + Mathf.Abs(item.EMHpEx);
+					strMsg = strMsg + '\n' + "最大Hp 下降" + Mathf.Abs(rAttrDelta.EMHpEx);
 				}
-				if (item.EMSpEx > 0)
+				if (rAttrDelta.EMSpEx > 0)
 				{
-					text = text + '\n' + "最大Sp 上升" + item.EMSpEx.ToString();
+					strMsg = strMsg + '\n' + "最大Sp 上升" + rAttrDelta.EMSpEx.ToString();
 				}
-				else if (item.EMSpEx < 0)
+				else if (rAttrDelta.EMSpEx < 0)
 				{
-					text = text + '\n' + "最大Sp 下降" + Mathf.Abs(item.EMSpEx);
+					strMsg = strMsg + '\n' + "最大Sp 下降" + Mathf.Abs(rAttrDelta.EMSpEx);
 				}
 			}
 			else
 			{
 				return;
 			}
-			UIHandle.AC_shortMsgForm.showMsg(text, 3f);
+			UIHandle.AC_shortMsgForm.showMsg(strMsg, 3f);
 		}
 
 		public void DoBathinHome(int aId, ushort aidx, byte aSign, int aLeader)
@@ -2044,57 +2044,57 @@ namespace Game.Type.Role
 				{
 					isBathFuridx = aidx;
 				}
-				ushort num = CUtensilManage.Instance.FindUtensilIdx(aidx);
+				ushort wUtensilIdx = CUtensilManage.Instance.FindUtensilIdx(aidx);
 				// A furniture index that does not resolve is 0, and nothing is placed.
-				if (num == 0)
+				if (wUtensilIdx == 0)
 				{
 					return;
 				}
 				if (aId == 39005 || aId == 39022)
 				{
-					int num2;
-					int num3;
+					int iOffsetX;
+					int iOffsetY;
 					// The offsets mirror by facing. Sign 1 is the first spot, and signs 2 to 4
 					// share the second. For example, facing 1 with sign 2 places the bather at
 					// (furniture x + 24, y + 6).
-					if (CUtensilManage.Instance.UtensilAry[num].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						num2 = 14;
-						num3 = 25;
+						iOffsetX = 14;
+						iOffsetY = 25;
 						switch (aSign)
 						{
 						case 1:
-							num2 = 14;
-							num3 = 25;
+							iOffsetX = 14;
+							iOffsetY = 25;
 							break;
 						case 2:
 						case 3:
 						case 4:
-							num2 = 24;
-							num3 = 6;
+							iOffsetX = 24;
+							iOffsetY = 6;
 							break;
 						}
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.x + (float)num2, ((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.y + (float)num3, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + (float)iOffsetX, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iOffsetY, false);
 						Direction = 3;
 					}
 					else
 					{
-						num2 = -14;
-						num3 = 25;
+						iOffsetX = -14;
+						iOffsetY = 25;
 						switch (aSign)
 						{
 						case 1:
-							num2 = -14;
-							num3 = 25;
+							iOffsetX = -14;
+							iOffsetY = 25;
 							break;
 						case 2:
 						case 3:
 						case 4:
-							num2 = -24;
-							num3 = 6;
+							iOffsetX = -24;
+							iOffsetY = 6;
 							break;
 						}
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.x + (float)num2, ((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.y + (float)num3, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + (float)iOffsetX, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iOffsetY, false);
 						Direction = 5;
 					}
 					isDoBathinHome = true;
@@ -2107,46 +2107,46 @@ namespace Game.Type.Role
 				}
 				if (aId == 39024)
 				{
-					int num2;
-					int num3;
-					if (CUtensilManage.Instance.UtensilAry[num].rdFur.Direction == 1)
+					int iOffsetX;
+					int iOffsetY;
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						num2 = 0;
-						num3 = 0;
+						iOffsetX = 0;
+						iOffsetY = 0;
 						switch (aSign)
 						{
 						case 1:
-							num2 = 0;
-							num3 = 0;
+							iOffsetX = 0;
+							iOffsetY = 0;
 							break;
 						case 2:
 						case 3:
 						case 4:
-							num2 = -20;
-							num3 = 6;
+							iOffsetX = -20;
+							iOffsetY = 6;
 							break;
 						}
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.x + (float)num2, ((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.y + (float)num3, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + (float)iOffsetX, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iOffsetY, false);
 						Direction = 3;
 					}
 					else
 					{
-						num2 = 0;
-						num3 = 0;
+						iOffsetX = 0;
+						iOffsetY = 0;
 						switch (aSign)
 						{
 						case 1:
-							num2 = 0;
-							num3 = 0;
+							iOffsetX = 0;
+							iOffsetY = 0;
 							break;
 						case 2:
 						case 3:
 						case 4:
-							num2 = 20;
-							num3 = 6;
+							iOffsetX = 20;
+							iOffsetY = 6;
 							break;
 						}
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.x + (float)num2, ((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.y + (float)num3, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + (float)iOffsetX, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iOffsetY, false);
 						Direction = 5;
 					}
 					isDoBathinHome = true;
@@ -2159,53 +2159,53 @@ namespace Game.Type.Role
 				}
 				if (aId == 39025)
 				{
-					int num2;
-					int num3;
-					if (CUtensilManage.Instance.UtensilAry[num].rdFur.Direction == 1)
+					int iOffsetX;
+					int iOffsetY;
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						num2 = 0;
-						num3 = 0;
+						iOffsetX = 0;
+						iOffsetY = 0;
 						switch (aSign)
 						{
 						case 1:
-							num2 = 0;
-							num3 = 0;
+							iOffsetX = 0;
+							iOffsetY = 0;
 							break;
 						case 2:
 						case 3:
 						case 4:
-							num2 = 12;
-							num3 = 0;
+							iOffsetX = 12;
+							iOffsetY = 0;
 							break;
 						}
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.x + (float)num2, ((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.y + (float)num3, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + (float)iOffsetX, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iOffsetY, false);
 						Direction = 7;
 					}
 					else
 					{
-						num2 = 0;
-						num3 = 0;
+						iOffsetX = 0;
+						iOffsetY = 0;
 						switch (aSign)
 						{
 						case 1:
-							num2 = 0;
-							num3 = 0;
+							iOffsetX = 0;
+							iOffsetY = 0;
 							break;
 						case 2:
 						case 3:
 						case 4:
-							num2 = -12;
-							num3 = 0;
+							iOffsetX = -12;
+							iOffsetY = 0;
 							break;
 						}
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.x + (float)num2, ((Component)CUtensilManage.Instance.UtensilAry[num]).transform.localPosition.y + (float)num3, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + (float)iOffsetX, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iOffsetY, false);
 						Direction = 1;
 					}
 					isDoBathinHome = true;
 					if (Role != null)
 					{
 						// The showerer is drawn one layer above the furniture's panel.
-						int depth = CUtensilManage.Instance.UtensilAry[num].uiPanel.depth;
+						int depth = CUtensilManage.Instance.UtensilAry[wUtensilIdx].uiPanel.depth;
 						Role.UseFurDepth = depth + 1;
 					}
 					Role.ChangeToShowerPic();
@@ -2259,20 +2259,20 @@ namespace Game.Type.Role
 			}
 			if (TeamStatus == E_TeamStatus.Leader)
 			{
-				int num = 1;
-				bool flag = false;
+				int iPartnerIdx = 1;
+				bool bPartnerBodyOff = false;
 				// Team partners are checked from 1 to PartnerNum. One partner in body-off blocks
 				// the leader from sitting.
-				while (num <= Team.PartnerNum)
+				while (iPartnerIdx <= Team.PartnerNum)
 				{
-					if (WL.GameManager.HumManage.OtherPlayers[Team.Partner[num].ID].BodyOffId != 0)
+					if (WL.GameManager.HumManage.OtherPlayers[Team.Partner[iPartnerIdx].ID].BodyOffId != 0)
 					{
-						flag = true;
+						bPartnerBodyOff = true;
 						break;
 					}
-					num++;
+					iPartnerIdx++;
 				}
-				if (flag)
+				if (bPartnerBodyOff)
 				{
 					return result;
 				}
@@ -2296,51 +2296,51 @@ namespace Game.Type.Role
 				SitFurIdxPos = 0;
 				return result;
 			}
-			ushort num2 = CUtensilManage.Instance.FindUtensilIdx(aIdx);
-			if (num2 == 0)
+			ushort wUtensilIdx = CUtensilManage.Instance.FindUtensilIdx(aIdx);
+			if (wUtensilIdx == 0)
 			{
 				return result;
 			}
-			UseFurIdx = num2;
-			ushort iD = CUtensilManage.Instance.UtensilAry[num2].ID;
+			UseFurIdx = wUtensilIdx;
+			ushort wFurID = CUtensilManage.Instance.UtensilAry[wUtensilIdx].ID;
 			// Each furniture class positions the sitter by its facing. GetPose gives the facing
 			// variant, which is then overwritten by the final pose, so only the last Pose_Kind
 			// assignment sticks.
-			if (DataMgrs.ItemData.isSofa(iD) != 0)
+			if (DataMgrs.ItemData.isSofa(wFurID) != 0)
 			{
-				switch (DataMgrs.ItemData.isSofa(iD))
+				switch (DataMgrs.ItemData.isSofa(wFurID))
 				{
 				case 1:
 				{
-					int num5 = 10;
-					if (iD == 39256)
+					int iSitOffsetY = 10;
+					if (wFurID == 39256)
 					{
-						num5 = 20;
+						iSitOffsetY = 20;
 					}
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						if (iD == 39274)
+						if (wFurID == 39274)
 						{
-							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 34f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 5f, false);
+							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 34f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 5f, false);
 							Direction = 3;
 							Pose_Kind = CBaseRoleAction.GetPose(49);
 						}
 						else
 						{
-							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + (float)num5, false);
+							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iSitOffsetY, false);
 							Direction = 5;
 							Pose_Kind = CBaseRoleAction.GetPose(51);
 						}
 					}
-					else if (iD == 39274)
+					else if (wFurID == 39274)
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 35f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 6f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 35f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 6f, false);
 						Direction = 5;
 						Pose_Kind = CBaseRoleAction.GetPose(51);
 					}
 					else
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + (float)num5, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + (float)iSitOffsetY, false);
 						Direction = 3;
 						Pose_Kind = CBaseRoleAction.GetPose(49);
 					}
@@ -2348,17 +2348,17 @@ namespace Game.Type.Role
 					break;
 				}
 				case 2:
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
 						switch (SitFurIdxPos)
 						{
 						case 1:
-							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 14f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 11f, false);
+							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 14f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 11f, false);
 							Direction = 5;
 							Pose_Kind = CBaseRoleAction.GetPose(51);
 							break;
 						case 2:
-							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 38f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 3f, false);
+							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 38f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 3f, false);
 							Direction = 5;
 							Pose_Kind = CBaseRoleAction.GetPose(51);
 							break;
@@ -2369,12 +2369,12 @@ namespace Game.Type.Role
 						switch (SitFurIdxPos)
 						{
 						case 1:
-							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 14f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 11f, false);
+							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 14f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 11f, false);
 							Direction = 3;
 							Pose_Kind = CBaseRoleAction.GetPose(49);
 							break;
 						case 2:
-							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 38f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 3f, false);
+							SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 38f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 3f, false);
 							Direction = 3;
 							Pose_Kind = CBaseRoleAction.GetPose(49);
 							break;
@@ -2383,15 +2383,15 @@ namespace Game.Type.Role
 					Pose_Kind = E_Pose.Sit;
 					break;
 				case 3:
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 8f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 8f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 8f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 8f, false);
 						Direction = 5;
 						Pose_Kind = CBaseRoleAction.GetPose(21);
 					}
 					else
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 8f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 8f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 8f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 8f, false);
 						Direction = 3;
 						Pose_Kind = CBaseRoleAction.GetPose(23);
 					}
@@ -2400,20 +2400,20 @@ namespace Game.Type.Role
 				case 4:
 					if (DataMgrs.FurnitureSettingDataMgr != null)
 					{
-						rOneFurnitureData rOneFurnitureData = DataMgrs.FurnitureSettingDataMgr.FindOne(iD);
-						int seatCount = DataMgrs.FurnitureSettingDataMgr.GetSeatCount(iD);
+						rOneFurnitureData rOneFurnitureData = DataMgrs.FurnitureSettingDataMgr.FindOne(wFurID);
+						int seatCount = DataMgrs.FurnitureSettingDataMgr.GetSeatCount(wFurID);
 						// Data-driven seats use a 1-based position, checked against the seat
 						// count, with separate offset tables for facing 0 and facing 1.
 						if (rOneFurnitureData.ID > 0 && SitFurIdxPos > 0 && SitFurIdxPos <= seatCount)
 						{
-							if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 0)
+							if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 0)
 							{
-								SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + rOneFurnitureData.v2SitPos_LB[SitFurIdxPos].x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + rOneFurnitureData.v2SitPos_LB[SitFurIdxPos].y, false);
+								SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + rOneFurnitureData.v2SitPos_LB[SitFurIdxPos].x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + rOneFurnitureData.v2SitPos_LB[SitFurIdxPos].y, false);
 								Direction = 3;
 							}
 							else
 							{
-								SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + rOneFurnitureData.v2SitPos_RB[SitFurIdxPos].x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + rOneFurnitureData.v2SitPos_RB[SitFurIdxPos].y, false);
+								SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + rOneFurnitureData.v2SitPos_RB[SitFurIdxPos].x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + rOneFurnitureData.v2SitPos_RB[SitFurIdxPos].y, false);
 								Direction = 5;
 							}
 							Pose_Kind = (E_Pose)rOneFurnitureData.byPose;
@@ -2423,48 +2423,48 @@ namespace Game.Type.Role
 				}
 				result = true;
 			}
-			if (DataMgrs.ItemData.IsCushion(iD) != 0)
+			if (DataMgrs.ItemData.IsCushion(wFurID) != 0)
 			{
-				switch (DataMgrs.ItemData.IsCushion(iD))
+				switch (DataMgrs.ItemData.IsCushion(wFurID))
 				{
 				case 1:
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 10f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 10f, false);
 						Direction = 5;
 						Pose_Kind = CBaseRoleAction.GetPose(51);
 					}
 					else
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 10f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 10f, false);
 						Direction = 3;
 						Pose_Kind = CBaseRoleAction.GetPose(49);
 					}
 					break;
 				case 2:
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 17f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 17f, false);
 						Direction = 5;
 						Pose_Kind = CBaseRoleAction.GetPose(51);
 					}
 					else
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 17f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 17f, false);
 						Direction = 3;
 						Pose_Kind = CBaseRoleAction.GetPose(49);
 					}
 					break;
 				case 3:
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 28f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 28f, false);
 						Direction = 5;
 						Pose_Kind = CBaseRoleAction.GetPose(51);
 					}
 					else
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 28f, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 28f, false);
 						Direction = 3;
 						Pose_Kind = CBaseRoleAction.GetPose(49);
 					}
@@ -2473,34 +2473,34 @@ namespace Game.Type.Role
 				Pose_Kind = E_Pose.Sit;
 				result = true;
 			}
-			if (DataMgrs.ItemData.iscommode(iD) != 0)
+			if (DataMgrs.ItemData.iscommode(wFurID) != 0)
 			{
-				if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+				if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 				{
-					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 5f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 29f, false);
+					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 5f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 29f, false);
 					Direction = 5;
 					Pose_Kind = CBaseRoleAction.GetPose(49);
 				}
 				else
 				{
-					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 5f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y + 29f, false);
+					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 5f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y + 29f, false);
 					Direction = 3;
 					Pose_Kind = CBaseRoleAction.GetPose(51);
 				}
 				Pose_Kind = E_Pose.Sit;
 				result = true;
 			}
-			if (DataMgrs.ItemData.IsPiano(iD) != 0)
+			if (DataMgrs.ItemData.IsPiano(wFurID) != 0)
 			{
-				if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+				if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 				{
-					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 45f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 10f, false);
+					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 45f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 10f, false);
 					Direction = 3;
 					Pose_Kind = CBaseRoleAction.GetPose(21);
 				}
 				else
 				{
-					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 45f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 10f, false);
+					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 45f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 10f, false);
 					Direction = 5;
 					Pose_Kind = CBaseRoleAction.GetPose(23);
 				}
@@ -2510,7 +2510,7 @@ namespace Game.Type.Role
 			// The running machine trains the fighting pet. With no eligible pet, or when the
 			// owner's pet has 100 or more training experience, the seat is cleared and the server
 			// is told training ended.
-			if (DataMgrs.ItemData.isSportRun(iD))
+			if (DataMgrs.ItemData.isSportRun(wFurID))
 			{
 				if (GoFightNpc == null)
 				{
@@ -2520,8 +2520,8 @@ namespace Game.Type.Role
 					SitFurIdxPos = 0;
 					return result;
 				}
-				COneNpcData coneNpcData = DataMgrs.NpcData.FindOne(GoFightNpc.ID);
-				if (coneNpcData.BodyKind == 0 || coneNpcData.MercenaryTime > 0)
+				COneNpcData cPetData = DataMgrs.NpcData.FindOne(GoFightNpc.ID);
+				if (cPetData.BodyKind == 0 || cPetData.MercenaryTime > 0)
 				{
 					WL.GameManager.FConnect.SedMessage(23, 72, string.Empty);
 					UIHandle.AC_shortMsgForm.showMsg("无可以训练的对象，不可使用运动器材", 2f);
@@ -2536,17 +2536,17 @@ namespace Game.Type.Role
 					UIHandle.AC_shortMsgForm.showMsg("出战对象已达训练上限，待升级后才可以再行训练", 2f);
 					return result;
 				}
-				if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 0)
+				if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 0)
 				{
 					// The pet's y is negated here, because the pet's SetMapXY takes local-space y
 					// rather than map y.
-					GoFightNpc.SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 20f, 0f - ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y);
+					GoFightNpc.SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 20f, 0f - ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y);
 					GoFightNpc.SetShowDirection(7);
 					GoFightNpc.Pose_Kind = CBaseRoleAction.GetPose(7);
 				}
 				else
 				{
-					GoFightNpc.SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 20f, 0f - ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y);
+					GoFightNpc.SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 20f, 0f - ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y);
 					GoFightNpc.SetShowDirection(1);
 					GoFightNpc.Pose_Kind = CBaseRoleAction.GetPose(1);
 				}
@@ -2555,19 +2555,19 @@ namespace Game.Type.Role
 					WL.GameManager.FConnect.SedMessage(15, 12, CBaseConnect.ByteToChar(FHorse.Index) + CBaseConnect.IntToChar(FHorse.ID));
 				}
 				Pose_Kind = E_Pose.Sit;
-				Direction2(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y);
+				Direction2(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y);
 				CUtensilManage.Instance.SetSportExpBarPos();
 				if (GoFightNpc != null && GoFightNpc.CurrentShowObj != null)
 				{
-					int depth2 = CUtensilManage.Instance.UtensilAry[num2].uiPanel.depth;
-					if (DataMgrs.ItemData.isSportRun(iD))
+					int iFurDepth = CUtensilManage.Instance.UtensilAry[wUtensilIdx].uiPanel.depth;
+					if (DataMgrs.ItemData.isSportRun(wFurID))
 					{
-						GoFightNpc.CurrentShowObj.UseFurDepth = depth2 + 1;
+						GoFightNpc.CurrentShowObj.UseFurDepth = iFurDepth + 1;
 					}
 				}
 				result = true;
 			}
-			if (DataMgrs.ItemData.IsSportWeight(iD))
+			if (DataMgrs.ItemData.IsSportWeight(wFurID))
 			{
 				// Weight training is limited by the player's own experience, which is capped at
 				// 100 for the owner.
@@ -2578,27 +2578,27 @@ namespace Game.Type.Role
 					UIHandle.AC_shortMsgForm.showMsg("已达训练上限，待升级后才可以再行训练", 2f);
 					return result;
 				}
-				if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 0)
+				if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 0)
 				{
-					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x - 20f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 10f, false);
+					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x - 20f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 10f, false);
 					Direction = 7;
 					if (GoFightNpc != null)
 					{
 						GoFightNpc.Pose_Kind = CBaseRoleAction.GetPose(25);
 					}
-					CUtensilManage.Instance.UtensilAry[num2].DoMoveSportWeightHandBar(CUtensilManage.C_SportWeightHandBarEndPos);
-					CUtensilManage.Instance.UtensilAry[num2].DoMoveSportWeightItem(CUtensilManage.C_SportWeightItemEndPos);
+					CUtensilManage.Instance.UtensilAry[wUtensilIdx].DoMoveSportWeightHandBar(CUtensilManage.C_SportWeightHandBarEndPos);
+					CUtensilManage.Instance.UtensilAry[wUtensilIdx].DoMoveSportWeightItem(CUtensilManage.C_SportWeightItemEndPos);
 				}
 				else
 				{
-					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x + 20f, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y - 10f, false);
+					SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x + 20f, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y - 10f, false);
 					Direction = 1;
 					if (GoFightNpc != null)
 					{
 						GoFightNpc.Pose_Kind = CBaseRoleAction.GetPose(19);
 					}
-					CUtensilManage.Instance.UtensilAry[num2].DoMoveSportWeightHandBar(CUtensilManage.C_SportWeightHandBarEndPos);
-					CUtensilManage.Instance.UtensilAry[num2].DoMoveSportWeightItem(CUtensilManage.C_SportWeightItemEndPos);
+					CUtensilManage.Instance.UtensilAry[wUtensilIdx].DoMoveSportWeightHandBar(CUtensilManage.C_SportWeightHandBarEndPos);
+					CUtensilManage.Instance.UtensilAry[wUtensilIdx].DoMoveSportWeightItem(CUtensilManage.C_SportWeightItemEndPos);
 				}
 				if (WL.InGamePlayer.isRiding && FHorse != null)
 				{
@@ -2608,25 +2608,25 @@ namespace Game.Type.Role
 				CUtensilManage.Instance.SetSportExpBarPos();
 				result = true;
 			}
-			if (DataMgrs.ItemData.IsOctopus(iD) != 0)
+			if (DataMgrs.ItemData.IsOctopus(wFurID) != 0)
 			{
-				byte b = DataMgrs.ItemData.IsOctopus(iD);
-				if (b == 1)
+				byte byOctopusKind = DataMgrs.ItemData.IsOctopus(wFurID);
+				if (byOctopusKind == 1)
 				{
-					if (CUtensilManage.Instance.UtensilAry[num2].rdFur.Direction == 1)
+					if (CUtensilManage.Instance.UtensilAry[wUtensilIdx].rdFur.Direction == 1)
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y, false);
 						Direction = 5;
 						Pose_Kind = CBaseRoleAction.GetPose(49);
 					}
 					else
 					{
-						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[num2]).transform.localPosition.y, false);
+						SetMapXY(((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.x, ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx]).transform.localPosition.y, false);
 						Direction = 3;
 						Pose_Kind = CBaseRoleAction.GetPose(51);
 					}
 					// The octopus sprite is lifted to y 40 while in use. UnsitInHome resets it.
-					Transform transform = ((Component)CUtensilManage.Instance.UtensilAry[num2].uiSprite).transform;
+					Transform transform = ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx].uiSprite).transform;
 					transform.localPosition = new Vector3(transform.localPosition.x, 40f, transform.localPosition.z);
 					UseOctopus = true;
 				}
@@ -2644,14 +2644,14 @@ namespace Game.Type.Role
 			if (Role != null)
 			{
 				// The draw depth is recalculated even when no seat matched.
-				Role.CalcSitInHomeDepth(num2);
+				Role.CalcSitInHomeDepth(wUtensilIdx);
 			}
 			return result;
 		}
 
 		public void UnsitInHome(ushort aIdx)
 		{
-			ushort aIdx2 = CUtensilManage.Instance.FindUtensilIdx(aIdx);
+			ushort wUtensilIdx = CUtensilManage.Instance.FindUtensilIdx(aIdx);
 			CUtensilManage.Instance.ReleaseUseSportFur();
 			WL.GameManager.FConnect.SedMessage(23, 72, string.Empty);
 			SitHomeIdx = 0;
@@ -2668,7 +2668,7 @@ namespace Game.Type.Role
 			// The octopus sprite is put back at the origin only if this player raised it.
 			if (UseOctopus)
 			{
-				Transform transform = ((Component)CUtensilManage.Instance.UtensilAry[aIdx2].uiSprite).transform;
+				Transform transform = ((Component)CUtensilManage.Instance.UtensilAry[wUtensilIdx].uiSprite).transform;
 				transform.localPosition = new Vector3(0f, 0f, 0f);
 				UseOctopus = false;
 			}
@@ -2689,8 +2689,8 @@ namespace Game.Type.Role
 				}
 				return;
 			}
-			int num = 0;
-			int num2 = 0;
+			int iFollowID = 0;
+			int iSelfPartnerIdx = 0;
 			if (!UseTraOrg && m_byTraOrgIdx == 0)
 			{
 				if (Team.Partner == null)
@@ -2704,13 +2704,13 @@ namespace Game.Type.Role
 				{
 					if (Team.Partner[i].ID == ID)
 					{
-						num2 = i;
+						iSelfPartnerIdx = i;
 						break;
 					}
 				}
-				if (num2 > 1)
+				if (iSelfPartnerIdx > 1)
 				{
-					for (int j = 1; j < num2; j++)
+					for (int j = 1; j < iSelfPartnerIdx; j++)
 					{
 						if (Team.Partner[j].ID <= 0)
 						{
@@ -2719,25 +2719,25 @@ namespace Game.Type.Role
 						CBasePlayer cBasePlayer = WL.GameManager.HumManage.FindPlayer(Team.Partner[j].ID);
 						if (!(Role != null) || !(cBasePlayer.Role == null))
 						{
-							num = Team.Partner[j].ID;
+							iFollowID = Team.Partner[j].ID;
 						}
 					}
 				}
-				if (num == 0)
+				if (iFollowID == 0)
 				{
-					num = Team.LeaderID;
+					iFollowID = Team.LeaderID;
 				}
 			}
-			else if (m_byTraOrgIdx > 0 && m_byTraOrgIdx <= 20 && ID != WL.GameManager.TrafficOrgManager.TraOrgInfo[m_byTraOrgIdx].iMasterID && num == 0)
+			else if (m_byTraOrgIdx > 0 && m_byTraOrgIdx <= 20 && ID != WL.GameManager.TrafficOrgManager.TraOrgInfo[m_byTraOrgIdx].iMasterID && iFollowID == 0)
 			{
-				num = WL.GameManager.TrafficOrgManager.TraOrgInfo[m_byTraOrgIdx].iMasterID;
+				iFollowID = WL.GameManager.TrafficOrgManager.TraOrgInfo[m_byTraOrgIdx].iMasterID;
 			}
-			COtherPlayer value = null;
-			CBasePlayer cBasePlayer2 = null;
-			if (num == WL.InGamePlayer.ID)
+			COtherPlayer cFollowedOther = null;
+			CBasePlayer cFollowedMe = null;
+			if (iFollowID == WL.InGamePlayer.ID)
 			{
-				cBasePlayer2 = WL.GameManager.HumManage.FindPlayer(num);
-				if (cBasePlayer2 == null)
+				cFollowedMe = WL.GameManager.HumManage.FindPlayer(iFollowID);
+				if (cFollowedMe == null)
 				{
 					if (Role != null)
 					{
@@ -2745,7 +2745,7 @@ namespace Game.Type.Role
 					}
 					return;
 				}
-				if (cBasePlayer2.Role == null)
+				if (cFollowedMe.Role == null)
 				{
 					if (Role != null)
 					{
@@ -2755,13 +2755,13 @@ namespace Game.Type.Role
 				}
 				if (Role != null)
 				{
-					Role.FollowTarget = ((Component)cBasePlayer2.Role).gameObject;
+					Role.FollowTarget = ((Component)cFollowedMe.Role).gameObject;
 				}
 			}
 			else
 			{
-				WL.GameManager.HumManage.OtherPlayers.TryGetValue(num, out value);
-				if (value == null)
+				WL.GameManager.HumManage.OtherPlayers.TryGetValue(iFollowID, out cFollowedOther);
+				if (cFollowedOther == null)
 				{
 					if (Role == null)
 					{
@@ -2769,30 +2769,30 @@ namespace Game.Type.Role
 					}
 					return;
 				}
-				if (value.Role == null)
+				if (cFollowedOther.Role == null)
 				{
 					// A leader with no role is followed through its name panel while it is in the
 					// same scene.
-					if (value.SceneNum == WL.InGamePlayer.SceneNum && value.NamePanel != null)
+					if (cFollowedOther.SceneNum == WL.InGamePlayer.SceneNum && cFollowedOther.NamePanel != null)
 					{
-						FollowNameObj = ((Component)value.NamePanel).gameObject;
+						FollowNameObj = ((Component)cFollowedOther.NamePanel).gameObject;
 					}
 					return;
 				}
 				if (Role != null)
 				{
-					Role.FollowTarget = ((Component)value.Role).gameObject;
+					Role.FollowTarget = ((Component)cFollowedOther.Role).gameObject;
 				}
-				else if (FollowNameObj == null && value.Role != null)
+				else if (FollowNameObj == null && cFollowedOther.Role != null)
 				{
-					FollowNameObj = ((Component)value.Role).gameObject;
+					FollowNameObj = ((Component)cFollowedOther.Role).gameObject;
 				}
 			}
 			// In a traffic organisation, this player is registered as the passenger on the
 			// leader's vehicle.
-			if (!UseTraOrg && byTraOrgIdx != 0 && value != null && value.Traffic != null)
+			if (!UseTraOrg && byTraOrgIdx != 0 && cFollowedOther != null && cFollowedOther.Traffic != null)
 			{
-				value.Traffic.SetBackUser(ID);
+				cFollowedOther.Traffic.SetBackUser(ID);
 			}
 		}
 
@@ -2860,7 +2860,7 @@ namespace Game.Type.Role
 			}
 			if (BodyOffId == 0)
 			{
-				ushort num = 0;
+				ushort wEquipShowID = 0;
 				Role.ClearBodyOff();
 				Role.SetSex(Sex);
 				Role.SetHair(Sex, HeadStyle);
@@ -2871,13 +2871,13 @@ namespace Game.Type.Role
 					// 0.
 					if (Equip[i].Modeling > 0)
 					{
-						num = Equip[i].Modeling;
+						wEquipShowID = Equip[i].Modeling;
 					}
 					else if (Equip[i].Modeling == 0)
 					{
-						num = Equip[i].ID;
+						wEquipShowID = Equip[i].ID;
 					}
-					Role.SetEquip(Sex, num);
+					Role.SetEquip(Sex, wEquipShowID);
 				}
 				Role.SetMaterialChangeColor(PlayerPallet);
 				Role.SetPose(Role.CurrPose);
