@@ -89,20 +89,20 @@ public class CFriendManager : MonoBehaviour
 	/// </summary>
 	public void NewFriendRequest(string strPacket, ref int iPos)
 	{
-		int num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		int iRequesterID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
 		// Any other pending team or organisation request, a pending friend request, a fight or a
 		// playing movie answers busy at once. Only one friend request can be shown at a time.
 		if (WL.GameManager.TeamManager.RequestID > 0 || WL.GameManager.OrganManager.RequestID > 0 || iNewFriendID != 0 || WL.IsFighting || WL.GameManager.MovieDataMgr.IsMoviePlaying)
 		{
-			WL.GameManager.FConnect.SedMessage(14, 3, Game.Connect.CBaseConnect.IntToChar(num) + Game.Connect.CBaseConnect.ByteToChar(3));
+			WL.GameManager.FConnect.SedMessage(14, 3, Game.Connect.CBaseConnect.IntToChar(iRequesterID) + Game.Connect.CBaseConnect.ByteToChar(3));
 			return;
 		}
-		Game.Type.Role.CBasePlayer cBasePlayer = WL.GameManager.HumManage.FindPlayer(num);
+		Game.Type.Role.CBasePlayer cBasePlayer = WL.GameManager.HumManage.FindPlayer(iRequesterID);
 		// When the requester is not a known player, nothing is sent and no request is stored, so
 		// no timeout reply follows.
 		if (!(cBasePlayer == null))
 		{
-			iNewFriendID = num;
+			iNewFriendID = iRequesterID;
 			m_fWaitTime = 0f;
 			Game.Logic.UIHandle.Se_TalkMsgFormPlus.SetTalkingHuman(cBasePlayer, true);
 			Game.Logic.UIHandle.Se_TalkMsgFormPlus.showMsg(DoYesButtonDown, DoNOButtonDown, "我有这个荣幸,可以与你结交好友吗?", true);
@@ -143,13 +143,13 @@ public class CFriendManager : MonoBehaviour
 	/// </summary>
 	public void RevAddFriendResponse(string strPacket, ref int iPos)
 	{
-		int num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-		byte b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		Game.Type.Role.CBasePlayer cBasePlayer = WL.GameManager.HumManage.FindPlayer(num);
-		switch (b)
+		int iPID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		byte byResult = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		Game.Type.Role.CBasePlayer cBasePlayer = WL.GameManager.HumManage.FindPlayer(iPID);
+		switch (byResult)
 		{
 		case 1:
-			AddFriend(num);
+			AddFriend(iPID);
 			if (cBasePlayer != null)
 			{
 				Game.Logic.UIHandle.AC_shortMsgForm.showMsg("玩家 " + cBasePlayer.Name + " 接受好友的邀请", 2f);
@@ -179,8 +179,8 @@ public class CFriendManager : MonoBehaviour
 
 	public void GetFriendDeleted(string strPacket, ref int iPos)
 	{
-		int num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-		DeleteFriend(num);
+		int iPID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		DeleteFriend(iPID);
 	}
 
 	/// <summary>
@@ -195,13 +195,13 @@ public class CFriendManager : MonoBehaviour
 		// is still marked as received.
 		while (iPos < strPacket.Length)
 		{
-			int num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-			byte b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-			byte[] array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-			string tWord = Game.Utility.GTransWordsFunc.GetString(array, true);
+			int iPID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+			byte byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+			byte[] aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+			string tWord = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, true);
 			// IDs 100, 101 and 102 are written to slot 0 and reset the counter to 0. Entries after
 			// them then start again at slot 1.
-			if (num == 100 || num == 101 || num == 102)
+			if (iPID == 100 || iPID == 101 || iPID == 102)
 			{
 				m_iCurrentFriendNum = 0;
 			}
@@ -215,7 +215,7 @@ public class CFriendManager : MonoBehaviour
 				}
 				m_iCurrentFriendNum++;
 			}
-			FriendList[m_iCurrentFriendNum].ID = num;
+			FriendList[m_iCurrentFriendNum].ID = iPID;
 			FriendList[m_iCurrentFriendNum].Name = tWord;
 			FriendList[m_iCurrentFriendNum].LV = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 			FriendList[m_iCurrentFriendNum].Job = (Game.Type.E_CareerType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
@@ -225,12 +225,12 @@ public class CFriendManager : MonoBehaviour
 			FriendList[m_iCurrentFriendNum].HeadStyle = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 			FriendList[m_iCurrentFriendNum].Palette1 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
 			FriendList[m_iCurrentFriendNum].Palette5 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-			b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-			array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-			FriendList[m_iCurrentFriendNum].Nickname = Game.Utility.GTransWordsFunc.GetString(array, false);
-			b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-			array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-			FriendList[m_iCurrentFriendNum].OrgName = Game.Utility.GTransWordsFunc.GetString(array, false);
+			byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+			aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+			FriendList[m_iCurrentFriendNum].Nickname = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, false);
+			byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+			aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+			FriendList[m_iCurrentFriendNum].OrgName = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, false);
 			FriendList[m_iCurrentFriendNum].PKWinNum = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
 			WL.GameManager.PkManager.RefreshTotalWinNum(FriendList[m_iCurrentFriendNum].ID, FriendList[m_iCurrentFriendNum].PKWinNum);
 			Game.Logic.CHumManage.SeparatePatt(ref FriendList[m_iCurrentFriendNum].PlayerPallet, FriendList[m_iCurrentFriendNum].Palette1, 1, 255);
@@ -259,15 +259,15 @@ public class CFriendManager : MonoBehaviour
 	/// </summary>
 	public void RevUpdateFriend(string strPacket, ref int iPos)
 	{
-		int num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		int iPID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
 		// Scans slots 1 to 51, so slot 0 is never updated here.
 		for (int i = 1; i <= 51; i++)
 		{
-			if (FriendList[i].ID == num)
+			if (FriendList[i].ID == iPID)
 			{
-				byte b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				byte[] array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-				FriendList[i].Name = Game.Utility.GTransWordsFunc.GetString(array, true);
+				byte byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				byte[] aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+				FriendList[i].Name = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, true);
 				FriendList[i].LV = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				FriendList[i].Job = (Game.Type.E_CareerType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				FriendList[i].Degree = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
@@ -276,12 +276,12 @@ public class CFriendManager : MonoBehaviour
 				FriendList[i].HeadStyle = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				FriendList[i].Palette1 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
 				FriendList[i].Palette5 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-				b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-				FriendList[i].Nickname = Game.Utility.GTransWordsFunc.GetString(array, false);
-				b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-				FriendList[i].OrgName = Game.Utility.GTransWordsFunc.GetString(array, false);
+				byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+				FriendList[i].Nickname = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, false);
+				byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+				FriendList[i].OrgName = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, false);
 				Game.Logic.CHumManage.SeparatePatt(ref FriendList[i].PlayerPallet, FriendList[i].Palette1, 1, 255);
 				Game.Logic.CHumManage.SeparatePatt(ref FriendList[i].PlayerPallet, FriendList[i].Palette5, 5, 255);
 				if (Game.Logic.UIHandle.UI_FriendForm != null && Game.Logic.UIHandle.UI_FriendForm.FShowObj != null)
@@ -295,54 +295,54 @@ public class CFriendManager : MonoBehaviour
 
 	public void RevOneFriendInfo(string strPacket, ref int iPos)
 	{
-		int num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-		// num2 is 0 before the search, so the 101/102 branch changes nothing. Those IDs go through
+		int iPID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		// iFriendIdx is 0 before the search, so the 101/102 branch changes nothing. Those IDs go through
 		// the same search as any other.
-		int num2 = 0;
-		if (num == 101 || num == 102)
+		int iFriendIdx = 0;
+		if (iPID == 101 || iPID == 102)
 		{
-			num2 = 0;
+			iFriendIdx = 0;
 		}
 		for (int i = 1; i <= 51; i++)
 		{
-			if (FriendList[i].ID == num)
+			if (FriendList[i].ID == iPID)
 			{
-				num2 = i;
+				iFriendIdx = i;
 				break;
 			}
 		}
 		// An unknown ID takes the next free slot. When all 51 slots are full, the packet is left
 		// unread.
-		if (num2 == 0)
+		if (iFriendIdx == 0)
 		{
 			if (m_iCurrentFriendNum >= FriendList.Length - 1)
 			{
 				return;
 			}
 			m_iCurrentFriendNum++;
-			num2 = m_iCurrentFriendNum;
+			iFriendIdx = m_iCurrentFriendNum;
 		}
-		FriendList[num2].ID = num;
-		byte b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		byte[] array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-		FriendList[num2].Name = Game.Utility.GTransWordsFunc.GetString(array, true);
-		FriendList[num2].LV = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		FriendList[num2].Job = (Game.Type.E_CareerType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		FriendList[num2].Degree = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		FriendList[num2].Element = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		FriendList[num2].Sex = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		FriendList[num2].HeadStyle = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-		FriendList[num2].Palette1 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-		FriendList[num2].Palette5 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-		b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].ID = iPID;
+		byte byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		byte[] aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+		FriendList[iFriendIdx].Name = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, true);
+		FriendList[iFriendIdx].LV = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].Job = (Game.Type.E_CareerType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].Degree = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].Element = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].Sex = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].HeadStyle = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+		FriendList[iFriendIdx].Palette1 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		FriendList[iFriendIdx].Palette5 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+		byStrLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 		// This layout ends with the nickname; there is no guild name or PK count.
-		array = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b);
-		FriendList[num2].Nickname = Game.Utility.GTransWordsFunc.GetString(array, false);
-		Game.Logic.CHumManage.SeparatePatt(ref FriendList[num2].PlayerPallet, FriendList[num2].Palette1, 1, 255);
-		Game.Logic.CHumManage.SeparatePatt(ref FriendList[num2].PlayerPallet, FriendList[num2].Palette5, 5, 255);
+		aryStrBytes = (byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byStrLen);
+		FriendList[iFriendIdx].Nickname = Game.Utility.GTransWordsFunc.GetString(aryStrBytes, false);
+		Game.Logic.CHumManage.SeparatePatt(ref FriendList[iFriendIdx].PlayerPallet, FriendList[iFriendIdx].Palette1, 1, 255);
+		Game.Logic.CHumManage.SeparatePatt(ref FriendList[iFriendIdx].PlayerPallet, FriendList[iFriendIdx].Palette5, 5, 255);
 		if (Game.Logic.UIHandle.UI_FriendForm != null && Game.Logic.UIHandle.UI_FriendForm.FShowObj != null)
 		{
-			Game.Logic.UIHandle.UI_FriendForm.SyncOneFriendInfo(num2);
+			Game.Logic.UIHandle.UI_FriendForm.SyncOneFriendInfo(iFriendIdx);
 		}
 	}
 
@@ -407,10 +407,10 @@ public class CFriendManager : MonoBehaviour
 		}
 		// A snapshot is taken before slot 1 is overwritten, because the shift reads from it while
 		// FriendList is being written.
-		TOneFriend[] array = new TOneFriend[52];
+		TOneFriend[] aryOldFriendList = new TOneFriend[52];
 		for (int i = 1; i <= m_iCurrentFriendNum; i++)
 		{
-			array[i] = FriendList[i];
+			aryOldFriendList[i] = FriendList[i];
 		}
 		int friendIdx = GetFriendIdx(cMHum.ID);
 		bool bSpouseListed = friendIdx > 0;
@@ -450,19 +450,19 @@ public class CFriendManager : MonoBehaviour
 		FriendList[1].ConnectStatus = Game.Logic.UIHandle.UI_MarryCardForm.LineType;
 		for (int j = 1; j <= friendIdx; j++)
 		{
-			FriendList[j + 1].ID = array[j].ID;
-			FriendList[j + 1].Face = array[j].Face;
-			FriendList[j + 1].Sex = array[j].Sex;
-			FriendList[j + 1].HeadStyle = array[j].HeadStyle;
-			FriendList[j + 1].Name = array[j].Name;
-			FriendList[j + 1].Nickname = array[j].Nickname;
-			FriendList[j + 1].LV = array[j].LV;
-			FriendList[j + 1].Job = array[j].Job;
-			FriendList[j + 1].Degree = array[j].Degree;
-			FriendList[j + 1].Element = array[j].Element;
-			FriendList[j + 1].OrgName = array[j].OrgName;
-			FriendList[j + 1].Palette1 = array[j].Palette1;
-			FriendList[j + 1].Palette5 = array[j].Palette5;
+			FriendList[j + 1].ID = aryOldFriendList[j].ID;
+			FriendList[j + 1].Face = aryOldFriendList[j].Face;
+			FriendList[j + 1].Sex = aryOldFriendList[j].Sex;
+			FriendList[j + 1].HeadStyle = aryOldFriendList[j].HeadStyle;
+			FriendList[j + 1].Name = aryOldFriendList[j].Name;
+			FriendList[j + 1].Nickname = aryOldFriendList[j].Nickname;
+			FriendList[j + 1].LV = aryOldFriendList[j].LV;
+			FriendList[j + 1].Job = aryOldFriendList[j].Job;
+			FriendList[j + 1].Degree = aryOldFriendList[j].Degree;
+			FriendList[j + 1].Element = aryOldFriendList[j].Element;
+			FriendList[j + 1].OrgName = aryOldFriendList[j].OrgName;
+			FriendList[j + 1].Palette1 = aryOldFriendList[j].Palette1;
+			FriendList[j + 1].Palette5 = aryOldFriendList[j].Palette5;
 			Game.Logic.CHumManage.SeparatePatt(ref FriendList[j + 1].PlayerPallet, FriendList[j + 1].Palette1, 1, 255);
 			Game.Logic.CHumManage.SeparatePatt(ref FriendList[j + 1].PlayerPallet, FriendList[j + 1].Palette5, 5, 255);
 		}
@@ -524,17 +524,17 @@ public class CFriendManager : MonoBehaviour
 	/// </summary>
 	public void RevUpdateConnectStatus(string strPacket, ref int iPos)
 	{
-		int num = 0;
-		byte b = 0;
+		int iPID = 0;
+		byte byConnectStatus = 0;
 		while (iPos < strPacket.Length)
 		{
-			num = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-			b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+			iPID = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+			byConnectStatus = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 			for (int i = 1; i <= 51; i++)
 			{
-				if (FriendList[i].ID == num)
+				if (FriendList[i].ID == iPID)
 				{
-					FriendList[i].ConnectStatus = b;
+					FriendList[i].ConnectStatus = byConnectStatus;
 					break;
 				}
 			}
@@ -634,46 +634,46 @@ public class CFriendManager : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
-		int num2 = 1;
+		int iCandidateID = 0;
+		int iRecommandIdx = 1;
 		for (int i = 1; i <= 3; i++)
 		{
 			for (int j = 1; j <= 4; j++)
 			{
-				if (num2 > 4)
+				if (iRecommandIdx > 4)
 				{
 					return;
 				}
-				num = GetRecommandID();
-				if (num == -1)
+				iCandidateID = GetRecommandID();
+				if (iCandidateID == -1)
 				{
 					return;
 				}
 				// Unloaded IDs use up a draw without filling a slot.
-				if (!WL.GameManager.HumManage.OtherPlayers.ContainsKey(num))
+				if (!WL.GameManager.HumManage.OtherPlayers.ContainsKey(iCandidateID))
 				{
 					continue;
 				}
-				COtherPlayer cOtherPlayer = WL.GameManager.HumManage.OtherPlayers[num];
+				COtherPlayer cOtherPlayer = WL.GameManager.HumManage.OtherPlayers[iCandidateID];
 				switch (i)
 				{
 				case 1:
 					if (cOtherPlayer.SceneNum == WL.InGamePlayer.SceneNum && cOtherPlayer.Lv >= 30)
 					{
-						RecommandID[num2] = num;
-						num2++;
+						RecommandID[iRecommandIdx] = iCandidateID;
+						iRecommandIdx++;
 					}
 					break;
 				case 2:
 					if (cOtherPlayer.SceneNum == WL.InGamePlayer.SceneNum)
 					{
-						RecommandID[num2] = num;
-						num2++;
+						RecommandID[iRecommandIdx] = iCandidateID;
+						iRecommandIdx++;
 					}
 					break;
 				default:
-					RecommandID[num2] = num;
-					num2++;
+					RecommandID[iRecommandIdx] = iCandidateID;
+					iRecommandIdx++;
 					break;
 				}
 			}
@@ -688,7 +688,7 @@ public class CFriendManager : MonoBehaviour
 	{
 		int index = 0;
 		int result = 0;
-		int num = 0;
+		int iTryCount = 0;
 		if (WL.GameManager.HumManage.OtherPlayersID.Count == 0)
 		{
 			return result;
@@ -697,9 +697,9 @@ public class CFriendManager : MonoBehaviour
 		{
 			index = UnityEngine.Random.Range(0, WL.GameManager.HumManage.OtherPlayersID.Count);
 			result = WL.GameManager.HumManage.OtherPlayersID[index];
-			num++;
+			iTryCount++;
 			// The 21st draw returns -1 without being checked, so 20 candidates are tested in all.
-			if (num > 20)
+			if (iTryCount > 20)
 			{
 				return -1;
 			}
@@ -733,52 +733,52 @@ public class CFriendManager : MonoBehaviour
 	/// </summary>
 	public void RefreshOneRecommandID(int iOldPlayerID)
 	{
-		int num = 0;
+		int iRecommandIdx = 0;
 		for (int i = 1; i <= 4; i++)
 		{
 			if (RecommandID[i] == iOldPlayerID)
 			{
-				num = i;
+				iRecommandIdx = i;
 			}
 		}
-		if (num == 0)
+		if (iRecommandIdx == 0)
 		{
 			return;
 		}
-		RecommandID[num] = 0;
-		int num2 = 0;
+		RecommandID[iRecommandIdx] = 0;
+		int iNewPlayerID = 0;
 		// All three tiers are tried and a later tier can overwrite an earlier pick, so the slot
 		// ends with the last draw that qualified. If none qualifies, it stays 0.
 		for (int j = 1; j <= 3; j++)
 		{
-			num2 = GetRecommandID();
-			if (!WL.GameManager.HumManage.OtherPlayers.ContainsKey(num2))
+			iNewPlayerID = GetRecommandID();
+			if (!WL.GameManager.HumManage.OtherPlayers.ContainsKey(iNewPlayerID))
 			{
 				continue;
 			}
-			COtherPlayer cOtherPlayer = WL.GameManager.HumManage.OtherPlayers[num2];
+			COtherPlayer cOtherPlayer = WL.GameManager.HumManage.OtherPlayers[iNewPlayerID];
 			switch (j)
 			{
 			case 1:
 				if (cOtherPlayer.SceneNum == WL.InGamePlayer.SceneNum && cOtherPlayer.Lv >= 30)
 				{
-					RecommandID[num] = num2;
+					RecommandID[iRecommandIdx] = iNewPlayerID;
 				}
 				break;
 			case 2:
 				if (cOtherPlayer.SceneNum == WL.InGamePlayer.SceneNum)
 				{
-					RecommandID[num] = num2;
+					RecommandID[iRecommandIdx] = iNewPlayerID;
 				}
 				break;
 			default:
-				RecommandID[num] = num2;
+				RecommandID[iRecommandIdx] = iNewPlayerID;
 				break;
 			}
 		}
 		if (Game.Logic.UIHandle.UI_FriendForm != null)
 		{
-			Game.Logic.UIHandle.UI_FriendForm.RefreshOneRecommand(num);
+			Game.Logic.UIHandle.UI_FriendForm.RefreshOneRecommand(iRecommandIdx);
 		}
 	}
 
