@@ -210,8 +210,8 @@ public class CUI_FriendForm : CBaseForm
 									// number. Capturing the loop variable would give every closure
 									// the value after the loop.
 									int iRecommandIdx = i;
-									UIButton uIButton = transform.gameObject.GetComponent<UIButton>();
-									EventDelegate.Set(uIButton.onClick, delegate
+									UIButton cAddBtn = transform.gameObject.GetComponent<UIButton>();
+									EventDelegate.Set(cAddBtn.onClick, delegate
 									{
 										this.SendAddRecommandFriend(iRecommandIdx);
 									});
@@ -348,7 +348,7 @@ public class CUI_FriendForm : CBaseForm
 
 	/// <summary>
 	/// Creates the row for friend idx if its ID has none yet, then refreshes its text fields. Icons
-	/// and button handlers are set only when the row is first created (flag), because they do not
+	/// and button handlers are set only when the row is first created (bNewRow), because they do not
 	/// change for a given ID.
 	/// </summary>
 	public void SyncOneFriendInfo(int idx)
@@ -361,197 +361,197 @@ public class CUI_FriendForm : CBaseForm
 		{
 			return;
 		}
-		GameObject gameObject = null;
-		bool flag = false;
+		GameObject tFriendInfo = null;
+		bool bNewRow = false;
 		if (!this.m_FriendList.ContainsKey(WL.GameManager.FriendManager.FriendList[idx].ID))
 		{
-			gameObject = NGUITools.AddChild(this.m_GridFriend.gameObject, this.m_Template_FriendInfo);
-			g_Func.SetGOActive(gameObject, true);
-			this.m_FriendList.Add(WL.GameManager.FriendManager.FriendList[idx].ID, gameObject);
-			flag = true;
+			tFriendInfo = NGUITools.AddChild(this.m_GridFriend.gameObject, this.m_Template_FriendInfo);
+			g_Func.SetGOActive(tFriendInfo, true);
+			this.m_FriendList.Add(WL.GameManager.FriendManager.FriendList[idx].ID, tFriendInfo);
+			bNewRow = true;
 		}
 		else
 		{
-			gameObject = this.m_FriendList[WL.GameManager.FriendManager.FriendList[idx].ID];
+			tFriendInfo = this.m_FriendList[WL.GameManager.FriendManager.FriendList[idx].ID];
 		}
-		if (gameObject == null)
+		if (tFriendInfo == null)
 		{
 			return;
 		}
-		Transform transform = gameObject.transform.FindChild("Label_PlayerName");
+		Transform transform = tFriendInfo.transform.FindChild("Label_PlayerName");
 		if (transform != null)
 		{
-			UILabel component = transform.gameObject.GetComponent<UILabel>();
-			if (component != null)
+			UILabel cNameLabel = transform.gameObject.GetComponent<UILabel>();
+			if (cNameLabel != null)
 			{
-				component.text = WL.GameManager.FriendManager.FriendList[idx].Name;
+				cNameLabel.text = WL.GameManager.FriendManager.FriendList[idx].Name;
 			}
 		}
-		transform = gameObject.transform.FindChild("Label_PlayerLv");
+		transform = tFriendInfo.transform.FindChild("Label_PlayerLv");
 		if (transform != null)
 		{
-			UILabel component2 = transform.gameObject.GetComponent<UILabel>();
-			if (component2 != null)
+			UILabel cLvLabel = transform.gameObject.GetComponent<UILabel>();
+			if (cLvLabel != null)
 			{
-				component2.text = string.Format("Lv {0:D}", WL.GameManager.FriendManager.FriendList[idx].LV);
+				cLvLabel.text = string.Format("Lv {0:D}", WL.GameManager.FriendManager.FriendList[idx].LV);
 			}
 		}
-		transform = gameObject.transform.FindChild("guild");
+		transform = tFriendInfo.transform.FindChild("guild");
 		if (transform != null)
 		{
-			GameObject gameObject2 = transform.gameObject;
-			transform = gameObject2.transform.FindChild("Label_guildname");
+			GameObject tGuild = transform.gameObject;
+			transform = tGuild.transform.FindChild("Label_guildname");
 			if (transform != null)
 			{
-				UILabel component3 = transform.gameObject.GetComponent<UILabel>();
-				if (component3 != null)
+				UILabel cGuildNameLabel = transform.gameObject.GetComponent<UILabel>();
+				if (cGuildNameLabel != null)
 				{
-					component3.text = WL.GameManager.FriendManager.FriendList[idx].OrgName;
+					cGuildNameLabel.text = WL.GameManager.FriendManager.FriendList[idx].OrgName;
 				}
 			}
 			// The guild block is hidden when the friend has no guild name.
-			g_Func.SetGOActive(gameObject2, !string.IsNullOrEmpty(WL.GameManager.FriendManager.FriendList[idx].OrgName));
+			g_Func.SetGOActive(tGuild, !string.IsNullOrEmpty(WL.GameManager.FriendManager.FriendList[idx].OrgName));
 		}
-		transform = gameObject.transform.FindChild("Label_medal");
+		transform = tFriendInfo.transform.FindChild("Label_medal");
 		if (transform != null)
 		{
-			UILabel component4 = transform.gameObject.GetComponent<UILabel>();
-			if (component4 != null)
+			UILabel cMedalLabel = transform.gameObject.GetComponent<UILabel>();
+			if (cMedalLabel != null)
 			{
-				component4.text = WL.GameManager.PkManager.GetTotalWinNum(WL.GameManager.FriendManager.FriendList[idx].ID).ToString();
+				cMedalLabel.text = WL.GameManager.PkManager.GetTotalWinNum(WL.GameManager.FriendManager.FriendList[idx].ID).ToString();
 			}
 		}
-		transform = gameObject.transform.FindChild("Btn_Love");
+		transform = tFriendInfo.transform.FindChild("Btn_Love");
 		if (transform != null)
 		{
-			UIButton component5 = transform.gameObject.GetComponent<UIButton>();
-			if (component5 != null)
+			UIButton cLoveBtn = transform.gameObject.GetComponent<UIButton>();
+			if (cLoveBtn != null)
 			{
 				// Only the spouse's row shows the love button.
 				if (WL.GameManager.FriendManager.FriendList[idx].ID == WL.InGamePlayer.MarryId)
 				{
-					EventDelegate.Set(component5.onClick, delegate
+					EventDelegate.Set(cLoveBtn.onClick, delegate
 					{
 						this.CallLoveHum(WL.InGamePlayer.MarryId);
 					});
-					g_Func.SetGOActive(component5.gameObject, true);
+					g_Func.SetGOActive(cLoveBtn.gameObject, true);
 				}
 				else
 				{
-					g_Func.SetGOActive(component5.gameObject, false);
+					g_Func.SetGOActive(cLoveBtn.gameObject, false);
 				}
 			}
 		}
-		if (flag)
+		if (bNewRow)
 		{
-			transform = gameObject.transform.FindChild("Icon_Playerphoto");
+			transform = tFriendInfo.transform.FindChild("Icon_Playerphoto");
 			if (transform != null)
 			{
-				UISprite component6 = transform.gameObject.GetComponent<UISprite>();
-				if (component6 != null)
+				UISprite cHeadSprite = transform.gameObject.GetComponent<UISprite>();
+				if (cHeadSprite != null)
 				{
 					if (this.m_CloneAtlas.ContainsKey(WL.GameManager.FriendManager.FriendList[idx].ID))
 					{
-						component6.atlas = this.m_CloneAtlas[WL.GameManager.FriendManager.FriendList[idx].ID];
+						cHeadSprite.atlas = this.m_CloneAtlas[WL.GameManager.FriendManager.FriendList[idx].ID];
 					}
 					else
 					{
 						// The base head atlas is assigned first because SetShowInfoHeadPic works
 						// on the sprite's current atlas to build the palette-tinted clone it
 						// returns.
-						component6.atlas = CRoleAction.GetHeadPic(WL.GameManager.FriendManager.FriendList[idx].Sex, WL.GameManager.FriendManager.FriendList[idx].HeadStyle);
-						UIAtlas value = gGameRuleFunc.SetShowInfoHeadPic(component6, WL.GameManager.FriendManager.FriendList[idx].PlayerPallet, true);
-						this.m_CloneAtlas.Add(WL.GameManager.FriendManager.FriendList[idx].ID, value);
+						cHeadSprite.atlas = CRoleAction.GetHeadPic(WL.GameManager.FriendManager.FriendList[idx].Sex, WL.GameManager.FriendManager.FriendList[idx].HeadStyle);
+						UIAtlas cCloneAtlas = gGameRuleFunc.SetShowInfoHeadPic(cHeadSprite, WL.GameManager.FriendManager.FriendList[idx].PlayerPallet, true);
+						this.m_CloneAtlas.Add(WL.GameManager.FriendManager.FriendList[idx].ID, cCloneAtlas);
 					}
 					// Every head is drawn with the same frame name inside the player's own atlas.
-					component6.spriteName = "01-1";
+					cHeadSprite.spriteName = "01-1";
 				}
 			}
-			transform = gameObject.transform.FindChild("Icon_Element");
+			transform = tFriendInfo.transform.FindChild("Icon_Element");
 			if (transform != null)
 			{
-				UISprite component7 = transform.gameObject.GetComponent<UISprite>();
-				if (component7 != null)
+				UISprite cElementSprite = transform.gameObject.GetComponent<UISprite>();
+				if (cElementSprite != null)
 				{
 					// Element values outside the five cases leave the template's sprite unchanged.
 					switch ((E_ElementType)WL.GameManager.FriendManager.FriendList[idx].Element)
 					{
 					case E_ElementType.None:
-						component7.spriteName = "Icon_Element_0_1";
+						cElementSprite.spriteName = "Icon_Element_0_1";
 						break;
 					case E_ElementType.Earth:
-						component7.spriteName = "Icon_Element_1_1";
+						cElementSprite.spriteName = "Icon_Element_1_1";
 						break;
 					case E_ElementType.Water:
-						component7.spriteName = "Icon_Element_2_1";
+						cElementSprite.spriteName = "Icon_Element_2_1";
 						break;
 					case E_ElementType.Fire:
-						component7.spriteName = "Icon_Element_3_1";
+						cElementSprite.spriteName = "Icon_Element_3_1";
 						break;
 					case E_ElementType.Wind:
-						component7.spriteName = "Icon_Element_4_1";
+						cElementSprite.spriteName = "Icon_Element_4_1";
 						break;
 					}
-					component7.MakePixelPerfect();
+					cElementSprite.MakePixelPerfect();
 				}
 			}
 			// The ID is captured once so the handlers below stay bound to this player even if list
 			// indices shift later.
 			int iPID = WL.GameManager.FriendManager.FriendList[idx].ID;
-			transform = gameObject.transform.FindChild("Btn_delete");
+			transform = tFriendInfo.transform.FindChild("Btn_delete");
 			if (transform != null)
 			{
-				UIButton component8 = transform.gameObject.GetComponent<UIButton>();
-				if (component8 != null)
+				UIButton cDeleteBtn = transform.gameObject.GetComponent<UIButton>();
+				if (cDeleteBtn != null)
 				{
-					EventDelegate.Set(component8.onClick, delegate
+					EventDelegate.Set(cDeleteBtn.onClick, delegate
 					{
 						this.DeleteFriend(iPID);
 					});
 					// The delete button starts hidden and appears only when the row is selected
 					// (see OnClickFriendInfo).
-					g_Func.SetGOActive(component8, false);
+					g_Func.SetGOActive(cDeleteBtn, false);
 				}
 			}
-			transform = gameObject.transform.FindChild("Btn_message");
+			transform = tFriendInfo.transform.FindChild("Btn_message");
 			if (transform != null)
 			{
-				UIButton component9 = transform.gameObject.GetComponent<UIButton>();
-				if (component9 != null)
+				UIButton cMessageBtn = transform.gameObject.GetComponent<UIButton>();
+				if (cMessageBtn != null)
 				{
-					EventDelegate.Set(component9.onClick, delegate
+					EventDelegate.Set(cMessageBtn.onClick, delegate
 					{
 						this.SendMessage(iPID);
 					});
 				}
 			}
-			UIEventTrigger component10 = gameObject.GetComponent<UIEventTrigger>();
-			if (component10 != null)
+			UIEventTrigger cRowTrigger = tFriendInfo.GetComponent<UIEventTrigger>();
+			if (cRowTrigger != null)
 			{
-				EventDelegate.Set(component10.onClick, delegate
+				EventDelegate.Set(cRowTrigger.onClick, delegate
 				{
 					this.OnClickFriendInfo(iPID);
 				});
 			}
-			transform = gameObject.transform.FindChild("Icon_Job");
+			transform = tFriendInfo.transform.FindChild("Icon_Job");
 			if (transform != null)
 			{
-				UISprite component11 = transform.gameObject.GetComponent<UISprite>();
-				if (component11 != null)
+				UISprite cJobSprite = transform.gameObject.GetComponent<UISprite>();
+				if (cJobSprite != null)
 				{
 					// Job 0 means no job icon. The sprite is cleared and hidden.
 					if (WL.GameManager.FriendManager.FriendList[idx].Job != 0)
 					{
 						string spriteName = gGameRuleFunc.GetJobSpriteName2(WL.GameManager.FriendManager.FriendList[idx].Job);
-						component11.spriteName = spriteName;
-						g_Func.SetGOActive(component11, true);
+						cJobSprite.spriteName = spriteName;
+						g_Func.SetGOActive(cJobSprite, true);
 					}
 					else
 					{
-						component11.spriteName = string.Empty;
-						g_Func.SetGOActive(component11, false);
+						cJobSprite.spriteName = string.Empty;
+						g_Func.SetGOActive(cJobSprite, false);
 					}
-					component11.MakePixelPerfect();
+					cJobSprite.MakePixelPerfect();
 				}
 			}
 			if (this.m_GridFriend != null)
@@ -648,34 +648,34 @@ public class CUI_FriendForm : CBaseForm
 		{
 			return;
 		}
-		GameObject gameObject = this.m_FriendList[iPID];
-		if (gameObject == null)
+		GameObject tFriendInfo = this.m_FriendList[iPID];
+		if (tFriendInfo == null)
 		{
 			return;
 		}
 		this.CancelClick(this.m_SelectedFriendInfo);
 		if (iPID == WL.InGamePlayer.MarryId)
 		{
-			Transform transform = gameObject.transform.FindChild("background_selectLove");
+			Transform transform = tFriendInfo.transform.FindChild("background_selectLove");
 			if (transform != null)
 			{
 				g_Func.SetGOActive(transform.gameObject, true);
 			}
-			transform = gameObject.transform.FindChild("Btn_delete");
+			transform = tFriendInfo.transform.FindChild("Btn_delete");
 			if (transform != null)
 			{
-				bool state = false;
+				bool bShowDelete = false;
 				// The spouse may be deleted only if found at index 2 or later. A spouse at index
 				// 1, or a list with fewer than two friends, keeps the delete button hidden.
 				for (int i = 2; i <= WL.GameManager.FriendManager.CurrentFriendNum; i++)
 				{
 					if (WL.GameManager.FriendManager.FriendList[i].ID == iPID)
 					{
-						state = true;
+						bShowDelete = true;
 						break;
 					}
 				}
-				if (state)
+				if (bShowDelete)
 				{
 					g_Func.SetGOActive(transform.gameObject, true);
 				}
@@ -687,18 +687,18 @@ public class CUI_FriendForm : CBaseForm
 		}
 		else
 		{
-			Transform transform = gameObject.transform.FindChild("background_select");
+			Transform transform = tFriendInfo.transform.FindChild("background_select");
 			if (transform != null)
 			{
 				g_Func.SetGOActive(transform.gameObject, true);
 			}
-			transform = gameObject.transform.FindChild("Btn_delete");
+			transform = tFriendInfo.transform.FindChild("Btn_delete");
 			if (transform != null)
 			{
 				g_Func.SetGOActive(transform.gameObject, true);
 			}
 		}
-		this.m_SelectedFriendInfo = gameObject;
+		this.m_SelectedFriendInfo = tFriendInfo;
 	}
 
 	private void CancelClick(GameObject friendInfo)
@@ -763,17 +763,17 @@ public class CUI_FriendForm : CBaseForm
 		Transform transform = this.m_FriendList[iPID].transform.FindChild("guild");
 		if (transform != null)
 		{
-			GameObject gameObject = transform.gameObject;
-			transform = gameObject.transform.FindChild("Label_guildname");
+			GameObject tGuild = transform.gameObject;
+			transform = tGuild.transform.FindChild("Label_guildname");
 			if (transform != null)
 			{
-				UILabel component = transform.gameObject.GetComponent<UILabel>();
-				if (component != null)
+				UILabel cGuildNameLabel = transform.gameObject.GetComponent<UILabel>();
+				if (cGuildNameLabel != null)
 				{
-					component.text = WL.GameManager.FriendManager.FriendList[idx].OrgName;
+					cGuildNameLabel.text = WL.GameManager.FriendManager.FriendList[idx].OrgName;
 				}
 			}
-			g_Func.SetGOActive(gameObject, !string.IsNullOrEmpty(WL.GameManager.FriendManager.FriendList[idx].OrgName));
+			g_Func.SetGOActive(tGuild, !string.IsNullOrEmpty(WL.GameManager.FriendManager.FriendList[idx].OrgName));
 		}
 	}
 
@@ -842,95 +842,95 @@ public class CUI_FriendForm : CBaseForm
 			g_Func.SetGOActive(this.m_RecommandFriendList[idx], false);
 			return;
 		}
-		int num = WL.GameManager.FriendManager.RecommandID[idx];
-		if (!WL.GameManager.HumManage.OtherPlayers.ContainsKey(num))
+		int iPID = WL.GameManager.FriendManager.RecommandID[idx];
+		if (!WL.GameManager.HumManage.OtherPlayers.ContainsKey(iPID))
 		{
 			g_Func.SetGOActive(this.m_RecommandFriendList[idx], false);
 			return;
 		}
-		COtherPlayer cOtherPlayer = WL.GameManager.HumManage.OtherPlayers[num];
+		COtherPlayer cOtherPlayer = WL.GameManager.HumManage.OtherPlayers[iPID];
 		Transform transform = this.m_RecommandFriendList[idx].transform.FindChild("Icon_Playerphoto");
 		if (transform != null)
 		{
-			UISprite component = transform.gameObject.GetComponent<UISprite>();
-			if (component != null)
+			UISprite cHeadSprite = transform.gameObject.GetComponent<UISprite>();
+			if (cHeadSprite != null)
 			{
 				if (this.m_CloneAtlas.ContainsKey(cOtherPlayer.ID))
 				{
-					component.atlas = this.m_CloneAtlas[cOtherPlayer.ID];
+					cHeadSprite.atlas = this.m_CloneAtlas[cOtherPlayer.ID];
 				}
 				else
 				{
-					component.atlas = CRoleAction.GetHeadPic(cOtherPlayer.Sex, cOtherPlayer.HeadStyle);
-					UIAtlas value = gGameRuleFunc.SetShowInfoHeadPic(component, cOtherPlayer.PlayerPallet, true);
-					this.m_CloneAtlas.Add(cOtherPlayer.ID, value);
+					cHeadSprite.atlas = CRoleAction.GetHeadPic(cOtherPlayer.Sex, cOtherPlayer.HeadStyle);
+					UIAtlas cCloneAtlas = gGameRuleFunc.SetShowInfoHeadPic(cHeadSprite, cOtherPlayer.PlayerPallet, true);
+					this.m_CloneAtlas.Add(cOtherPlayer.ID, cCloneAtlas);
 				}
-				component.spriteName = "01-1";
+				cHeadSprite.spriteName = "01-1";
 			}
 		}
 		transform = this.m_RecommandFriendList[idx].transform.FindChild("Label_PlayerLv");
 		if (transform != null)
 		{
-			UILabel component2 = transform.gameObject.GetComponent<UILabel>();
-			if (component2 != null)
+			UILabel cLvLabel = transform.gameObject.GetComponent<UILabel>();
+			if (cLvLabel != null)
 			{
-				component2.text = string.Format("Lv {0:D}", cOtherPlayer.Lv);
+				cLvLabel.text = string.Format("Lv {0:D}", cOtherPlayer.Lv);
 			}
 		}
 		transform = this.m_RecommandFriendList[idx].transform.FindChild("Label_PlayerName");
 		if (transform != null)
 		{
-			UILabel component3 = transform.gameObject.GetComponent<UILabel>();
-			if (component3 != null)
+			UILabel cNameLabel = transform.gameObject.GetComponent<UILabel>();
+			if (cNameLabel != null)
 			{
-				component3.text = cOtherPlayer.Name;
+				cNameLabel.text = cOtherPlayer.Name;
 			}
 		}
 		transform = this.m_RecommandFriendList[idx].transform.FindChild("Icon_Element");
 		if (transform != null)
 		{
-			UISprite component4 = transform.gameObject.GetComponent<UISprite>();
-			if (component4 != null)
+			UISprite cElementSprite = transform.gameObject.GetComponent<UISprite>();
+			if (cElementSprite != null)
 			{
 				switch ((E_ElementType)cOtherPlayer.Element)
 				{
 				case E_ElementType.None:
-					component4.spriteName = "Icon_Element_0_1";
+					cElementSprite.spriteName = "Icon_Element_0_1";
 					break;
 				case E_ElementType.Earth:
-					component4.spriteName = "Icon_Element_1_1";
+					cElementSprite.spriteName = "Icon_Element_1_1";
 					break;
 				case E_ElementType.Water:
-					component4.spriteName = "Icon_Element_2_1";
+					cElementSprite.spriteName = "Icon_Element_2_1";
 					break;
 				case E_ElementType.Fire:
-					component4.spriteName = "Icon_Element_3_1";
+					cElementSprite.spriteName = "Icon_Element_3_1";
 					break;
 				case E_ElementType.Wind:
-					component4.spriteName = "Icon_Element_4_1";
+					cElementSprite.spriteName = "Icon_Element_4_1";
 					break;
 				}
-				component4.MakePixelPerfect();
+				cElementSprite.MakePixelPerfect();
 			}
 		}
 		transform = this.m_RecommandFriendList[idx].transform.FindChild("Icon_Job");
 		if (transform != null)
 		{
-			UISprite component5 = transform.gameObject.GetComponent<UISprite>();
-			if (component5 != null)
+			UISprite cJobSprite = transform.gameObject.GetComponent<UISprite>();
+			if (cJobSprite != null)
 			{
 				if (cOtherPlayer.Job != 0)
 				{
 					string spriteName = gGameRuleFunc.GetJobSpriteName2(cOtherPlayer.Job);
-					component5.spriteName = spriteName;
-					g_Func.SetGOActive(component5, true);
+					cJobSprite.spriteName = spriteName;
+					g_Func.SetGOActive(cJobSprite, true);
 				}
 				else
 				{
-					component5.spriteName = string.Empty;
-					g_Func.SetGOActive(component5, false);
+					cJobSprite.spriteName = string.Empty;
+					g_Func.SetGOActive(cJobSprite, false);
 				}
-				component5.MakePixelPerfect();
+				cJobSprite.MakePixelPerfect();
 			}
 		}
 		g_Func.SetGOActive(this.m_RecommandFriendList[idx], true);
@@ -1032,10 +1032,10 @@ public class CUI_FriendForm : CBaseForm
 		Transform transform = this.m_FriendList[iPID].transform.FindChild("Label_medal");
 		if (transform != null)
 		{
-			UILabel component = transform.gameObject.GetComponent<UILabel>();
-			if (component != null)
+			UILabel cMedalLabel = transform.gameObject.GetComponent<UILabel>();
+			if (cMedalLabel != null)
 			{
-				component.text = WL.GameManager.PkManager.GetTotalWinNum(iPID).ToString();
+				cMedalLabel.text = WL.GameManager.PkManager.GetTotalWinNum(iPID).ToString();
 			}
 		}
 	}
