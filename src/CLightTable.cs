@@ -26,53 +26,53 @@ public class CLightTable : MonoBehaviour
 		Resources.UnloadAsset(textAsset);
 	}
 
-	private void LoadData(string text)
+	private void LoadData(string strData)
 	{
-		string text2 = string.Empty;
-		byte b = 0;
-		byte num = 0;
-		ushort num2 = 0;
-		ushort num3 = 0;
+		string strName = string.Empty;
+		byte byType = 0;
+		byte byNum = 0;
+		ushort wWidth = 0;
+		ushort wHeight = 0;
 		rLightInfo lightInfo = new rLightInfo();
 		this.m_Dic_LightTable.Clear();
-		StringReader stringReader = new StringReader(text);
-		string text3 = string.Empty;
+		StringReader stringReader = new StringReader(strData);
+		string strLine = string.Empty;
 		while (stringReader.Peek() != -1)
 		{
-			text3 = stringReader.ReadLine();
-            Game.Utility.g_Func.CutStrAfterKey(ref text3, "//");
-			text3 = text3.Trim();
-			if (!string.IsNullOrEmpty(text3))
+			strLine = stringReader.ReadLine();
+            Game.Utility.g_Func.CutStrAfterKey(ref strLine, "//");
+			strLine = strLine.Trim();
+			if (!string.IsNullOrEmpty(strLine))
 			{
-				string[] array = text3.Split(new char[]{ ',' });
-				if (array.Length >= 6)
+				string[] aryField = strLine.Split(new char[]{ ',' });
+				if (aryField.Length >= 6)
 				{
-					if (!string.IsNullOrEmpty(array[0]))
+					if (!string.IsNullOrEmpty(aryField[0]))
 					{
-						text2 = array[0];
-						lightInfo.Name = text2;
+						strName = aryField[0];
+						lightInfo.Name = strName;
 					}
-					byte.TryParse(array[1], out b);
-					if (b != 0)
+					byte.TryParse(aryField[1], out byType);
+					if (byType != 0)
 					{
-						lightInfo.Type = b;
+						lightInfo.Type = byType;
 					}
-					byte.TryParse(array[2], out num);
-					if (num != 0)
+					byte.TryParse(aryField[2], out byNum);
+					if (byNum != 0)
 					{
-						lightInfo.Num = num;
+						lightInfo.Num = byNum;
 					}
-					ushort.TryParse(array[3], out num2);
-					if (num2 != 0)
+					ushort.TryParse(aryField[3], out wWidth);
+					if (wWidth != 0)
 					{
-						lightInfo.Width = num2;
+						lightInfo.Width = wWidth;
 					}
-					ushort.TryParse(array[4], out num3);
-					if (num3 != 0)
+					ushort.TryParse(aryField[4], out wHeight);
+					if (wHeight != 0)
 					{
-						lightInfo.Height = num3;
+						lightInfo.Height = wHeight;
 					}
-					this.m_Dic_LightTable[array[0]] = lightInfo;
+					this.m_Dic_LightTable[aryField[0]] = lightInfo;
 				}
 			}
 		}
