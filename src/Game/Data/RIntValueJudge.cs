@@ -95,49 +95,49 @@ namespace Game.Data
 
 		public bool SettingFromDataStr(string strData)
 		{
-			string text = strData;
-            int num = Utility.g_Func.OutKeyInStr(ref text, Const.gDataConst.C_KeyWords_Opr);
-			if (num < 0)
+			string strValue = strData;
+            int iOprIndex = Utility.g_Func.OutKeyInStr(ref strValue, Const.gDataConst.C_KeyWords_Opr);
+			if (iOprIndex < 0)
 			{
 				throw new Exception(strData + " 找不到比較數值的關鍵字");
 			}
-            this.m_eCompType = Utility.Data.gDataFunc.OprNameToType(Const.gDataConst.C_KeyWords_Opr[num]);
+            this.m_eCompType = Utility.Data.gDataFunc.OprNameToType(Const.gDataConst.C_KeyWords_Opr[iOprIndex]);
 			if (this.m_eCompType != Type.E_ValueCompareType.InRange)
 			{
                 this.m_iMax = null;
 				int defaultValue = this.FDefault;
-				if (!int.TryParse(text, out defaultValue))
+				if (!int.TryParse(strValue, out defaultValue))
 				{
-                    throw new Exception(strData + " : " + Const.gDataConst.C_KeyWords_Opr[num] + "後的數值輸入錯誤!");
+                    throw new Exception(strData + " : " + Const.gDataConst.C_KeyWords_Opr[iOprIndex] + "後的數值輸入錯誤!");
 				}
 				this.m_iMin = new int?(defaultValue);
 			}
 			else
 			{
-				text = strData;
-                string[] array = text.Split(new string[] { Const.gDataConst.C_KeyWords_Opr[num] }, StringSplitOptions.RemoveEmptyEntries);
-				if (array.Length < 2)
+				strValue = strData;
+                string[] aryRange = strValue.Split(new string[] { Const.gDataConst.C_KeyWords_Opr[iOprIndex] }, StringSplitOptions.RemoveEmptyEntries);
+				if (aryRange.Length < 2)
 				{
 					throw new Exception(strData + "取輸入的檢查範圍發生錯誤!");
 				}
-				int num2 = 0;
-				int num3 = this.FDefault;
-				if (!int.TryParse(array[0], out num2))
+				int iMin = 0;
+				int iMax = this.FDefault;
+				if (!int.TryParse(aryRange[0], out iMin))
 				{
 					throw new Exception(strData + "取輸入的檢查範圍最小值發生錯誤!");
 				}
-				if (!int.TryParse(array[1], out num3))
+				if (!int.TryParse(aryRange[1], out iMax))
 				{
 					throw new Exception(strData + "取輸入的檢查範圍最大s值發生錯誤!");
 				}
-				if (num2 > num3)
+				if (iMin > iMax)
 				{
-					int num4 = num3;
-					num3 = num2;
-					num2 = num4;
+					int iSwap = iMax;
+					iMax = iMin;
+					iMin = iSwap;
 				}
-				this.m_iMin = new int?(num2);
-				this.m_iMax = new int?(num3);
+				this.m_iMin = new int?(iMin);
+				this.m_iMax = new int?(iMax);
 			}
 			return true;
 		}
