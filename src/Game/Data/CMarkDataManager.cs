@@ -89,39 +89,39 @@ namespace Game.Data
 			{
 				strDesc = "#01" + strDesc;
 			}
-			byte b = 1;
-			byte b2 = 0;
-			string key = null;
-			while ((int)b <= 99 && !string.IsNullOrEmpty(strDesc))
+			byte byStep = 1;
+			byte byRemainSteps = 0;
+			string strStepDesc = null;
+			while ((int)byStep <= 99 && !string.IsNullOrEmpty(strDesc))
 			{
-                string text = string.Format("#{0:D2}", b);
-				if (strDesc.IndexOf(text) < 0)
+                string strStepTag = string.Format("#{0:D2}", byStep);
+				if (strDesc.IndexOf(strStepTag) < 0)
 				{
-					b++;
+					byStep++;
 				}
 				else
 				{
-                    Utility.g_Func.CutStrBeforeKey(ref strDesc, text);
-					b2 = (byte)(99 - b);
-					bool flag = false;
-					for (int i = 1; i <= (int)b2; i++)
+                    Utility.g_Func.CutStrBeforeKey(ref strDesc, strStepTag);
+					byRemainSteps = (byte)(99 - byStep);
+					bool bNextFound = false;
+					for (int i = 1; i <= (int)byRemainSteps; i++)
 					{
-					    string text2 = string.Format("#{0:D2}", (byte)(b + i));
-						if (strDesc.Contains(text2))
+					    string strNextTag = string.Format("#{0:D2}", (byte)(byStep + i));
+						if (strDesc.Contains(strNextTag))
 						{
-                            key = Utility.g_Func.CutStrBeforeKey(ref strDesc, text2);
-							Utility.GBig5Fun.Instance.TryToSimplified(ref key);
-							this.m_tStepDescMap.Add(b, key);
-							strDesc = text2 + strDesc;
-							b = (byte)((int)b + i);
-							flag = true;
+                            strStepDesc = Utility.g_Func.CutStrBeforeKey(ref strDesc, strNextTag);
+							Utility.GBig5Fun.Instance.TryToSimplified(ref strStepDesc);
+							this.m_tStepDescMap.Add(byStep, strStepDesc);
+							strDesc = strNextTag + strDesc;
+							byStep = (byte)((int)byStep + i);
+							bNextFound = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!bNextFound)
 					{
 						Utility.GBig5Fun.Instance.TryToSimplified(ref strDesc);
-						this.m_tStepDescMap.Add(b, strDesc);
+						this.m_tStepDescMap.Add(byStep, strDesc);
 						break;
 					}
 				}
@@ -213,20 +213,20 @@ namespace Game.Data
 				this.wMaxBitNum = 0;
 				this.FBitToData.Clear();
 				Utility.Data.gDataFunc.InitReadDecrypt();
-				int num = 0;
-                COneMarkData data = new COneMarkData(CDataBehaviour.sbAry_FCurrDataByte, ref num);
+				int iPos = 0;
+                COneMarkData data = new COneMarkData(CDataBehaviour.sbAry_FCurrDataByte, ref iPos);
 				if (data.BitID != 4)
 				{
 					Utility.Data.gDataFunc.Log("Mark.dat檔頭版本錯誤", false);
 					return false;
 				}
                 Utility.Data.gDataFunc.SetReadDecrypt(0x90, 10100, 137155001, 0x7);
-				int num2 = 0;
-				while (num < base.BytesSize)
+				int iRecordNum = 0;
+				while (iPos < base.BytesSize)
 				{
-					data = new COneMarkData(CDataBehaviour.sbAry_FCurrDataByte, ref num);
+					data = new COneMarkData(CDataBehaviour.sbAry_FCurrDataByte, ref iPos);
 					this.HandleAddOne(data);
-					if (++num2 >= 65535)
+					if (++iRecordNum >= 65535)
 					{
 						break;
 					}
