@@ -196,20 +196,20 @@ public class CWeddingManager : MonoBehaviour
     /// </summary>
     private void MarryShowMsg(string strPacket, ref int iPos)
     {
-        var num = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+        var byCode = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
         var length = strPacket.Length;
-        var num2 = 0;
-        var num3 = 0;
-        var str = string.Empty;
-        var name = string.Empty;
+        var iPlayerID1 = 0;
+        var iPlayerID2 = 0;
+        var strName1 = string.Empty;
+        var strName2 = string.Empty;
         CBasePlayer player = null;
-        byte num4 = 0;
-        var str3 = string.Empty;
-        var str4 = string.Empty;
-        var str5 = string.Empty;
-        byte num5 = 0;
+        byte bySex = 0;
+        var strDeadline = string.Empty;
+        var strPlace = string.Empty;
+        var strItemName = string.Empty;
+        byte byStrLen = 0;
 
-        switch (num)
+        switch (byCode)
         {
             case 1:
             case 6:
@@ -219,64 +219,64 @@ public class CWeddingManager : MonoBehaviour
             case 0x1b:
             case 0x20:
                 // Only these codes, and only at a total length of 6, carry one player ID. A remote
-                // ID sets str to "对方" as a prefix. The local ID leaves str empty, so the message
-                // reads as addressed to the player. num4 takes that player's sex, and stays 0 when
+                // ID sets strName1 to "对方" as a prefix. The local ID leaves strName1 empty, so the message
+                // reads as addressed to the player. bySex takes that player's sex, and stays 0 when
                 // a remote player is not found.
                 if ((length == 6))
                 {
-                    num2 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-                    if ((num2 != InGamePlayer.ID))
+                    iPlayerID1 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
+                    if ((iPlayerID1 != InGamePlayer.ID))
                     {
-                        str = "对方";
-                        player = GameManager.HumManage.FindPlayer(num2);
+                        strName1 = "对方";
+                        player = GameManager.HumManage.FindPlayer(iPlayerID1);
                         if (player != null)
                         {
-                            num4 = player.Sex;
+                            bySex = player.Sex;
                         }
                     }
                     else
                     {
-                        num4 = InGamePlayer.Sex;
+                        bySex = InGamePlayer.Sex;
                     }
                 }
                 break;
         }
 
         // At a total length of 10, two player IDs follow whatever the code is. They are resolved
-        // to names in str and name. A player who is not loaded leaves the name empty.
+        // to names in strName1 and strName2. A player who is not loaded leaves the name empty.
         if ((length == 10))
         {
-            num2 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-            if ((num2 != InGamePlayer.ID))
+            iPlayerID1 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
+            if ((iPlayerID1 != InGamePlayer.ID))
             {
-                player = GameManager.HumManage.FindPlayer(num2);
+                player = GameManager.HumManage.FindPlayer(iPlayerID1);
                 if (player != null)
                 {
-                    str = player.Name;
+                    strName1 = player.Name;
                 }
             }else
             {
-                str = InGamePlayer.Name;
+                strName1 = InGamePlayer.Name;
             }
 
-            num3 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-            if ((num3 != InGamePlayer.ID))
+            iPlayerID2 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
+            if ((iPlayerID2 != InGamePlayer.ID))
             {
-                player = GameManager.HumManage.FindPlayer(num3);
+                player = GameManager.HumManage.FindPlayer(iPlayerID2);
                 if (player != null)
                 {
-                    name = player.Name;
+                    strName2 = player.Name;
                 }
             }else
             {
-                name = InGamePlayer.Name;
+                strName2 = InGamePlayer.Name;
             }
         }
 
-        switch (num)
+        switch (byCode)
         {
             case 1:
-                UIHandle.AC_shortMsgForm.showMsg(str + "结婚申请等级必须30级以上", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "结婚申请等级必须30级以上", 2f);
                 break;
 
             case 2:
@@ -292,11 +292,11 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 5:
-                UIHandle.AC_shortMsgForm.showMsg(str + "取消结婚申请", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "取消结婚申请", 2f);
                 break;
 
             case 6:
-                UIHandle.AC_shortMsgForm.showMsg(str + "身上金额不足", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "身上金额不足", 2f);
                 break;
 
             case 7:
@@ -306,11 +306,11 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 8:
-                num5 = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
-                var buffer = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, num5);
-                str3 = GTransWordsFunc.GetString(buffer, true);
+                byStrLen = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+                var aryDeadline = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, byStrLen);
+                strDeadline = GTransWordsFunc.GetString(aryDeadline, true);
                 UIHandle.AC_shortMsgForm.showMsg("申请成功", 2f);
-                UIHandle.ChatMsgFormAdd(10, "申请成功" + str3 + "之前未完成结婚则取消申请", 0);
+                UIHandle.ChatMsgFormAdd(10, "申请成功" + strDeadline + "之前未完成结婚则取消申请", 0);
                 break;
 
             case 9:
@@ -318,7 +318,7 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 10:
-                UIHandle.AC_shortMsgForm.showMsg(str + "结婚申请等级必须30级以上", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "结婚申请等级必须30级以上", 2f);
                 break;
 
             case 11:
@@ -339,7 +339,7 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 13:
-                UIHandle.AC_shortMsgForm.showMsg(str + "需要配带新郎必需的装备", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "需要配带新郎必需的装备", 2f);
                 break;
 
             case 14:
@@ -368,27 +368,27 @@ public class CWeddingManager : MonoBehaviour
                 // 0x1d uses the same rule.
                 if (((iProcessID1 != 0) && (iProcessID2 != 0)))
                 {
-                    if (((iProcessID1 == num2) || (iProcessID1 == num3)))
+                    if (((iProcessID1 == iPlayerID1) || (iProcessID1 == iPlayerID2)))
                     {
                         break;
                     }
-                    if (((iProcessID2 == num2) || (iProcessID2 == num3)))
+                    if (((iProcessID2 == iPlayerID1) || (iProcessID2 == iPlayerID2)))
                     {
                         break;
                     }
                 }
                 // The place name fills the rest of a fixed layout, so its byte count is length
                 // minus 8, not a length prefix.
-                var bytes3 = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, length - 8);
-                str4 = GTransWordsFunc.GetString(bytes3, true);
-                iProcessID1 = num2;
-                iProcessID2 = num3;
-                UIHandle.AC_shortMsgForm.showMsg(str + "与" + name + "在" + str4 + "的结婚典礼开始罗，请朋友们前去祝贺", 2f);
-                UIHandle.ChatMsgFormAdd(10, str + "与" + name + "在" + str4 + "的结婚典礼开始罗，请朋友们前去祝贺", 0);
+                var aryPlace = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, length - 8);
+                strPlace = GTransWordsFunc.GetString(aryPlace, true);
+                iProcessID1 = iPlayerID1;
+                iProcessID2 = iPlayerID2;
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "与" + strName2 + "在" + strPlace + "的结婚典礼开始罗，请朋友们前去祝贺", 2f);
+                UIHandle.ChatMsgFormAdd(10, strName1 + "与" + strName2 + "在" + strPlace + "的结婚典礼开始罗，请朋友们前去祝贺", 0);
                 break;
 
             case 0x14:
-                UIHandle.AC_shortMsgForm.showMsg(str + "需要配带新娘必需的装备", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "需要配带新娘必需的装备", 2f);
                 break;
 
             case 0x15:
@@ -402,19 +402,19 @@ public class CWeddingManager : MonoBehaviour
             case 0x17:
                 // Only the local player's record is applied. For anyone else the equipment struct
                 // is left unread.
-                num2 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-                if ((num2 != InGamePlayer.ID))
+                iPlayerID1 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
+                if ((iPlayerID1 != InGamePlayer.ID))
                 {
                     break;
                 }
                 var equip = new rEquipBuf();
                 // The byte count to read is the marshalled size of rEquipBuf, so it follows that
                 // struct's layout. An item ID of 0 means the slot is left unchanged.
-                var num8 = Marshal.SizeOf(typeof(rEquipBuf));
-                var buffer4 =
+                var iEquipSize = Marshal.SizeOf(typeof(rEquipBuf));
+                var aryEquip =
                     (byte[])
-                        CBaseConnect.PacketReadOne(strPacket, E_PacketReadType.eCharArray, ref iPos, num8);
-                equip = g_Func.ByteAryToStruct<rEquipBuf>(buffer4, 0);
+                        CBaseConnect.PacketReadOne(strPacket, E_PacketReadType.eCharArray, ref iPos, iEquipSize);
+                equip = g_Func.ByteAryToStruct<rEquipBuf>(aryEquip, 0);
                 if (equip.ID != 0)
                 {
                     // Slot 6 is the one this message updates.
@@ -423,7 +423,7 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 0x18:
-                UIHandle.AC_shortMsgForm.showMsg(str + "离婚未满七天，不可执行结婚申请动作", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "离婚未满七天，不可执行结婚申请动作", 2f);
                 break;
 
             case 0x19:
@@ -435,17 +435,17 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 0x1b:
-                // Sex 1 shows the item name for 0x642a, and any other sex shows 0x6429. num4 is
+                // Sex 1 shows the item name for 0x642a, and any other sex shows 0x6429. bySex is
                 // set only by the first switch, for a 6-long packet.
-                if ((num4 == 1))
+                if ((bySex == 1))
                 {
-                    str5 = DataMgrs.ItemData.GetName(0x642a);
+                    strItemName = DataMgrs.ItemData.GetName(0x642a);
                 }
                 else
                 {
-                    str5 = DataMgrs.ItemData.GetName(0x6429);
+                    strItemName = DataMgrs.ItemData.GetName(0x6429);
                 }
-                UIHandle.AC_shortMsgForm.showMsg(str + "身上无[FF0000]" + str5, 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "身上无[FF0000]" + strItemName, 2f);
                 break;
 
             case 0x1c:
@@ -457,31 +457,31 @@ public class CWeddingManager : MonoBehaviour
             case 0x1d:
                 if (((iProcessID1 != 0) && (iProcessID2 != 0)))
                 {
-                    if (((iProcessID1 == num2) || (iProcessID1 == num3)))
+                    if (((iProcessID1 == iPlayerID1) || (iProcessID1 == iPlayerID2)))
                     {
                         break;
                     }
-                    if (((iProcessID2 == num2) || (iProcessID2 == num3)))
+                    if (((iProcessID2 == iPlayerID1) || (iProcessID2 == iPlayerID2)))
                     {
                         break;
                     }
                 }
                 // Layout: a length byte followed by the first name, a length byte followed by the
-                // second name, then the place name in all the bytes left. str and name are
+                // second name, then the place name in all the bytes left. strName1 and strName2 are
                 // overwritten with these names, replacing any lookups done above.
-                num5 = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
-                var buffer5 = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, num5);
-                str = GTransWordsFunc.GetString(buffer5, true);
-                num5 = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
-                var buffer6 = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, num5);
-                name = GTransWordsFunc.GetString(buffer6, true);
-                var buffer7 = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, length - iPos);
-                str4 = GTransWordsFunc.GetString(buffer7, true);
+                byStrLen = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+                var aryName1 = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, byStrLen);
+                strName1 = GTransWordsFunc.GetString(aryName1, true);
+                byStrLen = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+                var aryName2 = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, byStrLen);
+                strName2 = GTransWordsFunc.GetString(aryName2, true);
+                var aryPlaceAfterNames = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, length - iPos);
+                strPlace = GTransWordsFunc.GetString(aryPlaceAfterNames, true);
                 // The pair is recorded so that later announcements for either player are dropped
                 // until code 11 clears it.
-                iProcessID1 = num2;
-                iProcessID2 = num3;
-                UIHandle.ChatMsgFormAdd(10, str + "与" + name + "在" + str4 + "的结婚典礼开始罗，请朋友们前去祝贺", 0);
+                iProcessID1 = iPlayerID1;
+                iProcessID2 = iPlayerID2;
+                UIHandle.ChatMsgFormAdd(10, strName1 + "与" + strName2 + "在" + strPlace + "的结婚典礼开始罗，请朋友们前去祝贺", 0);
                 break;
 
             case 30:
@@ -490,21 +490,21 @@ public class CWeddingManager : MonoBehaviour
                 break;
 
             case 0x1f:
-                UIHandle.AC_shortMsgForm.showMsg(str + "需与配偶在同一个分流才可进行离婚", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "需与配偶在同一个分流才可进行离婚", 2f);
                 break;
 
             case 0x20:
-                UIHandle.AC_shortMsgForm.showMsg(str + "变身状态不可申请", 2f);
+                UIHandle.AC_shortMsgForm.showMsg(strName1 + "变身状态不可申请", 2f);
                 break;
         }
     }
 
     private void DivorceShowMsg(string strPacket, ref int iPos)
     {
-        var num = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+        var byCode = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
         var length = strPacket.Length;
         var str = string.Empty;
-        switch (num)
+        switch (byCode)
         {
             case 1:
                 UIHandle.AC_shortMsgForm.showMsg("离婚空间已满", 2f);
@@ -565,13 +565,13 @@ public class CWeddingManager : MonoBehaviour
     /// </summary>
     private void MarryProcess(string strPacket, ref int iPos)
     {
-        var num = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
-        var num2 = 0;
+        var byStep = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+        var iPlayerID = 0;
         var length = strPacket.Length;
         if (2 < length)
         {
-            num2 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-            if (num2 == InGamePlayer.ID)
+            iPlayerID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
+            if (iPlayerID == InGamePlayer.ID)
             {
                 // The groom and bride fields point at the live player objects, and their Hum_Kind
                 // is set on those objects. A player who is not found leaves the previous holder in
@@ -581,22 +581,22 @@ public class CWeddingManager : MonoBehaviour
             }
             else
             {
-                cTempHum = GameManager.HumManage.FindPlayer(num2);
+                cTempHum = GameManager.HumManage.FindPlayer(iPlayerID);
                 if (cTempHum != null)
                 {
                     cMHum = cTempHum;
                     cMHum.Hum_Kind = E_HumKind.Players;
                 }
             }
-            num2 = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
-            if (num2 == InGamePlayer.ID)
+            iPlayerID = CBaseConnect.PacketReadOne<int>(strPacket, ref iPos, 0);
+            if (iPlayerID == InGamePlayer.ID)
             {
                 cWHum = InGamePlayer;
                 cWHum.Hum_Kind = E_HumKind.Players;
             }
             else
             {
-                cTempHum = GameManager.HumManage.FindPlayer(num2);
+                cTempHum = GameManager.HumManage.FindPlayer(iPlayerID);
                 if (cTempHum != null)
                 {
                     cWHum = cTempHum;
@@ -606,7 +606,7 @@ public class CWeddingManager : MonoBehaviour
         }
         // Steps 0–13 turn both players to facing 15. Steps 14–21 turn the groom to 9 and the bride
         // to 13. Step 13 matches the first range, so only 14 and above reach the second branch.
-        if (((num >= 0) && (num <= 13)))
+        if (((byStep >= 0) && (byStep <= 13)))
         {
             // The Role test uses Unity's object truth check, so a destroyed role counts as absent.
             if (((cMHum != null) && cMHum.Role))
@@ -618,7 +618,7 @@ public class CWeddingManager : MonoBehaviour
                 cWHum.Role.Direction = 15;
             }
         }
-        else if (((num >= 13) && (num <= 0x15)))
+        else if (((byStep >= 13) && (byStep <= 0x15)))
         {
             if (((cMHum != null) && cMHum.Role))
             {
@@ -629,7 +629,7 @@ public class CWeddingManager : MonoBehaviour
                 cWHum.Role.Direction = 13;
             }
         }
-        switch (num)
+        switch (byStep)
         {
             case 1:
                 // Each line names its speaker: cGodHum is the officiant, and cMHum and cWHum are
@@ -740,24 +740,24 @@ public class CWeddingManager : MonoBehaviour
     {
         // true plays BGM0041 and false plays BGM0037.
         var flag = CBaseConnect.PacketReadOne<bool>(strPacket, ref iPos, 0);
-        string name;
+        string strBgmName;
         if (flag)
         {
-            name = "BGM0041";
+            strBgmName = "BGM0041";
         }
         else
         {
-            name = "BGM0037";
+            strBgmName = "BGM0037";
         }
-        PlayBGM(name);
+        PlayBGM(strBgmName);
     }
 
     private void SetRibbon(string strPacket, ref int iPos)
     {
-        var flag = CBaseConnect.PacketReadOne<bool>(strPacket, ref iPos, 0);
+        var bRibbon = CBaseConnect.PacketReadOne<bool>(strPacket, ref iPos, 0);
         // The ribbon flag is stored, then scene effect 7 is started or stopped to match it.
-        InGamePlayer.bIsRibbon = flag;
-        if (flag)
+        InGamePlayer.bIsRibbon = bRibbon;
+        if (bRibbon)
         {
             InGamePlayer.SetSceneEffect(7);
         }
@@ -779,9 +779,9 @@ public class CWeddingManager : MonoBehaviour
         {
             return;
         }
-        var flag = CBaseConnect.PacketReadOne<bool>(strPacket, ref iPos, 0);
-        player.bIsBridal = flag;
-        if (flag && (InGamePlayer.SceneNum == player.SceneNum))
+        var bBridal = CBaseConnect.PacketReadOne<bool>(strPacket, ref iPos, 0);
+        player.bIsBridal = bBridal;
+        if (bBridal && (InGamePlayer.SceneNum == player.SceneNum))
         {
             GameManager.HumManage.AddOtherPlayersAllToScene();
         }
@@ -794,13 +794,13 @@ public class CWeddingManager : MonoBehaviour
         // destination and the current map position, so the player is placed on the seat without
         // walking there.
         wSceneNum = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos, 0);
-        var num2 = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos, 0);
-        var num3 = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos, 0);
+        var wX = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos, 0);
+        var wY = CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos, 0);
         if (iPlayerID == InGamePlayer.ID)
         {
-            InGamePlayer.DestX = num2;
-            InGamePlayer.DestY = num3;
-            InGamePlayer.SetMapXY(num2, num3, false);
+            InGamePlayer.DestX = wX;
+            InGamePlayer.DestY = wY;
+            InGamePlayer.SetMapXY(wX, wY, false);
         }
         else
         {
@@ -810,18 +810,18 @@ public class CWeddingManager : MonoBehaviour
             if (GameManager.HumManage.OtherPlayers.ContainsKey(iPlayerID))
             {
                 player = GameManager.HumManage.OtherPlayers[iPlayerID];
-                player.DestX = num2;
-                player.DestY = num3;
-                player.SetMapXY(num2, num3, false);
+                player.DestX = wX;
+                player.DestY = wY;
+                player.SetMapXY(wX, wY, false);
             }
         }
     }
 
     private void SetActPose(string strPacket, ref int iPos)
     {
-        var num = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
+        var byPose = CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos, 0);
         // The pose byte is cast directly to E_Pose and applied only to the local player.
-        InGamePlayer.Role.SetPose((E_Pose) num);
+        InGamePlayer.Role.SetPose((E_Pose) byPose);
     }
 
     /// <summary>
