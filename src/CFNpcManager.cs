@@ -32,12 +32,12 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 		{
 			return default(Game.Data.COneNpcData);
 		}
-		int num = MainPPL.Npc[iIdx].ID;
-		if (num <= 0)
+		int iNpcID = MainPPL.Npc[iIdx].ID;
+		if (iNpcID <= 0)
 		{
 			return default(Game.Data.COneNpcData);
 		}
-		return Game.Data.DataMgrs.NpcData.FindOne(num);
+		return Game.Data.DataMgrs.NpcData.FindOne(iNpcID);
 	}
 
 	public static void SetFNpcDBParam(int iIdx)
@@ -129,34 +129,34 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 	{
 		try
 		{
-			byte b = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+			byte byHumKind = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 			ushort iNpcId = Game.Connect.CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
-			byte b2 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-			byte b3 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-			int num = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
-			int num2 = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
-			int num3 = (b3 != 2) ? num : (-num);
-			Game.Type.E_AttrKind kind = (Game.Type.E_AttrKind)b2;
+			byte byAttrKind = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+			byte bySign = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+			int iAttrValue = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+			int iAttrParam = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+			int iSignedValue = (bySign != 2) ? iAttrValue : (-iAttrValue);
+			Game.Type.E_AttrKind kind = (Game.Type.E_AttrKind)byAttrKind;
 			// 種類 1 (E_HumKind.Player) 是主角自己的屬性
-			if (b == (byte)Game.Type.Role.E_HumKind.Player && (UnityEngine.Object)MainPPL != (UnityEngine.Object)null)
+			if (byHumKind == (byte)Game.Type.Role.E_HumKind.Player && (UnityEngine.Object)MainPPL != (UnityEngine.Object)null)
 			{
-				MainPPL.SetAttr(kind, num3, num2);
+				MainPPL.SetAttr(kind, iSignedValue, iAttrParam);
 				return;
 			}
-			if (b != 4 || (UnityEngine.Object)MainPPL == (UnityEngine.Object)null)
+			if (byHumKind != 4 || (UnityEngine.Object)MainPPL == (UnityEngine.Object)null)
 			{
 				return;
 			}
 			CFollowNpc fNpc = MainPPL.GetFollowNpc((byte)iNpcId);
 			if ((bool)(UnityEngine.Object)fNpc)
 			{
-				fNpc.SetAttr(kind, num3, num2);
+				fNpc.SetAttr(kind, iSignedValue, iAttrParam);
 				Game.Logic.UIHandle.UI_ItemForm.RenewPlayerInfo();
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -169,13 +169,13 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				return;
 			}
 			int iPlayerId = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
-			int num = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+			int iNpcID = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
 			Game.Type.Role.CBasePlayer player = WL.GameManager.HumManage.FindPlayer(iPlayerId);
 			if ((UnityEngine.Object)player == (UnityEngine.Object)null)
 			{
 				return;
 			}
-			CFollowNpc fNpc = player.AddFollowNpc(num);
+			CFollowNpc fNpc = player.AddFollowNpc(iNpcID);
 			if ((UnityEngine.Object)fNpc == (UnityEngine.Object)null)
 			{
 				return;
@@ -215,42 +215,42 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				fNpc.CalcMaxHpSp();
 				fNpc.HP = fNpc.MaxHp;
 				fNpc.SP = fNpc.MaxSp;
-				bool flag = false;
+				bool bMsgShown = false;
 				if ((UnityEngine.Object)CUtensilManage.Instance != (UnityEngine.Object)null)
 				{
 					for (int j = 1; j <= 6; j++)
 					{
 						if (CUtensilManage.Instance.SIFFNpcAry[j].saveFNpcData.ID == fNpc.ID)
 						{
-							flag = true;
+							bMsgShown = true;
 							Game.Logic.UIHandle.AC_shortMsgForm.showMsg(CUtensilManage.Instance.SIFFNpcAry[j].saveFNpcData.Name + "加入你的队伍");
 						}
 					}
 				}
-				if (!flag)
+				if (!bMsgShown)
 				{
 					for (int k = 1; k <= 10; k++)
 					{
 						if ((UnityEngine.Object)WL.GameManager.INNManager.INNFNpcList[k] != (UnityEngine.Object)null && WL.GameManager.INNManager.INNFNpcList[k].ID == fNpc.ID)
 						{
-							flag = true;
+							bMsgShown = true;
 							Game.Logic.UIHandle.AC_shortMsgForm.showMsg(WL.GameManager.INNManager.INNFNpcList[k].Name + "加入你的队伍");
 						}
 					}
 				}
-				if (!flag)
+				if (!bMsgShown)
 				{
 					Game.Logic.UIHandle.AC_shortMsgForm.showMsg(fNpc.Name + "加入你的队伍");
 				}
 				if (fNpc.Lv == 1)
 				{
-					SendWebFNpcData(num, 0);
+					SendWebFNpcData(iNpcID, 0);
 				}
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -263,44 +263,44 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				return;
 			}
 			int iPlayerId = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
-			byte b = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+			byte byFIdx = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 			Game.Type.Role.CBasePlayer player = WL.GameManager.HumManage.FindPlayer(iPlayerId);
 			if ((UnityEngine.Object)player == (UnityEngine.Object)null)
 			{
 				return;
 			}
-			bool flag = player.ID == MainPPL.ID;
-			string text = string.Empty;
-			byte b2 = 0;
+			bool bIsMainPlayer = player.ID == MainPPL.ID;
+			string strNpcName = string.Empty;
+			byte byGrowKey = 0;
 			int iId = 0;
-			if ((UnityEngine.Object)player.Npc[b] != (UnityEngine.Object)null)
+			if ((UnityEngine.Object)player.Npc[byFIdx] != (UnityEngine.Object)null)
 			{
-				text = player.Npc[b].Name;
-				iId = player.Npc[b].ID;
-				b2 = Game.Data.DataMgrs.NpcData.GetGrowKey(iId);
+				strNpcName = player.Npc[byFIdx].Name;
+				iId = player.Npc[byFIdx].ID;
+				byGrowKey = Game.Data.DataMgrs.NpcData.GetGrowKey(iId);
 			}
-			if (flag && (UnityEngine.Object)Game.Logic.UIHandle.UI_ItemForm != (UnityEngine.Object)null)
+			if (bIsMainPlayer && (UnityEngine.Object)Game.Logic.UIHandle.UI_ItemForm != (UnityEngine.Object)null)
 			{
 				Game.Logic.UIHandle.UI_ItemForm.SetCurrentHum(0);
 			}
-			player.DelFollowNpcFIdx(b);
-			if (!((UnityEngine.Object)player != (UnityEngine.Object)MainPPL) || b == 1)
+			player.DelFollowNpcFIdx(byFIdx);
+			if (!((UnityEngine.Object)player != (UnityEngine.Object)MainPPL) || byFIdx == 1)
 			{
-				if (flag)
+				if (bIsMainPlayer)
 				{
 					if ((UnityEngine.Object)Game.Logic.UIHandle.UI_GroupForm != (UnityEngine.Object)null)
 					{
 						Game.Logic.UIHandle.UI_GroupForm.RefreshNpcAbout();
 					}
-					if (!string.IsNullOrEmpty(text) && WL.IsFighting)
+					if (!string.IsNullOrEmpty(strNpcName) && WL.IsFighting)
 					{
-						if (b2 == 0)
+						if (byGrowKey == 0)
 						{
-							Game.Logic.UIHandle.AC_shortMsgForm.showMsg(text + "已经背叛逃走了", 2f);
+							Game.Logic.UIHandle.AC_shortMsgForm.showMsg(strNpcName + "已经背叛逃走了", 2f);
 						}
 						else
 						{
-							Game.Logic.UIHandle.AC_shortMsgForm.showMsg(text + "离开你了", 2f);
+							Game.Logic.UIHandle.AC_shortMsgForm.showMsg(strNpcName + "离开你了", 2f);
 						}
 					}
 				}
@@ -310,9 +310,9 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -328,53 +328,53 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			{
 				iId = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
 				cBasePlayer = WL.GameManager.HumManage.FindPlayer(iId);
-				byte b = 1;
-				int num = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
-				byte b2 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-				byte b3 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				byte byFIdx = 1;
+				int iNpcID = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+				byte byRiding = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				byte byCanGrow = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 				byte protocolLen = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 				byte[] aryByte = Game.Connect.CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, protocolLen);
 				ushort iEquipID = Game.Connect.CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
-				ushort num2 = Game.Connect.CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
+				ushort wModelingID = Game.Connect.CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
 				if ((UnityEngine.Object)cBasePlayer == (UnityEngine.Object)null)
 				{
 					continue;
 				}
-				cFollowNpc = cBasePlayer.Npc[b];
-				if ((UnityEngine.Object)cBasePlayer.Npc[b] == (UnityEngine.Object)null || cBasePlayer.Npc[b].ID != num)
+				cFollowNpc = cBasePlayer.Npc[byFIdx];
+				if ((UnityEngine.Object)cBasePlayer.Npc[byFIdx] == (UnityEngine.Object)null || cBasePlayer.Npc[byFIdx].ID != iNpcID)
 				{
-					if ((UnityEngine.Object)cBasePlayer.Npc[b] != (UnityEngine.Object)null)
+					if ((UnityEngine.Object)cBasePlayer.Npc[byFIdx] != (UnityEngine.Object)null)
 					{
-						cBasePlayer.DelFollowNpcFIdx(b);
+						cBasePlayer.DelFollowNpcFIdx(byFIdx);
 					}
-					cFollowNpc = cBasePlayer.AddFollowNpcFIdx(b, (ushort)num);
+					cFollowNpc = cBasePlayer.AddFollowNpcFIdx(byFIdx, (ushort)iNpcID);
 					if ((UnityEngine.Object)cFollowNpc != (UnityEngine.Object)null)
 					{
-						cFollowNpc.ModelingID = num2;
-						cFollowNpc.LoadFromNpcID(num);
+						cFollowNpc.ModelingID = wModelingID;
+						cFollowNpc.LoadFromNpcID(iNpcID);
 					}
 				}
-				else if (cFollowNpc.ModelingID != num2)
+				else if (cFollowNpc.ModelingID != wModelingID)
 				{
-					cFollowNpc.ModelingID = num2;
-					cFollowNpc.LoadFromNpcID(num);
+					cFollowNpc.ModelingID = wModelingID;
+					cFollowNpc.LoadFromNpcID(iNpcID);
 				}
-				if (b2 == 1)
+				if (byRiding == 1)
 				{
-					cBasePlayer.MountHorse(num, b, true, num2);
+					cBasePlayer.MountHorse(iNpcID, byFIdx, true, wModelingID);
 				}
-				cBasePlayer.Npc[b].CanGrow = (Game.Type.E_FollowNpcType)b3;
+				cBasePlayer.Npc[byFIdx].CanGrow = (Game.Type.E_FollowNpcType)byCanGrow;
 				if (protocolLen > 0 && aryByte != null)
 				{
-					cBasePlayer.Npc[b].Name = Game.Utility.GTransWordsFunc.GetString(aryByte);
+					cBasePlayer.Npc[byFIdx].Name = Game.Utility.GTransWordsFunc.GetString(aryByte);
 				}
-				cBasePlayer.SetGoFightNpc(num);
-				cBasePlayer.Npc[b].FitEquip_FNpc(iEquipID);
+				cBasePlayer.SetGoFightNpc(iNpcID);
+				cBasePlayer.Npc[byFIdx].FitEquip_FNpc(iEquipID);
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -395,9 +395,9 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				Game.Logic.Flags.AutoPlay.RefreshEatCheckValue();
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -417,9 +417,9 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				player.DelFollowNpcFIdx(1);
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -434,39 +434,39 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				return;
 			}
 			int length = strPacket.Length;
-			string empty = string.Empty;
-			int num = 0;
+			string strNpcName = string.Empty;
+			int iNpcCount = 0;
 			while (iPos < length)
 			{
-				byte b = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-				int num2 = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
-				byte b2 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-				byte b3 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-				byte num3 = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-				if (num3 > 0)
+				byte byFIdx = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				int iNpcID = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
+				byte byRiding = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				byte byCanGrow = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				byte byNameLen = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				if (byNameLen > 0)
 				{
-					byte[] aryByte = Game.Connect.CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, num3);
-					empty = Game.Utility.GTransWordsFunc.GetString(aryByte);
+					byte[] aryByte = Game.Connect.CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, byNameLen);
+					strNpcName = Game.Utility.GTransWordsFunc.GetString(aryByte);
 				}
-				player.AddFollowNpcFIdx(b, (ushort)num2);
-				player.Npc[b].CanGrow = (Game.Type.E_FollowNpcType)b3;
-				if (num3 > 0)
+				player.AddFollowNpcFIdx(byFIdx, (ushort)iNpcID);
+				player.Npc[byFIdx].CanGrow = (Game.Type.E_FollowNpcType)byCanGrow;
+				if (byNameLen > 0)
 				{
-					player.Npc[b].Name = empty;
+					player.Npc[byFIdx].Name = strNpcName;
 				}
-				if (b2 == 1)
+				if (byRiding == 1)
 				{
-					player.MountHorse(num2, b, true);
+					player.MountHorse(iNpcID, byFIdx, true);
 				}
-				if (++num > 4)
+				if (++iNpcCount > 4)
 				{
 					break;
 				}
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -476,16 +476,16 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
-		int num = iPos;
+		bool bReadFailed = false;
+		int iStartPos = iPos;
 		try
 		{
 			while (iPos < strPacket.Length)
 			{
-				byte b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				byte byFIdx = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				ushort id = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				CFollowNpc cFollowNpc = MainPPL.AddFollowNpcFIdx(b, id);
-				SetFNpcDBParam(b);
+				CFollowNpc cFollowNpc = MainPPL.AddFollowNpcFIdx(byFIdx, id);
+				SetFNpcDBParam(byFIdx);
 				cFollowNpc.Exp = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
 				cFollowNpc.Lv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				cFollowNpc.HP = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
@@ -499,13 +499,13 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				cFollowNpc.Faith = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				cFollowNpc.CanGrow = (Game.Type.E_FollowNpcType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				cFollowNpc.SkillPot = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				byte b2 = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc.Name = Game.Utility.GTransWordsFunc.GetString((byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b2));
+				byte byNameLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.Name = Game.Utility.GTransWordsFunc.GetString((byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byNameLen));
 				for (int i = 1; i <= 3; i++)
 				{
-					byte id2 = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					byte bySkillID = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 					int exp = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-					cFollowNpc.Skills[i] = new Game.Type.rdSkillInfo(id2, exp);
+					cFollowNpc.Skills[i] = new Game.Type.rdSkillInfo(bySkillID, exp);
 				}
 				for (int j = 1; j <= 6; j++)
 				{
@@ -530,62 +530,62 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				cFollowNpc.Degree = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				cFollowNpc.PotentialEnergy = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				cFollowNpc.ModelingID = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				SetFNpcCalParam(b);
+				SetFNpcCalParam(byFIdx);
 			}
 		}
 		catch
 		{
-			flag = true;
+			bReadFailed = true;
 		}
-		if (flag)
+		if (bReadFailed)
 		{
-			iPos = num;
+			iPos = iStartPos;
 			while (iPos < strPacket.Length)
 			{
-				byte b3 = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				ushort id3 = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				CFollowNpc cFollowNpc2 = MainPPL.AddFollowNpcFIdx(b3, id3);
-				SetFNpcDBParam(b3);
-				cFollowNpc2.Exp = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-				cFollowNpc2.Lv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.HP = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-				cFollowNpc2.SP = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				cFollowNpc2.Int = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				cFollowNpc2.Stg = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				cFollowNpc2.Con = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				cFollowNpc2.Agi = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				cFollowNpc2.Wis = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				cFollowNpc2.Die = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.Faith = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.CanGrow = (Game.Type.E_FollowNpcType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.SkillPot = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-				byte b4 = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.Name = Game.Utility.GTransWordsFunc.GetString((byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, b4));
+				byte byFIdx = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				ushort wNpcID = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				CFollowNpc cFollowNpc = MainPPL.AddFollowNpcFIdx(byFIdx, wNpcID);
+				SetFNpcDBParam(byFIdx);
+				cFollowNpc.Exp = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+				cFollowNpc.Lv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.HP = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+				cFollowNpc.SP = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				cFollowNpc.Int = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				cFollowNpc.Stg = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				cFollowNpc.Con = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				cFollowNpc.Agi = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				cFollowNpc.Wis = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				cFollowNpc.Die = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.Faith = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.CanGrow = (Game.Type.E_FollowNpcType)(byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.SkillPot = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+				byte byNameLen = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.Name = Game.Utility.GTransWordsFunc.GetString((byte[])Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eCharArray, ref iPos, byNameLen));
 				for (int k = 1; k <= 3; k++)
 				{
-					byte id4 = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					int exp2 = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-					cFollowNpc2.Skills[k] = new Game.Type.rdSkillInfo(id4, exp2);
+					byte bySkillID = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					int iSkillExp = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
+					cFollowNpc.Skills[k] = new Game.Type.rdSkillInfo(bySkillID, iSkillExp);
 				}
 				for (int l = 1; l <= 6; l++)
 				{
-					cFollowNpc2.Equips[l].ID = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-					cFollowNpc2.Equips[l].Damage = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					cFollowNpc2.Equips[l].Element = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					cFollowNpc2.Equips[l].ElementValue = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					cFollowNpc2.Equips[l].MagicSparId = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-					cFollowNpc2.Equips[l].AvailTime = (float)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eFloat, ref iPos);
-					cFollowNpc2.Equips[l].BeatLv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					cFollowNpc2.Equips[l].Differ = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					cFollowNpc2.Equips[l].Modeling = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-					cFollowNpc2.Equips[l].SaddleBeatLv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-					cFollowNpc2.Equips[l].EnhanceLv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].ID = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+					cFollowNpc.Equips[l].Damage = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].Element = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].ElementValue = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].MagicSparId = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+					cFollowNpc.Equips[l].AvailTime = (float)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eFloat, ref iPos);
+					cFollowNpc.Equips[l].BeatLv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].Differ = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].Modeling = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+					cFollowNpc.Equips[l].SaddleBeatLv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+					cFollowNpc.Equips[l].EnhanceLv = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 				}
-				cFollowNpc2.SublimeCount = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.SportExp = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.Degree = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				cFollowNpc2.PotentialEnergy = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
-				SetFNpcCalParam(b3);
+				cFollowNpc.SublimeCount = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.SportExp = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.Degree = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				cFollowNpc.PotentialEnergy = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+				SetFNpcCalParam(byFIdx);
 			}
 		}
 		MainPPL.SetFNpcUnVisible();
@@ -607,21 +607,21 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			Game.Type.Role.CBasePlayer player = WL.GameManager.HumManage.FindPlayer(iPlayerId);
 			if (!((UnityEngine.Object)player == (UnityEngine.Object)null))
 			{
-				byte b = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
-				if (!((UnityEngine.Object)player.Npc[b] == (UnityEngine.Object)null))
+				byte byFIdx = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+				if (!((UnityEngine.Object)player.Npc[byFIdx] == (UnityEngine.Object)null))
 				{
 					int protocolLen = strPacket.Length - iPos;
 					byte[] aryByte = Game.Connect.CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, protocolLen);
 					if (aryByte.Length > 0)
 					{
-						player.Npc[b].Name = Game.Utility.GTransWordsFunc.GetString(aryByte);
+						player.Npc[byFIdx].Name = Game.Utility.GTransWordsFunc.GetString(aryByte);
 					}
 				}
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -629,14 +629,14 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 	{
 		try
 		{
-			byte b = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
+			byte byFIdx = Game.Connect.CBaseConnect.PacketReadOne<byte>(strPacket, ref iPos);
 			int iPlayerId = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
 			int iPetID = Game.Connect.CBaseConnect.PacketReadOne<int>(strPacket, ref iPos);
 			ushort iFNpcModelingID = Game.Connect.CBaseConnect.PacketReadOne<ushort>(strPacket, ref iPos);
 			Game.Type.Role.CBasePlayer player = WL.GameManager.HumManage.FindPlayer(iPlayerId);
 			if (!((UnityEngine.Object)player == (UnityEngine.Object)null))
 			{
-				player.MountHorse(iPetID, b, true, iFNpcModelingID);
+				player.MountHorse(iPetID, byFIdx, true, iFNpcModelingID);
 				if ((UnityEngine.Object)player == (UnityEngine.Object)WL.InGamePlayer && (UnityEngine.Object)Game.Logic.UIHandle.UI_GroupForm != (UnityEngine.Object)null)
 				{
 					Game.Logic.UIHandle.UI_GroupForm.RefreshNpcAbout();
@@ -647,9 +647,9 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -664,9 +664,9 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 				player.DisMountHorse();
 			}
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
@@ -675,26 +675,26 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 		try
 		{
 		}
-		catch (System.Exception value)
+		catch (System.Exception ex)
 		{
-			WL.DebugLog.AddErrLog(this, value);
+			WL.DebugLog.AddErrLog(this, ex);
 		}
 	}
 
 	public void RevRidePetToMe(string strPacket, ref int iPos)
 	{
 		ushort iFNpcModelingID = 0;
-		byte b = 0;
+		byte byFIdx = 0;
 		int iPlayerId = 0;
-		ushort num = 0;
-		int num2 = (strPacket.Length - 1) / 9;
-		for (int i = 0; i <= num2 - 1; i++)
+		ushort wPetID = 0;
+		int iRecordNum = (strPacket.Length - 1) / 9;
+		for (int i = 0; i <= iRecordNum - 1; i++)
 		{
-			b = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
+			byFIdx = (byte)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eByte, ref iPos);
 			iPlayerId = (int)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eInt, ref iPos);
-			num = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
+			wPetID = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
 			iFNpcModelingID = (ushort)Game.Connect.CBaseConnect.PacketReadOne(strPacket, Game.Connect.E_PacketReadType.eWord, ref iPos);
-			if (b <= 0 || b > 4)
+			if (byFIdx <= 0 || byFIdx > 4)
 			{
 				continue;
 			}
@@ -702,12 +702,12 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 			cBasePlayer = ((iPlayerId != WL.InGamePlayer.ID) ? WL.GameManager.HumManage.FindPlayer(iPlayerId) : WL.InGamePlayer);
 			if (!((UnityEngine.Object)cBasePlayer == (UnityEngine.Object)null))
 			{
-				cBasePlayer.MountHorse(num, b, true, iFNpcModelingID);
+				cBasePlayer.MountHorse(wPetID, byFIdx, true, iFNpcModelingID);
 				if (cBasePlayer.War_Style != Game.Type.E_WarType.War_None)
 				{
-					cBasePlayer.miRideIDOnSpring = num;
+					cBasePlayer.miRideIDOnSpring = wPetID;
 					cBasePlayer.mwPetModelingID = iFNpcModelingID;
-					cBasePlayer.mbyRideIndexOnSpring = b;
+					cBasePlayer.mbyRideIndexOnSpring = byFIdx;
 					cBasePlayer.DisMountHorse(false);
 				}
 			}
@@ -716,20 +716,20 @@ public class CFNpcManager : UnityEngine.MonoBehaviour
 
 	public void SendWebFNpcData(int NPCID, byte Statue)
 	{
-		int num = 1;
+		int iRoleID = 1;
 		if (WL.InGamePlayer.ID > 4500000)
 		{
-			num = 2;
+			iRoleID = 2;
 		}
 		string url = "http://member.portal.example/plm/Pet.aspx";
-		System.Collections.Generic.Dictionary<string, string> dictionary = new System.Collections.Generic.Dictionary<string, string>();
-		dictionary.Add("GameName", WL.InGamePlayer.Account);
-		dictionary.Add("ServerID", (WL.GameManager.ServerID / 100).ToString());
-		dictionary.Add("RoleID", num.ToString());
-		dictionary.Add("PID", NPCID.ToString());
-		dictionary.Add("PMark", Statue.ToString());
-		dictionary.Add("Sign", TMD5.ToMD5(dictionary["GameName"] + dictionary["ServerID"] + dictionary["PID"] + dictionary["PMark"] + "SIGN_SALT_PLACEHOLDER"));
-		Game.Utility.g_Func.PostHttpWithParam(url, dictionary);
+		System.Collections.Generic.Dictionary<string, string> dictParam = new System.Collections.Generic.Dictionary<string, string>();
+		dictParam.Add("GameName", WL.InGamePlayer.Account);
+		dictParam.Add("ServerID", (WL.GameManager.ServerID / 100).ToString());
+		dictParam.Add("RoleID", iRoleID.ToString());
+		dictParam.Add("PID", NPCID.ToString());
+		dictParam.Add("PMark", Statue.ToString());
+		dictParam.Add("Sign", TMD5.ToMD5(dictParam["GameName"] + dictParam["ServerID"] + dictParam["PID"] + dictParam["PMark"] + "SIGN_SALT_PLACEHOLDER"));
+		Game.Utility.g_Func.PostHttpWithParam(url, dictParam);
 	}
 
 	public void RevChangePetPacket(string strPacket, ref int iPos, byte byKind)
