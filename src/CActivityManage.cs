@@ -315,17 +315,17 @@ public class CActivityManage : MonoBehaviour
     /// </summary>
     public static void RevNewVsTop3(string strPacket, ref int iPos)
     {
-        string str1 = "第一名名单为: ";
-        string str2 = "第二名名单为: ";
-        string str3 = "第三名名单为: ";
+        string strFirstList = "第一名名单为: ";
+        string strSecondList = "第二名名单为: ";
+        string strThirdList = "第三名名单为: ";
         Int32 nSize = 0;
         byte[] acName = null;
         string strName = string.Empty;
 
-        Int32 mm = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
+        Int32 iFirstCount = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
         // A count of zero or less skips the loop. The line then shows only the heading and the
         // count.
-        for (Int32 i = 1; i <= mm; i++)
+        for (Int32 i = 1; i <= iFirstCount; i++)
         {
             nSize = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
             acName = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, nSize);
@@ -333,34 +333,34 @@ public class CActivityManage : MonoBehaviour
 
             // Every name gets a trailing comma. For example, names A and B with a count of 2
             // produce "第一名名单为: A,B,共2名".
-            str1 = str1 + strName + ",";
+            strFirstList = strFirstList + strName + ",";
         }
 
-        Int32 mm1 = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
-        for (Int32 i = 1; i <= mm1; i++)
+        Int32 iSecondCount = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
+        for (Int32 i = 1; i <= iSecondCount; i++)
         {
             nSize = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
             acName = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, nSize);
             strName = GTransWordsFunc.GetString(acName, false);
 
-            str2 = str2 + strName + ",";
+            strSecondList = strSecondList + strName + ",";
         }
 
-        Int32 mm2 = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
-        for (Int32 i = 1; i <= mm2; i++)
+        Int32 iThirdCount = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
+        for (Int32 i = 1; i <= iThirdCount; i++)
         {
             nSize = CBaseConnect.PacketReadOne<Int32>(strPacket, ref iPos);
             acName = CBaseConnect.PacketReadOne<byte[]>(strPacket, ref iPos, nSize);
             strName = GTransWordsFunc.GetString(acName, false);
 
-            str3 = str3 + strName + ",";
+            strThirdList = strThirdList + strName + ",";
         }
 
         // Nothing is shown until all three lists are read. If a read fails partway, no partial
         // ranking is posted.
-        UIHandle.ChatMsgFormAdd(0, " " + str1 + "共" + mm.ToString() + "名", 0);
-        UIHandle.ChatMsgFormAdd(0, " " + str2 + "共" + mm1.ToString() + "名", 0);
-        UIHandle.ChatMsgFormAdd(0, " " + str3 + "共" + mm2.ToString() + "名", 0);
+        UIHandle.ChatMsgFormAdd(0, " " + strFirstList + "共" + iFirstCount.ToString() + "名", 0);
+        UIHandle.ChatMsgFormAdd(0, " " + strSecondList + "共" + iSecondCount.ToString() + "名", 0);
+        UIHandle.ChatMsgFormAdd(0, " " + strThirdList + "共" + iThirdCount.ToString() + "名", 0);
 
     }
 
