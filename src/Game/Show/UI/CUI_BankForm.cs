@@ -85,9 +85,9 @@ namespace Game.Show.UI
             }
             else
             {
-                int num = CBankThingManage.CalcReleaseLockCost();
+                int iCost = CBankThingManage.CalcReleaseLockCost();
                 // Confirming runs DoReleaseLock. Cancelling runs the empty DoNothing.
-                UIHandle.WarningMsgForm.showMsg(new Action(this.DoReleaseLock), new Action(this.DoNothing), string.Format("消耗 {0:D} 绿钻\n扩充 5 道具寄存空间\n是否确定?", num));
+                UIHandle.WarningMsgForm.showMsg(new Action(this.DoReleaseLock), new Action(this.DoNothing), string.Format("消耗 {0:D} 绿钻\n扩充 5 道具寄存空间\n是否确定?", iCost));
             }
         }
 
@@ -135,21 +135,21 @@ namespace Game.Show.UI
             {
                 if ((this.BankGrid.ItemImage[i] != null) && (this.BankGrid.ItemImage[i].mGrayLockPic != null))
                 {
-                    UIEventTrigger component = this.BankGrid.ItemImage[i].mGrayLockPic.GetComponent<UIEventTrigger>();
+                    UIEventTrigger tLockTrigger = this.BankGrid.ItemImage[i].mGrayLockPic.GetComponent<UIEventTrigger>();
                     // Adds the trigger if the prefab lacks one, so every lock overlay can receive
                     // clicks.
-                    if (component == null)
+                    if (tLockTrigger == null)
                     {
-                        component = this.BankGrid.ItemImage[i].mGrayLockPic.gameObject.AddComponent<UIEventTrigger>();
+                        tLockTrigger = this.BankGrid.ItemImage[i].mGrayLockPic.gameObject.AddComponent<UIEventTrigger>();
                     }
-                    if (component != null)
+                    if (tLockTrigger != null)
                     {
                         // Each lock overlay is bound to AskReleaseLockGrid with its own slot index
                         // as the parameter. The method is looked up by name, so renaming
                         // AskReleaseLockGrid breaks these bindings without any compile error.
-                        EventDelegate item = new EventDelegate(this, "AskReleaseLockGrid");
-                        item.parameters[0].value = i;
-                        component.onClick.Add(item);
+                        EventDelegate cClickDelg = new EventDelegate(this, "AskReleaseLockGrid");
+                        cClickDelg.parameters[0].value = i;
+                        tLockTrigger.onClick.Add(cClickDelg);
                     }
                 }
             }
@@ -214,7 +214,7 @@ namespace Game.Show.UI
 
         private void DoDrawThing()
         {
-            string str = string.Empty;
+            string strSlotList = string.Empty;
             // While either button's request is pending, further deposit or withdraw clicks are
             // ignored.
             if (this.DrawBtnAnimated || this.SaveBtnAnimated)
@@ -227,15 +227,15 @@ namespace Game.Show.UI
                 {
                     // Builds the request as one encoded character per selected bank slot, in
                     // ascending slot order.
-                    str = str + CBaseConnect.ByteToChar((byte) i);
+                    strSlotList = strSlotList + CBaseConnect.ByteToChar((byte) i);
                 }
             }
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(strSlotList))
             {
                 // Marks the request as pending, which blocks both buttons until the flag is
                 // cleared.
                 this.DrawBtnAnimated = true;
-                WL.GameManager.FConnect.SedMessage(30, 1, str);
+                WL.GameManager.FConnect.SedMessage(30, 1, strSlotList);
             }
             else
             {
@@ -254,10 +254,10 @@ namespace Game.Show.UI
             // another request has already started.
             if (!CBankThingManage.mbCheckReleaseLockBankGrid)
             {
-                int num = CBankThingManage.CalcReleaseLockCost();
+                int iCost = CBankThingManage.CalcReleaseLockCost();
                 // If the cost exceeds the player's premium balance, the currency exchange screen
                 // opens instead of sending a request.
-                if (num > WL.GameManager.ShoppingManager.SavePoint)
+                if (iCost > WL.GameManager.ShoppingManager.SavePoint)
                 {
                     UIHandle.LinkToExchange.Appear();
                 }
@@ -273,45 +273,45 @@ namespace Game.Show.UI
 
         private void DoSaveThing()
         {
-            string str = string.Empty;
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
+            string strSlotList = string.Empty;
+            int iSelectCount = 0;
+            int iEmptyCount = 0;
+            int maxValidGridIdx = 0;
             Cplayer inGamePlayer = WL.InGamePlayer;
             for (int i = 1; i <= 50; i++)
             {
                 if (this.selectVal[i])
                 {
-                    str = str + CBaseConnect.ByteToChar((byte) i);
-                    num++;
+                    strSlotList = strSlotList + CBaseConnect.ByteToChar((byte) i);
+                    iSelectCount++;
                 }
             }
             // The free-space check only runs while more slots can still be unlocked. After the
             // last unlock, no warning is shown.
             if (CBankThingManage.mbyCurrentReleaseLockCount < 9)
             {
-                num3 = CBankThingManage.GetMaxValidGridIdx();
-                for (int j = 1; j <= num3; j++)
+                maxValidGridIdx = CBankThingManage.GetMaxValidGridIdx();
+                for (int j = 1; j <= maxValidGridIdx; j++)
                 {
                     if (((inGamePlayer != null) && (inGamePlayer.BankThing[j] != null)) && (inGamePlayer.BankThing[j].ID == 0))
                     {
                         // Counts empty slots among the currently unlocked ones and compares them
                         // with the number of selected bag items.
-                        num2++;
+                        iEmptyCount++;
                     }
                 }
                 // This only warns the player. The deposit request below is still sent.
-                if (num > num2)
+                if (iSelectCount > iEmptyCount)
                 {
                     UIHandle.AC_shortMsgForm.showMsg("寄存空间已满，请扩充空间", 2f);
                 }
             }
             // If nothing is selected, a hint is shown and nothing is sent. An empty payload never
             // goes to the server.
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(strSlotList))
             {
                 this.SaveBtnAnimated = true;
-                WL.GameManager.FConnect.SedMessage(30, 2, str);
+                WL.GameManager.FConnect.SedMessage(30, 2, strSlotList);
             }
             else
             {
@@ -322,20 +322,20 @@ namespace Game.Show.UI
 
         private void FirstGridInitDelg()
         {
-            UIEventTrigger component = base.go_ItemGrid.GetComponent<UIEventTrigger>();
-            if (component != null)
+            UIEventTrigger tTrigger = base.go_ItemGrid.GetComponent<UIEventTrigger>();
+            if (tTrigger != null)
             {
                 // The handlers are bound by method name, so SelectItem, onDragEnd and OnDragBegin
                 // must keep these names.
-                EventDelegate item = new EventDelegate(this, "SelectItem");
-                item.parameters[0] = new EventDelegate.Parameter(base.go_ItemGrid, "gameObject");
-                component.onClick.Add(item);
-                item = new EventDelegate(this, "onDragEnd");
-                item.parameters[0] = new EventDelegate.Parameter(base.go_ItemGrid, "gameObject");
-                component.onDragEnd.Add(item);
-                item = new EventDelegate(this, "OnDragBegin");
-                item.parameters[0] = new EventDelegate.Parameter(base.go_ItemGrid, "gameObject");
-                component.onDragStart.Add(item);
+                EventDelegate cDelg = new EventDelegate(this, "SelectItem");
+                cDelg.parameters[0] = new EventDelegate.Parameter(base.go_ItemGrid, "gameObject");
+                tTrigger.onClick.Add(cDelg);
+                cDelg = new EventDelegate(this, "onDragEnd");
+                cDelg.parameters[0] = new EventDelegate.Parameter(base.go_ItemGrid, "gameObject");
+                tTrigger.onDragEnd.Add(cDelg);
+                cDelg = new EventDelegate(this, "OnDragBegin");
+                cDelg.parameters[0] = new EventDelegate.Parameter(base.go_ItemGrid, "gameObject");
+                tTrigger.onDragStart.Add(cDelg);
             }
             // Puts the first bag image in toggle group 0x67.
             base.ItemImage[1].GroupedToggle.group = 0x67;
@@ -351,15 +351,15 @@ namespace Game.Show.UI
             if ((this.BankGrid != null) && (this.BankGrid.ItemImage != null))
             {
                 int maxValidGridIdx = CBankThingManage.GetMaxValidGridIdx();
-                bool flag = false;
+                bool bLocked = false;
                 for (int i = 1; i <= 50; i++)
                 {
                     if (this.BankGrid.ItemImage[i] != null)
                     {
                         // Slots beyond the highest unlocked index show the gray lock overlay.
                         // Slots up to and including it hide the overlay.
-                        flag = i > maxValidGridIdx;
-                        this.BankGrid.ItemImage[i].SetGrayLockPicActive(flag);
+                        bLocked = i > maxValidGridIdx;
+                        this.BankGrid.ItemImage[i].SetGrayLockPicActive(bLocked);
                     }
                 }
             }
@@ -438,18 +438,18 @@ namespace Game.Show.UI
 
         private void OnDragBegin(GameObject go)
         {
-            CustomDragDropItem component = go.GetComponent<CustomDragDropItem>();
-            if (component != null)
+            CustomDragDropItem tDragItem = go.GetComponent<CustomDragDropItem>();
+            if (tDragItem != null)
             {
                 if (this.BorS == E_BigOrSmall.small)
                 {
                     // The dragged icon is scaled to 0.7 in the small layout to match the scale of
                     // the form.
-                    component.m_fScale = 0.7f;
+                    tDragItem.m_fScale = 0.7f;
                 }
                 else
                 {
-                    component.m_fScale = 1f;
+                    tDragItem.m_fScale = 1f;
                 }
             }
             base.onDragStart(go);
@@ -484,12 +484,12 @@ namespace Game.Show.UI
                 // 銀行表單關閉即銷毀, 每次開啟的格子都是新的: 填入身上與銀行的物品
                 this.UpdateItemImage();
                 g_Func.SetGOActive(this.Form_Bank, this.Visible);
-                byte mbyPortableWarehouseIdx = UIHandle.UI_ItemForm.mbyPortableWarehouseIdx;
+                byte byPortableWarehouseIdx = UIHandle.UI_ItemForm.mbyPortableWarehouseIdx;
                 // Marks the portable warehouse slot with 0x20, but only when the slot has no other
                 // selection mark.
-                if ((mbyPortableWarehouseIdx > 0) && (UIHandle.UI_ItemForm.ItemImage[mbyPortableWarehouseIdx].SelectedKind == 0))
+                if ((byPortableWarehouseIdx > 0) && (UIHandle.UI_ItemForm.ItemImage[byPortableWarehouseIdx].SelectedKind == 0))
                 {
-                    UIHandle.UI_ItemForm.ItemImage[mbyPortableWarehouseIdx].SelectedKind = 0x20;
+                    UIHandle.UI_ItemForm.ItemImage[byPortableWarehouseIdx].SelectedKind = 0x20;
                 }
                 this.FreshReleaseGrid();
             }
@@ -500,58 +500,58 @@ namespace Game.Show.UI
             if (FShowObj)
             {
                 Cplayer inGamePlayer = WL.InGamePlayer;
-                string s = go_itemGridIdx.name;
-                int result = 0;
+                string strGridName = go_itemGridIdx.name;
+                int iSlotIdx = 0;
                 // The slot index is read from the grid object's name, so grid objects must be
                 // named by their number.
-                if (!int.TryParse(s, out result))
+                if (!int.TryParse(strGridName, out iSlotIdx))
                 {
                     WL.DebugLog.AddLog("無效索引值");
                 }
                 else
                 {
-                    if (UIHandle.UI_ItemForm.ItemImage[result].ID != 0)
+                    if (UIHandle.UI_ItemForm.ItemImage[iSlotIdx].ID != 0)
                     {
                         if (this.BorS == E_BigOrSmall.small)
                         {
-                            CMainForm.Instance.ShowPopItemInfo(true, this.ItemImage[result], E_PopInfoShowkind.BankSmall, false, true);
+                            CMainForm.Instance.ShowPopItemInfo(true, this.ItemImage[iSlotIdx], E_PopInfoShowkind.BankSmall, false, true);
                         }
-                        else if (result <= 0x19)
+                        else if (iSlotIdx <= 0x19)
                         {
-                            CMainForm.Instance.ShowPopItemInfo(true, this.ItemImage[result], E_PopInfoShowkind.BankBig, true, true);
+                            CMainForm.Instance.ShowPopItemInfo(true, this.ItemImage[iSlotIdx], E_PopInfoShowkind.BankBig, true, true);
                         }
                         else
                         {
-                            CMainForm.Instance.ShowPopItemInfo(true, this.ItemImage[result], E_PopInfoShowkind.BankBig, false, true);
+                            CMainForm.Instance.ShowPopItemInfo(true, this.ItemImage[iSlotIdx], E_PopInfoShowkind.BankBig, false, true);
                         }
                         // Items with bit 0x20 set in their Restrict flags cannot be deposited.
-                        if ((DataMgrs.ItemData.GetOneItem(UIHandle.UI_ItemForm.ItemImage[result].ID).Restrict & 0x20) == 0x20)
+                        if ((DataMgrs.ItemData.GetOneItem(UIHandle.UI_ItemForm.ItemImage[iSlotIdx].ID).Restrict & 0x20) == 0x20)
                         {
                             UIHandle.AC_shortMsgForm.showMsg("此物品不得存放", 2f);
                         }
-                        else if (inGamePlayer.Thing[result].isUsed != 0)
+                        else if (inGamePlayer.Thing[iSlotIdx].isUsed != 0)
                         {
                             UIHandle.AC_shortMsgForm.showMsg("请先将东西收起来，才可以存入！", 2f);
                         }
-                        else if (inGamePlayer.Thing[result].ID == 39111)
+                        else if (inGamePlayer.Thing[iSlotIdx].ID == 39111)
                         {
                             UIHandle.AC_shortMsgForm.showMsg("此物品不得存放", 2f);
                         }
-                        else if (WL.GameManager.ThingManage.IsClientLockCheck(result, true, 5) == 0)
+                        else if (WL.GameManager.ThingManage.IsClientLockCheck(iSlotIdx, true, 5) == 0)
                         {
-                            if (!WL.GameManager.ThingManage.ThingIsIdle(result))
+                            if (!WL.GameManager.ThingManage.ThingIsIdle(iSlotIdx))
                             {
                                 UIHandle.AC_shortMsgForm.showMsg("物品锁定中,无法执行操作", 2f);
                             }
-                            else if (UIHandle.UI_ItemForm.ItemImage[result].SelectedKind == 0)
+                            else if (UIHandle.UI_ItemForm.ItemImage[iSlotIdx].SelectedKind == 0)
                             {
-                                UIHandle.UI_ItemForm.ItemImage[result].SelectedKind = 5;
-                                this.selectVal[result] = true;
+                                UIHandle.UI_ItemForm.ItemImage[iSlotIdx].SelectedKind = 5;
+                                this.selectVal[iSlotIdx] = true;
                             }
-                            else if (UIHandle.UI_ItemForm.ItemImage[result].SelectedKind == 5)
+                            else if (UIHandle.UI_ItemForm.ItemImage[iSlotIdx].SelectedKind == 5)
                             {
-                                UIHandle.UI_ItemForm.ItemImage[result].SelectedKind = 0;
-                                this.selectVal[result] = false;
+                                UIHandle.UI_ItemForm.ItemImage[iSlotIdx].SelectedKind = 0;
+                                this.selectVal[iSlotIdx] = false;
                             }
                         }
                     }
@@ -562,7 +562,7 @@ namespace Game.Show.UI
         public void SendBagDropToBank(byte bySIdx, byte byDIdx)
         {
             Cplayer inGamePlayer = WL.InGamePlayer;
-            byte num = 0;
+            byte byRoomLeft = 0;
             CTRE_ItemGrid itemGrid = UIHandle.UI_ItemForm.ItemGrid;
             // The source must be a bag slot from 1 to 50 that holds an item. The destination must
             // be accepted by CheckCanPut.
@@ -587,8 +587,8 @@ namespace Game.Show.UI
                         // For stackable items of the same id, this is the room left in the target
                         // stack, assuming a stack cap of 50. A stack already holding 50 leaves 0,
                         // and the drop is dropped silently without a request.
-                        num = (byte) (50 - this.BankGrid.ItemImage[inGamePlayer.BankThing[byDIdx].HeadIdx].number);
-                        if (num == 0)
+                        byRoomLeft = (byte) (50 - this.BankGrid.ItemImage[inGamePlayer.BankThing[byDIdx].HeadIdx].number);
+                        if (byRoomLeft == 0)
                         {
                             return;
                         }
