@@ -54,11 +54,11 @@ namespace Game.Show.UI
                 return;
             }
             mbShowOnTopOnTouch = false;
-            UIPanel component = m_oShow.GetComponent<UIPanel>();
-            if (component != null)
+            UIPanel tPanel = m_oShow.GetComponent<UIPanel>();
+            if (tPanel != null)
             {
                 // Fixed high panel depth keeps the warning above other forms.
-                component.depth = 21001;
+                tPanel.depth = 21001;
             }
             FBackground = g_Func.GetChildComponent<UISprite>(m_oShow, "Background");
             if (!FBackground)
@@ -68,12 +68,12 @@ namespace Game.Show.UI
             // The prefab's authored size becomes the minimum size, so short messages never shrink
             // the box below it.
             FDefaultMinSize = new Vector2(FBackground.width, FBackground.height);
-            UISpriteData uISpriteData = FBackground.GetAtlasSprite();
-            if (uISpriteData != null && uISpriteData.hasBorder)
+            UISpriteData cSpriteData = FBackground.GetAtlasSprite();
+            if (cSpriteData != null && cSpriteData.hasBorder)
             {
                 // Sliced-sprite borders are kept so the resized background still leaves room for
                 // its frame.
-                FBgPicClip = new RBorder(uISpriteData.borderTop, uISpriteData.borderBottom, uISpriteData.borderLeft, uISpriteData.borderRight);
+                FBgPicClip = new RBorder(cSpriteData.borderTop, cSpriteData.borderBottom, cSpriteData.borderLeft, cSpriteData.borderRight);
             }
             FMsgLab = g_Func.GetChildComponent<UILabel>(m_oShow, "Lab_Msg");
             FBtnConfirm = g_Func.UIBtnAddClickMethod(m_oShow, "Btn_Confirm", this, "DoClickConfirm", true, false);
@@ -130,17 +130,17 @@ namespace Game.Show.UI
             // e.g. width 120 gives a gap of 40, 20 on each side of centre.
             if (FBtnNum == 2)
             {
-                int num = Mathf.RoundToInt((float)(FConfirmPic.width / 3));
-                int num2 = Mathf.RoundToInt((float)(num / 2));
+                int iGap = Mathf.RoundToInt((float)(FConfirmPic.width / 3));
+                int iHalfGap = Mathf.RoundToInt((float)(iGap / 2));
                 if ((bool)FConfirmPic)
                 {
-                    FConfirmPic.leftAnchor.absolute = -FConfirmPic.width - num2;
-                    FConfirmPic.rightAnchor.absolute = -num2;
+                    FConfirmPic.leftAnchor.absolute = -FConfirmPic.width - iHalfGap;
+                    FConfirmPic.rightAnchor.absolute = -iHalfGap;
                 }
                 if ((bool)FCancelPic)
                 {
-                    FCancelPic.leftAnchor.absolute = num2;
-                    FCancelPic.rightAnchor.absolute = FCancelPic.width + num2;
+                    FCancelPic.leftAnchor.absolute = iHalfGap;
+                    FCancelPic.rightAnchor.absolute = FCancelPic.width + iHalfGap;
                 }
             }
             else
@@ -176,21 +176,21 @@ namespace Game.Show.UI
         {
             // The callback is captured before Disappear clears FOKDo; the callback may open a new
             // warning through showMsg.
-            Action fOKDo = FOKDo;
+            Action actConfirm = FOKDo;
             Disappear();
-            if (fOKDo != null)
+            if (actConfirm != null)
             {
-                fOKDo();
+                actConfirm();
             }
         }
 
         private void DoClickCancel()
         {
-            Action fCancelDo = FCancelDo;
+            Action actCancel = FCancelDo;
             Disappear();
-            if (fCancelDo != null)
+            if (actCancel != null)
             {
-                fCancelDo();
+                actCancel();
             }
         }
 
