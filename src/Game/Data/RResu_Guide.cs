@@ -41,22 +41,22 @@ namespace Game.Data
 
 		public bool SettingFromDataStr(string strData)
 		{
-            string[] array = Utility.Data.gDataFunc.DoSplitDataAndGetID(strData, ",", out this.m_iTarSceneID);
-			if (array.Length < 3)
+            string[] aryField = Utility.Data.gDataFunc.DoSplitDataAndGetID(strData, ",", out this.m_iTarSceneID);
+			if (aryField.Length < 3)
 			{
 				throw new Exception(strData + "導航目的地不完整!");
 			}
-			int num = 0;
-			int num2 = 0;
-			if (!int.TryParse(array[1], out num))
+			int iX = 0;
+			int iY = 0;
+			if (!int.TryParse(aryField[1], out iX))
 			{
 				throw new Exception(strData + "導航座標X軸輸入錯誤");
 			}
-			if (!int.TryParse(array[2], out num2))
+			if (!int.TryParse(aryField[2], out iY))
 			{
 				throw new Exception(strData + "導航座標Y軸輸入錯誤");
 			}
-			this.m_tpMapXY = new Type.TPoint(num, num2);
+			this.m_tpMapXY = new Type.TPoint(iX, iY);
 			return true;
 		}
 
