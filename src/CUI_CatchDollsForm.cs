@@ -730,8 +730,8 @@ public class CUI_CatchDollsForm : CBaseForm
             return;
         }
         string msg1 = string.Empty;
-        int num = mThingManage.GetAllQuant(34007, true);
-        int num2 = mThingManage.GetAllQuant(34008, true);
+        int iTicketNum = mThingManage.GetAllQuant(34007, true);
+        int iCoinNum = mThingManage.GetAllQuant(34008, true);
         string Msg = string.Format("剩余绿钻:[FFFF00]{0}[FFFFFF]", GetSavePoint());
         ushort CostGP = mSportManage.GetCosts(7);
         ushort CostCoin = mSportManage.GetTokens(7);
@@ -755,11 +755,11 @@ public class CUI_CatchDollsForm : CBaseForm
                 switch (iIdx)
                 {
                     case 0:
-                        msg1 = "剩馀代币数:[FFFF00]" + num.ToString() + "[FFFFFF]个";
+                        msg1 = "剩馀代币数:[FFFF00]" + iTicketNum.ToString() + "[FFFFFF]个";
                         WarningMsgForm.showMsg(ConfirmTicket, g_Func.DoNothing(), msg1 + "\n夹娃娃机1次需要代币[FFFF00]" + CostCoin.ToString() + "[FFFFFF]个\n请问是否继续？");
                         break;
                     case 1:
-                        msg1 = "剩馀代币数:[FFFF00]" + num2.ToString() + "[FFFFFF]个";
+                        msg1 = "剩馀代币数:[FFFF00]" + iCoinNum.ToString() + "[FFFFFF]个";
                         WarningMsgForm.showMsg(ConfirmCoin, g_Func.DoNothing(), msg1 + "\n夹娃娃机1次需要代币[FFFF00]" + CostCoin.ToString() + "[FFFFFF]个\n请问是否继续？");
                         break;
                 }
@@ -773,11 +773,11 @@ public class CUI_CatchDollsForm : CBaseForm
                         WarningMsgForm.showMsg(ConfirmPay, g_Func.DoNothing(), Msg + "\n" + string.Format("夹娃娃1次需要[FFFF00]{0}[FFFFFF]绿钻\n请问是否继续？", CostGP));
                         break;
                     case 1:
-                        msg1 = "剩馀代币数:[FFFF00]" + num.ToString() + "[FFFFFF]个";
+                        msg1 = "剩馀代币数:[FFFF00]" + iTicketNum.ToString() + "[FFFFFF]个";
                         WarningMsgForm.showMsg(ConfirmTicket, g_Func.DoNothing(), msg1 + "\n夹娃娃机1次需要代币[FFFF00]" + CostCoin.ToString() + "[FFFFFF]个\n请问是否继续？");
                         break;
                     case 2:
-                        msg1 = "剩馀代币数:[FFFF00]" + num2.ToString() + "[FFFFFF]个";
+                        msg1 = "剩馀代币数:[FFFF00]" + iCoinNum.ToString() + "[FFFFFF]个";
                         WarningMsgForm.showMsg(ConfirmCoin, g_Func.DoNothing(), msg1 + "\n夹娃娃机1次需要代币[FFFF00]" + CostCoin.ToString() + "[FFFFFF]个\n请问是否继续？");
                         break;
                 }
