@@ -35,7 +35,7 @@ public class BroadcastGameTests
         string strLog = ErrorLog(() =>
         {
             Rev(Packet(150, 20, (byte)2));      // 團P活動開始了
-            StepOnContent(() => UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text.Length > 10);
+            StepOnContent(() => UI("Form_NewChatMsg/ChatMsg/Lab_Msg") != null && UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text.Length > 10);
         });
         AssertNoFault(strLog);
         Assert.StartsWith("團P活動開始了！請各位十級以上", UI("Form_NewChatMsg/ChatMsg/Lab_Msg").GetComponent<UILabel>().text);
