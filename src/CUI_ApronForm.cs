@@ -201,7 +201,7 @@ public class CUI_ApronForm : CUI_ItemGridForm
 
             UE_item.onClick.Add(item_te);
         }
-        ItemImage[1].GroupedToggle.group = 111;
+        ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_Apron_GroupNo;
     }
 
     private void SelectItem(UnityEngine.GameObject go_itemGridIdx)

@@ -600,7 +600,7 @@ public class CUI_AutoPlayForm : CBaseForm
                 this.m_AdvForm_Tog_Player.value = true;
                 // Both page toggles share group 100, so turning one on turns the other off, and
                 // only the one turned on runs its page handler past the value check.
-                this.m_AdvForm_Tog_Player.group = 100;
+                this.m_AdvForm_Tog_Player.group = Game.Const.gFormConst.C_AutoPlay_GroupNo;
             }
 
             this.m_AdvForm_Tog_FNpc = g_Func.GetChildComponent<UIToggle>(this.mAdvFormPnl.gameObject, C_AdvForm_Tog_FNpc);
@@ -611,7 +611,7 @@ public class CUI_AutoPlayForm : CBaseForm
                 eventFanc.parameters[0].value = this.m_AdvForm_Tog_FNpc;
                 this.m_AdvForm_Tog_FNpc.onChange.Add(eventFanc);
                 this.m_AdvForm_Tog_FNpc.value = false;
-                this.m_AdvForm_Tog_FNpc.group = 100;
+                this.m_AdvForm_Tog_FNpc.group = Game.Const.gFormConst.C_AutoPlay_GroupNo;
             }
 
             this.m_CBox_SetSkillUse = g_Func.GetChildComponent<UIToggle>(mAdvFormPnl.gameObject, C_AdvForm_CBox_SetSkillUse);

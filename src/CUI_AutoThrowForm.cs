@@ -175,7 +175,7 @@ public class CUI_AutoThrowForm : MonoBehaviour
                 CTCY_EquipImage.HandleCreate(ref ItemImage[i], E_FormType.AutoPlayThrowForm, tGridObj, i, E_Itemkind.Body);
                 //本身會被Trigger影響到
                 ItemImage[i].GroupedToggle.Set(false, true);
-                ItemImage[i].GroupedToggle.group = 200;
+                ItemImage[i].GroupedToggle.group = Game.Const.gFormConst.C_AutoPlayThrowForm_GroupNo;
                 ItemImage[i].GroupedToggle.onChange.Clear();
                 ItemImage[i].AddToggleChangeFunc(this, "OffCallClosePopInfo");
                 //事件

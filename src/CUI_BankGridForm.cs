@@ -353,7 +353,7 @@ public class CUI_BankGridForm : CUI_ItemGridForm
 
         // The first cell's toggle group is set to 103, which makes it the shared group for the
         // selection toggles of this grid.
-        ItemImage[1].GroupedToggle.group = 103;
+        ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Bank;
     }
 
     private void OnDragBegin(GameObject go)

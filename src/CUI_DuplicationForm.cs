@@ -436,7 +436,7 @@ public class CUI_DuplicationForm : CBaseForm
                 m_Page_Button_Btn_Duninfo.onChange.Add(ed);
                 m_Page_Button_Btn_Duninfo.value = false;
                 // All five tabs share group 180, so turning one on turns the others off.
-                m_Page_Button_Btn_Duninfo.group = 180;
+                m_Page_Button_Btn_Duninfo.group = Game.Const.gFormConst.C_PageObj_GroupNo;
             }
             m_Page_Button_Btn_Dunmember = Game.Utility.g_Func.GetChildComponent<UIToggle>(m_Page_Button.gameObject, C_Page_Button_Btn_Dunmember);
             if (m_Page_Button_Btn_Dunmember)
@@ -447,7 +447,7 @@ public class CUI_DuplicationForm : CBaseForm
                 ed.parameters[1].value = (int)E_Page.Member;
                 m_Page_Button_Btn_Dunmember.onChange.Add(ed);
                 m_Page_Button_Btn_Dunmember.value = false;
-                m_Page_Button_Btn_Dunmember.group = 180;
+                m_Page_Button_Btn_Dunmember.group = Game.Const.gFormConst.C_PageObj_GroupNo;
             }
             m_Page_Button_Btn_Selectdun = Game.Utility.g_Func.GetChildComponent<UIToggle>(m_Page_Button.gameObject, C_Page_Button_Btn_Selectdun);
             if(m_Page_Button_Btn_Selectdun)
@@ -459,7 +459,7 @@ public class CUI_DuplicationForm : CBaseForm
                 m_Page_Button_Btn_Selectdun.onChange.Add(ed);
                 // The selection tab starts on. The others start off.
                 m_Page_Button_Btn_Selectdun.value = true;
-                m_Page_Button_Btn_Selectdun.group = 180;
+                m_Page_Button_Btn_Selectdun.group = Game.Const.gFormConst.C_PageObj_GroupNo;
             }
             m_Page_Button_Btn_Activity = Game.Utility.g_Func.GetChildComponent<UIToggle>(m_Page_Button.gameObject, C_Page_Button_Btn_Activity);
             if(m_Page_Button_Btn_Activity)
@@ -470,7 +470,7 @@ public class CUI_DuplicationForm : CBaseForm
                 ed.parameters[1].value = (int)E_Page.Activity;
                 m_Page_Button_Btn_Activity.onChange.Add(ed);
                 m_Page_Button_Btn_Activity.value = false;
-                m_Page_Button_Btn_Activity.group = 180;
+                m_Page_Button_Btn_Activity.group = Game.Const.gFormConst.C_PageObj_GroupNo;
             }
             m_Page_Button_Btn_TeamFight = Game.Utility.g_Func.GetChildComponent<UIToggle>(m_Page_Button.gameObject, C_Page_Button_Btn_TeamFight);
             if(m_Page_Button_Btn_TeamFight)
@@ -481,7 +481,7 @@ public class CUI_DuplicationForm : CBaseForm
                 ed.parameters[1].value = (int)E_Page.CooperateFight;
                 m_Page_Button_Btn_TeamFight.onChange.Add(ed);
                 m_Page_Button_Btn_TeamFight.value = false;
-                m_Page_Button_Btn_TeamFight.group = 180;
+                m_Page_Button_Btn_TeamFight.group = Game.Const.gFormConst.C_PageObj_GroupNo;
             }
         }
     }
@@ -1487,7 +1487,7 @@ public class CUI_DuplicationForm : CBaseForm
                         tmpEvent.parameters[1].value = (Int32)(mCanCreateDuplicationList.Count + 1);
                         tmpToggle.onChange.Add(tmpEvent);
                         tmpToggle.value = false;
-                        tmpToggle.group = 170;
+                        tmpToggle.group = Game.Const.gFormConst.C_OneDuplicationObj_GroupNo;
                     }
                     cOneCanCreateDuplication = new COneCanCreateDuplication();
                     cOneCanCreateDuplication.OneDuplicationObj = tmpGO.transform;

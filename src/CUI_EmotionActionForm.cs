@@ -115,7 +115,7 @@ public class CUI_EmotionActionForm : CBaseForm
 				m_Tog_ActionSelect.value = true;
 				// Both tabs share group 107, so NGUI keeps exactly one of them on; another toggle
 				// placed in this group would join the same exclusive set.
-				m_Tog_ActionSelect.group = 107;// 自行定義group number
+				m_Tog_ActionSelect.group = Game.Const.gFormConst.C_EmotionAction_GroupNo;// 自行定義group number
 				
 				m_Tog_ActionSelect_parent_PageName_Light = g_Func.GetChildComponent<Transform>( m_Tog_ActionSelect.gameObject, C_Tog_ActionSelect_parent_PageName_Light );				
 				m_Tog_ActionSelect_parent_PageName_Dark = g_Func.GetChildComponent<Transform>( m_Tog_ActionSelect.gameObject, C_Tog_ActionSelect_parent_PageName_Dark );
@@ -129,7 +129,7 @@ public class CUI_EmotionActionForm : CBaseForm
 				onClick.parameters[ 0 ].value = m_Tog_EmotionSelect;
 				m_Tog_EmotionSelect.onChange.Add( onClick );
 				m_Tog_EmotionSelect.value = false;
-				m_Tog_EmotionSelect.group = 107;// 自行定義group number
+				m_Tog_EmotionSelect.group = Game.Const.gFormConst.C_EmotionAction_GroupNo;// 自行定義group number
 				
 				m_Tog_EmotionSelect_parent_PageName_Light = g_Func.GetChildComponent<Transform>( m_Tog_EmotionSelect.gameObject, C_Tog_EmotionSelect_parent_PageName_Light );				
 				m_Tog_EmotionSelect_parent_PageName_Dark = g_Func.GetChildComponent<Transform>( m_Tog_EmotionSelect.gameObject, C_Tog_EmotionSelect_parent_PageName_Dark );

@@ -172,7 +172,7 @@ public class CUI_ExchangeCardForm : CBaseForm
 					m_GecInfoList[i].CheckBox.value		= false ;
 					// All four toggles share one group, so ticking one unticks the others;
 					// optionCanBeNone lets the player clear the pick entirely.
-					m_GecInfoList[i].CheckBox.group		= 120 ;
+					m_GecInfoList[i].CheckBox.group		= Game.Const.gFormConst.C_ExchangeCard_GroupNo ;
 				}
 			}
 		}		

@@ -285,7 +285,7 @@ public class CUI_OrgOccupiedBattleForm : CBaseForm
 					this.m_StateObjInfoList[i].m_Castle_Tog.value = false;
 					// All castle toggles share one NGUI group, so selecting one stronghold turns
 					// the others off.
-					this.m_StateObjInfoList[i].m_Castle_Tog.group = 210;
+					this.m_StateObjInfoList[i].m_Castle_Tog.group = Game.Const.gFormConst.C_OrgOccupiedBattle_GroupNo;
 				}
 				this.m_StateObjInfoList[i].m_OwnOrgName = g_Func.GetChildComponent<UILabel>(this.m_StateObjInfoList[i].m_ParentObj.gameObject, "Label_guild");
 			}

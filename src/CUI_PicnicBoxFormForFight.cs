@@ -151,7 +151,7 @@ public class CUI_PicnicBoxFormForFight : CBaseForm
                 this.m_StorageItemObjList[i].GroupedToggle.Set(false, true);
                 // Same toggle group number as ToggleGroupNo in the storage form, so selections
                 // stay mutually exclusive with it.
-                this.m_StorageItemObjList[i].GroupedToggle.group = 190;
+                this.m_StorageItemObjList[i].GroupedToggle.group = Game.Const.gFormConst.C_PicnicBox_GroupNo;
                 this.m_StorageItemObjList[i].AddToggleChangeFunc(this, "OffCallClosePopInfo", true);
                 // 加载格子的鼠标点击事件
                 fmUIEventTrigger = fmGridObject.GetComponent<UIEventTrigger>();

@@ -197,7 +197,7 @@ public class CUI_SaleToNpcForm : CUI_ItemGridForm
             //--
             trigger.onClick.Add(_NewDelg);
         }
-        ItemImage[1].GroupedToggle.group = 104;
+        ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_SaleNpc;
     }
 
     void Sub_BtnAddFunc(GameObject oParent, string strBtnName, string strMethodName)

@@ -808,7 +808,7 @@ public class CUI_SewingKitForm : CUI_ItemGridForm
         }
 
         // Inventory cells here join toggle group 101.
-        ItemImage[1].GroupedToggle.group = 101;
+        ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Equip;
     }
 
     #endregion

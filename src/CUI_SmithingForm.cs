@@ -216,7 +216,7 @@ public class CUI_SmithingForm : CUI_ItemGridForm
         }
         // Item slots whose toggles share the same group number act as one radio group in NGUI, so
         // only one of them can be checked at a time.
-        ItemImage[1].GroupedToggle.group = 101;
+        ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Equip;
     }
     //显示物品formItem浮动信息
     private void ShowItemFormItemInfo(GameObject go_itemGridIdx)

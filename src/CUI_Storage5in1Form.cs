@@ -113,7 +113,7 @@ public class CUI_Storage5in1Form
 
             // Puts slot 1's toggle in group 105, the same group the other storage grids use, so
             // selecting here clears a selection in them.
-            ItemImage[1].GroupedToggle.group = 105;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Storage;
         }
        
 
@@ -463,7 +463,7 @@ public class CUI_Storage5in1Form
                 eventDelegate.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject"); //单位与自身坐标无法直接传值
                 eventTrigger.onClick.Add(eventDelegate);
             }
-            ItemImage[1].GroupedToggle.group = 105;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Storage;
         }
 
 
@@ -559,7 +559,7 @@ public class CUI_Storage5in1Form
                 eventDelegate.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject"); //单位与自身坐标无法直接传值
                 eventTrigger.onClick.Add(eventDelegate);
             }
-            ItemImage[1].GroupedToggle.group = 105;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Storage;
         }
     }
 
@@ -665,7 +665,7 @@ public class CUI_Storage5in1Form
                 eventDelegate.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject"); //单位与自身坐标无法直接传值
                 eventTrigger.onClick.Add(eventDelegate);
             }
-            ItemImage[1].GroupedToggle.group = 105;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Storage;
         }
         private void SelectCarcaseItem(GameObject go_itemGridIdx)
         {

@@ -111,7 +111,7 @@ public class CUI_TradeItemOtherGridForm : CUI_ItemGridForm
             EventDelegate aED = new EventDelegate(this, "ShowItemInfo");
             aED.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
             theET.onClick.Add(aED);
-            ItemImage[1].GroupedToggle.group = 112;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_TradeItemForm;
         }
     }
     public void ShowItemInfo(GameObject go_itemGridIdx)
@@ -277,7 +277,7 @@ public class CUI_TradeItemOwnGridForm : CUI_ItemGridForm
             EventDelegate aED = new EventDelegate(this, "CancelUseItem");
             aED.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
             theET.onClick.Add(aED);
-            ItemImage[1].GroupedToggle.group = 112;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_TradeItemForm;
         }
     }
     public void CancelUseItem(GameObject go_itemGridIdx)

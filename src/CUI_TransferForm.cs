@@ -511,7 +511,7 @@ public class CUI_TransferForm : CBaseForm
                     uiToggle.onChange.Clear();
                     // All map points share toggle group 150, so checking one unchecks the others.
                     // optionCanBeNone lets the last one be cleared as well.
-                    uiToggle.group = 150;
+                    uiToggle.group = Game.Const.gFormConst.C_Transfer_GroupNo;
                     uiToggle.optionCanBeNone = true;
                     // The toggle is reset before its listener is added, so this reset does not
                     // fire ClickMapObj.

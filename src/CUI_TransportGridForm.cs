@@ -99,7 +99,7 @@ public class CUI_TransportGridForm : CUI_ItemGridForm
             tParmsDel.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
             ui_loatTrigger.onClick.Add(tParmsDel);
 
-            ItemImage[1].GroupedToggle.group = 111;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_TransportForm;
         }
     }
 

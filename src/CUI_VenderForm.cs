@@ -496,7 +496,7 @@ public class CUI_VenderForm : CBaseForm
 
                 ItemImage[i].GroupedToggle.Set(false);
                 // All 50 toggles share group 220, so only one bag slot can be selected at a time.
-                ItemImage[i].GroupedToggle.group = 220;
+                ItemImage[i].GroupedToggle.group = Game.Const.gFormConst.C_VenderForm_GroupNo;
                 ItemImage[i].GroupedToggle.onChange.Clear();
                 ItemImage[i].AddToggleChangeFunc(this, "OffCallClosePopInfo", true);
 

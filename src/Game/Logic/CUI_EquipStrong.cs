@@ -297,7 +297,7 @@ namespace Game.Logic
                 ED.parameters[0] = new EventDelegate.Parameter(go_ItemGrid, "gameObject");
                 cET.onDragStart.Add(ED);
                 // Grid toggles share group 101, so picking one item deselects the others.
-                ItemImage[1].GroupedToggle.group = 101;
+                ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Equip;
                 ItemImage[1].GroupedToggle.onChange.Clear();
                 ItemImage[1].AddToggleChangeFunc(this, "OffCallClosePopInfo", true);
             }

@@ -338,7 +338,7 @@ namespace Game.Show.UI
                 tTrigger.onDragStart.Add(cDelg);
             }
             // Puts the first bag image in toggle group 0x67.
-            base.ItemImage[1].GroupedToggle.group = 0x67;
+            base.ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Bank;
         }
 
         public bool GetVisible()

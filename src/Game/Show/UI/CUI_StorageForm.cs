@@ -1028,7 +1028,7 @@ namespace Game.Show.UI
             }
 
             // Puts the cells' toggles in group 105.
-            ItemImage[1].GroupedToggle.group = 105;
+            ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Storage;
         }
 
         public override void Disappear()

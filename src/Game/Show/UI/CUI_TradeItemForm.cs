@@ -334,7 +334,7 @@ namespace Game.Show.UI
 
                 // Puts the bag grid's toggles in their own group, 101, so selecting here does not
                 // clear selections in other grids.
-                ItemImage[1].GroupedToggle.group = 101;
+                ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Equip;
 			}
 		}
 		// Use this for initialization

@@ -199,7 +199,7 @@ namespace Game.Show.UI
 
                 // Only the first cell's toggle group is set here; the right-hand grid uses a
                 // different group so the two grids do not deselect each other.
-                ItemImage[1].GroupedToggle.group = 101;
+                ItemImage[1].GroupedToggle.group = Game.Const.gFormConst.C_UIGrp_Equip;
             }
         }
 
