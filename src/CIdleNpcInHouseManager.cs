@@ -262,7 +262,6 @@ public class CIdleNpcInHouseManager : CBaseManage
                 if (m_IdleFNpcAIInHouses[iIdx] != null)
                 {
                     g_Func.DestroyAndGC(m_IdleFNpcAIInHouses[iIdx] as Component, false, false, false);
-                    m_IdleFNpcAIInHouses[iIdx] = null;
                 }
                 m_IdleFNpcAIInHouses[iIdx] = m_NpcActions[iIdx].CurrentShowObj.gameObject.AddComponent<CIdleFNpcAIInHouse>();
                 m_IdleFNpcAIInHouses[iIdx].mwID = wFNpcId;
