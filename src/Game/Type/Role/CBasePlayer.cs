@@ -2698,8 +2698,8 @@ namespace Game.Type.Role
 					Team.Partner = new TCY_Partner[4];
 				}
 				// A member trails the nearest earlier partner in team order that can be followed.
-				// Partners without a role are skipped only when this player has a role. If none is
-				// found, the member falls back to the leader.
+				// Partners without a role, or not among the loaded players, are skipped only when
+				// this player has a role. If none is found, the member falls back to the leader.
 				for (int i = 1; i <= 3; i++)
 				{
 					if (Team.Partner[i].ID == ID)
@@ -2717,7 +2717,7 @@ namespace Game.Type.Role
 							continue;
 						}
 						CBasePlayer cBasePlayer = WL.GameManager.HumManage.FindPlayer(Team.Partner[j].ID);
-						if (!(Role != null) || !(cBasePlayer.Role == null))
+						if (!(Role != null) || !(cBasePlayer == null || cBasePlayer.Role == null))
 						{
 							iFollowID = Team.Partner[j].ID;
 						}
