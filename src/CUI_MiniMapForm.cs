@@ -815,26 +815,33 @@ public class CUI_MiniMapForm : CBaseForm
             {
                 //門
                 strTempName = C_Door + i.ToString();
-                // These arrow clones are not recorded in dicSignIconGObj, so DestoryDicObj does
-                // not remove them. A new copy is made each time ShowState runs in Normal mode.
-                tempObj = Instantiate(uisprite_Door.gameObject) as GameObject;
-                tempObj.transform.parent = uisprite_Door.transform.parent;
-                tempObj.transform.localScale = Vector3.one;
-                tempObj.name = strTempName;
-
-                //設定動態換圖
-                tempSprAni2 = tempObj.AddComponent<UISpriteAnimation2>();
-                tempSprAni2.framesPerSecond = C_GapTime;
-                //設定圖片名稱
-                tempSprAni2.namePrefix = C_SpriteDoorImg_Title;
-                //設定換圖時會調整圖片大小
-                tempSprAni2.AutoSnap = true;
-                //加到動態換圖的容器中
-                if (WL.GameManager != null && WL.GameManager.MapManage != null)
+                //類別值為4: 門上的箭頭
+                iTempDicKey = (4 << 16) + i;
+                // Each door's arrow is made once and recorded in dicSignIconGObj, so DestoryDicObj
+                // removes it; when ShowState runs again in Normal mode it is only placed again.
+                if (!dicSignIconGObj.TryGetValue(iTempDicKey, out tempObj))
                 {
-                    // The animation clone is registered with MapManage, which drives its frame
-                    // swaps at C_GapTime.
-                    WL.GameManager.MapManage.AddUISpriteAni2(tempSprAni2, uisprite_Door, C_GapTime);
+                    tempObj = Instantiate(uisprite_Door.gameObject) as GameObject;
+                    tempObj.transform.parent = uisprite_Door.transform.parent;
+                    tempObj.transform.localScale = Vector3.one;
+                    tempObj.name = strTempName;
+
+                    //設定動態換圖
+                    tempSprAni2 = tempObj.AddComponent<UISpriteAnimation2>();
+                    tempSprAni2.framesPerSecond = C_GapTime;
+                    //設定圖片名稱
+                    tempSprAni2.namePrefix = C_SpriteDoorImg_Title;
+                    //設定換圖時會調整圖片大小
+                    tempSprAni2.AutoSnap = true;
+                    //加到動態換圖的容器中
+                    if (WL.GameManager != null && WL.GameManager.MapManage != null)
+                    {
+                        // The animation clone is registered with MapManage, which drives its frame
+                        // swaps at C_GapTime.
+                        WL.GameManager.MapManage.AddUISpriteAni2(tempSprAni2, uisprite_Door, C_GapTime);
+                    }
+                    dicSignIconGObj.Add(iTempDicKey, tempObj);
+                    iDicKey.Add(iTempDicKey);
                 }
 
                 fTempX = (WL.GameManager.EventManage.DoorArray[i].DoorImg.PosX - uisprite_Door.width / 2);
