@@ -919,9 +919,9 @@ public partial class CMap : MonoBehaviour
     }
 
     /// <summary>
-    /// Labels each free, unvisited 4-neighbour of vBlock with iNum + 1 and queues it for the next
-    /// wave. Only cells still 0 are changed, so every cell keeps the shortest distance it first
-    /// received.
+    /// Labels each free, unvisited 4-neighbour of vBlock inside the search window with iNum + 1 and
+    /// queues it for the next wave. Only cells still 0 are changed, so every cell keeps the shortest
+    /// distance it first received; cells outside the window hold nothing of this search.
     /// </summary>
     private void SetPathBlockNum(UnityEngine.Vector3 vBlock, byte iNum)
     {
@@ -930,34 +930,35 @@ public partial class CMap : MonoBehaviour
             return;
         }
 
-        if (vBlock.x <= 0 || vBlock.y <= 0)
+        // A block outside the search window (a destination beyond it) seeds nothing.
+        if (vBlock.x < FPathFindRc.x || vBlock.y < FPathFindRc.y || vBlock.x > FPathFindRc.width || vBlock.y > FPathFindRc.height)
         {
             return;
         }
 
         // 右
-        if ((vBlock.x + 1 <= CurrentGround.uBlockArrayWidth) && (FBlockCheckAry[(int)vBlock.x + 1, (int)vBlock.y] == 0))
+        if ((vBlock.x + 1 <= CurrentGround.uBlockArrayWidth) && (vBlock.x + 1 <= FPathFindRc.width) && (FBlockCheckAry[(int)vBlock.x + 1, (int)vBlock.y] == 0))
         {
             FBlockCheckAry[(int)vBlock.x + 1, (int)vBlock.y] = (byte)(iNum + 1);
             FBlockList.Add(new UnityEngine.Vector3(((int)vBlock.x + 1), (int)vBlock.y));
         }
 
         // 左
-        if ((vBlock.x - 1 > 0) && (FBlockCheckAry[(int)vBlock.x - 1, (int)vBlock.y] == 0))
+        if ((vBlock.x - 1 >= FPathFindRc.x) && (FBlockCheckAry[(int)vBlock.x - 1, (int)vBlock.y] == 0))
         {
             FBlockCheckAry[(int)vBlock.x - 1, (int)vBlock.y] = (byte)(iNum + 1);
             FBlockList.Add(new UnityEngine.Vector3(((int)vBlock.x - 1), (int)vBlock.y));
         }
 
         // 下
-        if ((vBlock.y + 1 <= CurrentGround.uBlockArrayHeight) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y + 1] == 0))
+        if ((vBlock.y + 1 <= CurrentGround.uBlockArrayHeight) && (vBlock.y + 1 <= FPathFindRc.height) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y + 1] == 0))
         {
             FBlockCheckAry[(int)vBlock.x, (int)vBlock.y + 1] = (byte)(iNum + 1);
             FBlockList.Add(new UnityEngine.Vector3((int)vBlock.x, ((int)vBlock.y + 1)));
         }
 
         // 上
-        if ((vBlock.y - 1 > 0) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y - 1] == 0))
+        if ((vBlock.y - 1 >= FPathFindRc.y) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y - 1] == 0))
         {
             FBlockCheckAry[(int)vBlock.x, (int)vBlock.y - 1] = (byte)(iNum + 1);
             FBlockList.Add(new UnityEngine.Vector3((int)vBlock.x, ((int)vBlock.y - 1)));
@@ -965,8 +966,9 @@ public partial class CMap : MonoBehaviour
     }
 
     /// <summary>
-    /// Follows decreasing wave numbers from the start block to the destination (value 2). Each
-    /// step, a point is dropped when it lies on a straight run with the two before it.
+    /// Follows decreasing wave numbers inside the search window from the start block to the
+    /// destination (value 2). Each step, a point is dropped when it lies on a straight run with the
+    /// two before it.
     /// </summary>
     private List<UnityEngine.Vector3> SetPath(UnityEngine.Vector3 vBlock)
     {
@@ -986,7 +988,7 @@ public partial class CMap : MonoBehaviour
             loopCnt++;
 
             // 右
-            if ((vBlock.x + 1 <= CurrentGround.uBlockArrayWidth) && (FBlockCheckAry[(int)vBlock.x + 1, (int)vBlock.y] == iGetNum - 1))
+            if ((vBlock.x + 1 <= CurrentGround.uBlockArrayWidth) && (vBlock.x + 1 <= FPathFindRc.width) && (FBlockCheckAry[(int)vBlock.x + 1, (int)vBlock.y] == iGetNum - 1))
             {
                 vBlock = new UnityEngine.Vector3((int)vBlock.x + 1, (int)vBlock.y);
                 vRetList.Add(vBlock);
@@ -1002,7 +1004,7 @@ public partial class CMap : MonoBehaviour
                 iGetNum--;
             }
             // 左
-            else if ((vBlock.x - 1 > 0) && (FBlockCheckAry[(int)vBlock.x - 1, (int)vBlock.y] == iGetNum - 1))
+            else if ((vBlock.x - 1 >= FPathFindRc.x) && (FBlockCheckAry[(int)vBlock.x - 1, (int)vBlock.y] == iGetNum - 1))
             {
                 vBlock = new UnityEngine.Vector3((int)vBlock.x - 1, (int)vBlock.y);
                 vRetList.Add(vBlock);
@@ -1016,7 +1018,7 @@ public partial class CMap : MonoBehaviour
                 iGetNum--;
             }
             // 下
-            else if ((vBlock.y + 1 <= CurrentGround.uBlockArrayHeight) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y + 1] == iGetNum - 1))
+            else if ((vBlock.y + 1 <= CurrentGround.uBlockArrayHeight) && (vBlock.y + 1 <= FPathFindRc.height) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y + 1] == iGetNum - 1))
             {
                 vBlock = new UnityEngine.Vector3((int)vBlock.x, (int)vBlock.y + 1);
                 vRetList.Add(vBlock);
@@ -1030,7 +1032,7 @@ public partial class CMap : MonoBehaviour
                 iGetNum--;
             }
             // 上
-            else if ((vBlock.y - 1 > 0) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y - 1] == iGetNum - 1))
+            else if ((vBlock.y - 1 >= FPathFindRc.y) && (FBlockCheckAry[(int)vBlock.x, (int)vBlock.y - 1] == iGetNum - 1))
             {
                 vBlock = new UnityEngine.Vector3((int)vBlock.x, (int)vBlock.y - 1);
                 vRetList.Add(vBlock);
