@@ -146,8 +146,8 @@ public class CCampManager : MonoBehaviour
             }
             else
             {
-                // Indexes OtherPlayers by ID directly; a missing owner throws and the catch below
-                // makes AddCamp return 0.
+                // Indexes OtherPlayers by ID directly; a missing owner throws, and the catch below
+                // takes the tent out of its slot again and makes AddCamp return 0.
                 CampAry[aIdx].uiLabel.text = WL.GameManager.HumManage.OtherPlayers[aMasterId].Name + "的家";
 
                 if (CampAry[aIdx].uiUponLabel)
@@ -162,6 +162,12 @@ public class CCampManager : MonoBehaviour
         }
         catch
         {
+            // A tent cloned before the failure leaves its slot: CampNum never counted it.
+            if (CampAry[aIdx] != null)
+            {
+                CampAry[aIdx].gameObject.DestroyAndGC(false, false, false);
+                CampAry[aIdx] = null;
+            }
         }
 
         return iBackStr;
@@ -405,8 +411,8 @@ public class CCampManager : MonoBehaviour
             return;
         }
 
-        // Tents are created in free slots found by FindEmpty, not necessarily the slot the data
-        // came from.
+        // Each tent is created in the slot its data came from; a slot that already holds a tent
+        // refuses it.
         for (ushort i = 1; i <= 300; ++i)
         {
             if (CampDataAry[i].MasterID == 0)
@@ -417,8 +423,8 @@ public class CCampManager : MonoBehaviour
             i_Player = WL.GameManager.HumManage.FindPlayer(CampDataAry[i].MasterID);
             if (i_Player == null)
             {
-                // Drops data for owners who are no longer known players.
-                DelCamp(i);
+                // Drops data for owners who are no longer known players; a tent in the slot stays.
+                CampDataAry[i] = new TRe_CampData();
             }
             else
             {
@@ -427,7 +433,8 @@ public class CCampManager : MonoBehaviour
                     CampDataAry[i].MapX,
                     CampDataAry[i].MapY,
                     CampDataAry[i].CampKind,
-                    CampDataAry[i].CampMake);
+                    CampDataAry[i].CampMake,
+                    i);
             }
         }
 
