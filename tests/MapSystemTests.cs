@@ -68,6 +68,27 @@ public class MapSystemTests
     }
 
     [Fact]
+    public void MiniMap_OnAMazeShownAgain_KeepsOneArrowPerDoor()
+    {
+        CGame cGame = Enter(2, 30, 150);
+        StepUntil(() => Find("UI Root/Form_MiniMap/MiniMap"), 3);
+        // the shipped field is no maze and its one door has no arrow kind: made so in memory
+        cGame.MapManage.CurrentGround.byMazeKind = 1;
+        cGame.EventManage.DoorArray[1].DoorImg.ImgKind = 1;
+        int iAni = cGame.MapManage.UISpriteAni2.Count;
+        for (int i = 0; i < 2; i++)
+        {
+            Click(Find("UI Root/Form_MiniMap/Btn_Minimize"));
+            Click(Find("UI Root/Form_MiniMap/Btn_Windows"));
+        }
+        Transform tMini = Find("UI Root/Form_MiniMap/MiniMap").transform;
+        int iArrows = 0;
+        foreach (Transform t in tMini)
+            if (t.name == "Door_1" && t.GetComponent<UISpriteAnimation2>() != null) iArrows++;
+        Assert.Equal((1, iAni + 1), (iArrows, cGame.MapManage.UISpriteAni2.Count));
+    }
+
+    [Fact]
     public void OthersPlayerAndName_SystemButtons_RemoveAndShowOthersAndTheirNames()
     {
         PlayerPrefs.DeleteKey("WLOthersPlayerFlag");
