@@ -584,6 +584,17 @@ public class SocialTests
     }
 
     [Fact]
+    public void Team_WhenAnEarlierPartnerIsNotLoaded_TheMemberTrailsTheLeaderWithoutFaults()
+    {
+        GameHost.EnterScene(1, 100, 100);
+        Rev(B(63) + B(7) + W(101) + B(1) + S("S1"));   // the server's "show other players"
+        RevOther(5000, "Bob");
+        Rev(B(15) + B(8) + I(5000) + B(2) + I(9999) + I(WL.InGamePlayer.ID));   // login team: leader, partners (9999 never sent)
+        GameHost.AssertNoFault(GameHost.ErrorLog(() => GameHost.Step(3)));   // the follow refresh runs each frame
+        Assert.Same(((Component)WL.GameManager.HumManage.FindPlayer(5000).Role).gameObject, WL.InGamePlayer.Role.FollowTarget);
+    }
+
+    [Fact]
     public void TrafficOrg_ThePlayerCardsAskAndInviteSendOn83_TheBoardingAndTheInviteArrive()
     {
         GameHost.EnterScene(1, 100, 100);
