@@ -148,6 +148,24 @@ public class WorldTests
     }
 
     [Fact]
+    public void FindPath_AfterASearchElsewhere_StaysInItsWindowAndEndsAtItsOwnTarget()
+    {
+        InMap(C_Field, 270, 10, (cGame, cMap) =>
+        {
+            // the field grown to 120 x 120 blocks, free past its shipped 20 x 15 (that fits in one 20-block window)
+            cMap.CurrentGround.uBlockArrayWidth = cMap.CurrentGround.uBlockArrayHeight = 120;
+            Func<int, int, Vector3> fPos = (x, y) => Game.Utility.gGameRuleFunc.BlockToMapPos(x, y);
+            // the first search, block (85, 50) to (80, 50), leaves its wave numbers right of column 70
+            cMap.FindPath(fPos(85, 50), fPos(80, 50));
+            // the second, (50, 50) (window columns 30 to 70) to (70, 60): along row 50 and down column 70, not on
+            // into the old numbers at (71, 50) that lead to (80, 50)
+            List<Vector3> tPath = cMap.FindPath(fPos(50, 50), fPos(70, 60));
+            Assert.Equal(new Vector3(70, 60), tPath[tPath.Count - 1]);
+            Assert.All(tPath, v3 => Assert.InRange(v3.x, 30, 70));
+        });
+    }
+
+    [Fact]
     public void ClickOnTheSeaFromTheShore_ThrowsTheRaftOfTheBag_UnlessTheRulesRefuse()
     {
         const ushort C_Raft = 48010;   // the shipped raft (item kind 39, a sea way)
