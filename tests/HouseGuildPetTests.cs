@@ -35,6 +35,17 @@ public class HouseGuildPetTests
 
     static GameObject Find(GameObject oRoot, string strPath) => oRoot.transform.Find(strPath).gameObject;
     static string Label(GameObject oRoot, string strPath) => Find(oRoot, strPath).GetComponent<UILabel>().text;
+    // the map's tents (not the template Camp_0) as "Camp_<slot>:<name label>"
+    static string Tents(GameObject oMap)
+    {
+        string str = "";
+        foreach (Transform t in oMap.transform)
+        {
+            if (t.name.StartsWith("Camp_") && t.name != "Camp_0") str += t.name + ":" + Label(t.gameObject, "Label") + " ";
+        }
+        return str;
+    }
+
     static void Click(GameObject oRoot, string strPath) { Assert.True(UICamera.Click(Find(oRoot, strPath)), strPath); Step(1); }
 
     static void Type(GameObject oInput, string strText)      // as the start's type: the value, then Enter
@@ -72,6 +83,34 @@ public class HouseGuildPetTests
         });
         Rev(B(62) + B(82) + I(5000) + S("Hi"));
         Assert.Equal(("Hi", ""), (Label(oMap, "Camp_2/Label2"), Label(oMap, "Camp_1/Label2")));
+    }
+
+    [Fact]
+    public void Camps_StoredTentsOnEntry_AreMadeInTheirOwnSlots_AnEntryOfAnOwnerNotThereLeavesTheTentInItsSlot()
+    {
+        EnterScene(1, 100, 100);
+        Rev(Packet(23, 89, (ushort)1, (ushort)300, (ushort)200));
+        StepUntil(() => !WL.GameManager.InGame);      // the map is loaded; the server's packets for it come before its set-up
+        Rev(Packet(12, 7, 5000, "\x03" + "Bob", (ushort)1, (ushort)100, (ushort)150, (byte)1, (byte)0, 0, 0, (ushort)10002, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0));
+        Rev(Packet(12, 8, 5000, (ushort)1, 300, 150, (byte)0, (byte)0));     // Bob's tent: Camp_1
+        Rev(Packet(12, 8, C_Me, (ushort)1, 200, 150, (byte)0, (byte)0));     // mine: Camp_2
+        // 12/9 the stored tents: 1 Bob's (made already), 2 one of 6000, who isn't on the map
+        Rev(Packet(12, 9, 5000, (ushort)1, 300, 150, (byte)0, (byte)0, 6000, (ushort)1, 400, 150, (byte)0, (byte)0));
+        StepUntil(() => WL.GameManager.InGame, 1);
+        Assert.Equal("Camp_1:Bob的家 Camp_2:" + WL.InGamePlayer.Name + "的家 ", Tents(WL.GameManager.MapManage.gameObject));
+    }
+
+    [Fact]
+    public void Camps_ATentOfAnOwnerNotYetKnown_IsNotLeftOnTheMap_MyTentAfterItStillCloses()
+    {
+        EnterScene(1, 100, 100);
+        Rev(Packet(12, 8, 6000, (ushort)1, 300, 150, (byte)0, (byte)0));     // before its owner's 12/7
+        Rev(Packet(12, 8, C_Me, (ushort)1, 200, 150, (byte)0, (byte)0));
+        GameObject oMap = WL.GameManager.MapManage.gameObject;
+        string strBefore = Tents(oMap);
+        Rev(Packet(157, 1, C_Me));         // 157/1: my tent is taken back
+        Step(1);
+        Assert.Equal(("Camp_1:" + WL.InGamePlayer.Name + "的家 ", ""), (strBefore, Tents(oMap)));
     }
 
     [Fact]
